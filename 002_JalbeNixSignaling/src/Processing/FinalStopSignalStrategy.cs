@@ -1,0 +1,22 @@
+using JalbeNix.Signaling.Interface;
+using JalbeNix.Signaling.IO;
+using JalbeNix.Signaling.Signals;
+using TubeContracts.Enums;
+
+namespace JalbeNix.Signaling.Processing
+{
+  internal class FinalStopSignalStrategy : BaseDistanceSignalStrategy
+  {
+    public FinalStopSignalStrategy(SignalTypes types, ISignalQueue queue, IIOStrategy pin) : base(types, queue, pin) { }
+
+    protected internal override double LookBackRepeatsDistance
+    {
+      get { return this.Settings.FinalStopDistanceRepeats + this.Settings.DistanceToTargetRepeats; }
+    }
+
+    protected override double DurationDistance
+    {
+      get { return this.Settings.SignalDurationRepeats; }
+    }
+  }
+}

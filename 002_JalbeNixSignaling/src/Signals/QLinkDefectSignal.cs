@@ -1,0 +1,13 @@
+namespace JalbeNix.Signaling.Signals
+{
+  internal class QLinkDefectSignal : InspectionSignal
+  {
+    public QLinkDefectSignal(int repeat, int image)
+      : base(repeat, image)
+    {
+      // Shifts only the stop position into the rewinder's frame; SignalPosition stays at the
+      // camera repeat.
+      this.StopPosition += (double) Settings.RewinderSyncOffsetRepeats;
+    }
+  }
+}

@@ -1,0 +1,10 @@
+using Brilato.Core.GD;
+using System.Collections.Generic;
+
+namespace JalbeNix.CameraLogic.CameraControl {
+  internal static class PersistentCameraSettings {
+    public static List<double> ColorSaturationByMatrixCalculation {
+      get => Settings.ColorSaturationByMatrixCalculation;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace RemotableObjects.WcfService.Interface
+{
+    /// <summary>
+    /// Read-only view of a user record: name and age.
+    /// </summary>
+    public interface IUser
+    {
+        string Name { get; }
+
+        double Age { get; }
+   }
+}

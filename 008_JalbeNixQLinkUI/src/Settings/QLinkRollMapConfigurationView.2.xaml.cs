@@ -1,0 +1,9 @@
+namespace JalbeNix.QLink.UI.Settings
+{
+    /// <summary>
+    /// Interaction logic for QLinkRollMapConfigurationView.xaml
+    /// </summary>
+    public partial class QLinkRollMapConfigurationView
+    {
+    }
+}

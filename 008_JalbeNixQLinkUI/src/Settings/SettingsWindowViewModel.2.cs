@@ -1,0 +1,3 @@
+namespace JalbeNix.QLink.UI.Settings
+{
+}

@@ -1,0 +1,26 @@
+using TubeContracts.Enums;
+
+namespace TubeContracts.Configuration
+{
+    /// <summary>
+    /// Selects which output signals are driven and which defect size triggers them.
+    /// </summary>
+    public interface IIOControlSettings
+    {
+        bool OutputSignalsEnabled { get; set; }
+        bool DefectControlEnabled { get; set; }
+        bool RewinderControlEnabled { get; set; }
+        LaneDefectSize InspectionDefectSize { get; set; }
+        bool DistanceMonitoring { get; set; }
+        bool QLinkDefect { get; set; }
+        bool QLinkWaste { get; set; }
+        bool AlarmControlEnabled { get; set; }
+        DefectSignalOutputMethod DefectControlMethod { get; set; }
+        bool InspectionActiveControlEnabled { get; }
+        bool InspectionActiveOccupied { get; }
+        /// <summary>
+        /// Read-only summary of the enabled signals.
+        /// </summary>
+        SignalTypes EnabledSignals { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace TubeContracts.Configuration
+{
+    public interface IRegistrationZoneZoomToolConfiguration
+    {
+        int ZoneToBorderDistanceInImagePixel { get; }
+        int WindowSize { get; }
+        Rect RegistrationZoneInImagePixel { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TubeContracts.Configuration
+{
+    /// <summary>
+    /// Order is Unlicensed, Viewer, Editor.
+    /// </summary>
+    public enum WorkflowEditorMode
+    {
+        Unlicensed,
+        Viewer,
+        Editor
+    }
+}

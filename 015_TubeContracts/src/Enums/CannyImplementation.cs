@@ -1,0 +1,12 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Canny edge detector variants.
+    /// </summary>
+    public enum CannyImplementation
+    {
+        original,
+        optimized,
+        fastest,
+    }
+}

@@ -1,0 +1,12 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Defect output layouts.
+    /// </summary>
+    public enum DefectSignalOutputMethod
+    {
+        Regular,
+        LaneOutput4,
+        LaneOutput6,
+    }
+}

@@ -1,0 +1,11 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Distance monitoring method.
+    /// </summary>
+    public enum DistanceMonitoringProcessingMethod
+    {
+        EdgeBased,
+        IconBased
+    }
+}

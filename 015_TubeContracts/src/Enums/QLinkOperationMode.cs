@@ -1,0 +1,12 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Operating mode of the QLink component.
+    /// </summary>
+    public enum QLinkOperationMode
+    {
+        Editor,
+        Rewinder,
+        Viewer
+    }
+}

@@ -1,0 +1,12 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Where inspected images come from.
+    /// </summary>
+    public enum SourceKind
+    {
+        Archive,
+        Press,
+        Rewinder
+    }
+}

@@ -1,0 +1,12 @@
+namespace TubeContracts.Enums
+{
+    /// <summary>
+    /// Kind of inspection zone.
+    /// </summary>
+    public enum ZoneType
+    {
+        Mask,
+        Matrix,
+        Secondary
+    }
+}

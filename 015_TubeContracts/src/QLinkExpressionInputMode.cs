@@ -1,0 +1,9 @@
+/// <summary>
+/// How a QLink expression value is entered.
+/// </summary>
+public enum QLinkExpressionInputMode
+{
+    None,
+    Text,
+    Barcode
+}

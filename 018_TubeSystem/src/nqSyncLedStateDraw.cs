@@ -1,0 +1,32 @@
+namespace TubeSystem
+{
+    /// <summary>
+    /// Where and how the sync-LED code is stamped on the first camera's image.
+    /// </summary>
+    public class nqSyncLedStateDraw
+    {
+        public bool isEnabled;
+
+        public int xPosition;
+
+        public int yPosition;
+
+        public int digits;
+
+        public int space;
+
+        protected internal nqSyncLedStateDraw()
+        {
+
+        }
+        
+        public nqSyncLedStateDraw(bool aIsEnabled, int aX, int aY, int aDigits, int aSpace)
+        {
+            this.isEnabled = aIsEnabled;
+            this.xPosition = aX;
+            this.yPosition = aY;
+            this.digits = aDigits;
+            this.space = aSpace;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalbeNix.Vision.Arguments
+{
+    /// <summary>
+    /// Carries no data.
+    /// </summary>
+    public class InitializeImageMemoryArguments
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace JalbeNix.Vision.Contracts
+{
+    /// <summary>
+    /// Number of stripes.
+    /// </summary>
+    public interface IStripeInfo
+    {
+        int StripeCount { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JalbeNix.Vision.Enums {
+    /// <summary>
+    /// Outcome of waiting for an image.
+    /// </summary>
+    public enum AcquisitionResult{
+        Success,
+        TimeOut,
+        ErrorNeedsCameraRestart,
+        ErrorOverload
+    }
+}

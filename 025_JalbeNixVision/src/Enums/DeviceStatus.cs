@@ -1,0 +1,11 @@
+namespace JalbeNix.Vision.Enums
+{
+    /// <summary>
+    /// Published through DeviceStatusChanged.
+    /// </summary>
+    public enum DeviceStatus
+    {
+        NotReady,
+        Ready
+    }
+}
