@@ -1137,5 +1137,104 @@ namespace TubeResources {
                 return ResourceManager.GetString("WRONG_NUMBER_OF_CAMERAS", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Clear label inspection is active: averaging is set to 1..
+        /// </summary>
+        public static string CLEAR_LABEL_NO_AVERAGING {
+            get {
+                return ResourceManager.GetString("CLEAR_LABEL_NO_AVERAGING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hard disk.
+        /// </summary>
+        public static string HDD {
+            get {
+                return ResourceManager.GetString("HDD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The job {0} could not be deleted..
+        /// </summary>
+        public static string JOB_DELETE_FAILED {
+            get {
+                return ResourceManager.GetString("JOB_DELETE_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The job {0} could not be renamed to {1}..
+        /// </summary>
+        public static string JOB_RENAME_FAILED {
+            get {
+                return ResourceManager.GetString("JOB_RENAME_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Averaging is not possible while clear label inspection is active..
+        /// </summary>
+        public static string NO_AVERAGING_CLEAR_LABEL {
+            get {
+                return ResourceManager.GetString("NO_AVERAGING_CLEAR_LABEL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to disable the {0} synchronisation?.
+        /// </summary>
+        public static string QUERY_DISABLE_SYNC {
+            get {
+                return ResourceManager.GetString("QUERY_DISABLE_SYNC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The report {0} could not be deleted: {1}.
+        /// </summary>
+        public static string REPORT_DELETE_FAILED {
+            get {
+                return ResourceManager.GetString("REPORT_DELETE_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The roll cannot be reset while the rewinder is synchronised..
+        /// </summary>
+        public static string ROLL_RESET_FORBIDDEN {
+            get {
+                return ResourceManager.GetString("ROLL_RESET_FORBIDDEN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to USB floppy disk.
+        /// </summary>
+        public static string USB_FDD {
+            get {
+                return ResourceManager.GetString("USB_FDD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to USB hard disk.
+        /// </summary>
+        public static string USB_HDD {
+            get {
+                return ResourceManager.GetString("USB_HDD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to USB drive of unknown type.
+        /// </summary>
+        public static string USB_UNKNOWNTYPE {
+            get {
+                return ResourceManager.GetString("USB_UNKNOWNTYPE", resourceCulture);
+            }
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         ProductionStart = 4,
         ProductionStop = 8,
         AutoWasteStart = 16,
-        AutoWasteStop = 32
+        AutoWasteStop = 32,
+        Waste_SwitchOn = AutoWasteStart,
+        Waste_SwitchOff = AutoWasteStop
     }
 }

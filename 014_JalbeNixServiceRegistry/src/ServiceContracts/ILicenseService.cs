@@ -9,7 +9,9 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
     {
         Disabled = 0,
         NeverExpires = 1,
-        WithExpirationDate = 2
+        WithExpirationDate = 2,
+        Invalid = Disabled,
+        ValidUntil = WithExpirationDate
     }
 
     /// <summary>
@@ -36,7 +38,65 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         QLinkMakeViewableRolls = 16,
         QLinkMakeEditableRolls = 17,
         QLinkEditor = 18,
-        FastCut = 19
+        FastCut = 19,
+        ControlLamp = 20,
+        CounterEnable = 21,
+        DefectControl = 22,
+        DefectQueue = 23,
+        DefectQueuePharma = 24,
+        EdgeProcessing = 25,
+        ExactLengthDetection = 26,
+        FocusTouch = 27,
+        FunctionalityQLink = 28,
+        HandScan = 29,
+        HighResInspection = 30,
+        IndividualJobSettings = 31,
+        Inspection = 32,
+        JobBarcodeSettings = 33,
+        JobPdfSettings = 34,
+        LaneDetection = 35,
+        LineInspectFax = 36,
+        LowResInspection = 37,
+        MultiLane = 38,
+        NycamP1000 = 39,
+        OnlineRecipes = 40,
+        P5mm = 41,
+        PDF = 42,
+        PDFCreationTotalCounter = 43,
+        PDFImport = 44,
+        PDF_Reporting = 45,
+        PlacementReelLicense = 46,
+        QInspectorRewindExternal = 47,
+        QLink = 48,
+        QLinkInterfaceV3 = 49,
+        QLinkLicense = 50,
+        QLinkMasterLicense = 51,
+        QLinkReader = 52,
+        QLinkV2Production = 53,
+        QlinkV2Interface = 54,
+        QlinkV3Production = 55,
+        QualityControlMDI = 56,
+        REDUCED_ROLLS_EXTERNAL_1 = 57,
+        REDUCED_ROLLS_EXTERNAL_2 = 58,
+        REDUCED_ROLLS_IN_PRODUCTION_1 = 59,
+        REDUCED_ROLLS_IN_PRODUCTION_2 = 60,
+        Repeat_Out = 61,
+        Report = 62,
+        ReportGeneration = 63,
+        RewindReverse = 64,
+        Rewind_Label = 65,
+        Signaling = 66,
+        inspectionRewind = 67,
+        WebUser = 68,
+
+        // Other names the callers use for the features above.
+        BrilatoCoarse = CoarseInspection,
+        BrilatoFine = FineInspectionAndMaskEditor,
+        Rewinder = QLinkRewinder,
+        Snapshot = SnapshotRecording,
+        PDFValidation = PdfComparison,
+        nqPdfReport = PDF_Reporting,
+        inspection = Inspection
     }
 
     /// <summary>

@@ -11,7 +11,8 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
     {
         Off,
         On,
-        DontChange
+        DontChange,
+        NoChange = DontChange
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 
 namespace JalbeNix.ServiceRegistry.ServiceContracts
 {
-    public enum StoreIn { Roll, Order, Job, System }
+    public enum StoreIn { Roll, Order, Job, System, ApplicationAndGroup = System, STORE_IN_APPLICATION_SETTING = System }
 
 
     /// <summary>

@@ -8,6 +8,7 @@ namespace TubeContracts.Configuration
         Small,
         Medium,
         Large,
-        Accepted
+        Accepted,
+        Normal = Accepted
     }
 }

@@ -7,6 +7,10 @@ namespace TubeContracts.Configuration
     {
         Unlicensed,
         Viewer,
-        Editor
+        Editor,
+        Config,
+        Cut,
+        Rework,
+        Rewinder
     }
 }

@@ -8,5 +8,9 @@ namespace TubeContracts.Enums
         Regular,
         LaneOutput4,
         LaneOutput6,
+        Disabled,
+        EverySecondRollOnStripe,
+        EverySecondRollPerAlarm,
+        RewinderControl,
     }
 }

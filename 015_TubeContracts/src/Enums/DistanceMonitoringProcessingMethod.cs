@@ -6,6 +6,8 @@ namespace TubeContracts.Enums
     public enum DistanceMonitoringProcessingMethod
     {
         EdgeBased,
-        IconBased
+        IconBased,
+        EdgeDetection = EdgeBased,
+        IconBasedRegistration = IconBased
     }
 }

@@ -8,6 +8,14 @@ namespace TubeContracts.Enums
         FrontLight,
         UVLight,
         BackLight1,
-        BackLight2
+        BackLight2,
+        Front = FrontLight,
+        UV = UVLight,
+        BackLight = BackLight1,
+        ContourLight = BackLight2,
+        DS0 = FrontLight,
+        DS1 = UVLight,
+        DS2 = BackLight1,
+        DS3 = BackLight2
     }
 }

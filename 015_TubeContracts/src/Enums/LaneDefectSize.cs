@@ -25,6 +25,13 @@ namespace TubeContracts.Enums
         Medium = 2,
 
         [LocalizedDescription("LANEDEFECTSIZE_LARGE", typeof(Translations))]
-        Large = 3
+        Large = 3,
+
+        /// <summary>
+        /// Below every size: no defect stored, or no size given.
+        /// </summary>
+        Irrelevant = -1,
+        Invalid = Irrelevant,
+        EdgeDefect = Small
     }
 }

@@ -37,6 +37,7 @@ namespace TubeContracts.Enums
         [Description("Danish")]
         nqDanish = 12,
         [Description("Finnish")]
-        nqFinnish = 13
+        nqFinnish = 13,
+        German = nqGerman
     }
 }

@@ -7,6 +7,9 @@ namespace TubeContracts.Enums
     {
         Editor,
         Rewinder,
-        Viewer
+        Viewer,
+        Online,
+        Offline,
+        ViewOnly = Viewer
     }
 }

@@ -18,5 +18,12 @@ namespace TubeContracts.Enums
         QLinkWaste = 17,
         QLinkWasteStart = 49,
         QLinkWasteStop = 81,
+        TotalStop = 128,
+        SystemReset = 256,
+        NoWasteFilter = 512,
+        Q1 = QLink,
+        Qlink_Waste = QLinkWaste,
+        Defect = Inspection,
+        MeasurementResult_Defect = DistanceMonitoring,
     }
 }

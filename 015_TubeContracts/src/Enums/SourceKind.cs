@@ -7,6 +7,12 @@ namespace TubeContracts.Enums
     {
         Archive,
         Press,
-        Rewinder
+        Rewinder,
+        DirectoryQueue,
+        Folder,
+        LocalPress,
+        MailFileSystem,
+        Rewind,
+        RewindTicketSystem
     }
 }

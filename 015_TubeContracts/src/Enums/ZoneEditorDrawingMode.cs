@@ -12,6 +12,7 @@ namespace TubeContracts.Enums
         Rectangle,
         Ellipse,
         Polygon,
-        Drag
+        Drag,
+        Contour = ContourLines
     }
 }

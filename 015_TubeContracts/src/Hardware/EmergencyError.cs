@@ -11,7 +11,10 @@ namespace TubeContracts.Hardware
         {
             None,
             Active,
-            CameraResetOrOverload
+            CameraResetOrOverload,
+            NoImageError,
+            StripeQueueOverflow,
+            CameraTimeout
         }
         
         public string ErrorMessage;

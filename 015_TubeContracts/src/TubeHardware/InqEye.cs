@@ -18,7 +18,12 @@ namespace TubeHardware
     {
         tocDontChange,
         tocResetToZero,
-        tocSetToMaxValue
+        tocSetToMaxValue,
+        NoReset = tocDontChange,
+        Reset = tocResetToZero,
+        ResetOffset = tocResetToZero,
+        ResetOffsetIfNecessary = tocSetToMaxValue,
+        InspectionModeOptimization = tocSetToMaxValue
     }
 
     /// <summary>
@@ -37,7 +42,10 @@ namespace TubeHardware
         /// Combined values are the sum of two distinct bits, equal to a bitwise OR.
         /// </summary>
         sptI2CxLE    = sptI2C    + sptxLE,
-        sptI2CxCP    = sptI2C    + sptxCP
+        sptI2CxCP    = sptI2C    + sptxCP,
+        USB          = 0x40,
+        UART0        = sptUART,
+        SerialPort   = sptUART
     }
 
     /// <summary>
@@ -55,7 +63,10 @@ namespace TubeHardware
         IS_CONV_MODE_HARDWARE_3X3   = 7, // 0x7,
         IS_CONV_MODE_OPENCL_3X3     = 8, // 0x8,
         IS_CONV_MODE_OPENCL_5X5     = 9, // 0x9,
-        IS_CONV_MODE_JPEG           = 10 // 0xa
+        IS_CONV_MODE_JPEG           = 10, // 0xa
+        RGB8_Median                 = IS_CONV_MODE_SOFTWARE_3X3,
+        RGB8                        = IS_CONV_MODE_SOFTWARE_5X5,
+        RGB8_Interpolated           = IS_CONV_MODE_HARDWARE_3X3
     }
     /// <summary>
     /// Camera driver wrapper; most methods return an int status from the driver.

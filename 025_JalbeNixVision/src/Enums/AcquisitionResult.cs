@@ -6,6 +6,9 @@ namespace JalbeNix.Vision.Enums {
         Success,
         TimeOut,
         ErrorNeedsCameraRestart,
-        ErrorOverload
+        ErrorOverload,
+        Timeout = TimeOut,
+        RestartNecessary = ErrorNeedsCameraRestart,
+        Overload = ErrorOverload
     }
 }

@@ -6,6 +6,8 @@ namespace JalbeNix.Vision.Enums
     public enum DeviceStatus
     {
         NotReady,
-        Ready
+        Ready,
+        Absent = NotReady,
+        Present = Ready
     }
 }

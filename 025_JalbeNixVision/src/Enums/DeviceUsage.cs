@@ -6,6 +6,8 @@ namespace JalbeNix.Vision.Enums
     public enum DeviceUsage
     {
         Stripe,
-        Traversing
+        Traversing,
+        Primary,
+        Standard
     }
 }

@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using Xunit;
+
+namespace TubeScan.Tests.ServiceRegistry
+{
+    /// <summary>
+    /// The registry is one per test thread while xunit runs; each test starts from an empty one.
+    /// </summary>
+    public class ServiceRegistryTests : IDisposable
+    {
+        public ServiceRegistryTests() => ServiceExtensions.Services.Uninitialize();
+        public void Dispose() => ServiceExtensions.Services.Uninitialize();
+
+        class Service : IService
+        {
+            public Service(ServiceType type) { ServiceType = type; this.Register(); }
+            public ServiceType ServiceType { get; }
+        }
+
+        class InitializableService : IInitializableService
+        {
+            private readonly Func<bool> m_CanInitialize;
+            public InitializableService(ServiceType type, Func<bool> canInitialize) { ServiceType = type; m_CanInitialize = canInitialize; this.Register(); }
+            public ServiceType ServiceType { get; }
+            public bool Initialized { get; private set; }
+            public int Calls { get; private set; }
+            public void Initialize() { Calls++; Initialized = m_CanInitialize(); }
+        }
+
+        class Settings : ISettings
+        {
+            public Settings(params SettingsType[] type) { Type = type; }
+            public SettingsType[] Type { get; }
+            public Settingsgroup Settingsgroup => Settingsgroup.Common;
+            public string Name => "Test";
+            public void Assign(object other) { }
+        }
+
+        class SettingsService : Service, ISettingsService
+        {
+            private readonly List<ISettings> m_Settings = new List<ISettings>();
+            public SettingsService() : base(ServiceType.SettingsService) { }
+            public event Action<ISettings> RegisteredEvent = s => { };
+            public event Action<ISettings> UnregisteredEvent = s => { };
+            public IEnumerable<ISettings> RegisteredSettings => m_Settings;
+            public ISettings this[SettingsType type] => m_Settings.FirstOrDefault(s => s.Type.Contains(type));
+            public bool HasSetting(SettingsType type) => this[type] != null;
+            public void Add(ISettings setting) { m_Settings.Add(setting); RegisteredEvent(setting); }
+            public void Remove(ISettings setting) { m_Settings.Remove(setting); UnregisteredEvent(setting); }
+        }
+
+        [Fact]
+        public void ServiceRegistersInItsConstructorAndIsFoundByEachNameOfItsKey()
+        {
+            var queue = new Service(ServiceType.Queue);
+
+            Assert.Same(queue, ServiceExtensions.Services[ServiceType.SignalQueue]);
+            Assert.Same(queue, ServiceExtensions.Services[ServiceType.STYPE_SignalQueueService]);
+            Assert.Null(ServiceExtensions.Services[ServiceType.SignalOutput]);
+        }
+
+        [Fact]
+        public void KeysRegisteredUnderOneNameAndLookedUpUnderAnotherAreOne()
+        {
+            Assert.Equal(ServiceType.Distortion, ServiceType.HorizontalDistortionService);
+            Assert.Equal(ServiceType.DistortionUI, ServiceType.HorizontalDistortion);
+            Assert.Equal(ServiceType.ReferenceValidation, ServiceType.PdfValidationService);
+            Assert.Equal(ServiceType.DeviceLoaderService, ServiceType.CameraControl);
+            Assert.Equal(ServiceType.CameraInfo, ServiceType.CameraLogicService);
+            Assert.Equal(ServiceType.CameraInfo, ServiceType.CameraService);
+            Assert.Equal(ServiceType.IOControl, ServiceType.IOController);
+            Assert.Equal(ServiceType.SignalOutput, ServiceType.SignalOutputContext);
+            Assert.Equal(ServiceType.RollCounter, ServiceType.RollCounterReadService);
+            Assert.Equal(ServiceType.StatusMessage, ServiceType.StatusMessages);
+            Assert.Equal(ServiceType.MVVM, ServiceType.MVVMService);
+            Assert.Equal(SettingsType.SignalQueue, SettingsType.SignalOutput);
+            Assert.Equal(SettingsType.QLinkArchiver, SettingsType.SoftwareOptions);
+            Assert.Equal(SettingsType.QLinkArchiver, SettingsType.Archive);
+        }
+
+        [Fact]
+        public void SecondServiceUnderTheSameKeyIsRefusedAndTheFirstStays()
+        {
+            var first = new Service(ServiceType.License);
+            var second = new Service(ServiceType.LicenseService);
+
+            Assert.False(second.Register());
+            Assert.Same(first, ServiceExtensions.Services[ServiceType.Licences]);
+            Assert.True(first.Unregister());
+            Assert.Null(ServiceExtensions.Services[ServiceType.License]);
+        }
+
+        [Fact]
+        public void InitializeRunsPassesUntilEveryDependencyIsReady()
+        {
+            // The archiver needs the settings service, which is registered after it.
+            InitializableService settings = null;
+            var archiver = new InitializableService(ServiceType.TicketArchiver, () => ServiceExtensions.Services[ServiceType.Settings] != null);
+            settings = new InitializableService(ServiceType.Settings, () => true);
+
+            Assert.Null(ServiceExtensions.Services[ServiceType.TicketArchiver]);
+            Assert.True(ServiceExtensions.Services.Initialize());
+            Assert.Same(archiver, ServiceExtensions.Services[ServiceType.TicketArchiver]);
+            Assert.Equal(1, settings.Calls);
+        }
+
+        [Fact]
+        public void InitializeReportsAServiceThatCannotStartAndRetriesItLater()
+        {
+            bool ready = false;
+            var archiver = new InitializableService(ServiceType.TicketArchiver, () => ready);
+
+            Assert.False(ServiceExtensions.Services.Initialize());
+            Assert.Null(ServiceExtensions.Services[ServiceType.TicketArchiver]);
+
+            ready = true;
+            Assert.True(ServiceExtensions.Services.Initialize());
+            Assert.Same(archiver, ServiceExtensions.Services[ServiceType.TicketArchiver]);
+        }
+
+        [Fact]
+        public void LateServiceInAnInitializedRegistryMustStartAtOnce()
+        {
+            Assert.True(ServiceExtensions.Services.Initialize());
+
+            var late = new InitializableService(ServiceType.DefectFile, () => true);
+            Assert.Same(late, ServiceExtensions.Services[ServiceType.DefectFile]);
+            Assert.Throws<InvalidOperationException>(() => new InitializableService(ServiceType.TicketArchiver, () => false));
+            Assert.Null(ServiceExtensions.Services[ServiceType.TicketArchiver]);
+        }
+
+        [Fact]
+        public void SettingsRegisterThroughTheSettingsServiceAndComeBackByType()
+        {
+            var service = new SettingsService();
+            var placement = new Settings(SettingsType.Placement);
+
+            placement.Register();
+            Assert.Same(service, ServiceExtensions.Settings);
+            Assert.Same(placement, ServiceExtensions.Settings[SettingsType.Placement]);
+
+            placement.DisposeEx();
+            Assert.False(ServiceExtensions.Settings.HasSetting(SettingsType.Placement));
+        }
+
+        [Fact]
+        public void SettingsCannotRegisterWithoutTheSettingsService()
+        {
+            Assert.Null(ServiceExtensions.Settings);
+            Assert.Throws<NullReferenceException>(() => new Settings(SettingsType.Placement).Register());
+        }
+    }
+}
