@@ -42,7 +42,6 @@ namespace JalbeNix.ServiceRegistry
         ReferenceImageProvider,
         STYPE_DefectQueue,
         STYPE_QLinkSignalService,
-        User,
         ZoneMapService,
 
         // Other names the callers use for the keys above: a service that registers under one
@@ -56,6 +55,7 @@ namespace JalbeNix.ServiceRegistry
         StorageService = Storage,
         InspectionSampleDataStorageService = Storage,
         UserIOConversionService = UserIOConversion,
+        User = UserIOConversion,
         RollTicketSourceInfoService = RollTicketSourceInfo,
         QLinkConnectNotification = QLinkConnect,
         AsyncEventQueueService = AsyncEventQueue,

@@ -1,5 +1,4 @@
 using TubeStorage;
-using TubeUtilities;
 
 namespace TubeSystem
 {

@@ -14,5 +14,8 @@ namespace TubeWpfControls
         StartBackgroundWorker,
         PauseBackgroundWorker,
         ResumeBackgroundWorker,
+        NavigateToCurrent,
+        Update,
+        Reset,
     }
 }

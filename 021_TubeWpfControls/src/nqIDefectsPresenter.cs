@@ -10,6 +10,6 @@ namespace TubeWpfControls
         /// Tell caller that something has changed regarding the state of the control, like the x axis range the control will
         /// display.
         /// </summary>
-        void NotifyUpdate(NotifyAction aNotifyAction);
+        void NotifyUpdate(TubeSystem.Objects.DefectsData aDefectsData, NotifyAction aNotifyAction);
     }
 }

@@ -17,5 +17,7 @@ namespace TubeContracts.Pattern
         /// argument.
         /// </summary>
         protected void NotifyPropertyChange([CallerMemberName] string propertyName = "") => PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+
+        protected void OnPropertyChanged(string propertyName) => NotifyPropertyChange(propertyName);
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using TubeContracts.Enums;
 using TubeStorage.Binary;
-using TubeStorage.Serialization;
 using TubeResources;
 
 namespace TubeSystem.Objects
@@ -13,7 +12,7 @@ namespace TubeSystem.Objects
     /// One defect on one lane. Binary form is 24 bytes: position, defect index, event index, lane,
     /// track. Accepted, Skipped and DefectSize are not stored.
     /// </summary>
-    public class LaneError : IBinaryAccess, IEquatable<LaneError>
+    public class LaneError : IBinaryAccess, IAssignable, IEquatable<LaneError>
     {
 
         private bool m_Accepted;

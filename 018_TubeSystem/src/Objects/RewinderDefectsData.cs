@@ -7,6 +7,7 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Utils;
 
 using TubeSystem.Workflow;
+using TubeWpfControls;
 
 namespace TubeSystem.Objects
 {

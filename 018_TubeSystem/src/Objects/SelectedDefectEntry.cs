@@ -18,11 +18,11 @@ namespace TubeSystem.Objects
         /// Never null after construction or Reset, though the FoundEntry setter can still assign
         /// null.
         /// </summary>
-        LaneError foundEntry;
+        internal LaneError foundEntry;
         /// <summary>
         /// lane index on base to 0
         /// </summary>
-        int lane = -1;
+        internal int lane = -1;
         
         /// <summary>
         /// track index in lane base on 0

@@ -1,3 +1,5 @@
+using TubeWpfControls;
+
 namespace TubeSystem.Objects
 {
     ///<remarks>Special class for registering defects presenters and notting them.</remarks>

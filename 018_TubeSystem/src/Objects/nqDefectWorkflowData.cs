@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TubeWpfControls;
 
 namespace TubeSystem.Objects
 {
@@ -9,13 +10,13 @@ namespace TubeSystem.Objects
     /// ignore zones limited to a lane range, per-lane select and disable flags, and the defects the
     /// user has accepted, kept per lane.
     /// </summary>
-    public class nqDefectWorkflowData
+    public partial class DefectWorkflowData
     {
         /// <summary>
         /// Defects are moved between this owner's per-lane lists and the AcceptedDefects lists.
         /// Every edit also tells the owner's presenters to redraw.
         /// </summary>
-        public readonly nqDefectsData Parent;
+        public readonly DefectsData Parent;
 
         protected const int InitialLaneCapacity = 10000;
 
@@ -79,7 +80,7 @@ namespace TubeSystem.Objects
             new nqListLaneError(InitialLaneCapacity, 31),
         };
 
-        public nqDefectWorkflowData(nqDefectsData aParent)
+        public DefectWorkflowData(DefectsData aParent)
             
         {
             Parent = aParent;
@@ -472,7 +473,7 @@ namespace TubeSystem.Objects
         /// exists after the call. The unselect loop that follows therefore finds nothing to
         /// unselect.
         /// </summary>
-        public nqUserWasteZone AddUserIgnoreZone(double startPosition, double stopPosition, int startLane, int stopLane, bool IsSelected = false)
+        public nqUserIgnoreZone AddUserIgnoreZone(double startPosition, double stopPosition, int startLane, int stopLane, bool IsSelected = false)
         {
             nqUserIgnoreZone newUserWasteZone = null;
 
@@ -843,7 +844,7 @@ namespace TubeSystem.Objects
             // nothing changes.
             if (selectedDefectEntry.foundEntry == null) return;
 
-            nqLaneError foundEntry = selectedDefectEntry.foundEntry;
+            LaneError foundEntry = selectedDefectEntry.foundEntry;
             int lane = selectedDefectEntry.lane;
 
             nqListLaneError defects = Parent.Defects[lane];
@@ -851,7 +852,7 @@ namespace TubeSystem.Objects
             {
                 defects.Remove(foundEntry);
 
-                List<nqLaneError> accDefects = AcceptedDefects[lane];
+                List<LaneError> accDefects = AcceptedDefects[lane];
                 double firstDefectPosition = foundEntry.DefectPosition;
                 // Inserts after the first entry whose position is lower. If none is lower,
                 // FindIndex returns -1 and the defect goes to index 0. For example, with positions
@@ -868,7 +869,7 @@ namespace TubeSystem.Objects
         {
             if (selectedDefectEntry.foundEntry == null) return;
 
-            nqLaneError foundEntry = selectedDefectEntry.foundEntry;
+            LaneError foundEntry = selectedDefectEntry.foundEntry;
             int lane = selectedDefectEntry.lane;
 
             nqListLaneError accDefects = AcceptedDefects[lane];
@@ -876,7 +877,7 @@ namespace TubeSystem.Objects
             {
                 accDefects.Remove(foundEntry);
 
-                List<nqLaneError> defects = Parent.Defects[lane];
+                List<LaneError> defects = Parent.Defects[lane];
                 double firstDefectPosition = foundEntry.DefectPosition;
                 int inx = defects.FindIndex(t => (t.DefectPosition < firstDefectPosition)) + 1;
                 defects.Insert(inx, foundEntry);
@@ -890,7 +891,7 @@ namespace TubeSystem.Objects
         {
             if (selectedDefectEntry.foundEntry == null) return null;
 
-            nqLaneError foundEntry = selectedDefectEntry.foundEntry;
+            LaneError foundEntry = selectedDefectEntry.foundEntry;
             int lane = selectedDefectEntry.lane;
 
             nqListLaneError defects = Parent.Defects[lane];
@@ -898,7 +899,7 @@ namespace TubeSystem.Objects
             {
                 defects.Remove(foundEntry);
 
-                List<nqLaneError> accDefects = AcceptedDefects[lane];
+                List<LaneError> accDefects = AcceptedDefects[lane];
                 double firstDefectPosition = foundEntry.DefectPosition;
                 int inx = accDefects.FindIndex(t => (t.DefectPosition < firstDefectPosition)) + 1;
                 accDefects.Insert(inx, foundEntry);
@@ -911,7 +912,7 @@ namespace TubeSystem.Objects
             {
                 accDefects2.Remove(foundEntry);
 
-                List<nqLaneError> defects2 = Parent.Defects[lane];
+                List<LaneError> defects2 = Parent.Defects[lane];
                 double firstDefectPosition = foundEntry.DefectPosition;
                 int inx = defects2.FindIndex(t => (t.DefectPosition < firstDefectPosition)) + 1;
                 defects2.Insert(inx, foundEntry);
@@ -933,14 +934,14 @@ namespace TubeSystem.Objects
             {
                 nqListLaneError defects = Parent.Defects[laneIndex];
 
-                List<nqLaneError> subDefectsCollecion = new List<nqLaneError>();
+                List<LaneError> subDefectsCollecion = new List<LaneError>();
                 subDefectsCollecion.AddRange(defects.Where(i => ((i.DefectPosition >= ignoreZone.Start) && (i.DefectPosition <= ignoreZone.Stop))));
 
                 if (subDefectsCollecion.Count > 0)
                 {
                     defects.RemoveAll((t) => (subDefectsCollecion.Contains(t)));
 
-                    List<nqLaneError> accDefects = AcceptedDefects[laneIndex];
+                    List<LaneError> accDefects = AcceptedDefects[laneIndex];
                     // The whole batch is inserted at the position chosen for its first element,
                     // keeping the batch's own order.
                     double firstDefectPosition = subDefectsCollecion.First().DefectPosition;
@@ -962,14 +963,14 @@ namespace TubeSystem.Objects
             {
                 nqListLaneError accDefects = AcceptedDefects[laneIndex];
 
-                List<nqLaneError> subDefectsCollecion = new List<nqLaneError>();
+                List<LaneError> subDefectsCollecion = new List<LaneError>();
                 subDefectsCollecion.AddRange(accDefects.Where(i => ((i.DefectPosition >= ignoreZone.Start) && (i.DefectPosition <= ignoreZone.Stop))));
 
                 if (subDefectsCollecion.Count > 0)
                 {
                     accDefects.RemoveAll((t) => (subDefectsCollecion.Contains(t)));
 
-                    List<nqLaneError> defects = Parent.Defects[laneIndex];
+                    List<LaneError> defects = Parent.Defects[laneIndex];
                     double firstDefectPosition = subDefectsCollecion.First().DefectPosition;
                     int inx = defects.FindIndex(t => (t.DefectPosition < firstDefectPosition)) + 1;
                     defects.InsertRange(inx, subDefectsCollecion);

@@ -5,11 +5,13 @@ using System.Runtime.Serialization;
 using System.Threading;
 using TubeStorage.Binary;
 using System.IO;
+using TubeWpfControls;
+using TubeWpfControls.EventDefinition;
 
 namespace TubeSystem.Objects
 {
     [DataContract]
-    public class nqDefectsData : IBinaryAccess, IBinaryBase, nqIDefectsData
+    public partial class DefectsData : IBinaryAccess, IBinaryBase, nqIDefectsData
     {
         #region Data
         /// <summary>
@@ -149,7 +151,7 @@ namespace TubeSystem.Objects
 
         private nqDefectPresentersRegistrar DefectPresentersRegistrar;
 
-        public nqDefectWorkflowData Workflow;
+        public DefectWorkflowData Workflow;
 
         protected double mPosition;
 
@@ -171,17 +173,17 @@ namespace TubeSystem.Objects
         /// Last entry and indices are kept for remote readers; -1 and null mean nothing has been
         /// stored since the last clear.
         /// </summary>
-        public nqLaneError _lastDefectEntry = null;
+        public LaneError _lastDefectEntry = null;
         #endregion LastIndiciesForRemote
 
-        public nqDefectsData(
+        public DefectsData(
             nqDefectPresentersRegistrar aDefectPresentersRegistrar,
             nqBookmarksPresentersRegistrar aBookmarksPresentersRegistrar
             )
         {
             DefectPresentersRegistrar = aDefectPresentersRegistrar;
             Bookmarks = new nqDefectBookmarksData(this, aBookmarksPresentersRegistrar);
-            Workflow = new nqDefectWorkflowData(this);
+            Workflow = new DefectWorkflowData(this);
         }
 
         #region Position
@@ -250,12 +252,12 @@ namespace TubeSystem.Objects
         #endregion Movement
 
         #region Add Error and Bookmark
-        public nqLaneError AddLaneDefectOnCurrentPosition(int lane)
+        public LaneError AddLaneDefectOnCurrentPosition(int lane)
         {
             // The bookmark is added before the defect, at the same position.
             Bookmarks.AddNewDefectBookmark(Position);
             nqListLaneError dd = _defects[lane];
-            nqLaneError error = new nqLaneError() { DefectPosition = Position };
+            LaneError error = new LaneError(lane, -1, Position);
             dd.Add(error);
             dd.IncrementLocalChanges();
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);
@@ -266,27 +268,22 @@ namespace TubeSystem.Objects
         {
             Bookmarks.AddNewDefectBookmark(Position);
             nqListLaneError dd = _trackEvents[track];
-            dd.Add(new nqLaneError() { DefectPosition = Position });
+            dd.Add(new LaneError(-1, track, Position));
             dd.IncrementLocalChanges();
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);
         }
 
-        public nqLaneError AddLaneDefectOnCurrentPosition(int lane, int defectStorageIndex, nqLaneWasteState laneWasteState, int eventStorageIndex = 0)
+        public LaneError AddLaneDefectOnCurrentPosition(int lane, int defectStorageIndex, nqLaneWasteState laneWasteState, int eventStorageIndex = 0)
         {
             Bookmarks.AddNewDefectBookmark(Position);
-            nqLaneError error = null;
+            LaneError error = null;
             // Only a plain error state stores a defect and returns it; start and stop states
             // change lane waste and return null, and callers pass that null on as the last defect
             // entry.
             if (laneWasteState == nqLaneWasteState.lwsError)
             {
                 nqListLaneError dd = _defects[lane];
-                error = new nqLaneError()
-                {
-                    DefectPosition = Position,
-                    DefectStorageIndex = defectStorageIndex,
-                    EventStorageIndex = eventStorageIndex
-                };
+                error = new LaneError(lane, -1, Position, defectStorageIndex, eventStorageIndex);
                 dd.Add(error);
                 dd.IncrementLocalChanges();
             }
@@ -308,27 +305,15 @@ namespace TubeSystem.Objects
         {
             Bookmarks.AddNewDefectBookmark(Position);
             nqListLaneError dd = _trackEvents[track];
-            dd.Add(
-                new nqLaneError()
-                {
-                    DefectPosition = Position,
-                    EventStorageIndex = eventStorageIndex,
-                    DefectStorageIndex = defectStorageIndex
-                }
-                );
+            dd.Add(new LaneError(-1, track, Position, defectStorageIndex, eventStorageIndex));
             dd.IncrementLocalChanges();
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);
         }
 
-        public nqLaneError AddLaneDefect(int lane, int position, int defectStorageIndex = 0, int eventStorageIndex = 0)
+        public LaneError AddLaneDefect(int lane, int position, int defectStorageIndex = 0, int eventStorageIndex = 0)
         {
             nqListLaneError dd = _defects[lane];
-            nqLaneError error = new nqLaneError()
-            {
-                DefectPosition = position,
-                DefectStorageIndex = defectStorageIndex,
-                EventStorageIndex = eventStorageIndex
-            };
+            LaneError error = new LaneError(lane, -1, position, defectStorageIndex, eventStorageIndex);
             dd.Add(error);
             dd.IncrementLocalChanges();
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);
@@ -338,15 +323,10 @@ namespace TubeSystem.Objects
             return error;
         }
 
-        private nqLaneError AddTrackEvent(int track, int position, int eventStorageIndex = 0, int defectStorageIndex = 0)
+        private LaneError AddTrackEvent(int track, int position, int eventStorageIndex = 0, int defectStorageIndex = 0)
         {
             nqListLaneError dd = _trackEvents[track];
-            nqLaneError trackEvent = new nqLaneError()
-            {
-                DefectPosition = position,
-                EventStorageIndex = eventStorageIndex,
-                DefectStorageIndex = defectStorageIndex
-            };
+            LaneError trackEvent = new LaneError(-1, track, position, defectStorageIndex, eventStorageIndex);
             dd.Add(trackEvent);
             dd.IncrementLocalChanges();
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);
@@ -489,13 +469,7 @@ namespace TubeSystem.Objects
             nqListLaneError list = new nqListLaneError(initialCapacity, remoteUpdateBit);
             for (int i = startIndex; i < startIndex + count; i++)
             {
-                list.Add(new nqLaneError()
-                {
-                    DefectPosition = i,
-                    DefectStorageIndex = (track + 1) * 1000 + i,
-                    EventStorageIndex = (track + 1) * 2000 + i
-                }
-                );
+                list.Add(new LaneError(-1, track, i, (track + 1) * 1000 + i, (track + 1) * 2000 + i));
             }
             return list;
         }
@@ -513,7 +487,7 @@ namespace TubeSystem.Objects
             _lastDefectEntry = null;
         }
 
-        public void StoreLastDefectPosition(nqLaneError defect, double defectPosition, int laneNumber, int defectStorageIndex)
+        public void StoreLastDefectPosition(LaneError defect, double defectPosition, int laneNumber, int defectStorageIndex)
         {
             _lastDefectEntry = defect;
             _lastErrorPosition = defectPosition;
@@ -521,7 +495,7 @@ namespace TubeSystem.Objects
             _lastDefectStorageIndex = defectStorageIndex;
         }
 
-        public void StoreLastEventPosition(nqLaneError defect, double eventPosition, int trackNumber, int eventStorageIndex)
+        public void StoreLastEventPosition(LaneError defect, double eventPosition, int trackNumber, int eventStorageIndex)
         {
             _lastDefectEntry = defect;
             _lastErrorPosition = eventPosition;
@@ -567,19 +541,19 @@ namespace TubeSystem.Objects
         {
             // Remote callers number lanes from 1, and the arrays index from 0, so lane number 1
             // maps to index 0. A lane number of 0 or above 32 throws when the array is indexed.
-            nqLaneError defect = AddLaneDefectOnCurrentPosition(laneNumber - 1);
+            LaneError defect = AddLaneDefectOnCurrentPosition(laneNumber - 1);
             StoreLastDefectPosition(defect, mPosition, laneNumber - 1, -1);
         }
 
         public void rmwAddLaneDefectOnCurrentPosition(int laneNumber, int defectStorageIndex, nqLaneWasteState laneWasteState, int eventStorageIndex = 0)
         {
-            nqLaneError defect = AddLaneDefectOnCurrentPosition(laneNumber - 1, defectStorageIndex, laneWasteState, eventStorageIndex);
+            LaneError defect = AddLaneDefectOnCurrentPosition(laneNumber - 1, defectStorageIndex, laneWasteState, eventStorageIndex);
             StoreLastDefectPosition(defect, mPosition, laneNumber - 1, defectStorageIndex);
         }
 
         public void rmwAddLaneDefect(int laneNumber, int repeatNumber, int defectStorageIndex = 0, int eventStorageIndex = 0)
         {
-            nqLaneError defect = AddLaneDefect(laneNumber - 1, repeatNumber, defectStorageIndex, eventStorageIndex);
+            LaneError defect = AddLaneDefect(laneNumber - 1, repeatNumber, defectStorageIndex, eventStorageIndex);
             StoreLastDefectPosition(defect, repeatNumber, laneNumber - 1, -1);
         }
 
@@ -597,13 +571,13 @@ namespace TubeSystem.Objects
 
         public void rmwAddTrackEvent(int trackNumber, int repeatNumber, int eventStorageIndex = 0, int defectStorageIndex = 0)
         {
-            nqLaneError trackEvent = AddTrackEvent(trackNumber - 1, repeatNumber, eventStorageIndex, defectStorageIndex);
+            LaneError trackEvent = AddTrackEvent(trackNumber - 1, repeatNumber, eventStorageIndex, defectStorageIndex);
             StoreLastEventPosition(trackEvent, repeatNumber, trackNumber - 1, -1);
         }
         #endregion Next Max
 
         #region ClearControl
-        public void Clear()
+        public virtual void Clear()
         {
             // The clear counter is reported to remote readers through GetAllMachineCounters, so a
             // change tells them the data was reset since their last read.
@@ -661,6 +635,8 @@ namespace TubeSystem.Objects
 
             mPosition = 0;
             Minimum = Maximum = 0;
+            Bookmarks.Clear();
+            CustomBookmarks.Clear();
             ResetLastUsedIndicies();
             NotifyAllPresentersToUpdate(NotifyAction.ResumeBackgroundWorker);
         }

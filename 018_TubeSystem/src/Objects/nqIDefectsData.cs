@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TubeWpfControls.EventDefinition;
 
 namespace TubeSystem.Objects
 {

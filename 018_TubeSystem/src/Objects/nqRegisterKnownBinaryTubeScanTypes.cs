@@ -2,6 +2,7 @@ using TubeInterop;
 
 using TubeStorage.Binary;
 using TubeStorage.Persistence;
+using TubeWpfControls.EventDefinition;
 
 namespace TubeSystem.Objects
 {

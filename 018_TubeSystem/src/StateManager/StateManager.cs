@@ -1,4 +1,5 @@
 using System;
+using TubeContracts.StateManager;
 
 namespace TubeSystem.StateManager
 {

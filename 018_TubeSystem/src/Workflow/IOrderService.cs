@@ -1,6 +1,6 @@
 using System;
 using JalbeNix.ServiceRegistry;
-using TubeContracts.QLink;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeSystem.Workflow.NetCounters;
 
 namespace TubeSystem.Workflow

@@ -2,6 +2,7 @@ using System;
 using TubeStorage.Binary.BaseGenericClasses;
 using System.Runtime;
 using System.Runtime.Serialization;
+using TubeSystem.Objects;
 
 namespace TubeWpfControls.EventDefinition
 {
@@ -19,6 +20,8 @@ namespace TubeWpfControls.EventDefinition
 
         [TargetedPatchingOptOut("Performance critical to inline across NGen image boundaries")]
         public nqListLaneDisabled(int capacity) : base(capacity) { }
+
+        public nqListLaneDisabled(int capacity, int remoteUpdateBit) : base(capacity, remoteUpdateBit) { }
         #endregion Public Constructors
 
         #region Public Properties

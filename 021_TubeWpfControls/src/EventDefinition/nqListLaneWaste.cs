@@ -1,13 +1,14 @@
 using System;
 using TubeStorage.Binary.BaseGenericClasses;
 using System.Runtime;
+using TubeSystem.Objects;
 
 namespace TubeWpfControls.EventDefinition
 {
     /// <summary>
     /// List of wasted sections, each a Start/Stop pair.
     /// </summary>
-    public class nqListLaneWaste : BinaryList<nqLaneWasteStartStop>
+    public class nqListLaneWaste : BinaryList<nqWasteStartStop>
     {
         #region Public Constructors
         [TargetedPatchingOptOut("Performance critical to inline across NGen image boundaries")]
@@ -15,6 +16,8 @@ namespace TubeWpfControls.EventDefinition
 
         [TargetedPatchingOptOut("Performance critical to inline across NGen image boundaries")]
         public nqListLaneWaste(int capacity) : base(capacity) { }
+
+        public nqListLaneWaste(int capacity, int remoteUpdateBit) : base(capacity, remoteUpdateBit) { }
         #endregion Public Constructors
 
         #region Public Properties

@@ -1,6 +1,7 @@
 using System;
 using TubeStorage.Binary.BaseGenericClasses;
 using System.Runtime;
+using TubeSystem.Objects;
 
 namespace TubeWpfControls.EventDefinition
 {

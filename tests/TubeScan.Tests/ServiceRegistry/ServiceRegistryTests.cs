@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeScan.Tests.Helpers;
 using Xunit;
 
 namespace TubeScan.Tests.ServiceRegistry
@@ -14,12 +15,6 @@ namespace TubeScan.Tests.ServiceRegistry
     {
         public ServiceRegistryTests() => ServiceExtensions.Services.Uninitialize();
         public void Dispose() => ServiceExtensions.Services.Uninitialize();
-
-        class Service : IService
-        {
-            public Service(ServiceType type) { ServiceType = type; this.Register(); }
-            public ServiceType ServiceType { get; }
-        }
 
         class InitializableService : IInitializableService
         {
@@ -40,23 +35,10 @@ namespace TubeScan.Tests.ServiceRegistry
             public void Assign(object other) { }
         }
 
-        class SettingsService : Service, ISettingsService
-        {
-            private readonly List<ISettings> m_Settings = new List<ISettings>();
-            public SettingsService() : base(ServiceType.SettingsService) { }
-            public event Action<ISettings> RegisteredEvent = s => { };
-            public event Action<ISettings> UnregisteredEvent = s => { };
-            public IEnumerable<ISettings> RegisteredSettings => m_Settings;
-            public ISettings this[SettingsType type] => m_Settings.FirstOrDefault(s => s.Type.Contains(type));
-            public bool HasSetting(SettingsType type) => this[type] != null;
-            public void Add(ISettings setting) { m_Settings.Add(setting); RegisteredEvent(setting); }
-            public void Remove(ISettings setting) { m_Settings.Remove(setting); UnregisteredEvent(setting); }
-        }
-
         [Fact]
         public void ServiceRegistersInItsConstructorAndIsFoundByEachNameOfItsKey()
         {
-            var queue = new Service(ServiceType.Queue);
+            var queue = new KeyService(ServiceType.Queue);
 
             Assert.Same(queue, ServiceExtensions.Services[ServiceType.SignalQueue]);
             Assert.Same(queue, ServiceExtensions.Services[ServiceType.STYPE_SignalQueueService]);
@@ -85,8 +67,8 @@ namespace TubeScan.Tests.ServiceRegistry
         [Fact]
         public void SecondServiceUnderTheSameKeyIsRefusedAndTheFirstStays()
         {
-            var first = new Service(ServiceType.License);
-            var second = new Service(ServiceType.LicenseService);
+            var first = new KeyService(ServiceType.License);
+            var second = new KeyService(ServiceType.LicenseService);
 
             Assert.False(second.Register());
             Assert.Same(first, ServiceExtensions.Services[ServiceType.Licences]);
@@ -136,7 +118,7 @@ namespace TubeScan.Tests.ServiceRegistry
         [Fact]
         public void SettingsRegisterThroughTheSettingsServiceAndComeBackByType()
         {
-            var service = new SettingsService();
+            var service = new MemorySettingsService();
             var placement = new Settings(SettingsType.Placement);
 
             placement.Register();

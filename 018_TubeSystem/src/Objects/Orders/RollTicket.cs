@@ -15,9 +15,9 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Enums;
 using TubeContracts.Inspection.RollCounter;
-using TubeInterop.Utilities;
 using TubeResources;
 using TubeStorage.Binary;
+using TubeStorage.Persistence;
 using TubeStorage.Xml;
 using TubeSystem.Workflow.NetCounters;
 
@@ -515,7 +515,7 @@ namespace TubeSystem.Objects.Orders
                         if (seek > 0)
                         {
                             int bufferlength = (int)Math.Min(buffer.Length, seek);
-                            rollmapFileStream.Seek(bufferlength, SeekOrigin.End);
+                            rollmapFileStream.Seek(-bufferlength, SeekOrigin.End);
                             filelength = rollmapFileStream.Read(buffer, 0, bufferlength);
 
                             hash.TransformBlock(buffer, 0, filelength, buffer, 0);
@@ -782,6 +782,10 @@ namespace TubeSystem.Objects.Orders
             clone.SetValues(this);
             return clone;
         }
+
+        string IDirectoryItem.Name => RollID;
+
+        string IDirectoryItem.UniqueID => RollUniqueID;
 
         /// <summary>
         /// Gets this creation date of the ticket

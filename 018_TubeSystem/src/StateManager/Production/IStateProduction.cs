@@ -1,3 +1,5 @@
+using TubeContracts.StateManager;
+
 namespace TubeSystem.StateManager.Production
 {
     /// <summary>

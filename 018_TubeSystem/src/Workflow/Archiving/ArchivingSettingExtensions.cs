@@ -5,7 +5,6 @@ using NLog;
 
 using TubeInterop;
 
-using TubeStorage.Extensions;
 using TubeStorage.Xml;
 
 using TubeSystem.Objects.Orders;

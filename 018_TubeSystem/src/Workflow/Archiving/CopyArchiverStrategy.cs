@@ -5,7 +5,7 @@ namespace TubeSystem.Workflow.Archiving
     /// <summary>
     /// Archives by copying the source folder; the source is left in place.
     /// </summary>
-    class CopyArchiverStrategy : IArchiverStrategy
+    class CopyArchiverStrategy
     {
         private IDirectoryManager m_directoryManager;
         private static Logger log = LogManager.GetCurrentClassLogger();

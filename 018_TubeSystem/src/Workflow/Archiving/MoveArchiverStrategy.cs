@@ -6,7 +6,6 @@ using NLog;
 using TubeInterop;
 
 using TubeStorage.Persistence;
-using TubeStorage.Security;
 using TubeStorage.Xml;
 
 using TubeSystem.Objects.Orders;

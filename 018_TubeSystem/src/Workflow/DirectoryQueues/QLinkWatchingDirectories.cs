@@ -1,7 +1,6 @@
 using System.IO;
 using TubeSystem.Objects.Orders;
 using TubeStorage.Persistence;
-using TubeRollHistory.Persistence;
 
 namespace TubeSystem.Workflow.DirectoryQueues
 {

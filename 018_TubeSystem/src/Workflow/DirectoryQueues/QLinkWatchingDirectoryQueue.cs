@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using TubeSystem.Objects.Orders;
 using TubeStorage.Persistence;
-using TubeUtilities;
 
 namespace TubeSystem.Workflow.DirectoryQueues
 {

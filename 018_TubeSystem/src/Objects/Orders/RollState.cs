@@ -1,0 +1,18 @@
+namespace TubeSystem.Objects.Orders
+{
+    /// <summary>
+    /// Life cycle of a roll ticket; each state except None and Archived has its own ticket queue
+    /// folder (see RollTicketExtensions.GetTicketSubfolder).
+    /// </summary>
+    public enum RollState
+    {
+        None,
+        InProduction,
+        Pending,
+        Sealed,
+        Skipped,
+        Deleted,
+        Finished,
+        Archived
+    }
+}

@@ -1,0 +1,19 @@
+namespace TubeSystem.Objects
+{
+    /// <summary>
+    /// The defect the user picked on the roll map, or the whole repeat it lies on.
+    /// </summary>
+    public class SelectedDefect
+    {
+        public LaneError LaneError { get; set; } = new LaneError();
+
+        /// <summary>
+        /// True when the whole repeat is selected, so a toggle applies to every lane.
+        /// </summary>
+        public bool EntireRepeatSelected { get; set; }
+
+        public double DefectPosition => LaneError.DefectPosition;
+
+        public bool Accepted => LaneError.Accepted;
+    }
+}

@@ -1,0 +1,12 @@
+namespace AuxiliaryFunctions.IO
+{
+    /// <summary>
+    /// Where a path points to.
+    /// </summary>
+    public enum LocationKind
+    {
+        Unknown,
+        LocalMachine,
+        Network
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+
+namespace TubeScan.Tests.Helpers
+{
+    /// <summary>
+    /// A service that only takes a registry key.
+    /// </summary>
+    class KeyService : IService
+    {
+        public KeyService(ServiceType type) { ServiceType = type; this.Register(); }
+        public ServiceType ServiceType { get; }
+    }
+
+    /// <summary>
+    /// Settings kept in memory, looked up by any of their types.
+    /// </summary>
+    class MemorySettingsService : KeyService, ISettingsService
+    {
+        private readonly List<ISettings> m_Settings = new List<ISettings>();
+        public MemorySettingsService() : base(ServiceType.SettingsService) { }
+        public event Action<ISettings> RegisteredEvent = s => { };
+        public event Action<ISettings> UnregisteredEvent = s => { };
+        public IEnumerable<ISettings> RegisteredSettings => m_Settings;
+        public ISettings this[SettingsType type] => m_Settings.FirstOrDefault(s => s.Type.Contains(type));
+        public bool HasSetting(SettingsType type) => this[type] != null;
+        public void Add(ISettings setting) { m_Settings.Add(setting); RegisteredEvent(setting); }
+        public void Remove(ISettings setting) { m_Settings.Remove(setting); UnregisteredEvent(setting); }
+    }
+
+    /// <summary>
+    /// Licence service of a machine without a licence: every feature is refused.
+    /// </summary>
+    class NoLicenseService : KeyService, ILicenseService
+    {
+        public NoLicenseService() : base(ServiceType.License) { }
+        public string LicenseCustomer => string.Empty;
+        public string LicenseProject => string.Empty;
+        public string LicenseSystemSN => string.Empty;
+        public string LicenseID => string.Empty;
+        public bool IsValid => false;
+        public bool IsLicenseFeatureEnabled(Licenses feature) => false;
+        public int LicenseFeatureDaysAvailable(Licenses feature) => 0;
+        public LicenseType GetLicenseType(Licenses feature) => LicenseType.Disabled;
+    }
+
+    /// <summary>
+    /// An empty folder of its own, removed again on Dispose.
+    /// </summary>
+    class TempFolder : IDisposable
+    {
+        public TempFolder() { Directory.CreateDirectory(Path); }
+        public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tubescan-tests", Guid.NewGuid().ToString("N"));
+        public void Dispose() { try { Directory.Delete(Path, true); } catch (IOException) { } }
+    }
+}
