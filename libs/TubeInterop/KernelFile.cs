@@ -25,11 +25,9 @@ namespace TubeInterop
         private byte[] copyBuffer;
 
         /// <summary>
-        /// Full path of the open file, null while no file is open.
+        /// Full path given to the last CreateFile, also when it failed; null before.
         /// </summary>
         public string FileName { get; private set; }
-
-        public bool IsOpen => stream != null;
 
         /// <summary>
         /// Win32 error code of the last call on this instance, 0 after success (183,
@@ -124,6 +122,7 @@ namespace TubeInterop
                 options |= FileOptions.RandomAccess;
             }
 
+            FileName = fullPath;
             var entry = OpenFileTable.TryRegister(fullPath, read, write, share);
             if (entry == null)
             {
@@ -142,7 +141,6 @@ namespace TubeInterop
                 shareEntry = entry;
                 canRead = read;
                 canWrite = write;
-                FileName = fullPath;
 
                 var alreadyExists = existed && (mode == FileMode.Create || mode == FileMode.OpenOrCreate);
                 return Succeed(alreadyExists ? Win32Error.ERROR_ALREADY_EXISTS : Win32Error.ERROR_SUCCESS);
@@ -429,7 +427,6 @@ namespace TubeInterop
             OpenFileTable.Unregister(shareEntry);
             shareEntry = null;
             canRead = canWrite = false;
-            FileName = null;
         }
 
         private byte[] GetCopyBuffer()

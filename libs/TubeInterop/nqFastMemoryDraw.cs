@@ -14,8 +14,8 @@ namespace TubeInterop
         private const int SegmentLength = 8;
         private const int SegmentThickness = 2;
 
-        public const int DigitWidth = SegmentLength + 2 * SegmentThickness;
-        public const int DigitHeight = 2 * SegmentLength + 3 * SegmentThickness;
+        private const int DigitWidth = SegmentLength + 2 * SegmentThickness;
+        private const int DigitHeight = 2 * SegmentLength + 3 * SegmentThickness;
 
         private const int Background = unchecked((int) 0xFF000000);
 
@@ -32,7 +32,7 @@ namespace TubeInterop
         /// between the cells. A negative value gets a minus sign in the first cell; a value with
         /// more digits than cells shows its lowest digits. Style 0 draws green, 1 yellow, 2 red,
         /// any other white. Pixels left or right of the image are skipped; the caller must leave
-        /// DigitHeight rows below y.
+        /// 22 rows (the cell height) below y.
         /// </summary>
         public static unsafe void DrawSegmentCode(IntPtr image, int width, int x, int y, long value, int digits, int space, int style)
         {

@@ -39,12 +39,12 @@ namespace JalbeNix.Signaling.IO
                 return;
             }
 
-            io.SetIO(IOPins.Lane4_5, signal: LaneMask.HasLaneDefect(laneMask, startLaneID));
+            io.SetIO(IOPins.Lane4_5, LaneMask.HasLaneDefect(laneMask, startLaneID), false);
             // Pins follow consecutive lanes, e.g. start 3 gives lanes 3, 4 and 5.
             ++startLaneID;
-            io.SetIO(IOPins.Lane3_6, signal: LaneMask.HasLaneDefect(laneMask, startLaneID));
+            io.SetIO(IOPins.Lane3_6, LaneMask.HasLaneDefect(laneMask, startLaneID), false);
             ++startLaneID;
-            io.SetIO(IOPins.Lane2_7, signal: LaneMask.HasLaneDefect(laneMask, startLaneID));
+            io.SetIO(IOPins.Lane2_7, LaneMask.HasLaneDefect(laneMask, startLaneID), false);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using AuxiliaryFunctions;
 using TubeRecorder.DefectFile;
-using TubeUtilities;
 
 namespace TubeExplorer
 {
@@ -63,7 +62,7 @@ namespace TubeExplorer
         /// </summary>
         public nqRollMapExplorer(string aFilePath, string aFileName)
         {
-            defectFileR = new nqDefectFile(aFilePath, aFileName, false);
+            defectFileR = new nqDefectFile(aFilePath, aFileName);
             currentEntry = new rmeCurrentEntry(this);
         }
 

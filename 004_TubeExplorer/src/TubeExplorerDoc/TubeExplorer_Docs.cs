@@ -8,8 +8,8 @@ namespace TubeExplorerDoc
     /// </summary>
     public class nqRollMapExplorerImageExample
     {
-        private const string rollmapPath = @"C:\NYCAMDebug";
-        private const string rollmapName = @"TestDefectFilm";
+        public static string rollmapPath = @"C:\NYCAMDebug";
+        private const string rollmapName = @"TestDefectFilm.tdf";
 
         public void Run()
         {
@@ -47,8 +47,8 @@ namespace TubeExplorerDoc
 
     public class nqRollMapExplorerSimpleExample
     {
-        private const string rollmapPath = @"C:\NYCAMDebug";
-        private const string rollmapName = @"TestDefectFilm";
+        public static string rollmapPath = @"C:\NYCAMDebug";
+        private const string rollmapName = @"TestDefectFilm.tdf";
 
         public void Run()
         {

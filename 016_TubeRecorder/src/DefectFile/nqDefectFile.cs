@@ -26,7 +26,7 @@ namespace TubeRecorder.DefectFile
     /// entries in write order. One instance is either the writer, a shared reader of a live writer,
     /// a reader of a finished file, or a service instance without a header.
     /// </summary>
-    public class nqDefectFile : IDisposable
+    public partial class nqDefectFile : IDisposable
     {
         private static Logger logger = LogManager.GetCurrentClassLogger();
 
@@ -471,11 +471,11 @@ namespace TubeRecorder.DefectFile
                 defectFileEntries.IncrementAvailableTotalEntries();
                 defectFileEntries.IncrementAvailableReferenceEntries();
 
-                // Despite the name, these hold the values of the latest reference, not a maximum;
-                // the read constructor compares them with maxima found by scanning.
-                defectFileHeader.MaxReferenceSize = (uint) dataSize;
-                defectFileHeader.ReferenceEntryMaxRows = (uint) rowsInUse;
-                defectFileHeader.ReferenceEntryMaxColumns = (uint) columnsInUse;
+                // The maxima over all references, which the read constructor compares with the
+                // maxima it finds by scanning.
+                defectFileHeader.MaxReferenceSize = Math.Max(defectFileHeader.MaxReferenceSize, (uint) dataSize);
+                defectFileHeader.ReferenceEntryMaxRows = Math.Max(defectFileHeader.ReferenceEntryMaxRows, (uint) rowsInUse);
+                defectFileHeader.ReferenceEntryMaxColumns = Math.Max(defectFileHeader.ReferenceEntryMaxColumns, (uint) columnsInUse);
 
                 defectFileHeader.TotalEntries++;
                 defectFileHeader.ReferenceEntries++;
@@ -524,9 +524,9 @@ namespace TubeRecorder.DefectFile
             defectFileEntries.IncrementAvailableTotalEntries();
             defectFileEntries.IncrementAvailableDefectEntries();
 
-            // Also the latest value, not a maximum, as for the reference sizes.
-            defectFileHeader.MaxBlobSize = (uint) aSizeOfStoredBlobsData;
-            defectFileHeader.MaxDefectAreaSize = (uint) defectAreas.StorageSize;
+            // The maxima over all defect entries, as for the reference sizes.
+            defectFileHeader.MaxBlobSize = Math.Max(defectFileHeader.MaxBlobSize, (uint) aSizeOfStoredBlobsData);
+            defectFileHeader.MaxDefectAreaSize = Math.Max(defectFileHeader.MaxDefectAreaSize, (uint) defectAreas.StorageSize);
 
             defectFileHeader.TotalEntries++;
             defectFileHeader.DefectEntries++;

@@ -18,7 +18,7 @@ namespace JalbeNix.RollCounter
     /// Keeps cached running totals beside two repeat stores: the store behind m_RepeatsProxy holds
     /// the current roll, the other one holds the previous roll until the next Swap.
     /// </summary>
-    public class RollCounterService : IRollCounterWriteService, IRollCounterReadService
+    public class RollCounterService : IRollCounterWriteService, IRollCounterReadService, IInitializableService
     {
         #region Datamembers
         /// <summary>
@@ -114,10 +114,10 @@ namespace JalbeNix.RollCounter
             if (!(registry[ServiceType.SettingsService] is ISettingsService settingsService))
                 return;
 
-            if (!(settingsService[SettingType.RollSettings] is IRollSettings rollSettings))
+            if (!(settingsService[SettingsType.RollSettings] is IRollSettings rollSettings))
                 return;
 
-            if (!(settingsService[SettingType.RepeatCounterSettings] is IRollCounterSettings rollCounterSettings))
+            if (!(settingsService[SettingsType.RepeatCounterSettings] is IRollCounterSettings rollCounterSettings))
                 return;
 
             this.m_RollSettings = rollSettings;
@@ -135,6 +135,7 @@ namespace JalbeNix.RollCounter
 
             ((INotifyPropertyChanged)m_RollSettings).PropertyChanged += ((Invoker<object, System.ComponentModel.PropertyChangedEventArgs>)new Action<object, System.ComponentModel.PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
             ((m_RollCounterSettings as INotifyPropertyChanged)).PropertyChanged += ((Invoker<object, System.ComponentModel.PropertyChangedEventArgs>)new Action<object, System.ComponentModel.PropertyChangedEventArgs>(OnRollCounterSettingsChanged)).As<PropertyChangedEventHandler>();
+            ResetSettings();
 
             this.Initialized = true;
         }
@@ -452,7 +453,7 @@ namespace JalbeNix.RollCounter
         {
             return m_RepeatsProxy.GetNotInspectedIntervals(repeatCount);
         }
-        public (int label, int image, LaneDefectSize size)[] GetDefects(LaneDefectSize? filter, int repeatCount)
+        public (int imageID, int lane, LaneDefectSize size)[] GetDefects(LaneDefectSize? filter, int repeatCount)
         {
             return m_RepeatsProxy.GetDefects(filter, repeatCount);
         }
@@ -460,14 +461,15 @@ namespace JalbeNix.RollCounter
         {
             lock (m_CalcLock)
             {
+                // Adds one defective repeat when the setting is on and the measurement turns a
+                // repeat defective that was not counted as defective yet.
+                bool wasDefective = ((Repeats)m_RepeatsProxy).IsDefective(repeatID, m_Filter, m_NotInspectedAsDefect);
                 m_RepeatsProxy.AddMeasurementResults(results, repeatID);
-                // Adds one defective repeat per call when the setting is on, even if that repeat
-                // was already counted as defective.
-                if (m_RollCounterSettings.CountMeasurmentAsDefect)
+                if (m_RollCounterSettings.CountMeasurmentAsDefect && !wasDefective && ((Repeats)m_RepeatsProxy).IsDefective(repeatID, m_Filter, m_NotInspectedAsDefect))
                     DefectiveRepeatCount++;
             }
         }
-        public (double differenceInPixel, int error)[] GetMeasurementDefects(int repeat)
+        public (double measuredDistance, int reticleId)[] GetMeasurementDefects(int repeat)
         {
             return m_RepeatsProxy.GetMeasurementDefects(repeat);
         }

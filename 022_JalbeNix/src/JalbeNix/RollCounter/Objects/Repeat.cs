@@ -23,7 +23,7 @@ namespace JalbeNix.RollCounter.Objects
         /// </summary>
         public Repeat()
         {
-            var settings = ServiceExtensions.Settings[SettingType.DistanceMonitoringSettings] as IDistanceMonitoringSettings;
+            var settings = ServiceExtensions.Settings[SettingsType.DistanceMonitoringSettings] as IDistanceMonitoringSettings;
             MeasurementDefects = new (double differenceInPixel, int error)[settings.MaximumNumberOfZonesAllowed];
         }
 
@@ -37,7 +37,7 @@ namespace JalbeNix.RollCounter.Objects
 
         public int MeasurementDefectCount { get; private set; }
 
-        public (double differenceInPixel, int error)[] MeasurementDefects { get; }
+        public (double measuredDistance, int reticleId)[] MeasurementDefects { get; }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public bool LaneInspected(int lane) => (m_Lanes.LaneNotInspectedMask & (1 << lane)) == 0;
@@ -101,8 +101,8 @@ namespace JalbeNix.RollCounter.Objects
         }
         private void SetMeasurementDefect(int zoneId, double result, int errorCode)
         {
-            MeasurementDefects[zoneId].differenceInPixel = result;
-            this.MeasurementDefects[zoneId].error = errorCode;
+            MeasurementDefects[zoneId].measuredDistance = result;
+            this.MeasurementDefects[zoneId].reticleId = errorCode;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -147,7 +147,7 @@ namespace JalbeNix.RollCounter.Objects
             return m_Lanes.NotInspectedImageCountOfLane(lane);
         }
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public (int label, int image, LaneDefectSize size)[] GetDefects(LaneDefectSize? sizeFilter)
+        public (int imageID, int lane, LaneDefectSize size)[] GetDefects(LaneDefectSize? sizeFilter)
         {
             return m_Lanes.GetDefects(sizeFilter);
         }
@@ -173,9 +173,10 @@ namespace JalbeNix.RollCounter.Objects
         [DebuggerStepThrough]
         internal void Reset()
         {
-            // Clears the measurement values to their defaults, but MeasurementDefectCount keeps
-            // its value.
+            // Clears the measurement values and their count, so a reused repeat starts without
+            // measurement defects.
             Array.Clear(MeasurementDefects, 0, MeasurementDefects.Length);
+            MeasurementDefectCount = 0;
             Inspected = false;
             m_Lanes.Reset();
         }
