@@ -15,15 +15,15 @@ namespace RemotableObjects
     /// </summary>
     public class MyRemotableObjectR : MarshalByRefObject, TubeSystem.Objects.nqIDefectsData
     {
-        public TubeSystem.Objects.nqDefectsData ServerInstance;
+        public TubeSystem.Objects.DefectsData ServerInstance;
         public List<double> _doubles = new List<double>();
         public MyRemotableObjectR()
         {
             // Without an injected instance, this object owns a fresh nqDefectsData built with null
             // arguments.
-            ServerInstance = new TubeSystem.Objects.nqDefectsData(null, null);
+            ServerInstance = new TubeSystem.Objects.DefectsData(null, null);
         }
-        public MyRemotableObjectR(TubeSystem.Objects.nqDefectsData aMyRemotableObjectInstance)
+        public MyRemotableObjectR(TubeSystem.Objects.DefectsData aMyRemotableObjectInstance)
         {
             ServerInstance = aMyRemotableObjectInstance;
         }
@@ -63,7 +63,7 @@ namespace RemotableObjects
             get { return ServerInstance.ListDoubles_Count2; }
         }
 
-        public TubeSystem.Objects.nqListLaneDisabled LaneDisabled
+        public TubeWpfControls.EventDefinition.nqListLaneDisabled LaneDisabled
         {
             get { return ServerInstance.LaneDisabled; }
         }
@@ -79,7 +79,7 @@ namespace RemotableObjects
             get { return ServerInstance.LaneDisabled_Count2; }
         }
 
-        public TubeSystem.Objects.nqListLaneDisabled[] LaneOffOn
+        public TubeWpfControls.EventDefinition.nqListLaneDisabled[] LaneOffOn
         {
             get { return ServerInstance.LaneOffOn; }
         }
@@ -92,7 +92,7 @@ namespace RemotableObjects
         {
             get { return ServerInstance.TrackEvents; }
         }
-        public TubeSystem.Objects.nqListLaneWaste[] LaneWaste
+        public TubeWpfControls.EventDefinition.nqListLaneWaste[] LaneWaste
         {
             get { return ServerInstance.LaneWaste; }
         }
@@ -103,7 +103,7 @@ namespace RemotableObjects
     /// Client copy that keeps local lists and pulls only the entries added on the server since the
     /// last read.
     /// </summary>
-    public class MyLocalObjectRemoting : TubeSystem.Objects.nqDefectsData
+    public class MyLocalObjectRemoting : TubeSystem.Objects.DefectsData
     {
         MyRemotableObjectR _remoteProvider;
         public MyLocalObjectRemoting(MyRemotableObjectR aRemoteProvider)
@@ -135,7 +135,7 @@ namespace RemotableObjects
 
         }
 
-        public override TubeSystem.Objects.nqListLaneDisabled LaneDisabled
+        public override TubeWpfControls.EventDefinition.nqListLaneDisabled LaneDisabled
         {
             get
             {

@@ -1,10 +1,8 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using AuxiliaryFunctions;
-using Grapevine;
 using Newtonsoft.Json;
 using NLog;
-using ServiceRegistry;
 
 namespace JalbeNix.CCLExtensions
 {
