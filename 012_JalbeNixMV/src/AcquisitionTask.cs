@@ -62,7 +62,7 @@ namespace JalbeNix.MV
                 bool ok = false;
                 try
                 {
-                    ok = cam.WaitForImage(TimeSpan.FromMilliseconds(1000), out cameraStripe);
+                    ok = cam.WaitForImage(TimeSpan.FromMilliseconds(1000), out cameraStripe) == Vision.Enums.AcquisitionResult.Success;
                 }
                 catch (Exception ex)
                 {

@@ -17,7 +17,7 @@ namespace JalbeNix.MV
             { "FF001921", @"D:\mv\settings\6.xml" }
         };
 
-        public static void Main()
+        public static void Main(string[] args)
         {
             Console.WriteLine("Matrix Vision Test Console");
             Console.WriteLine("--------------------------");
@@ -26,10 +26,10 @@ namespace JalbeNix.MV
             {
                 // Only the first attached device is used. If none is attached, First throws, the
                 // error is printed and camera stays null. The next block then fails and is caught.
-                DeviceLoader.Instance.SettingsDirectory = @"D:\vision tests";
+                DeviceLoader.Instance.SettingsDirectory = args.Length > 0 ? args[0] : @"D:\vision tests";
                 Console.WriteLine($"Using settings directory '{DeviceLoader.Instance.SettingsDirectory}'!");
                 var attachedDevice = DeviceLoader.Instance.GetAttachedDevices().First();
-                camera = DeviceLoader.Instance.LoadDevice(attachedDevice, DeviceUsage.Primary) as Camera;
+                camera = DeviceLoader.Instance.LoadDevice(attachedDevice, DeviceUsage.Primary, null) as Camera;
             }
             catch (Exception ex)
             {
@@ -82,7 +82,7 @@ namespace JalbeNix.MV
 
                     while (!settingAoi)
                     {
-                        var aoi = camera.Settings.AoiCalculator.Calculate(tryValue, 0);
+                        var aoi = camera.Settings.AoiCalculator.Calculate(tryValue, 0, out _, out _);
                         try
                         {
                             camera.Settings.Aoi = aoi;
@@ -141,21 +141,21 @@ namespace JalbeNix.MV
                         // so the outer do-while sees it and ends too.
                         while (acquisition.IsRunning)
                         {
-                            if (Console.KeyAvailable)
+                            if (StopRequest.IsPending)
                             {
                                 acquisition.Stop(camera);
                                 break;
                             }
                         }
                     }
-                } while (!Console.KeyAvailable);
+                } while (!StopRequest.IsPending);
 
                 // Stop is called again after the loop; by then the task has already finished, so
                 // it returns at once.
                 acquisition.Stop(camera);
                 // The hh specifier is a 12-hour clock, so morning and afternoon runs look alike
                 // apart from the milliseconds.
-                acquisition.ResultsToFile($@"d:\mv\{camera.Device.product.readS()}_{DateTime.Now:yyyy-MM-dd_hh-mm-ss-fff}_performance.csv");
+                acquisition.ResultsToFile(System.IO.Path.Combine(args.Length > 1 ? args[1] : @"d:\mv", $"{camera.Device.product.readS()}_{DateTime.Now:yyyy-MM-dd_hh-mm-ss-fff}_performance.csv"));
 
                 if (acquisition.IsRunning)
                 {

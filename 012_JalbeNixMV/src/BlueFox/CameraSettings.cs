@@ -15,7 +15,7 @@ namespace JalbeNix.MV.BlueFox
     /// Wraps one Camera's driver properties behind the common settings contract; immutable
     /// parameters are forced once at construction and again after every load.
     /// </summary>
-    public class CameraSettings : JalbeNix.Vision.Contracts.CameraSettingsBase
+    public partial class CameraSettings : JalbeNix.Vision.Contracts.CameraSettingsBase
     {
         private static readonly Logger log = LogManager.GetCurrentClassLogger();
         internal readonly Camera camera;
@@ -62,8 +62,8 @@ namespace JalbeNix.MV.BlueFox
 
                 // Width and height are clamped to the driver's limits, so an oversized request
                 // such as width 5000 on a 1280-wide maximum ends up as 1280, not as an error.
-                camera.ImageFormatControl.width.write(Math.Max(camera.ImageFormatControl.width.minValue, Math.Min(camera.ImageFormatControl.widthMax, value.Width)));
-                camera.ImageFormatControl.height.write(Math.Max(camera.ImageFormatControl.height.minValue, Math.Min(camera.ImageFormatControl.heightMax, value.Height)));
+                camera.ImageFormatControl.width.write(Math.Max(camera.ImageFormatControl.width.minValue, Math.Min(camera.ImageFormatControl.widthMax.read(), value.Width)));
+                camera.ImageFormatControl.height.write(Math.Max(camera.ImageFormatControl.height.minValue, Math.Min(camera.ImageFormatControl.heightMax.read(), value.Height)));
                 // Offsets are written last because the allowed offset range depends on the size
                 // just set; offsets are not clamped.
                 camera.ImageFormatControl.offsetX.write(value.X);
