@@ -33,22 +33,6 @@ namespace TubeScan.Tests.Helpers
     }
 
     /// <summary>
-    /// Licence service of a machine without a licence: every feature is refused.
-    /// </summary>
-    class NoLicenseService : KeyService, ILicenseService
-    {
-        public NoLicenseService() : base(ServiceType.License) { }
-        public string LicenseCustomer => string.Empty;
-        public string LicenseProject => string.Empty;
-        public string LicenseSystemSN => string.Empty;
-        public string LicenseID => string.Empty;
-        public bool IsValid => false;
-        public bool IsLicenseFeatureEnabled(Licenses feature) => false;
-        public int LicenseFeatureDaysAvailable(Licenses feature) => 0;
-        public LicenseType GetLicenseType(Licenses feature) => LicenseType.Disabled;
-    }
-
-    /// <summary>
     /// An empty folder of its own, removed again on Dispose.
     /// </summary>
     class TempFolder : IDisposable

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
 using Native;
 using TubeContracts.Enums;
@@ -26,7 +27,7 @@ namespace TubeScan.Tests.TubeRecorder
         {
             ServiceExtensions.Services.Uninitialize();
             new MemorySettingsService().Add(new RecorderSettings());
-            new NoLicenseService();
+            new LicenseService();
         }
 
         public void Dispose()

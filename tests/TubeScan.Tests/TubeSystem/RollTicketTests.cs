@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeScan.Tests.Helpers;
@@ -84,7 +85,7 @@ namespace TubeScan.Tests.TubeSystem
         [Fact]
         public void WithoutLicenceTheRollGetsNoHashAndNoHashMakesItValid()
         {
-            new NoLicenseService();
+            new LicenseService();
             var ticket = CreateRoll(nqDirectory.PathOrders, nqDirectory.PathOrders);
             Directory.CreateDirectory(ticket.AbsoluteDirectory);
             File.WriteAllBytes(Path.Combine(ticket.AbsoluteDirectory, "rollmap.tdf"), new byte[100000]);
@@ -102,7 +103,7 @@ namespace TubeScan.Tests.TubeSystem
         public void ArchiverDeletesFinishedRollsWhenTheirTimeHasComeAndLeavesTheOthers()
         {
             new MemorySettingsService();
-            new NoLicenseService();
+            new LicenseService();
             new KeyService(ServiceType.UserIOConversion);
             var archiver = new TicketArchiver();
             Assert.True(ServiceExtensions.Services.Initialize());
@@ -144,7 +145,7 @@ namespace TubeScan.Tests.TubeSystem
         public void ArchiverStartsOnlyOnceEveryServiceItNeedsIsThere()
         {
             new MemorySettingsService();
-            new NoLicenseService();
+            new LicenseService();
             var archiver = new TicketArchiver();
 
             Assert.False(ServiceExtensions.Services.Initialize());
