@@ -35,6 +35,12 @@ namespace TubeSystem
 
         public static string pathRenlatixConfig => Path.Combine(BasePath, "Config");
         public static string pathBackupRenlatixConfig => Path.Combine(BasePath, "ConfigBackup");
+
+        /// <summary>
+        /// Configuration of the loaded job: camera settings and white balance images.
+        /// </summary>
+        public static string pathNycamConfig => Path.Combine(BasePath, "JobConfig");
+
         public static string PathTemp => Path.Combine(BasePath, "Temp");
         public static string PathOrders => Path.Combine(BasePath, "Orders");
         public static string PathDebugDefectAreas => Path.Combine(BasePath, "Debug", "DefectAreas");

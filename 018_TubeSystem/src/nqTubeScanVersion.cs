@@ -8,5 +8,11 @@ namespace TubeSystem
     public static class nqTubeScanVersion
     {
         public static Version TubeScanAssemblyVersion { get; } = new Version(TubeScanVersionStruct.TubeScanVersion);
+
+        /// <summary>
+        /// The stripe cameras of this version time-stamp every stripe in hardware, so gaps between
+        /// stripes show missed triggers.
+        /// </summary>
+        public static bool HasHardwareCameraTimer => true;
     }
 }

@@ -21,15 +21,12 @@ using JalbeNix.Vision.Enums;
 using JalbeNix.Vision.Extensions;
 using TubeContracts.Configuration;
 using TubeContracts.Enums;
-using TubeContracts.Extensions;
 using TubeContracts.Hardware;
 using TubeHardware;
 using TubeHardware.StepperMotor.Parameters;
 using TubeLog;
 using TubeResources;
 using TubeSystem;
-using TubeUtilities;
-using File = TubeUtilities.File;
 using ICameraSettings = TubeContracts.Hardware.ICameraSettings;
 
 namespace TubeHardware
@@ -536,7 +533,7 @@ namespace TubeHardware
 
         public long TriggersSinceLastMachineStopCounter;
 
-        public Native.ExclusiveNativeSnapshootBuffer stripedBitmapRingBufferSnapshot;
+        public global::Native.ExclusiveNativeSnapshootBuffer stripedBitmapRingBufferSnapshot;
 
         protected bool ForceUseRealTraversingCameraDuringSimulation;
 
@@ -1113,7 +1110,7 @@ namespace TubeHardware
             }
         }
 
-        public void CalculateColorCorrForStripeCameras(bool[] aUseWhiteBalanceShadowBuffer, Native.ExclusiveNativeBuffer[] aWhiteBalanceBuffer, Native.ExclusiveNativeBuffer[] aWhiteBalanceShadowBuffer, int aBlueAverage, int aGreenAverage, int aRedAverage, bool aMirrorUpDown, bool aLeftRight, bool aBackingBarIsAngled, bool aGenerateDebugImages)
+        public void CalculateColorCorrForStripeCameras(bool[] aUseWhiteBalanceShadowBuffer, global::Native.ExclusiveNativeBuffer[] aWhiteBalanceBuffer, global::Native.ExclusiveNativeBuffer[] aWhiteBalanceShadowBuffer, int aBlueAverage, int aGreenAverage, int aRedAverage, bool aMirrorUpDown, bool aLeftRight, bool aBackingBarIsAngled, bool aGenerateDebugImages)
         {
             if (VISION)
             {
@@ -1127,7 +1124,7 @@ namespace TubeHardware
                 {
                     // The flag alternates per camera between the main and the shadow buffer, so
                     // one can be written while the other is in use.
-                    Native.ExclusiveNativeBuffer lWhiteBalanceBuffer = aUseWhiteBalanceShadowBuffer[lEyeIdx]
+                    global::Native.ExclusiveNativeBuffer lWhiteBalanceBuffer = aUseWhiteBalanceShadowBuffer[lEyeIdx]
                         ? aWhiteBalanceBuffer[lEyeIdx]
                         : aWhiteBalanceShadowBuffer[lEyeIdx];
 
@@ -1333,7 +1330,7 @@ namespace TubeHardware
 
             if (!VISION || stripeCameras.Master == null)
             {
-                if (m_uEyes[0].GetAoi(ref lTempAoi) != Native.IS_SUCCESS)
+                if (m_uEyes[0].GetAoi(out lTempAoi) != Native.IS_SUCCESS)
                 {
                     // The message shows IS_SUCCESS, not the returned code.
                     MessageBoxWrapper.Show(string.Format("Received error {0} from master camera", Native.IS_SUCCESS),
@@ -2076,7 +2073,7 @@ namespace TubeHardware
                             // their trigger has already happened by then.
                             returnCodes[0] = m_uEyes[0].WaitForNextImage(
                                           (uint)(Const.WaitForNextImageMasterCameraTimeout.TotalMilliseconds),
-                                          out lastStripeBuffers[0], out imageIDs[0]);
+                                          ref lastStripeBuffers[0], ref imageIDs[0]);
 
                             if (returnCodes[0] == Native.IS_TIMED_OUT)
                             {
@@ -2189,7 +2186,7 @@ namespace TubeHardware
                             {
                                 returnCodes[iCam] = m_uEyes[iCam].WaitForNextImage(
                                    Const.WaitForNextImageSlaveCamerasTimeout,
-                                   out lastStripeBuffers[iCam], out imageIDs[iCam]);
+                                   ref lastStripeBuffers[iCam], ref imageIDs[iCam]);
                             }
 
                             for (int iCam = 0; iCam < m_uEyes.Length; iCam++)
@@ -2330,7 +2327,7 @@ namespace TubeHardware
                                                             iRetry++;
                                                             newFrameResult = m_uEyes[iCam].WaitForNextImage(
                                                                   Const.WaitForNextImageSlaveCamerasTimeout,
-                                                                  out lastStripeBuffers[iCam], out imageIDs[iCam]);
+                                                                  ref lastStripeBuffers[iCam], ref imageIDs[iCam]);
                                                             // time since the start of the retries, checked against the configured timeout
                                                             lTotalDuration = DateTime.Now - lCompleteWaitStartTime;
                                                             lTotalTimeout = lTotalDuration.TotalMilliseconds > ReconnectTimeout_ms;
@@ -2632,7 +2629,7 @@ namespace TubeHardware
 
                                 int lReturnCode = TraversingCamera.WaitForNextImage(
                                     Const.WaitForNextImageTraversingCameraTimeout,
-                                    out lastTraversingCameraInputImage, out secondsCounter);
+                                    ref lastTraversingCameraInputImage, ref secondsCounter);
                                 switch (lReturnCode)
                                 {
                                     case Native.IS_SUCCESS:
@@ -2917,6 +2914,13 @@ namespace TubeHardware
                     lCurrentCamera.CameraMode = nqEye.CameraModes.StripeCamera;
                     int lIndex = lMissingStripeCameraIDs[0] - 1;
                     m_uEyes[lIndex] = lCurrentCamera;
+                    // In the master slot it is the IO control service, as a configured master is.
+                    if (lIndex == 0 && lCurrentCamera.I2C is IService masterI2C)
+                    {
+                        lCurrentCamera.AllowConfigureGPIOforI2C = true;
+                        masterI2C.Unregister();
+                        masterI2C.Register();
+                    }
                     aCameraSerialNumberOfCameraIDMinus1[lIndex] = lCameraSerialNumber;
                     aCameraMasterGains[lIndex] = 0;
                     aCameraGainBoosts[lIndex] = false;

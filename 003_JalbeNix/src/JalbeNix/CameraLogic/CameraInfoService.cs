@@ -1,4 +1,4 @@
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using JalbeNix.ServiceRegistry;
 using System;
 using TubeContracts.Hardware;
@@ -21,7 +21,7 @@ namespace JalbeNix.CameraLogic {
     public event Action<long> MachineStopped = (p) => { };
     public event Action<long> AcquiredLine = (p) => { };
     public double CurrentSpeed => Statistic.AverageMachineSpeed_m_per_sec;
-    public (int repeatToInspect, long currentSublot) LastInspectedRepeat => Production.CurrentProcessedRepeatInfo.Get();
+    public (int, long) LastInspectedRepeat => Production.CurrentProcessedRepeatInfo.Get();
     public long LastAcquiredLine => Statistic.AccumulatedLines0;
     /// <summary>
     /// Both events pass the line count taken at the moment they are raised.

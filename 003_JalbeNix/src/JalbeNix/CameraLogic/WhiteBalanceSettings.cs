@@ -1,5 +1,5 @@
 using Native;
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using JalbeNix.CameraLogic.CameraControl;
 using JalbeNix.Vision.Contracts;
 using System;

@@ -1,4 +1,4 @@
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using System.Collections.Generic;
 
 namespace JalbeNix.CameraLogic.CameraControl {

@@ -1,26 +1,17 @@
-using AuxiliaryFunctions.InformationExtraction.NI;
-using Common;
 using Brilato.Core;
-using Brilato.Core.Printing;
-using BrilatoLogic;
-using BrilatoLogic.QBA;
 using JalbeNix.CameraLogic.Illumination;
 using JalbeNix.CameraLogic.I2c;
 using JalbeNix.Vision;
-using JalbeNix.Vision.CameraFeatureSupport;
 using JalbeNix.Vision.Contracts;
 using JalbeNix.Vision.Data;
 using System.Collections.Generic;
-using Native = JalbeNix.Vision.Native;
 
 using JalbeNix.Vision.Extensions;
-using JalbeNix.Vision.Settings;
 using System.Linq;
 using AuxiliaryFunctions;
 using TubeContracts.Hardware;
 using JalbeNix.ServiceRegistry;
 using System;
-using Tube.Resources;
 
 using System.Drawing;
 using System.Threading;
@@ -388,7 +379,7 @@ namespace JalbeNix.CameraLogic.CameraControl
 
 			for (int i = 0; i < cameras.Count(); i++)
 			{
-				cameras[i].Settings.BayerDefinition = currentPair.Value;
+				typeof(JalbeNix.Vision.Contracts.ICameraSettings).GetProperty(propertyName).SetValue(cameras[i].Settings, currentPair.Value);
 			}
 		}
 		#endregion
@@ -469,7 +460,7 @@ namespace JalbeNix.CameraLogic.CameraControl
 				// The flag selects the buffer to fill. It is flipped after filling, so the next
 				// call fills the other one.
 				var buffer = settings.UseShadowBuffers[i] ? settings.Buffers[i] : settings.ShadowBuffers[i];
-				JalbeNix.Vision.Native.ExclusiveNativeBuffer currBuffer = buffer as JalbeNix.Vision.Native.ExclusiveNativeBuffer;
+				Native.ExclusiveNativeBuffer currBuffer = buffer as Native.ExclusiveNativeBuffer;
 				WhiteBalanceSettings.Instance.CalculateWhiteBalanceBuffer(cameras[i], currBuffer);
 				settings.UseShadowBuffers[i] = !settings.UseShadowBuffers[i];
 			}

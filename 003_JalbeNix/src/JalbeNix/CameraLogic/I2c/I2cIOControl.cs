@@ -89,8 +89,8 @@ namespace JalbeNix.CameraLogic.I2c {
 
     private void UpdatePayload(uint data, bool set) {
       for (int i = 1; i < m_payload.Length; i++) {
-        // The mask is shifted by i-1 bits, not by whole bytes.
-        var part = (data >> (i - 1)) & 0xFF;
+        // Byte i holds the eight pins from bit 8 * (i - 1) on.
+        var part = (data >> ((i - 1) * 8)) & 0xFF;
         if (set) {
           m_payload[i] |= (byte)part;
         } else {

@@ -1,0 +1,19 @@
+namespace TubeHardware
+{
+    /// <summary>
+    /// The camera thread object as the program's global data holds it (GD.Vision).
+    /// </summary>
+    public interface IuEyeThreadClass
+    {
+        /// <summary>
+        /// True while the stripe camera thread captures.
+        /// </summary>
+        bool IsSCRunning { get; }
+
+        /// <summary>
+        /// Asks the stripe camera thread for a new state; unless noWait, returns when the thread
+        /// has reached it.
+        /// </summary>
+        void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false);
+    }
+}

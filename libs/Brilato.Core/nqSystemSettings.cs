@@ -1,0 +1,36 @@
+namespace Brilato.Core
+{
+    /// <summary>
+    /// Settings of the machine (GD.SystemSettings).
+    /// </summary>
+    public class nqSystemSettings
+    {
+        /// <summary>
+        /// True: the stripe cameras are reached through the camera service (JalbeNix.Vision);
+        /// false: through the IDS uEye driver.
+        /// </summary>
+        public bool UseVision { get; set; }
+
+        /// <summary>
+        /// Lines the camera AOI starts above the stripe, and lines it is higher than the stripe,
+        /// so the stripe can be moved in software.
+        /// </summary>
+        public int AoiStartOffset { get; set; }
+        public int AoiExpansionSize { get; set; }
+
+        /// <summary>
+        /// Wait before the exposure of each camera is set at start-up, so the lights can warm up;
+        /// used when between 1 and 9999.
+        /// </summary>
+        public int IlluminationDelayAtStartupInMilliseconds { get; set; }
+
+        /// <summary>
+        /// True: the camera mirrors the image; false: the driver does.
+        /// </summary>
+        public bool ApplyMirroringOnCamera { get; set; }
+
+        public nqSystemSettingStripeCamera StripeCameraConfiguration { get; set; } = new nqSystemSettingStripeCamera();
+
+        public nqSystemSettingTraversingCamera TraversingCameraConfiguration { get; set; } = new nqSystemSettingTraversingCamera();
+    }
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Brilato.Core;
+using JalbeNix.CameraLogic;
+using JalbeNix.CameraLogic.CameraControl;
+using JalbeNix.CameraLogic.I2c;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.Vision.Contracts;
+using JalbeNix.Vision.Enums;
+using JalbeNix.Vision.Services;
+using Native;
+using TubeContracts.Enums;
+using TubeContracts.Hardware;
+using TubeHardware;
+using TubeScan.Tests.Helpers;
+using TubeSystem;
+using Xunit;
+
+namespace TubeScan.Tests.CameraLogic
+{
+    /// <summary>
+    /// The camera logic takes its cameras from the camera service, whose Matrix Vision plug-in
+    /// (on a simulated device) stands in the test output folder beside the driver stand-in. The
+    /// plug-in looks for its driver in the working directory, and the cameras and the global data
+    /// are shared, so these tests run alone.
+    /// </summary>
+    [CollectionDefinition(nameof(CameraLogicTests), DisableParallelization = true)]
+    public class CameraLogicCollection
+    {
+    }
+
+    [Collection(nameof(CameraLogicTests))]
+    public class CameraLogicTests : IDisposable
+    {
+        private static readonly string outputFolder = Path.GetDirectoryName(typeof(CameraLogicTests).Assembly.Location);
+        private readonly string previousDirectory = Environment.CurrentDirectory;
+        private readonly TempFolder folder = new TempFolder();
+        private readonly CameraService service;
+
+        /// <summary>
+        /// UV flash of 40 µs after 3 µs and front light flash of 100 µs that is off; 5 µs more
+        /// exposure than flash.
+        /// </summary>
+        private readonly IlluminationValues lights = new IlluminationValues
+        {
+            UVLightEnabled = true,
+            UVLightFlashDuration = TimeSpan.FromTicks(400),
+            UVLightFlashDelay = TimeSpan.FromTicks(30),
+            FrontLightFlashDuration = TimeSpan.FromTicks(1000),
+            ExposureTimeOffset = TimeSpan.FromTicks(50)
+        };
+
+        public CameraLogicTests()
+        {
+            ServiceExtensions.Services.Uninitialize();
+            Environment.CurrentDirectory = outputFolder;
+            nqDirectory.BasePath = folder.Path;
+            GD.SystemSettings = new nqSystemSettings { UseVision = true, AoiStartOffset = 4, AoiExpansionSize = 16 };
+            service = CameraLogicHelpers.CreateCameraService(outputFolder, folder.Path);
+        }
+
+        public void Dispose()
+        {
+            StripeCameraControl.Instance.UnloadCameras();
+            GD.SystemSettings = new nqSystemSettings();
+            nqDirectory.BasePath = null;
+            Environment.CurrentDirectory = previousDirectory;
+            ServiceExtensions.Services.Uninitialize();
+            folder.Dispose();
+        }
+
+        private string Serial => service.GetAttachedDevices().First().SerialNumber;
+
+        private static byte[] BusData(JalbeNix.Vision.Contracts.II2C i2c)
+        {
+            var control = ((JalbeNix.MV.BlueFox.I2C)i2c).I2cControl;
+            Assert.Equal(0x40, control.mvI2cInterfaceDeviceAddress.read());
+            return control.mvI2cInterfaceBinaryBuffer.readBinary();
+        }
+
+        [Fact]
+        public void StripeCamerasOfTheCameraServiceGetTheirAoiMirroringExposureAndTrigger()
+        {
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, Serial, lights, 100, 20, out int width, out int sensorHeight);
+
+            Assert.True(thread.CameraInitializedOK);
+            var camera = thread.GetStripeCamera(0);
+            Assert.Equal(Serial, camera.SerialNumber);
+            Assert.Equal(camera.Settings.SensorSize, new Size(width, sensorHeight));
+            // The stripe (100 lines, 20 below the middle of the sensor) with 4 lines above it and
+            // 16 more in all, so it can be shifted in software.
+            var stripeTop = (sensorHeight - 100) / 2 + 20;
+            Assert.Equal(new Rectangle(0, stripeTop - 4, width, 116), camera.Settings.Aoi);
+            Assert.True(camera.Settings.MirrorLeftRight);
+            Assert.False(camera.Settings.MirrorUpDown);
+            // Exposure: the longest flash of an enabled light (40 µs) plus the offset (5 µs).
+            Assert.Equal(TimeSpan.FromTicks(450), camera.Settings.ExposureTime);
+            Assert.True(camera.Settings.ExternalTriggerIsEnabled);
+            // The IO controller on the master camera's I2C bus holds the stripe height (40 - 2).
+            Assert.Same(StripeCameraControl.Instance.IOControl, ServiceExtensions.Services[ServiceType.IOController]);
+            Assert.Equal(new byte[] { 38, 0 }, BusData(StripeCameraControl.Instance.I2c.I2C));
+
+            thread.StopCameraThread(out bool traversingStopped, out bool stripeStopped, false);
+            Assert.False(thread.CameraInitializedOK);
+            Assert.Throws<ArgumentOutOfRangeException>(() => StripeCameraControl.Instance.GetCamera(0));
+        }
+
+        [Fact]
+        public void StripeCameraThreadPausesRunsWithTheLightsOnHandsOnFramesAndStops()
+        {
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, Serial, lights, 100, 0, out _, out _);
+            thread.SetExternalTriggerEnabledState(false);
+            thread.SetFrameRateForStripeCameras(200);
+
+            thread.StartCameraThread();
+            Assert.True(SpinWait.SpinUntil(() => thread.GetCurrentStripeCameraState() == uEyeThreadState.Pausing, 5000));
+            Assert.True(tsThreadWatchDog.IsStripeCameraThreadRunning);
+            // Paused: the illumination output (pin 6) is set.
+            Assert.Equal(new byte[] { 38, 0x40 }, BusData(StripeCameraControl.Instance.I2c.I2C));
+
+            thread.ChangeStripeCameraStateSync(uEyeThreadState.Running);
+            Assert.True(thread.IsSCRunning);
+            Assert.Equal(new byte[] { 38, 0x00 }, BusData(StripeCameraControl.Instance.I2c.I2C));
+            Assert.True(SpinWait.SpinUntil(() => thread.Frames >= 5, 5000));
+
+            thread.StopCameraThread(out bool traversingStopped, out bool stripeStopped, false);
+            Assert.True(stripeStopped);
+            Assert.False(traversingStopped);
+            Assert.Equal(uEyeThreadState.Stopped, thread.GetCurrentStripeCameraState());
+            Assert.False(tsThreadWatchDog.IsStripeCameraThreadRunning);
+        }
+
+        /// <summary>
+        /// The serial number of the uEye camera attached, as the camera thread lists it.
+        /// </summary>
+        private static string AttachedUEyeSerial()
+        {
+            var list = new uEye.UEYE_CAMERA_LIST();
+            uEye.GetCameraList(ref list);
+            list.uci = new uEye.UEYE_CAMERA_INFO[list.dwCount];
+            uEye.GetCameraList(ref list);
+            return list.uci[0].SerNo;
+        }
+
+        [Fact]
+        public void OnTheUEyePathTheMasterCamerasI2cDrivesTheOutputsAndTheCameraGetsItsAoi()
+        {
+            GD.SystemSettings.UseVision = false;
+            var thread = new RecordingCameraThread(1);
+            try
+            {
+                CameraLogicHelpers.InitUEyeCameras(thread, new[] { AttachedUEyeSerial() }, lights, 100, 20, out int width, out int sensorHeight);
+
+                var master = thread.MasterCamera;
+                master.GetResolution(out int sensorWidth, out int height);
+                Assert.Equal((sensorWidth, height), (width, sensorHeight));
+                Assert.Equal(0, master.GetAoi(out Rectangle aoi));
+                Assert.Equal(new Rectangle(0, (sensorHeight - 100) / 2 + 20, width, 100), aoi);
+                Assert.Equal(10, thread.GetBlackLevelOffset(0));
+
+                // The IO expander (0x40) holds the stripe height (40 - 2), the outputs, the light
+                // flags (UV: 0x02) and the flash index; register 1 the encoder offset.
+                var io = (IIOControl)ServiceExtensions.Services[ServiceType.IOController];
+                Assert.Same(master.I2C, io);
+                io.SetIO(IOPins.Defect | IOPins.LineDistanceCorrection, true);
+                var outputs = new byte[7];
+                Assert.Equal(0, master.ReadI2C(0x40, -1, ref outputs));
+                Assert.Equal(new byte[] { 38, 0x01, 0x01, 0, 0, 0x02, 0 }, outputs);
+                var offset = new byte[2];
+                master.ReadI2C(0x40, 0x01, ref offset);
+                Assert.Equal(new byte[] { 0, 3 }, offset);
+            }
+            finally
+            {
+                thread.StopCameraThread(out _, out _, false);
+            }
+
+            Assert.False(thread.MasterCamera.IsOpen());
+        }
+
+        /// <summary>
+        /// A camera whose serial number is not configured takes the first free slot; in the
+        /// master slot it is the IO controller as a configured master camera would be.
+        /// </summary>
+        [Fact]
+        public void AnUnknownCameraInTheMasterSlotBecomesTheIOController()
+        {
+            GD.SystemSettings.UseVision = false;
+            var thread = new RecordingCameraThread(1);
+            var serials = new[] { "not attached" };
+            try
+            {
+                CameraLogicHelpers.InitUEyeCameras(thread, serials, lights, 100, 0, out _, out _);
+                Assert.Equal(AttachedUEyeSerial(), serials[0]);
+                Assert.Same(thread.MasterCamera.I2C, ServiceExtensions.Services[ServiceType.IOController]);
+            }
+            finally
+            {
+                thread.StopCameraThread(out _, out _, false);
+            }
+        }
+
+        [Fact]
+        public void FlashAndIOControlWriteTheirBytesToTheCamerasI2cBus()
+        {
+            using (var camera = service.LoadDevice(service.GetAttachedDevices().First(), DeviceUsage.Standard, null))
+            {
+                var flash = new I2cFlashControl();
+                flash.AssignFromCamera(camera);
+                flash.ConfigureGpioForI2c();
+
+                // UV is device 1, in the upper seven bits; the strobe camera flag is 2; 40 µs are
+                // 50 FPGA units, of which bits 2 to 7 (48) go; the last write latches (bit 0).
+                flash.SendFlashDurationForStrobeCamera(IlluminationDevice.UV, TimeSpan.FromTicks(400));
+                Assert.Equal(new byte[] { 0x02, 0x32 | 0x01 }, BusData(flash.I2C));
+
+                var io = new I2cIOControl(flash.I2C);
+                Assert.Same(io, ServiceExtensions.Services[ServiceType.IOHandler]);
+                io.SetPhysicalStripeHeight(10);
+                io.SetIO(IOPins.Defect | IOPins.SlowDown, true);
+                Assert.Equal(new byte[] { 8, 0x03 }, BusData(flash.I2C));
+                io.ResetIO(IOPins.Defect, true);
+                Assert.Equal(new byte[] { 8, 0x02 }, BusData(flash.I2C));
+
+                // After a flash setting the flash control sends the outputs again.
+                flash.SendFlashDurationForEagleViewCamera(IlluminationDevice.BackLight1, TimeSpan.FromTicks(1000));
+                Assert.Equal(new byte[] { 8, 0x02 }, BusData(flash.I2C));
+            }
+        }
+
+        [Fact]
+        public void WhiteBalanceGainsAreComputedFromTheCamerasImageIntoTheBufferNotInUse()
+        {
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, Serial, lights, 100, 0, out int width, out int sensorHeight);
+            var camera = thread.GetStripeCamera(0);
+
+            // Left half (R 200, G 100, B 80), right half (R 50, G 100, B 200).
+            Directory.CreateDirectory(nqDirectory.pathNycamConfig);
+            using (var image = new Bitmap(8, 4))
+            {
+                for (int x = 0; x < 8; x++)
+                    for (int y = 0; y < 4; y++)
+                        image.SetPixel(x, y, x < 4 ? Color.FromArgb(200, 100, 80) : Color.FromArgb(50, 100, 200));
+                image.Save(Path.Combine(nqDirectory.pathNycamConfig, $"WhiteBalance_{camera.Model}_Stripe_{camera.SerialNumber}.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+
+            GD.Settings.WhiteBalRedAverage = GD.Settings.WhiteBalGreenAverage = GD.Settings.WhiteBalBlueAverage = 100;
+            GD.Settings.MirrorLeftRight = true;
+            GD.Production.UseWhiteBalanceShadowBuffer[0] = false;
+            using (var main = new ExclusiveNativeBuffer(0, 8, 4, false))
+            using (var shadow = new ExclusiveNativeBuffer(0, 8, 4, false))
+            {
+                GD.Memory.WhiteBalanceBuffer[0] = main;
+                GD.Memory.WhiteBalanceShadowBuffer[0] = shadow;
+                thread.CalculateColorCorrForStripeCameras(GD.Production.UseWhiteBalanceShadowBuffer, GD.Memory.WhiteBalanceBuffer, GD.Memory.WhiteBalanceShadowBuffer,
+                    100, 100, 100, false, true, false, false);
+
+                Assert.True(GD.Production.UseWhiteBalanceShadowBuffer[0]);
+                Assert.True(Pixel(main, 0, 0).All(b => b == 0));
+                // Gain = 128 * average / value, at most 255, bytes B, G, R; mirrored left to right.
+                Assert.Equal(new byte[] { 64, 128, 255, 0 }, Pixel(shadow, 0, 0));
+                Assert.Equal(new byte[] { 160, 128, 64, 0 }, Pixel(shadow, 7, 3));
+            }
+
+            GD.Memory.WhiteBalanceBuffer[0] = GD.Memory.WhiteBalanceShadowBuffer[0] = null;
+            GD.Settings.MirrorLeftRight = false;
+            thread.StopCameraThread(out _, out _, false);
+        }
+
+        private static byte[] Pixel(ExclusiveNativeBuffer buffer, int x, int y)
+        {
+            var bytes = new byte[4];
+            Marshal.Copy(new IntPtr(buffer.MemoryPtr.ToInt64() + y * buffer.Stride + x * 4), bytes, 0, 4);
+            return bytes;
+        }
+
+        [Fact]
+        public void CameraInfoServiceRaisesLineAndStopEventsWithTheAcquiredLineCount()
+        {
+            var cameraInfo = new CameraInfoService();
+            var registered = (ICameraInfoService)ServiceExtensions.Services[ServiceType.CameraInfo];
+            Assert.Same(cameraInfo, registered);
+            Assert.Same(cameraInfo, ServiceExtensions.Services[ServiceType.CameraService]);
+            long acquired = -1, stopped = -1;
+            registered.AcquiredLine += line => acquired = line;
+            registered.MachineStopped += line => stopped = line;
+
+            GD.Statistic.AccumulatedLines0 = 1234;
+            GD.Statistic.AverageMachineSpeed_m_per_sec = 2.5;
+            GD.Production.CurrentProcessedRepeatInfo.Set(7, 3);
+            cameraInfo.FireAcquiredLine();
+            Assert.Equal(1234, acquired);
+            Assert.Equal(-1, stopped);
+            GD.Statistic.AccumulatedLines0 = 1300;
+            cameraInfo.FireMachineStopped();
+            Assert.Equal(1300, stopped);
+            Assert.Equal(1300, registered.LastAcquiredLine);
+            Assert.Equal(2.5, registered.CurrentSpeed);
+            Assert.Equal((7, 3L), registered.LastInspectedRepeat);
+            GD.Statistic.AccumulatedLines0 = 0;
+        }
+
+        /// <summary>
+        /// With two output bytes, each byte after the stripe height holds eight IO pins of its
+        /// own: pin 1 (slow down) in the first, pin 8 (line distance correction) in the second.
+        /// </summary>
+        [Fact]
+        public void EveryOutputPinLandsInItsOwnByteOfTheIOControl()
+        {
+            using (var camera = service.LoadDevice(service.GetAttachedDevices().First(), DeviceUsage.Standard, null))
+            {
+                var flash = new I2cFlashControl();
+                flash.AssignFromCamera(camera);
+                var io = new I2cIOControl(flash.I2C, 2);
+                io.SetIO(IOPins.SlowDown, true);
+                Assert.Equal(new byte[] { 0, 0x02, 0x00 }, BusData(flash.I2C));
+                io.SetIO(IOPins.LineDistanceCorrection, true);
+                Assert.Equal(new byte[] { 0, 0x02, 0x01 }, BusData(flash.I2C));
+            }
+        }
+    }
+}

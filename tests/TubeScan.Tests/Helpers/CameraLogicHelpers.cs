@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.Vision.DriverContracts;
+using JalbeNix.Vision.Services;
+using TubeContracts.Hardware;
+using TubeHardware;
+
+namespace TubeScan.Tests.Helpers
+{
+    /// <summary>
+    /// The camera thread class as the program makes it (as 023 does), recording the frames it
+    /// hands on.
+    /// </summary>
+    class RecordingCameraThread : uEyeThreadClass
+    {
+        public RecordingCameraThread(int stripeCameras)
+            : base(stripeCameras, false, false, true, null, ThreadPriority.Normal)
+        {
+        }
+
+        public int Frames;
+
+        protected override void doEventCameraFrame(IntPtr[] aLastStripes, long[] aTopLines, int[] aMissedTriggers, long aHardwareTimestamp, EmergencyError err, Action unlockBufferAction)
+        {
+            Interlocked.Increment(ref Frames);
+            unlockBufferAction();
+        }
+
+        protected override void doEventCameraFrame(IntPtr[] aLastStripes, long[] aTopLines, int[] aMissedTriggers, long aHardwareTimestamp, EmergencyError err)
+        {
+            Interlocked.Increment(ref Frames);
+        }
+
+        protected override void doEventTraversingCameraThreadInitialized() { }
+        protected override void doEventTraversingCameraThreadFinished() { }
+        protected override void doEventTraversingCameraFrame(IntPtr lastImage) { }
+        protected override double GetCurrentSpeed_m_per_sec() => 1.0;
+        protected override double GetMinSpeedMissedTriggerDetect_m_per_sec() => nqHardwareConst.MinSpeedMissedTriggerDetect_m_per_sec;
+    }
+
+    /// <summary>
+    /// Flash settings of the lights, in the form the settings service hands them out.
+    /// </summary>
+    class IlluminationValues : IIlluminationSettings
+    {
+        private static readonly Brilato.Core.Illumination.IlluminationTimingsCalculator calculator = Brilato.Core.Illumination.IlluminationTimingsCalculator.Instance;
+
+        public bool FrontLightEnabled { get; set; }
+        public TimeSpan FrontLightFlashDelay { get; set; }
+        public TimeSpan FrontLightFlashDuration { get; set; }
+        public bool UVLightEnabled { get; set; }
+        public TimeSpan UVLightFlashDelay { get; set; }
+        public TimeSpan UVLightFlashDuration { get; set; }
+        public bool BackLight1Enabled { get; set; }
+        public TimeSpan BackLight1FlashDelay { get; set; }
+        public TimeSpan BackLight1FlashDuration { get; set; }
+        public bool BackLight2Enabled { get; set; }
+        public TimeSpan BackLight2FlashDelay { get; set; }
+        public TimeSpan BackLight2FlashDuration { get; set; }
+        public TimeSpan ExposureTimeOffset { get; set; }
+
+        public double ToMicrons(TimeSpan timeSpan) => calculator.ToMicrons(timeSpan);
+        public TimeSpan FromMicrons(double microns) => calculator.FromMicrons(microns);
+        public TimeSpan GetValidInputDurations(uint inputValue) => calculator.FromMicrons(inputValue);
+        public TimeSpan GetValidFlashDelay(int value) => calculator.FromMicrons(Math.Max(0, value));
+        public TimeSpan GetNearestFlashDuration(uint rounded) => calculator.FromMicrons(rounded);
+    }
+
+    /// <summary>
+    /// Black level settings of the uEye cameras.
+    /// </summary>
+    class BlackLevelValues : ICameraSettings
+    {
+        public int BlackLevelOffset { get; set; } = -1;
+        public bool BlackLevelModeAuto { get; set; } = true;
+    }
+
+    static class CameraLogicHelpers
+    {
+        /// <summary>
+        /// The program's camera service with the camera plug-ins of the test output folder (under
+        /// dotnet test the entry assembly, whose folder the service scans, is the test host).
+        /// </summary>
+        public static CameraService CreateCameraService(string pluginFolder, string settingsFolder)
+        {
+            var loaderType = typeof(CameraService).Assembly.GetType("JalbeNix.Vision.Services.DynamicLoader", true);
+            var loader = Activator.CreateInstance(loaderType, pluginFolder, "*.Camera.dll");
+            var driverLoaders = ((IEnumerable<IDriverDeviceLoader>)loaderType.GetProperty("DeviceLoaders").GetValue(loader)).ToArray();
+            var service = new CameraService();
+            typeof(CameraService).GetField("m_deviceLoaders", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, driverLoaders);
+            service.SettingsDirectory = settingsFolder;
+            return service;
+        }
+
+        /// <summary>
+        /// Initializes the cameras of the thread class on the uEye path as the program does: the
+        /// uEye cameras attached become stripe cameras (an unknown serial takes the free slot, its
+        /// serial is written to serials), mirrored left to right, hardware triggered, with the
+        /// light flags of the 5M240 FPGA; the encoder gives 40 pulses per stripe and is 3 pulses
+        /// late.
+        /// </summary>
+        public static void InitUEyeCameras(uEyeThreadClass thread, string[] serials, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight)
+        {
+            string traversingSerial = null;
+            thread.InitCameras(
+                new Dictionary<byte, SerialPortType>(), 0, new BlackLevelValues(), lights, lights, false,
+                3, 40, 0, nqEyeColorConverter.RGB8_Median, nqEyeColorConverter.RGB8_Median,
+                40, 4, true, false,
+                false, serials.Length,
+                serials.Length, out stripeWidth, stripeHeight, 0, new int[serials.Length].Select(o => stripeOffset).ToArray(),
+                0, stripeHeight + 64, out uint pixelClock, false, false, false,
+                true, null, ref traversingSerial, serials, new int[serials.Length], new bool[serials.Length],
+                out sensorHeight, 4,
+                out int traversingWidth, out int traversingHeight, 1280,
+                1000, 4, 120, 80,
+                false, false, false, 100, 100, 0,
+                null, 0, 0, 0, 0, 0, 0, 0, null);
+        }
+
+        /// <summary>
+        /// Initializes the cameras of the thread class on the vision path as the program does: one
+        /// stripe camera with the given serial, strobe lights on the 5M570 FPGA, mirrored left to
+        /// right; the encoder gives 40 pulses per stripe.
+        /// </summary>
+        public static void InitVisionCameras(uEyeThreadClass thread, string serial, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight)
+        {
+            string traversingSerial = null;
+            thread.InitCameras(
+                new Dictionary<byte, SerialPortType>(), 0, new BlackLevelValues(), lights, lights, true,
+                0, 40, 0, nqEyeColorConverter.RGB8_Median, nqEyeColorConverter.RGB8_Median,
+                40, 8, true, false,
+                false, 1,
+                1, out stripeWidth, stripeHeight, 0, new[] { stripeOffset },
+                0, stripeHeight + 64, out uint pixelClock, false, false, false,
+                true, null, ref traversingSerial, new[] { serial }, new[] { 0 }, new[] { false },
+                out sensorHeight, 4,
+                out int traversingWidth, out int traversingHeight, 1936,
+                1000, 4, 100, 100,
+                false, false, false, 100, 100, 0,
+                null, 0, 0, 0, 0, 0, 0, 0, null);
+        }
+    }
+}
