@@ -373,6 +373,8 @@ namespace TubeScan
           logger.Error("Couldn't initialize Registry");
         }
       }
+      // The signal queues and outputs need the placement settings registered above.
+      JalbeNix.Signaling.Interface.Initializer.RegisterServices();
     }
 
     private static void RegisterSettings()
