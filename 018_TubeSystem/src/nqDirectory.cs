@@ -1,24 +1,33 @@
 using System;
 using System.IO;
 using System.Reflection;
+using AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeSystem
 {
     /// <summary>
-    /// Folders of the system, all below BasePath. Queue folders of roll tickets are given relative
-    /// to the folder that holds them.
+    /// Folders of the system, all below BasePath (the configuration below the configpath argument
+    /// where it is given). Queue folders of roll tickets are given relative to the folder that
+    /// holds them.
     /// </summary>
     public static class nqDirectory
     {
         private static string s_BasePath;
 
         /// <summary>
-        /// Root of all data folders; without a value set, the folder of the program itself.
+        /// Root of all data folders; without a value set, the path argument, else the folder of
+        /// the program itself.
         /// </summary>
         public static string BasePath
         {
-            get { return s_BasePath ?? AssemblyDirectory; }
+            get { return s_BasePath ?? ArgumentValue("path") ?? AssemblyDirectory; }
             set { s_BasePath = value; }
+        }
+
+        private static string ArgumentValue(string name)
+        {
+            IArgument argument = Arguments.Instance[name];
+            return argument.IsSet && argument.Values.Count > 0 ? argument.Values[0] : null;
         }
 
         /// <summary>
@@ -33,13 +42,40 @@ namespace TubeSystem
             }
         }
 
-        public static string pathRenlatixConfig => Path.Combine(BasePath, "Config");
-        public static string pathBackupRenlatixConfig => Path.Combine(BasePath, "ConfigBackup");
+        /// <summary>
+        /// Sub folder of a configuration or job folder that holds the copy of its settings.
+        /// </summary>
+        public const string BackupSuffix = "Backup";
 
         /// <summary>
-        /// Configuration of the loaded job: camera settings and white balance images.
+        /// Configuration of the system and of the loaded job (settings, camera settings, white
+        /// balance images); the configpath argument names another folder.
         /// </summary>
-        public static string pathNycamConfig => Path.Combine(BasePath, "JobConfig");
+        public static string pathRenlatixConfig => ArgumentValue("configpath") ?? Path.Combine(BasePath, "Config");
+        public static string pathNycamConfig => pathRenlatixConfig;
+        public static string pathBackupRenlatixConfig => Path.Combine(pathRenlatixConfig, BackupSuffix);
+        public static string pathConfigArchive => Path.Combine(BasePath, "ConfigArchive");
+
+        public const string pathJobs_subdir = "Jobs";
+        public static string pathJobs => Path.Combine(BasePath, pathJobs_subdir);
+        public static string pathNoJobInJobs => Path.Combine(pathJobs, noJob_subdir);
+        public static string pathBackup => Path.Combine(BasePath, "Backup");
+        public static string pathReports => Path.Combine(BasePath, "Reports");
+        public static string pathLog => Path.Combine(BasePath, "Log");
+        public static string pathDebug => Path.Combine(BasePath, "Debug");
+        public static string pathSnapshot => Path.Combine(BasePath, "Snapshot");
+        public static string pathOutputSim => Path.Combine(BasePath, "Simulation");
+
+        /// <summary>
+        /// Junction to the order folder of the PDF comparison, in the configuration.
+        /// </summary>
+        public static string pathRenlatixPdfComparison => Path.Combine(pathRenlatixConfig, "PdfComparison");
+        public static string pathNycamPdfComparison => pathRenlatixPdfComparison;
+
+        /// <summary>
+        /// Order folder the PDF comparison junction points at when no other is set.
+        /// </summary>
+        public static string DefaultOrderDirectory => PathOrders;
 
         public static string PathTemp => Path.Combine(BasePath, "Temp");
         public static string PathOrders => Path.Combine(BasePath, "Orders");
