@@ -10,6 +10,11 @@ namespace TubeSystem
         public static Version TubeScanAssemblyVersion { get; } = new Version(TubeScanVersionStruct.TubeScanVersion);
 
         /// <summary>
+        /// The version as shown and logged, with the build's suffix.
+        /// </summary>
+        public static string TubeScanVersion => TubeScanVersionStruct.TubeScanVersion + TubeScanVersionStruct.TubeScanVersionExtension;
+
+        /// <summary>
         /// The stripe cameras of this version time-stamp every stripe in hardware, so gaps between
         /// stripes show missed triggers.
         /// </summary>

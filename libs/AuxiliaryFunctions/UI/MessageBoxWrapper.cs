@@ -10,11 +10,14 @@ namespace AuxiliaryFunctions.UI
     {
         public enum MessageBoxButtons
         {
-            OK
+            OK,
+            OKCancel,
+            YesNo
         }
 
         public enum MessageBoxIcon
         {
+            None,
             Error
         }
 
