@@ -3,8 +3,28 @@ namespace Brilato.Core
     /// <summary>
     /// Stripe geometry of one scan mode.
     /// </summary>
-    public class nqScanModeInspectionSetting
+    public class nqScanModeInspectionSetting : nqBaseInspectionSetting
     {
+        /// <summary>
+        /// Height of one stripe on the web, in millimetres.
+        /// </summary>
+        public double PhysicalStripeHeight_mm { get; set; }
+
+        /// <summary>
+        /// Factor the stripe height is corrected by.
+        /// </summary>
+        public double HeightCompensationFactor { get; set; } = 1.0;
+
+        /// <summary>
+        /// Lines every stripe is moved by.
+        /// </summary>
+        public int GlobalStripeOffset { get; set; }
+
+        /// <summary>
+        /// Correction of the encoder pulses per stripe.
+        /// </summary>
+        public double EncoderStripeCorrection { get; set; }
+
         /// <summary>
         /// The backing bar under the web is angled; such a set-up has white balance images of
         /// its own.

@@ -1,3 +1,6 @@
+using Brilato.Core.SystemSettings;
+using TubeContracts.Enums;
+
 namespace Brilato.Core
 {
     /// <summary>
@@ -32,5 +35,13 @@ namespace Brilato.Core
         public nqSystemSettingStripeCamera StripeCameraConfiguration { get; set; } = new nqSystemSettingStripeCamera();
 
         public nqSystemSettingTraversingCamera TraversingCameraConfiguration { get; set; } = new nqSystemSettingTraversingCamera();
+
+        /// <summary>
+        /// Language of the operator interface; the program reads it from the saved file at start
+        /// (/SystemSettings/CurrentLanguage/@value), before any settings are loaded.
+        /// </summary>
+        public Language CurrentLanguage { get; set; } = Language.German;
+
+        public WasteConfiguration WasteConfiguration { get; set; } = new WasteConfiguration();
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Globalization;
+using System.Text;
 using System.IO;
 using System.Reflection;
 using System.Xml;
@@ -22,6 +24,18 @@ namespace TubeStorage.Xml
             IgnoreWhitespace = true,
             XmlResolver = null,
         };
+
+        private static readonly Dictionary<string, Type> s_standardTypeMap = new Dictionary<string, Type>();
+
+        /// <summary>
+        /// Types to read in place of the types a document names, by the name as written or by the
+        /// name without assembly names ("TubeBase.nqShape",
+        /// "System.Collections.Generic.List`1[[TubeBase.nqShape]]"): renamed or moved types, or a
+        /// subtype that also takes members an old document holds. Null when no mapping is set up;
+        /// the settings update sets it for its run and clears it afterwards. It is looked at
+        /// before the standard mappings.
+        /// </summary>
+        public static Dictionary<string, Type> typeMap;
 
         private readonly Dictionary<int, Type> m_typeCache = new Dictionary<int, Type>();
         private readonly Dictionary<int, object> m_objects = new Dictionary<int, object>();
@@ -101,6 +115,82 @@ namespace TubeStorage.Xml
             }
         }
 
+        /// <summary>
+        /// Maps, for every document the program reads, the type name
+        /// <paramref name="typeName"/> (without assembly names) to <paramref name="type"/>;
+        /// a later mapping of the same name replaces an earlier one.
+        /// </summary>
+        public static void AddStandardTypeMapping(string typeName, Type type)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                throw new ArgumentException("The type name must not be empty.", nameof(typeName));
+            }
+            lock (s_standardTypeMap)
+            {
+                s_standardTypeMap[WithoutAssemblyNames(typeName)] = type ?? throw new ArgumentNullException(nameof(type));
+            }
+        }
+
+        /// <summary>
+        /// The type a document's type name stands for: a mapping of <see cref="typeMap"/>, then a
+        /// standard mapping, then the type of that name.
+        /// </summary>
+        private static Type ResolveType(string name)
+        {
+            string bare = WithoutAssemblyNames(name);
+            Dictionary<string, Type> map = typeMap;
+            if (map != null && (map.TryGetValue(name, out Type mapped) || map.TryGetValue(bare, out mapped)))
+            {
+                return mapped;
+            }
+            lock (s_standardTypeMap)
+            {
+                if (s_standardTypeMap.TryGetValue(bare, out mapped))
+                {
+                    return mapped;
+                }
+            }
+            return XmlFormat.ResolveType(name);
+        }
+
+        /// <summary>
+        /// A type name without its assembly names, also those of generic arguments:
+        /// "List`1[[A.B, Asm, Version=1.0.0.0]], mscorlib" gives "List`1[[A.B]]".
+        /// </summary>
+        internal static string WithoutAssemblyNames(string name)
+        {
+            // A comma outside brackets, or inside the brackets of one generic argument (even
+            // depth), starts an assembly name, which runs to the bracket closing that depth. Other
+            // commas separate generic arguments or array ranks.
+            var result = new StringBuilder(name.Length);
+            int depth = 0;
+            bool skipping = false;
+            foreach (char c in name)
+            {
+                if (c == ']')
+                {
+                    skipping = false;
+                    depth--;
+                }
+                else if (skipping)
+                {
+                    continue;
+                }
+                else if (c == '[')
+                {
+                    depth++;
+                }
+                else if (c == ',' && depth % 2 == 0)
+                {
+                    skipping = true;
+                    continue;
+                }
+                result.Append(c);
+            }
+            return result.ToString().Trim();
+        }
+
         private void LoadTypeCache(XmlElement root)
         {
             if (root.GetAttribute(XmlFormat.TypeCacheAttribute) != "true")
@@ -114,7 +204,7 @@ namespace TubeStorage.Xml
             }
             foreach (XmlElement entry in Elements(table))
             {
-                m_typeCache[ParseInt(entry.GetAttribute(XmlFormat.IdAttribute))] = XmlFormat.ResolveType(entry.GetAttribute(XmlFormat.NameAttribute));
+                m_typeCache[ParseInt(entry.GetAttribute(XmlFormat.IdAttribute))] = ResolveType(entry.GetAttribute(XmlFormat.NameAttribute));
             }
             root.RemoveChild(table);
         }
@@ -188,6 +278,20 @@ namespace TubeStorage.Xml
                     list.Add(ReadValue(item, itemType));
                 }
             }
+            else if (obj is StringDictionary strings)
+            {
+                strings.Clear();
+                foreach (XmlElement item in Elements(element))
+                {
+                    XmlElement key = item[XmlFormat.KeyElement];
+                    XmlElement value = item[XmlFormat.ValueElement];
+                    if (key == null || value == null)
+                    {
+                        throw new InvalidDataException($"A dictionary item of '{element.Name}' lacks its key or value.");
+                    }
+                    strings[(string)ReadValue(key, typeof(string))] = (string)ReadValue(value, typeof(string));
+                }
+            }
             else
             {
                 ReadMembers(element, obj, type);
@@ -249,7 +353,7 @@ namespace TubeStorage.Xml
                 return cached;
             }
             string typeName = element.GetAttribute(XmlFormat.TypeAttribute);
-            return typeName.Length > 0 ? XmlFormat.ResolveType(typeName) : null;
+            return typeName.Length > 0 ? ResolveType(typeName) : null;
         }
 
         private void Register(XmlElement element, object obj)

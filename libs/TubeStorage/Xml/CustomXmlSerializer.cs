@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -23,7 +24,7 @@ namespace TubeStorage.Xml
     ///   &lt;Member null="true" /&gt;
     ///   &lt;Member&gt;&lt;Inner value="x" /&gt;&lt;/Member&gt;      class or struct: one element per member
     ///   &lt;List&gt;&lt;Item value="1" /&gt;&lt;/List&gt;            array or list
-    ///   &lt;Map&gt;&lt;Item&gt;&lt;Key value="a" /&gt;&lt;Value value="1" /&gt;&lt;/Item&gt;&lt;/Map&gt;
+    ///   &lt;Map&gt;&lt;Item&gt;&lt;Key value="a" /&gt;&lt;Value value="1" /&gt;&lt;/Item&gt;&lt;/Map&gt;   dictionary or StringDictionary
     ///   &lt;Other type="Ns.Derived, Assembly"&gt;...      runtime type differs from the declared one
     ///   &lt;Shared id="0"&gt;...&lt;/Shared&gt; &lt;Again ref="0" /&gt;   graph serialization
     /// &lt;/Name&gt;
@@ -121,6 +122,30 @@ namespace TubeStorage.Xml
             }
         }
 
+        /// <summary>
+        /// Serializes <paramref name="obj"/> (see <see cref="Serialize"/>) and writes it to
+        /// <paramref name="path"/> (see <see cref="WriteToFile"/>).
+        /// </summary>
+        public static void SerializeToFile(object obj, string path, int version, string name, Version softwareVersion, FileOptions options)
+        {
+            WriteToFile(Serialize(obj, version, name, softwareVersion), path, options);
+        }
+
+        /// <summary>
+        /// Type an object is written as. A type built at run time (a subtype that reads the
+        /// members of old files, see <see cref="CustomXmlDeserializer.typeMap"/>) cannot be loaded
+        /// again, so its object is written as its first base type from an assembly on disk, with
+        /// that type's members and assembly version.
+        /// </summary>
+        private static Type WrittenType(Type type)
+        {
+            while (type.Assembly.IsDynamic && type.BaseType != null)
+            {
+                type = type.BaseType;
+            }
+            return type;
+        }
+
         private static void ReplaceFile(string source, string target)
         {
             if (!File.Exists(target))
@@ -147,7 +172,7 @@ namespace TubeStorage.Xml
             XmlElement root = m_doc.CreateElement(XmlConvert.EncodeLocalName(name));
             m_doc.AppendChild(root);
             root.SetAttribute(XmlFormat.VersionAttribute, XmlConvert.ToString(version));
-            Version assemblyVersion = obj?.GetType().Assembly.GetName().Version;
+            Version assemblyVersion = obj == null ? null : WrittenType(obj.GetType()).Assembly.GetName().Version;
             if (assemblyVersion != null)
             {
                 root.SetAttribute(XmlFormat.AssemblyVersionAttribute, assemblyVersion.ToString());
@@ -183,7 +208,7 @@ namespace TubeStorage.Xml
                 return;
             }
 
-            Type type = value.GetType();
+            Type type = WrittenType(value.GetType());
             Type expected = Nullable.GetUnderlyingType(declaredType) ?? declaredType;
             if (XmlFormat.IsSimple(type))
             {
@@ -239,6 +264,15 @@ namespace TubeStorage.Xml
                 else if (value is IList list)
                 {
                     WriteItems(element, list, XmlFormat.ListItemType(type));
+                }
+                else if (value is StringDictionary strings)
+                {
+                    foreach (DictionaryEntry entry in strings)
+                    {
+                        XmlElement item = AppendElement(element, XmlFormat.ItemElement);
+                        WriteValue(AppendElement(item, XmlFormat.KeyElement), entry.Key, typeof(string));
+                        WriteValue(AppendElement(item, XmlFormat.ValueElement), entry.Value, typeof(string));
+                    }
                 }
                 else if (value is IEnumerable)
                 {

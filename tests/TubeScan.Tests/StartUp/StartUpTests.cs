@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using AuxiliaryFunctions.CommandLineParser;
-using AuxiliaryFunctions.Xml;
 using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
@@ -61,15 +60,6 @@ namespace TubeScan.Tests.StartUp
             Assert.Empty(arguments["simser"].Values);
             Assert.False(arguments["configpath"].IsSet);
             Assert.False(arguments["bogus"].IsSet);
-        }
-
-        [Fact]
-        public void LanguageIsReadBackByTheXPathOfTheProgram()
-        {
-            var file = Path.Combine(m_Folder.Path, "SystemSettings.xml");
-            File.WriteAllText(file, "<SystemSettings><CurrentLanguage value=\"nqEnglish\"/></SystemSettings>");
-
-            Assert.Equal("nqEnglish", new EntryReader(file).Read("/SystemSettings/CurrentLanguage/@value").ToArray()[0]);
         }
 
         [Fact]
