@@ -10,16 +10,31 @@ namespace Brilato.Core
         public static class SystemProvider
         {
             /// <summary>
-            /// Raised when a job is saved, with the configuration folder and the job's sub folder.
+            /// Raised when a job is saved, with the folder that holds the job's settings and the
+            /// job's name. Without a job the folder is the configuration folder and the name
+            /// nqDirectory.noJob_subdir.
             /// </summary>
             public static event Action<string, string> SaveJobEvent;
 
             /// <summary>
-            /// Tells every listener that the job in the given folders is being saved.
+            /// Raised when a job is loaded, with the same two arguments as SaveJobEvent.
             /// </summary>
-            public static void RaiseSaveJobEvent(string configPath, string jobSubDirectory)
+            public static event Action<string, string> LoadJobEvent;
+
+            /// <summary>
+            /// Tells every listener that the job in the given folder is being saved.
+            /// </summary>
+            public static void RaiseSaveJobEvent(string directory, string jobName)
             {
-                SaveJobEvent?.Invoke(configPath, jobSubDirectory);
+                SaveJobEvent?.Invoke(directory, jobName);
+            }
+
+            /// <summary>
+            /// Tells every listener that the job in the given folder is being loaded.
+            /// </summary>
+            public static void RaiseLoadJobEvent(string directory, string jobName)
+            {
+                LoadJobEvent?.Invoke(directory, jobName);
             }
         }
     }

@@ -1,0 +1,78 @@
+using System.Linq;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+
+namespace Brilato.Core.SystemSettings
+{
+    /// <summary>
+    /// The cameras and the controller of the machine, kept with the system.
+    /// </summary>
+    [StoreIn(StoreIn.System)]
+    public class HardwareSettings : ISettings
+    {
+        /// <summary>
+        /// Millimetres one stripe camera pixel covers, until another is set.
+        /// </summary>
+        public const double DefaultStripeCameraResolutionMM = 0.1;
+
+        public SettingsType[] Type => new[] { SettingsType.Hardware };
+
+        public Settingsgroup Settingsgroup => Settingsgroup.Common;
+
+        public string Name => "Hardware";
+
+        public int NumberOfStripeCamerasExpected { get; set; } = 1;
+
+        public bool TraversingCameraExpected { get; set; }
+
+        /// <summary>
+        /// The stripe cameras and, when expected, the traversing camera.
+        /// </summary>
+        public int FullNumberOfCamerasExpected => NumberOfStripeCamerasExpected + (TraversingCameraExpected ? 1 : 0);
+
+        /// <summary>
+        /// Serial numbers of the stripe cameras, by camera number minus one.
+        /// </summary>
+        public string[] CameraSerialNumbers { get; set; } = new string[0];
+
+        public string CameraSerialNumberOfTraversingCamera { get; set; } = string.Empty;
+
+        public double StripeCameraResolutionMM { get; set; } = DefaultStripeCameraResolutionMM;
+
+        /// <summary>
+        /// Millimetres between two sync LEDs of the traversing camera.
+        /// </summary>
+        public double TraversingCameraSyncLedsResolution_mm { get; set; } = 1.0;
+
+        public double TraversingCamera_EncoderResolution_mm { get; set; } = 0.1;
+
+        /// <summary>
+        /// The stripe cameras are triggered by the software at SoftwareTriggerSpeed images per
+        /// second instead of by the encoder.
+        /// </summary>
+        public bool SoftwareTrigger { get; set; }
+
+        public double SoftwareTriggerSpeed { get; set; } = 5;
+
+        public string ControllerVersion { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Copies the values of another HardwareSettings; anything else is ignored.
+        /// </summary>
+        public void Assign(object other)
+        {
+            if (other is HardwareSettings source)
+            {
+                NumberOfStripeCamerasExpected = source.NumberOfStripeCamerasExpected;
+                TraversingCameraExpected = source.TraversingCameraExpected;
+                CameraSerialNumbers = source.CameraSerialNumbers?.ToArray() ?? new string[0];
+                CameraSerialNumberOfTraversingCamera = source.CameraSerialNumberOfTraversingCamera;
+                StripeCameraResolutionMM = source.StripeCameraResolutionMM;
+                TraversingCameraSyncLedsResolution_mm = source.TraversingCameraSyncLedsResolution_mm;
+                TraversingCamera_EncoderResolution_mm = source.TraversingCamera_EncoderResolution_mm;
+                SoftwareTrigger = source.SoftwareTrigger;
+                SoftwareTriggerSpeed = source.SoftwareTriggerSpeed;
+                ControllerVersion = source.ControllerVersion;
+            }
+        }
+    }
+}

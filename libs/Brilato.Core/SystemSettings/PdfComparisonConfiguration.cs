@@ -1,0 +1,74 @@
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
+
+namespace Brilato.Core.SystemSettings
+{
+    /// <summary>
+    /// Options of the comparison of the reference against its PDF files, kept with the system. A
+    /// barcode read names the PDF file: BarcodeFormat is a regular expression replaced by
+    /// BarcodeSubstitution, the result taken inside PdfDirectory.
+    /// </summary>
+    [StoreIn(StoreIn.System)]
+    public class PdfComparisonConfiguration : ISettings, IPdfComparisonConfiguration
+    {
+        public SettingsType[] Type => new[] { SettingsType.PdfComparison };
+
+        public Settingsgroup Settingsgroup => Settingsgroup.PDFValidation;
+
+        public string Name => "PdfComparison";
+
+        public string BarcodeFormat { get; set; } = string.Empty;
+
+        /// <summary>
+        /// A barcode as the reader gives it, to try BarcodeFormat on.
+        /// </summary>
+        public string BarcodeSample { get; set; } = string.Empty;
+
+        public string BarcodeSubstitution { get; set; } = string.Empty;
+
+        public bool LoadFromBarcode { get; set; }
+
+        /// <summary>
+        /// Loading from a barcode is chosen and a format and a folder to resolve it with are set.
+        /// </summary>
+        public bool CanLoadFromBarcode => LoadFromBarcode && !string.IsNullOrWhiteSpace(BarcodeFormat) && !string.IsNullOrWhiteSpace(PdfDirectory);
+
+        public bool BarcodeReaderAvailable { get; set; }
+
+        /// <summary>
+        /// The inspection may start without the reference compared against its PDF.
+        /// </summary>
+        public bool InspectionWithoutComparison { get; set; } = true;
+
+        public bool OpenComparisonAutomatically { get; set; }
+
+        public string PdfDirectory { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Folder of the comparison reports; empty: the folder of the roll.
+        /// </summary>
+        public string ReportDirectory { get; set; } = string.Empty;
+
+        public bool ShowConfirmationMessage { get; set; } = true;
+
+        /// <summary>
+        /// Copies the values of another PdfComparisonConfiguration; anything else is ignored.
+        /// </summary>
+        public void Assign(object other)
+        {
+            if (other is PdfComparisonConfiguration source)
+            {
+                BarcodeFormat = source.BarcodeFormat;
+                BarcodeSample = source.BarcodeSample;
+                BarcodeSubstitution = source.BarcodeSubstitution;
+                LoadFromBarcode = source.LoadFromBarcode;
+                BarcodeReaderAvailable = source.BarcodeReaderAvailable;
+                InspectionWithoutComparison = source.InspectionWithoutComparison;
+                OpenComparisonAutomatically = source.OpenComparisonAutomatically;
+                PdfDirectory = source.PdfDirectory;
+                ReportDirectory = source.ReportDirectory;
+                ShowConfirmationMessage = source.ShowConfirmationMessage;
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.Xml.Serialization;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
+
+namespace Brilato.Core.SystemSettings
+{
+    /// <summary>
+    /// Distances from the camera to the outputs, signal durations and braking of the machine,
+    /// kept with the system (millimetres, lines, milliseconds, m/min and seconds). The repeat and
+    /// line heights are those of the loaded job, the images per lane those of the registered roll
+    /// settings.
+    /// </summary>
+    [StoreIn(StoreIn.System)]
+    public class PlacementSettings : ISettings, IPlacementSettings
+    {
+        public SettingsType[] Type => new[] { SettingsType.Placement };
+
+        public Settingsgroup Settingsgroup => Settingsgroup.Placement;
+
+        public string Name => "Placement";
+
+        public int ImagesPerLane => (ServiceExtensions.Settings?[SettingsType.Roll] as IRollSettings)?.ImagesPerLane ?? 1;
+
+        public double CameraToDefect { get; set; }
+
+        public double CameraToTarget { get; set; }
+
+        public double PlacementOffset { get; set; }
+
+        public double RewinderSyncOffset { get; set; }
+
+        public double WasteOffset { get; set; }
+
+        /// <summary>
+        /// Height of a repeat of the loaded job in mm; set when the job is loaded.
+        /// </summary>
+        [XmlIgnore]
+        public double RepeatHeight { get; set; } = 100;
+
+        public double HoldeBeforeStop { get; set; }
+
+        /// <summary>
+        /// Millimetres of web one camera line covers; set when the job is loaded.
+        /// </summary>
+        [XmlIgnore]
+        public double LineHeight { get; set; } = HardwareSettings.DefaultStripeCameraResolutionMM;
+
+        public int AlarmSignalDuration_ms { get; set; } = 1000;
+
+        public int SignalDurationLines { get; set; } = 100;
+
+        public double MaxSpeed_mpmin { get; set; } = 300;
+
+        /// <summary>
+        /// Seconds the machine takes to stop from MaxSpeed_mpmin.
+        /// </summary>
+        public double DecelTime_s { get; set; } = 5;
+
+        public double SlowDownSpeed_mpmin { get; set; } = 20;
+
+        /// <summary>
+        /// Distance in mm the machine runs on from SlowDownSpeed_mpmin until it stands.
+        /// </summary>
+        public double SlowDownDistance_mm { get; set; } = 500;
+
+        /// <summary>
+        /// Copies the stored values of another PlacementSettings; anything else is ignored.
+        /// </summary>
+        public void Assign(object other)
+        {
+            if (other is PlacementSettings source)
+            {
+                CameraToDefect = source.CameraToDefect;
+                CameraToTarget = source.CameraToTarget;
+                PlacementOffset = source.PlacementOffset;
+                RewinderSyncOffset = source.RewinderSyncOffset;
+                WasteOffset = source.WasteOffset;
+                HoldeBeforeStop = source.HoldeBeforeStop;
+                AlarmSignalDuration_ms = source.AlarmSignalDuration_ms;
+                SignalDurationLines = source.SignalDurationLines;
+                MaxSpeed_mpmin = source.MaxSpeed_mpmin;
+                DecelTime_s = source.DecelTime_s;
+                SlowDownSpeed_mpmin = source.SlowDownSpeed_mpmin;
+                SlowDownDistance_mm = source.SlowDownDistance_mm;
+            }
+        }
+    }
+}
