@@ -14,7 +14,7 @@ namespace AuxiliaryFunctions
         /// <summary>
         /// Name of the folder beside each log file that takes the older files.
         /// </summary>
-        public const string ArchiveFolderName = "Archive";
+        private const string ArchiveFolderName = "Archive";
 
         /// <summary>
         /// Each file of the configured file targets that exists is moved into the Archive folder

@@ -26,7 +26,6 @@ namespace mvDeviceManager
         private Thread thread;
         private volatile bool running;
         private long frameNr;
-        private long framesLost;
         private double captureTimeSum;
         private double procTimeSum;
         private long frameCount;
@@ -51,14 +50,6 @@ namespace mvDeviceManager
             get
             {
                 lock (sync) return requests.Length;
-            }
-        }
-
-        public long FramesLost
-        {
-            get
-            {
-                lock (sync) return framesLost;
             }
         }
 
@@ -120,7 +111,6 @@ namespace mvDeviceManager
                 captureTimeSum = 0;
                 procTimeSum = 0;
                 frameCount = 0;
-                framesLost = 0;
             }
         }
 
@@ -395,7 +385,6 @@ namespace mvDeviceManager
             {
                 if (waiting.Count == 0)
                 {
-                    framesLost++;
                     frameNr++;
                     return;
                 }

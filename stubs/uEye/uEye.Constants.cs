@@ -13,7 +13,6 @@ public partial class uEye
     public const int IS_TIMED_OUT = 122;
     public const int IS_INVALID_PARAMETER = 125;
     public const int IS_CAPTURE_STATUS = 143;
-    public const int IS_NOT_SUPPORTED = 155;
 
     // Waiting of the capture functions
     public const int IS_DONT_WAIT = 0;

@@ -67,12 +67,10 @@ public partial class uEye
     [StructLayout(LayoutKind.Sequential)]
     public struct UEYEIMAGEINFO
     {
-        public uint dwFlags;
         public ulong u64TimestampDevice;
         public ulong u64FrameNumber;
         public uint dwImageBuffers;
         public uint dwImageBuffersInUse;
-        public uint dwIoStatus;
     }
 
     /// <summary>
@@ -104,6 +102,5 @@ public partial class uEye
         public uint u32Gpio;
         public uint u32Caps;
         public uint u32Configuration;
-        public uint u32State;
     }
 }
