@@ -1,12 +1,32 @@
 namespace TubeWpfControls
 {
     /// <summary>
-    /// What the decorated roll map does when its window is closed.
+    /// What closing a roll map window does.
     /// </summary>
     public enum CloseAction
     {
         /// <summary>
-        /// Shrinks the map into its icon rectangle instead of closing.
+        /// The window goes and its owner drops it.
+        /// </summary>
+        Close,
+
+        /// <summary>
+        /// The close is cancelled and the window hidden.
+        /// </summary>
+        Collapse,
+
+        /// <summary>
+        /// The close is cancelled; the window stays as it is.
+        /// </summary>
+        CloseToTaskkbar,
+
+        /// <summary>
+        /// The program ends: the window really closes.
+        /// </summary>
+        DoClose,
+
+        /// <summary>
+        /// The map shrinks into its icon rectangle instead of closing.
         /// </summary>
         DrawIconized
     }

@@ -9,7 +9,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using TubeWpfControls.RollMap;
 using TubeSystem.Objects;
-using TubeSystem.ExternalDevices;
 using System.ComponentModel;
 using System.Windows.Input;
 using TubeWpfControls;
@@ -19,7 +18,7 @@ namespace TubeWpfControls
     /// <summary>
     /// Interaction logic for nqWpfRollMapDecoratedUserControl.xaml
     /// </summary>
-    public partial class nqWpfRollMapDecoratedUserControl : UserControl, IHasSyncBackgroundWorker, nqIDefectsPresenter, nqIDefectBookmarksPresenter, INotifyPropertyChanged
+    public partial class nqWpfRollMapDecoratedUserControl : UserControl, IHasSyncBackgroundWorker, nqIDefectsPresenter, TubeSystem.Objects.nqIDefectBookmarksPresenter, INotifyPropertyChanged
     {
         #region INotifyPropertyChanged Members
         /// <summary>
@@ -168,7 +167,7 @@ namespace TubeWpfControls
         /// Acts only when the last error position is 0 or more and a lane defect or a track event
         /// is recorded. Negative numbers mean nothing is recorded.
         /// </summary>
-        public void NavigateToLastPosition(nqDefectsData aDefectsData)
+        public void NavigateToLastPosition(DefectsData aDefectsData)
         {
             // Check "immediate" queue
             if (aDefectsData._lastErrorPosition >= 0)
@@ -186,13 +185,10 @@ namespace TubeWpfControls
                     {
                         // Raised directly, without the VisualMinimized and CurrentlyRestored
                         // checks that gate the click handlers.
-                        DefectSelected(
+                        DefectSelected(new SelectedDefectEntry(
                             aDefectsData._lastDefectEntry,
-                          aDefectsData._lastErrorPosition,
-                          aDefectsData._lastLaneNumber,
-                          aDefectsData._lastDefectStorageIndex,
-                        aDefectsData._lastTrackNumber,
-                        aDefectsData._lastEventStorageIndex);
+                            aDefectsData._lastLaneNumber,
+                            aDefectsData._lastTrackNumber));
                     }
 
                     // The highlight is replaced even when no handler is subscribed.
@@ -401,7 +397,7 @@ namespace TubeWpfControls
 
             return retval;
         }
-        private void AddSomethingToVisual(nqDefectsData aDefectsData)
+        private void AddSomethingToVisual(DefectsData aDefectsData)
         {
             for (int i = 0; i < 50; i++)
             {
@@ -621,10 +617,10 @@ namespace TubeWpfControls
         /// <summary>
         /// Forwarded only at full size and not during the first click after a restore.
         /// </summary>
-        private void defectControl_DefectClicked(nqLaneError foundEntry, double errorPosition, int lane, int defectStorageIndex, int track, int eventStorageIndex)
+        private void defectControl_DefectClicked(LaneError foundEntry, double errorPosition, int lane, int defectStorageIndex, int track, int eventStorageIndex)
         {
             if (!VisualMinimized && !CurrentlyRestored && DefectSelected != null)
-                DefectSelected(foundEntry, errorPosition, lane, defectStorageIndex, track, eventStorageIndex);
+                DefectSelected(new SelectedDefectEntry(foundEntry, lane, track));
         }
 
         public void SelectNextDefect(SelectedDefectEntry currentEntry)
@@ -774,7 +770,7 @@ namespace TubeWpfControls
         /// <summary>
         /// The bookmark path checks for a missing map. The defects path below does not.
         /// </summary>
-        void nqIDefectBookmarksPresenter.NotifyUpdate(bool aReverseDirection, nqDefectBookmarksData aDefectBookmarksData)
+        void TubeSystem.Objects.nqIDefectBookmarksPresenter.NotifyUpdate(bool aReverseDirection, nqDefectBookmarksData aDefectBookmarksData)
         {
             if (defectControl != null)
             {
@@ -784,7 +780,7 @@ namespace TubeWpfControls
         #endregion
 
         #region nqIDefectsPresenter Members
-        void nqIDefectsPresenter.NotifyUpdate(TubeSystem.Objects.nqDefectsData aDefectsData, TubeSystem.Objects.NotifyAction aNotifyAction)
+        void nqIDefectsPresenter.NotifyUpdate(DefectsData aDefectsData, NotifyAction aNotifyAction)
         {
             defectControl.NotifyUpdate(aDefectsData, aNotifyAction);
         }

@@ -20,5 +20,15 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         IViewModelBase[] RegisteredViewModels { get; }
         IViewBase ResolveView(IViewModelBase vm);
         void ShowView(IViewModelBase viewModel, bool showOKButton = true);
+        /// <summary>
+        /// Creates a view model and its view, each with its parameterless constructor, and
+        /// returns the handle ShowView shows the view by.
+        /// </summary>
+        WindowHandle RegisterViewableContent<TView, TViewModel>() where TView : FrameworkElement, IViewBase, new() where TViewModel : IViewModelBase, new();
+        /// <summary>
+        /// Shows the view of the handle in its own window; with autoClose the window closes when
+        /// it loses the focus.
+        /// </summary>
+        void ShowView(WindowHandle handle, bool autoClose = false, bool showModal = true);
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using TubeStorage.Binary;
+using TubeContracts.Rollmap;
 using TubeWpfControls.EventDefinition;
 
 namespace TubeSystem.Objects
@@ -10,7 +11,7 @@ namespace TubeSystem.Objects
     /// the stretches where inspection was off. Only the inspection off/on stretches are stored;
     /// the other marks follow from the defect file.
     /// </summary>
-    public class nqDefectBookmarksData : IBinaryAccess
+    public class nqDefectBookmarksData : IBinaryAccess, IDefectBookmarksData
     {
         private readonly nqBookmarksPresentersRegistrar m_Registrar;
         private double m_LastDefectBookmark = double.MinValue;

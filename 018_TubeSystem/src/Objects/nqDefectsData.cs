@@ -708,6 +708,14 @@ namespace TubeSystem.Objects
         {
             get { return _laneWaste; }
         }
+
+        /// <summary>
+        /// Web waste ranges; the first is the placeholder the list starts with, not web waste.
+        /// </summary>
+        public virtual List<nqWasteStartStop> WebWaste
+        {
+            get { return _webWaste; }
+        }
         #endregion Lists
 
         #region Counters and Masks

@@ -76,7 +76,44 @@ namespace TubeWpfControls.MVVM
 			m_GenWin.Show(ResolveView(viewModel), showOKButton, true);
 		}
 
+		public WindowHandle RegisterViewableContent<TView, TViewModel>()
+			where TView : FrameworkElement, IViewBase, new()
+			where TViewModel : IViewModelBase, new()
+		{
+			TView view = new TView();
+			view.DataContext = new TViewModel();
+			m_Handles.Add(m_Handles.Count + 1, view);
+			ViewModelRegistered((IViewModelBase)view.DataContext);
+			return m_Handles.Count;
+		}
+
+		/// <summary>
+		/// Each handle's view has a window of its own, so views shown without a modal window stay
+		/// open side by side. An unknown handle shows nothing.
+		/// </summary>
+		public void ShowView(WindowHandle handle, bool autoClose = false, bool showModal = true)
+		{
+			if (!m_Handles.TryGetValue(handle, out IViewBase view))
+				return;
+			if (!m_Windows.TryGetValue(handle, out GenericWindow window))
+			{
+				window = new GenericWindow();
+				m_Windows.Add(handle, window);
+			}
+			window.Deactivated -= CloseOnDeactivated;
+			if (autoClose)
+				window.Deactivated += CloseOnDeactivated;
+			window.Show(view, showModal, showModal);
+		}
+
+		private static void CloseOnDeactivated(object sender, EventArgs e)
+		{
+			((GenericWindow)sender).Close();
+		}
+
 		GenericWindow m_GenWin = new GenericWindow();
 		Dictionary<IViewModelBase, IViewBase> m_Map = new Dictionary<IViewModelBase, IViewBase>();
+		Dictionary<int, IViewBase> m_Handles = new Dictionary<int, IViewBase>();
+		Dictionary<int, GenericWindow> m_Windows = new Dictionary<int, GenericWindow>();
 	}
 }
