@@ -1,3 +1,7 @@
+using TubeSystem.Objects.Orders;
+using TubeSystem.StateManager.Production;
+using TubeSystem.Workflow.NetCounters;
+
 namespace Brilato.Core
 {
     public static partial class GD
@@ -27,6 +31,35 @@ namespace Brilato.Core
             /// calculation fills the main buffer.
             /// </summary>
             public static bool[] UseWhiteBalanceShadowBuffer { get; set; } = new bool[StripeCameraSlots];
+
+            /// <summary>
+            /// Where the production stands: no workflow, make-ready or in production. It starts
+            /// without a workflow.
+            /// </summary>
+            public static ProductionState State { get; } = StartState();
+
+            /// <summary>
+            /// The order in production and the roll ID of the next roll.
+            /// </summary>
+            public static OrderManagement OrderManagement { get; } = new OrderManagement();
+
+            /// <summary>
+            /// Ticket of the roll in production; a copy of the empty roll while none runs.
+            /// </summary>
+            public static RollTicket CurrentRollTicket { get; set; } = RollTicket.Empty.Clone();
+
+            /// <summary>
+            /// Name of the job (article) loaded for production; null while none is loaded.
+            /// </summary>
+            public static string CurrentlyLoadedJobName { get; set; }
+
+            private static ProductionState StartState()
+            {
+                ProductionState state = ProductionState.Instance;
+                if (state.Current == null)
+                    state.Reset();
+                return state;
+            }
         }
     }
 }

@@ -2,6 +2,11 @@ using System;
 
 namespace Brilato.Core
 {
+    /// <summary>
+    /// Handler of an event that carries the name of what it is about, e.g. the job saved.
+    /// </summary>
+    public delegate void NamedSenderHandler(string name);
+
     public static partial class GD
     {
         /// <summary>
@@ -22,11 +27,17 @@ namespace Brilato.Core
             public static event Action<string, string> LoadJobEvent;
 
             /// <summary>
+            /// Raised after SaveJobEvent with the name of the job that was saved.
+            /// </summary>
+            public static event NamedSenderHandler JobSaved;
+
+            /// <summary>
             /// Tells every listener that the job in the given folder is being saved.
             /// </summary>
             public static void RaiseSaveJobEvent(string directory, string jobName)
             {
                 SaveJobEvent?.Invoke(directory, jobName);
+                JobSaved?.Invoke(jobName);
             }
 
             /// <summary>

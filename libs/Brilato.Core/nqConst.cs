@@ -11,5 +11,20 @@ namespace Brilato.Core
         /// No camera exposure is set shorter than this.
         /// </summary>
         public static readonly TimeSpan MinimumExposureTime = TimeSpan.FromTicks(100);
+
+        /// <summary>
+        /// Name of the capture group that holds the roll ID in a parsed roll input (barcode).
+        /// </summary>
+        public const string KeyName_RollID = "RollID";
+
+        /// <summary>
+        /// Name of the capture group that holds the order ID in a parsed roll input.
+        /// </summary>
+        public const string KeyName_OrderID = "OrderID";
+
+        /// <summary>
+        /// Name of the capture group that holds the article ID in a parsed roll input.
+        /// </summary>
+        public const string KeyName_ArticleID = "ArticleID";
     }
 }

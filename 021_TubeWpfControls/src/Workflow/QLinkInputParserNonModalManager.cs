@@ -1,8 +1,8 @@
 using System.Windows;
 using Brilato.Core;
-using Brilato.Core.Global.AppRoles;
-using TubeWpfControls.Windows;
-using TubeDevice;
+using Brilato.Core.SystemSettings.QLink;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -22,7 +22,8 @@ namespace TubeWpfControls.Workflow
         {
             // Nothing opens while barcode input is disabled in the QLink configuration, and a hide
             // request does nothing here.
-            if (show && GD.SystemSettings.QLinkConfiguration.UseBarcode)
+            var qlinkConfiguration = ServiceExtensions.Settings[SettingsType.QLinkConfiguration] as QLinkConfiguration;
+            if (show && qlinkConfiguration != null && qlinkConfiguration.UseBarcode)
             {
                 m_InfoFlags = flags;
 
@@ -34,8 +35,8 @@ namespace TubeWpfControls.Workflow
                 }
 
                 m_QLinkInputParserWindow = new QLinkInputParserWindow(
-                    GD.SystemSettings.QLinkConfiguration.InputExpression,
-                    GD.SystemSettings.QLinkConfiguration.NamedCaptureGroups,
+                    qlinkConfiguration.InputExpression,
+                    qlinkConfiguration.NamedCaptureGroups,
                     QLinkExpressionInputMode.Parse);
                 m_QLinkInputParserWindow.ResultsChanged += OnRollInformationChanged;
 

@@ -4,8 +4,8 @@ using System.Windows;
 using System.Windows.Interop;
 
 using TubeSystem.Objects.Orders;
-using TubeRollHistory;
-using TubeBase;
+using TubePDFHistory;
+using Brilato.Core;
 
 namespace TubeWpfControls.Workflow
 {
@@ -79,7 +79,7 @@ namespace TubeWpfControls.Workflow
 
         private void TestButton_Click(object sender, RoutedEventArgs e)
         {
-            NetCountersControl.AddRoll(new RollTicket("test", 1234567890, default(Guid)), false);
+            NetCountersControl.AddRoll(new RollTicket { RollID = "test", RollNumber = 1234567890 }, false);
         }
 
         public void UpdateRollInspectionCounters(PdfRollDefectHistory rollDefectHistory, int rollNumber, int activeLanes, bool InspectionOffAsDefect)

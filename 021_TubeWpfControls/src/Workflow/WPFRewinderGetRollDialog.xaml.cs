@@ -10,7 +10,7 @@ using System.Windows.Media;
 using TubeSystem.Objects.Orders;
 using TubeWpfControls.Commands;
 using TubeStorage.Persistence;
-using TubeBase;
+using Brilato.Core;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using TubeResources;
@@ -43,11 +43,11 @@ namespace TubeWpfControls.Workflow
         
 
         /// <summary>
-        /// Defaults to the shared RollTicket.Dummy instance, while unload and delete assign a clone
+        /// Defaults to the shared RollTicket.Empty instance, while unload and delete assign a clone
         /// of it, so a reset roll is never reference-equal to the default.
         /// </summary>
         public static readonly DependencyProperty CurrentRollProperty
-            = DependencyProperty.Register("CurrentRoll", typeof(RollTicket), typeof(WPFRewinderGetRollDialog), new PropertyMetadata(RollTicket.Dummy));
+            = DependencyProperty.Register("CurrentRoll", typeof(RollTicket), typeof(WPFRewinderGetRollDialog), new PropertyMetadata(RollTicket.Empty));
 
         public RollTicket CurrentRoll
         {
@@ -232,7 +232,7 @@ namespace TubeWpfControls.Workflow
         private void DeleteFromCurrentQueue(RollTicket ticket)
         {
             if (nqMessageBox.Show(
-                    string.Format(UserMessages.ROLL_DELETE_FROM_QUEUE, ticket.RollName, ticket.ProductName),
+                    string.Format(UserMessages.ROLL_DELETE_FROM_QUEUE, ticket.RollID, ticket.ArticleID),
                     nqMessageBox.nqMessageBoxButtons.YesNo
                     ) == System.Windows.Forms.DialogResult.Yes)
             {
@@ -240,9 +240,9 @@ namespace TubeWpfControls.Workflow
 
                 // Deleting the loaded roll also unloads it; RollUnloaded receives false here and
                 // true for an explicit unload, so handlers can tell the two apart.
-                if (ticket.RollId.Equals(CurrentRoll.RollId))
+                if (ticket.RollUniqueID.Equals(CurrentRoll.RollUniqueID))
                 {
-                    CurrentRoll = RollTicket.Dummy.Clone();
+                    CurrentRoll = RollTicket.Empty.Clone();
                     RollUnloaded?.Invoke(false);
                 }
             }
@@ -266,7 +266,7 @@ namespace TubeWpfControls.Workflow
 
         private void UnloadRoll()
         {
-            CurrentRoll = RollTicket.Dummy.Clone();
+            CurrentRoll = RollTicket.Empty.Clone();
             RollUnloaded?.Invoke(true);
         }
     }    
