@@ -14,5 +14,9 @@ namespace TubeSystem
         lwsStart = 1 << 2,
         lwsSample = 1 << 3,
         lwsStop = 1 << 4,
+        // The names of the roll map's own defect store (021 nqDefectsProviderData).
+        OnCurrentWaste = lwsError,
+        StartBookmark = lwsStart,
+        StopBookmark = lwsStop,
     }
 }

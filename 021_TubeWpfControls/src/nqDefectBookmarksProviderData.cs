@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using TubeStorage.Binary;
 using TubeSystem;
 using TubeWpfControls.EventDefinition;
+using nqOffOn = TubeSystem.Objects.nqOffOn;
 
 namespace TubeWpfControls
 {

@@ -4,6 +4,8 @@ using System.Linq;
 using TubeSystem;
 using TubeWpfControls.EventDefinition;
 using TubeWpfControls.RollMap;
+using nqWasteStartStop = TubeSystem.Objects.nqWasteStartStop;
+using nqLaneDisabledStartStop = TubeSystem.Objects.nqLaneDisabledStartStop;
 
 namespace TubeWpfControls
 {
@@ -88,7 +90,7 @@ namespace TubeWpfControls
       {
         foreach (nqIDefectsPresenter presenter in presenters)
         {
-          presenter.NotifyUpdate(aNotifyAction);
+          presenter.NotifyUpdate(null, aNotifyAction);
         }
       }
     }
@@ -306,7 +308,7 @@ namespace TubeWpfControls
         var myList = LaneWaste[lane];
         if (myList.Count > 0)
         {
-          nqLaneWasteStartStop lastStartStop = myList[myList.Count - 1];
+          nqWasteStartStop lastStartStop = myList[myList.Count - 1];
 
           // Uses Stop - 1, so a start exactly at the previous Stop opens a new range: with Stop
           // 100, a start at 100 adds a range from 100, but a start at 99 does not.
@@ -314,7 +316,7 @@ namespace TubeWpfControls
           {
             // The new range stays open, Stop double.MaxValue, until a stop bookmark closes it.
             myList.Add(
-              new nqLaneWasteStartStop()
+              new nqWasteStartStop()
               {
                 Start = startBookmarkPosition,
                 Stop = double.MaxValue
@@ -332,7 +334,7 @@ namespace TubeWpfControls
         {
           // The first start for a lane always opens a range.
           myList.Add(
-          new nqLaneWasteStartStop()
+          new nqWasteStartStop()
           {
             Start = startBookmarkPosition,
             Stop = double.MaxValue
@@ -355,7 +357,7 @@ namespace TubeWpfControls
         var myList = LaneWaste[lane];
         if (myList.Count > 0)
         {
-          nqLaneWasteStartStop lastStartStop = myList[myList.Count - 1];
+          nqWasteStartStop lastStartStop = myList[myList.Count - 1];
           if (lastStartStop.Stop == double.MaxValue)
           {
             lastStartStop.Stop = stopBookmarkPosition;

@@ -1044,7 +1044,7 @@ namespace TubeWpfControls.RollMap
                     nqListLaneDisabled offOn = data.LaneOffOn[lane];
                     for (int i = 0; i < offOn.Count; i++)
                     {
-                        nqLaneDisabledStartStop range = offOn[i];
+                        TubeSystem.Objects.nqLaneDisabledStartStop range = offOn[i];
                         if (range != null)
                         {
                             FillRange(dc, DisabledBrush, null, range.Start, range.Stop, row.Top, height);
@@ -1373,7 +1373,7 @@ namespace TubeWpfControls.RollMap
             {
                 for (int i = 0; i < bookmarks.InspectionOffOnCollection.Count; i++)
                 {
-                    nqOffOn offOn = bookmarks.InspectionOffOnCollection[i];
+                    TubeSystem.Objects.nqOffOn offOn = bookmarks.InspectionOffOnCollection[i];
                     double on = offOn.On == double.MaxValue ? m_Maximum : offOn.On;
                     if (offOn.Off < on)
                     {

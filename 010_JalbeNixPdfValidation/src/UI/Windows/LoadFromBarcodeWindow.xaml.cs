@@ -8,7 +8,6 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
 using TubeWpfControls;
 using TubeWpfControls.Commands;
-using TubeWpfControls.KeyboardTextbox;
 using static JalbeNix.ServiceRegistry.ServiceExtensions;
 
 namespace JalbeNix.PdfValidation.UI.Windows
