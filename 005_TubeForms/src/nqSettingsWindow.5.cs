@@ -590,7 +590,7 @@ namespace TubeForms
             // QLink press.
             VisualHelper.SetCheckProgrammatically(nqCheckBoxRollInfoInputModeBarcode, nqCheckRollInfoInputModeBarcode_CheckedChanged, QLinkConfig.RollInfoInputMode == QLinkExpressionInputMode.Barcode);
             VisualHelper.SetCheckProgrammatically(nqCheckBoxRollInfoInputModeText, nqCheckBoxRollInfoInputModeText_CheckedChanged, QLinkConfig.RollInfoInputMode == QLinkExpressionInputMode.Text);
-            qLinkInputParserControl1.SetRollInputInfo(TubeSystem.Workflow.RollInfoInput.CreateEmpty());
+            qLinkInputParserControl1.SetRollInputInfo(TubeSystem.Workflow.Settings.RollInfoInput.CreateEmpty());
             // Parser configuration is allowed only outside plain text input mode.
             qLinkInputParserControl1.ConfigurationEnabled = QLinkConfig.RollInfoInputMode != QLinkExpressionInputMode.Text;
             VisualHelper.SetCheckProgrammatically(nqCheckBoxUseJobsManagement, nqCheckBoxUseJobsManagement_CheckedChanged, QLinkConfig.UseJobManagement);

@@ -303,7 +303,7 @@ namespace JalbeNix.QLink.UI
             LoadRollCommand = new RelayCommand<IList>(p => LoadRoll(p), p => CanExecuteProxy(CanLoadRoll(p)));
             UnloadRollCommand = new RelayCommand<RollTicket>(p => UnloadRoll(), p => CanExecuteProxy(CanUnloadRoll()));
             ChangeRollStateCommand = new RelayCommand<WatchingDirectoryQueue>(p => ChangeRollState(p), p => CanExecuteProxy(CanChangeRollState(p)));
-            EnableBarcodeInputCommand = new ActionCommand(EnableBarcodeInput, p => CanExecuteProxy(m_Config.RollInfoInputMode != QLinkRollInfoInputMode.None));
+            EnableBarcodeInputCommand = new ActionCommand(EnableBarcodeInput, p => CanExecuteProxy(m_Config.RollInfoInputMode != global::QLinkExpressionInputMode.None));
             CommandClose = new ActionCommand((p) => { DisableUserInteraction(); }, p => CanExecuteProxy());
 
             InitializeComponent();
@@ -418,7 +418,7 @@ namespace JalbeNix.QLink.UI
         private void EnableBarcodeInput(object obj)
         {
             var n = new RollInfoInput(true, string.Empty,string.Empty,string.Empty);
-            var iw = new QLinkInputParserWindow(new QLinkRollInfoInputConfiguration(true, m_Config.RollInfoInputMode, QLinkRollInfoSelectionFlags.RollID, m_Config.InputExpression, m_Config.NamedGroups, n, false));
+            var iw = new QLinkInputParserWindow(new QLinkRollInfoInputConfiguration(true, m_Config.RollInfoInputMode, QLinkBarcodeInformationFlags.RollID, m_Config.InputExpression, m_Config.NamedGroups, n, false));
             if (iw.ShowDialog() == true)
             {
                 // An empty roll ID is passed on as-is when the parser returns no roll ID group,

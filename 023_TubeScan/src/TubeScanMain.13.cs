@@ -657,8 +657,8 @@ namespace TubeScan
                 true,
                 m_QLinkConfig.RollInfoInputMode,
                 allowRenaming
-                    ? QLinkRollInfoSelectionFlags.All
-                    : QLinkRollInfoSelectionFlags.OrderID,
+                    ? QLinkBarcodeInformationFlags.Any
+                    : QLinkBarcodeInformationFlags.OrderID,
                 m_QLinkConfig.InputExpression,
                 m_QLinkConfig.NamedCaptureGroups,
                 rollInfoInput,
