@@ -268,6 +268,8 @@ namespace TubeWpfControls
 
             defectControl.UserWasteZoneDefined += new UserWasteZoneDefinitionEventHandler(defectControl_UserWasteZoneDefined);
             defectControl.UserIgnoreZoneDefined += new UserIgnoreZoneDefinitionEventHandler(defectControl_UserIgnoreZoneDefined);
+            defectControl.DefectClicked += d => defectControl_DefectClicked(d.LaneError, d.DefectPosition, d.LaneError.Lane, d.LaneError.DefectStorageIndex, d.LaneError.Track, d.LaneError.EventStorageIndex);
+            defectControl.LaneClicked += new LaneSelectionEventHandler(defectControl_LaneClicked);
 
             DataContext = this;
         }
