@@ -1,6 +1,6 @@
 using AuxiliaryFunctions.CommandLineParser;
 using Brilato.Core;
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using Brilato.Core.Services;
 using Brilato.Core.Services.SerialNumbers;
 using Brilato.Core.SystemSettings;
