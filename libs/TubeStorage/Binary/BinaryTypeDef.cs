@@ -163,7 +163,7 @@ namespace TubeStorage.Binary
             return result;
         }
 
-        private int GetId(Type type)
+        internal int GetId(Type type)
         {
             lock (m_lock)
             {

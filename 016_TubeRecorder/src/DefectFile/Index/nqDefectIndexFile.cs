@@ -58,6 +58,17 @@ namespace TubeRecorder.DefectFile.Index
         private bool disposed;
 
         /// <summary>
+        /// Service mode: the records taken over from the writer's remote streams, in entry order.
+        /// </summary>
+        private readonly MemoryStream remoteRecords;
+
+        /// <summary>
+        /// Serialises the seeks on the file: the writer appends on the recording thread while
+        /// remote streams are copied from it on service threads.
+        /// </summary>
+        private readonly object fileLock = new object();
+
+        /// <summary>
         /// Write mode: creates or truncates the .tdi file of aFileName in aFilePath and writes an
         /// empty header with the creation time of its defect file.
         /// </summary>
@@ -122,6 +133,7 @@ namespace TubeRecorder.DefectFile.Index
             mode = IndexMode.Memory;
             counters = new Counters { MaxNumberOfEntries = aMaxNumberOfEntries };
             UtcTime = DateTime.UtcNow;
+            remoteRecords = new MemoryStream();
             CurrentEntry = new DefectIndexEntryData(this, 0);
         }
 
@@ -307,12 +319,15 @@ namespace TubeRecorder.DefectFile.Index
 
             try
             {
-                var position = DefectFileIO.Position(file);
-                DefectFileIO.Seek(file, 0, MoveMethod.FILE_BEGIN, "index header");
-                var header = HeaderToBytes();
-                DefectFileIO.WriteExactly(file, header, header.Length, "index header");
-                DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
-                return (uint) header.Length;
+                lock (fileLock)
+                {
+                    var position = DefectFileIO.Position(file);
+                    DefectFileIO.Seek(file, 0, MoveMethod.FILE_BEGIN, "index header");
+                    var header = HeaderToBytes();
+                    DefectFileIO.WriteExactly(file, header, header.Length, "index header");
+                    DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
+                    return (uint) header.Length;
+                }
             }
             catch (Exception e)
             {
@@ -355,6 +370,103 @@ namespace TubeRecorder.DefectFile.Index
         }
 
         /// <summary>
+        /// Service mode: replaces the entries with what <see cref="GetRemoteStreamOfAllData"/> of
+        /// the writer sent (header and every record).
+        /// </summary>
+        public void ReadRemoteStreamOfAllData(Stream aData)
+        {
+            var header = new byte[HeaderSize];
+            ReadRemoteBytes(aData, header, "index header", false);
+            var sent = ParseHeader(header);
+            RemoteMemoryMode().SetLength(0);
+            UtcTime = sent.UtcTime;
+            counters.TotalEntries = counters.ReferenceEntries = counters.DefectEntries = 0;
+            counters.LastReferenceNumber = uint.MaxValue;
+            ReadRemoteStreamOfNewData(aData);
+            // The writer may add entries between taking the records and writing the header, so
+            // the header may count more than the stream holds, never fewer.
+            if (counters.TotalEntries > sent.TotalEntries || counters.ReferenceEntries > sent.ReferenceEntries)
+            {
+                throw new InvalidDataException($"The remote index header counts {sent.TotalEntries} entries ({sent.ReferenceEntries} references), the stream holds {counters.TotalEntries} ({counters.ReferenceEntries}).");
+            }
+        }
+
+        /// <summary>
+        /// Service mode: appends the records <see cref="GetRemoteStreamOfNewData"/> of the writer
+        /// sent; each must be the next entry of this index.
+        /// </summary>
+        public void ReadRemoteStreamOfNewData(Stream aData)
+        {
+            var records = RemoteMemoryMode();
+            var record = new byte[EntrySize];
+            while (ReadRemoteBytes(aData, record, "index entry", true))
+            {
+                if (counters.TotalEntries >= counters.MaxNumberOfEntries)
+                {
+                    throw new Exception("Max number of entries for defect index file reached.");
+                }
+
+                var entry = new DefectIndexEntryData(this, counters.TotalEntries);
+                entry.FromBytes(record);
+                if (entry.CurrentEntryNumber != entry.Index ||
+                    (entry.Type != nqDefectFileEntryType.dfeReference && entry.Type != nqDefectFileEntryType.dfeDefect))
+                {
+                    throw new InvalidDataException($"Remote index entry {entry.Index} is not the next entry (number {entry.CurrentEntryNumber}, type {(ushort) entry.Type}).");
+                }
+
+                records.Position = records.Length;
+                records.Write(record, 0, record.Length);
+                if (entry.IsReference)
+                {
+                    counters.LastReferenceNumber = entry.CurrentEntryNumber;
+                    counters.ReferenceEntries++;
+                }
+                else
+                {
+                    counters.DefectEntries++;
+                }
+
+                counters.TotalEntries++;
+            }
+        }
+
+        private MemoryStream RemoteMemoryMode()
+        {
+            if (mode != IndexMode.Memory)
+            {
+                throw new InvalidOperationException("Only an index held in memory takes over remote entries.");
+            }
+
+            return remoteRecords;
+        }
+
+        /// <summary>
+        /// Fills aBuffer from aData; false when aData ends before it and aEndAllowed, otherwise
+        /// throws when aData ends before aBuffer is full.
+        /// </summary>
+        private static bool ReadRemoteBytes(Stream aData, byte[] aBuffer, string aWhat, bool aEndAllowed)
+        {
+            var read = 0;
+            while (read < aBuffer.Length)
+            {
+                var n = aData.Read(aBuffer, read, aBuffer.Length - read);
+                if (n == 0)
+                {
+                    if (read == 0 && aEndAllowed)
+                    {
+                        return false;
+                    }
+
+                    throw new EndOfStreamException($"The remote {aWhat} ends after {read} of {aBuffer.Length} bytes.");
+                }
+
+                read += n;
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// The writer writes its final counts into the header before the file closes.
         /// </summary>
         public void Dispose()
@@ -392,8 +504,12 @@ namespace TubeRecorder.DefectFile.Index
         private long Append(DefectIndexEntryData entry)
         {
             var record = entry.ToBytes();
-            DefectFileIO.Seek(file, HeaderSize + (long) entry.CurrentEntryNumber * EntrySize, MoveMethod.FILE_BEGIN, "end of the index");
-            DefectFileIO.WriteExactly(file, record, record.Length, "index entry");
+            lock (fileLock)
+            {
+                DefectFileIO.Seek(file, HeaderSize + (long) entry.CurrentEntryNumber * EntrySize, MoveMethod.FILE_BEGIN, "end of the index");
+                DefectFileIO.WriteExactly(file, record, record.Length, "index entry");
+            }
+
             return record.Length;
         }
 
@@ -409,7 +525,7 @@ namespace TubeRecorder.DefectFile.Index
         /// </summary>
         private void ReadRecord(DefectIndexEntryData aEntry)
         {
-            if (file == null)
+            if (file == null && remoteRecords == null)
             {
                 throw new InvalidOperationException("The index held in memory has no entry " + aEntry.Index + ".");
             }
@@ -420,12 +536,23 @@ namespace TubeRecorder.DefectFile.Index
             }
 
             var record = new byte[EntrySize];
-            var position = DefectFileIO.Position(file);
-            DefectFileIO.Seek(file, HeaderSize + (long) aEntry.Index * EntrySize, MoveMethod.FILE_BEGIN, "index entry");
-            DefectFileIO.ReadExactly(file, record, record.Length, "index entry");
-            if (mode == IndexMode.Write)
+            if (file == null)
             {
-                DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
+                remoteRecords.Position = (long) aEntry.Index * EntrySize;
+                ReadRemoteBytes(remoteRecords, record, "index record", false);
+                aEntry.FromBytes(record);
+                return;
+            }
+
+            lock (fileLock)
+            {
+                var position = DefectFileIO.Position(file);
+                DefectFileIO.Seek(file, HeaderSize + (long) aEntry.Index * EntrySize, MoveMethod.FILE_BEGIN, "index entry");
+                DefectFileIO.ReadExactly(file, record, record.Length, "index entry");
+                if (mode == IndexMode.Write)
+                {
+                    DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
+                }
             }
 
             aEntry.FromBytes(record);
@@ -443,11 +570,15 @@ namespace TubeRecorder.DefectFile.Index
                 return;
             }
 
-            var position = DefectFileIO.Position(file);
-            DefectFileIO.Seek(file, HeaderSize + (long) aFirst * EntrySize, MoveMethod.FILE_BEGIN, "index entries");
             var records = new byte[(aEnd - aFirst) * EntrySize];
-            DefectFileIO.ReadExactly(file, records, records.Length, "index entries");
-            DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
+            lock (fileLock)
+            {
+                var position = DefectFileIO.Position(file);
+                DefectFileIO.Seek(file, HeaderSize + (long) aFirst * EntrySize, MoveMethod.FILE_BEGIN, "index entries");
+                DefectFileIO.ReadExactly(file, records, records.Length, "index entries");
+                DefectFileIO.Seek(file, position, MoveMethod.FILE_BEGIN, "end of the index");
+            }
+
             aTarget.Write(records, 0, records.Length);
         }
 
@@ -455,6 +586,21 @@ namespace TubeRecorder.DefectFile.Index
         {
             var header = new byte[HeaderSize];
             DefectFileIO.ReadExactly(file, header, header.Length, "index header");
+            var read = ParseHeader(header);
+            UtcTime = read.UtcTime;
+            counters.MaxNumberOfEntries = read.MaxNumberOfEntries;
+            counters.TotalEntries = read.TotalEntries;
+            counters.ReferenceEntries = read.ReferenceEntries;
+            counters.DefectEntries = read.DefectEntries;
+        }
+
+        /// <summary>
+        /// The creation time and counts of a header; throws when it is not one of this layout or
+        /// its counts disagree.
+        /// </summary>
+        private (DateTime UtcTime, uint MaxNumberOfEntries, ulong TotalEntries, ulong ReferenceEntries, ulong DefectEntries) ParseHeader(byte[] header)
+        {
+            (DateTime UtcTime, uint MaxNumberOfEntries, ulong TotalEntries, ulong ReferenceEntries, ulong DefectEntries) read;
             using (var reader = new BinaryReader(new MemoryStream(header)))
             {
                 var magic = reader.ReadUInt32();
@@ -472,18 +618,20 @@ namespace TubeRecorder.DefectFile.Index
                     throw new InvalidDataException($"'{fileName}' has index version {version} with {headerSize} and {entrySize} byte records, which is not known.");
                 }
 
-                UtcTime = new DateTime(reader.ReadInt64(), DateTimeKind.Utc);
-                counters.MaxNumberOfEntries = reader.ReadUInt32();
+                read.UtcTime = new DateTime(reader.ReadInt64(), DateTimeKind.Utc);
+                read.MaxNumberOfEntries = reader.ReadUInt32();
                 reader.ReadUInt32();
-                counters.TotalEntries = reader.ReadUInt64();
-                counters.ReferenceEntries = reader.ReadUInt64();
-                counters.DefectEntries = reader.ReadUInt64();
+                read.TotalEntries = reader.ReadUInt64();
+                read.ReferenceEntries = reader.ReadUInt64();
+                read.DefectEntries = reader.ReadUInt64();
             }
 
-            if (counters.ReferenceEntries + counters.DefectEntries != counters.TotalEntries)
+            if (read.ReferenceEntries + read.DefectEntries != read.TotalEntries)
             {
-                throw new InvalidDataException($"The header of '{fileName}' counts {counters.TotalEntries} entries, but {counters.ReferenceEntries} references and {counters.DefectEntries} defects.");
+                throw new InvalidDataException($"The header of '{fileName}' counts {read.TotalEntries} entries, but {read.ReferenceEntries} references and {read.DefectEntries} defects.");
             }
+
+            return read;
         }
 
         private byte[] HeaderToBytes()

@@ -1,0 +1,19 @@
+using System.IO;
+using System.ServiceModel;
+
+namespace RemotableObjects.WcfService.Interface
+{
+    /// <summary>
+    /// TubeScan's configuration for the editor.
+    /// </summary>
+    [ServiceContract]
+    public interface IWcfConfigService
+    {
+        /// <summary>
+        /// Four int32: maximum reference images per roll, maximum images per lane, maximum defect
+        /// entries (repeats) per roll, images per lane.
+        /// </summary>
+        [OperationContract]
+        Stream GetStaticSizes();
+    }
+}
