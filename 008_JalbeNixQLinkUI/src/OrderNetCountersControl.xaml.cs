@@ -1,6 +1,6 @@
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using Brilato.Core.GD.Production;
+using static Brilato.Core.GD.Production;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

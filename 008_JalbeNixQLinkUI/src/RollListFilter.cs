@@ -2,16 +2,9 @@ using System;
 using System.Windows;
 using System.Xml.Serialization;
 using TubeContracts.Enums;
-using TubeContracts.Info;
 using TubeContracts.Pattern;
-using TubeContracts.Schedules;
-using TubeRecorder.Contracts;
-using TubeSystem.Auxiliary;
+using TubeSystem;
 using TubeSystem.Objects.Orders;
-using TubeSystem.Workflow.Auxiliary;
-using TubeSystem.Workflow.Action;
-using TubeUtilities.UnAuths;
-using TubeWpfControls.Controls;
 using System.Linq;
 
 namespace JalbeNix.QLink.UI

@@ -8,8 +8,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
+using TubeSystem;
 using TubeSystem.Objects.Orders;
 using TubeSystem.Workflow.DirectoryQueues;
+using WatchingDirectoryQueue = TubeSystem.Workflow.DirectoryQueues.QLinkWatchingDirectoryQueue;
 using TubeWpfControls.Commands;
 using AuxiliaryFunctions;
 
@@ -41,6 +43,13 @@ namespace JalbeNix.QLink.UI
         public static readonly DependencyProperty FilterEnabledProperty =
             DependencyProperty.Register("FilterEnabled", typeof(bool), typeof(TicketDataGridControl),
             new PropertyMetadata(false, FilterEnabledChangedCallback));
+
+        /// <summary>
+        /// Identifies the <see cref="ItemsSource"/> dependency property.
+        /// </summary>
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(TicketDataGridControl),
+            new PropertyMetadata(null, ItemsSourceChangedCallback));
 
         /// <summary>
         /// Identifies the <see cref="SelectedItem"/> dependency property.
@@ -106,6 +115,15 @@ namespace JalbeNix.QLink.UI
         {
             get { return (bool)GetValue(FilterEnabledProperty); }
             set { SetValue(FilterEnabledProperty, value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the rolls the grid shows.
+        /// </summary>
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
         }
 
         /// <summary>
@@ -197,6 +215,20 @@ namespace JalbeNix.QLink.UI
                     }
                     break;
             }
+        }
+
+        private static void ItemsSourceChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var res = d as TicketDataGridControl;
+            if (res == null)
+            {
+                return;
+            }
+
+            // The new rolls get the grouping and the filter the control is set to.
+            res.QueueRolls.ItemsSource = (IEnumerable)e.NewValue;
+            EvaluateFilterSettings(res.FilterEnabled, res);
+            res.RefreshItemsSource();
         }
 
         private static void FilterEnabledChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -1,3 +1,4 @@
+using Brilato.Core.SystemQueues;
 using TubeSystem.Objects.Orders;
 using TubeSystem.StateManager.Production;
 using TubeSystem.Workflow.NetCounters;
@@ -52,6 +53,49 @@ namespace Brilato.Core
             /// Name of the job (article) loaded for production; null while none is loaded.
             /// </summary>
             public static string CurrentlyLoadedJobName { get; set; }
+
+            /// <summary>
+            /// Entries a signal queue holds at most.
+            /// </summary>
+            private const int SignalQueueCapacity = 1024;
+
+            private static bool s_MachineStopped;
+
+            /// <summary>
+            /// Signals that stop the machine (the rewinder's final stops), by camera line.
+            /// </summary>
+            public static nqRingBufferWithPriority<nqSignalEntry, long> qFinalStop { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
+
+            /// <summary>
+            /// Defect signals, by camera line.
+            /// </summary>
+            public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
+
+            /// <summary>
+            /// True while the job has a reference image.
+            /// </summary>
+            public static bool ReferenceImagePresent { get; set; }
+
+            /// <summary>
+            /// True while the machine stands; a change is announced through
+            /// tsProductionData.MachineStoppedStateChanged.
+            /// </summary>
+            public static bool MachineStopped
+            {
+                get { return s_MachineStopped; }
+                set
+                {
+                    if (value == s_MachineStopped)
+                        return;
+                    s_MachineStopped = value;
+                    tsProductionData.RaiseMachineStoppedStateChanged(value);
+                }
+            }
+
+            /// <summary>
+            /// Height of a repeat in camera lines, averaged over the last ten measurements.
+            /// </summary>
+            public static nqAveragedValue DynRepeatHeight { get; } = new nqAveragedValue(10);
 
             private static ProductionState StartState()
             {

@@ -1,4 +1,5 @@
 using System;
+using TubeContracts.Configuration;
 
 namespace Brilato.Core
 {
@@ -30,6 +31,48 @@ namespace Brilato.Core
             /// Raised after SaveJobEvent with the name of the job that was saved.
             /// </summary>
             public static event NamedSenderHandler JobSaved;
+
+            /// <summary>
+            /// Raised with the new ratio when the rewinder's retrospect ratio (how much of the
+            /// roll map is shown behind the position) changes.
+            /// </summary>
+            public static event Action<int> RewinderRetroSpectChanged;
+
+            /// <summary>
+            /// Raised when the distance from the camera to the defect marker changes.
+            /// </summary>
+            public static event Action CameraToDefectChanged;
+
+            /// <summary>
+            /// Raised when the distance from the camera to the target (the signal output) changes.
+            /// </summary>
+            public static event Action TargetPositionChanged;
+
+            /// <summary>
+            /// Raised with the roll map settings when their appearance (direction, lane order,
+            /// smallest defect, bookmarks) changes.
+            /// </summary>
+            public static event Action<IRollMapExtendedSettings> ChangeRollMapAppearanceEvent;
+
+            public static void RaiseRewinderRetroSpectChanged(int ratio)
+            {
+                RewinderRetroSpectChanged?.Invoke(ratio);
+            }
+
+            public static void RaiseCameraToDefectChanged()
+            {
+                CameraToDefectChanged?.Invoke();
+            }
+
+            public static void RaiseTargetPositionChanged()
+            {
+                TargetPositionChanged?.Invoke();
+            }
+
+            public static void RaiseChangeRollMapAppearanceEvent(IRollMapExtendedSettings rollMapSettings)
+            {
+                ChangeRollMapAppearanceEvent?.Invoke(rollMapSettings);
+            }
 
             /// <summary>
             /// Tells every listener that the job in the given folder is being saved.

@@ -1,4 +1,7 @@
+using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
+using Brilato.Core.SystemSettings.QLink;
+using JalbeNix.ServiceRegistry;
 using TubeContracts.Enums;
 
 namespace Brilato.Core
@@ -43,5 +46,26 @@ namespace Brilato.Core
         public Language CurrentLanguage { get; set; } = Language.German;
 
         public WasteConfiguration WasteConfiguration { get; set; } = new WasteConfiguration();
+
+        private static QLinkRewinderConfiguration s_QLinkRewinderConfiguration;
+
+        /// <summary>
+        /// Settings of the QLink rewinder station. They are made on first use and registered with
+        /// the settings service, which loads and saves them; one instance serves every system
+        /// settings object.
+        /// </summary>
+        [XmlIgnore]
+        public QLinkRewinderConfiguration QLinkRewinderConfiguration
+        {
+            get
+            {
+                if (s_QLinkRewinderConfiguration == null)
+                {
+                    s_QLinkRewinderConfiguration = new QLinkRewinderConfiguration();
+                    ServiceExtensions.Settings?.Add(s_QLinkRewinderConfiguration);
+                }
+                return s_QLinkRewinderConfiguration;
+            }
+        }
     }
 }

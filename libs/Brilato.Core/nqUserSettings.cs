@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
+using Brilato.Core.SystemSettings;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 
 namespace Brilato.Core
 {
@@ -10,6 +14,62 @@ namespace Brilato.Core
     /// </summary>
     public class nqUserSettings
     {
+        private bool m_DisableYSynchronisation;
+
+        /// <summary>
+        /// Raised with the new value when DisableYSynchronisation of any settings object changes.
+        /// </summary>
+        public static event Action<bool> DisableYSynchronisationChanged;
+
+        /// <summary>
+        /// True: the repeats are not synchronised in the web direction by the reference image.
+        /// </summary>
+        public bool DisableYSynchronisation
+        {
+            get { return m_DisableYSynchronisation; }
+            set
+            {
+                if (value == m_DisableYSynchronisation)
+                    return;
+                m_DisableYSynchronisation = value;
+                DisableYSynchronisationChanged?.Invoke(value);
+            }
+        }
+
+        /// <summary>
+        /// Camera lines the machine runs on while it stops from full speed: half the distance of
+        /// MaxSpeed_mpmin over DecelTime_s of the placement settings (even deceleration).
+        /// </summary>
+        [XmlIgnore]
+        public long DecelerationDistance_lines
+        {
+            get
+            {
+                PlacementSettings placement = Placement;
+                double distance_mm = placement.MaxSpeed_mpmin * 1000.0 / 60.0 * placement.DecelTime_s / 2.0;
+                return (long)Math.Round(distance_mm / placement.LineHeight);
+            }
+        }
+
+        /// <summary>
+        /// Camera lines the machine runs on from its slow-down speed until it stands
+        /// (SlowDownDistance_mm of the placement settings).
+        /// </summary>
+        [XmlIgnore]
+        public long SlowDownDistance_lines
+        {
+            get
+            {
+                PlacementSettings placement = Placement;
+                return (long)Math.Round(placement.SlowDownDistance_mm / placement.LineHeight);
+            }
+        }
+
+        /// <summary>
+        /// The registered placement settings, or their defaults while none are registered.
+        /// </summary>
+        private static PlacementSettings Placement => ServiceExtensions.Settings?[SettingsType.Placement] as PlacementSettings ?? new PlacementSettings();
+
         /// <summary>
         /// Colour saturation by matrix calculation, one value per camera ID; 1.0 leaves the
         /// colours as the camera delivers them.

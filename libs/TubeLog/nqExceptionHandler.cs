@@ -12,6 +12,15 @@ namespace TubeLog
         private static readonly Logger log = LogManager.GetCurrentClassLogger();
 
         /// <summary>
+        /// Handles the exception that ended the thread threadName.
+        /// </summary>
+        public static void HandleException(string threadName, Exception exception)
+        {
+            log.Error(exception, "Thread '{0}' ended with an exception.", threadName);
+            nqShowMessage.Show($"The thread '{threadName}' stopped because of an error:{Environment.NewLine}{exception.Message}", "Error");
+        }
+
+        /// <summary>
         /// Handles the exception that ended the thread threadName with the sequence ID threadID.
         /// </summary>
         public static void HandleExceptionWithID(string threadName, Exception exception, int threadID)

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TubeSystem.Workflow;
-using TubeWpfControls.Data;
 using TubeWpfControls.Extensions;
 
 namespace JalbeNix.QLink.UI.Settings

@@ -2,7 +2,7 @@ using NLog;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeWpfControls;
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using TubeSystem;
 using JalbeNix.ServiceRegistry.Services;
 using System.Net.NetworkInformation;

@@ -8,8 +8,11 @@ namespace TubeContracts.Enums
         Editor,
         Rewinder,
         Viewer,
-        Online,
-        Offline,
-        ViewOnly = Viewer
+
+        // Other names the callers use: the workflow editor opens roll management Online when it
+        // may edit (rework) and Offline when it only views.
+        ViewOnly = Viewer,
+        Online = Editor,
+        Offline = Viewer
     }
 }

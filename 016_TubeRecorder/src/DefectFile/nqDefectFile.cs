@@ -41,7 +41,11 @@ namespace TubeRecorder.DefectFile
             fmRead,
             fmWrite,
             fmShared,
-            fmService
+            fmService,
+
+            // The QLink programs' names for the writer: the file it creates and reads back.
+            open_for_read_write = fmWrite,
+            Create = fmWrite
         }
 
 

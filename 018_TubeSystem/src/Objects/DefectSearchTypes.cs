@@ -10,6 +10,9 @@ namespace TubeSystem.Objects
     {
         NotAccepted = 1 << 0,
         UserAccepted = 1 << 1,
-        AllDefects = NotAccepted | UserAccepted
+        AllDefects = NotAccepted | UserAccepted,
+
+        // The rewinder's name for the defects not accepted: those forwarded to the rewinder.
+        forwarded = NotAccepted
     }
 }

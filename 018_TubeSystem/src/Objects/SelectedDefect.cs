@@ -5,6 +5,16 @@ namespace TubeSystem.Objects
     /// </summary>
     public class SelectedDefect
     {
+        public SelectedDefect()
+        {
+        }
+
+        public SelectedDefect(LaneError laneError, bool entireRepeatSelected)
+        {
+            LaneError = laneError ?? new LaneError();
+            EntireRepeatSelected = entireRepeatSelected;
+        }
+
         public LaneError LaneError { get; set; } = new LaneError();
 
         /// <summary>
@@ -13,6 +23,11 @@ namespace TubeSystem.Objects
         public bool EntireRepeatSelected { get; set; }
 
         public double DefectPosition => LaneError.DefectPosition;
+
+        /// <summary>
+        /// Lane (from 0) of the defect; -1 for none.
+        /// </summary>
+        public int Lane => LaneError.Lane;
 
         public bool Accepted => LaneError.Accepted;
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using NLog;
+using TubeContracts.Configuration;
 using TubeSystem.Objects.Orders;
 
 namespace TubeSystem.Workflow
@@ -45,6 +46,47 @@ namespace TubeSystem.Workflow
                 }
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Registers user for working on the roll in the given mode: a viewer beside the other
+        /// users, any other mode only when no other user holds the roll. Waits up to timeout for
+        /// the list.
+        /// </summary>
+        public bool TryRegisterRollUser(string user, WorkflowEditorMode mode, TimeSpan timeout)
+        {
+            int timeoutMs = (int)timeout.TotalMilliseconds;
+            if (mode != WorkflowEditorMode.Viewer)
+            {
+                return RegisterExclusive(user, timeoutMs);
+            }
+            return Change(timeoutMs, users =>
+            {
+                if (!users.Contains(user))
+                {
+                    users.Add(user);
+                }
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// The users of the roll, one per line; empty when there are none or the list could not be
+        /// read.
+        /// </summary>
+        public string GetUsersString()
+        {
+            var current = new List<string>();
+            if (!File.Exists(FilePath))
+            {
+                return string.Empty;
+            }
+            Change(1000, users =>
+            {
+                current.AddRange(users);
+                return false;
+            });
+            return string.Join(Environment.NewLine, current);
         }
 
         /// <summary>

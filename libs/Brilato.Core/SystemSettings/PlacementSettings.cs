@@ -22,9 +22,38 @@ namespace Brilato.Core.SystemSettings
 
         public int ImagesPerLane => (ServiceExtensions.Settings?[SettingsType.Roll] as IRollSettings)?.ImagesPerLane ?? 1;
 
-        public double CameraToDefect { get; set; }
+        private double m_CameraToDefect;
+        private double m_CameraToTarget;
 
-        public double CameraToTarget { get; set; }
+        /// <summary>
+        /// A change is announced through GD.SystemProvider.CameraToDefectChanged.
+        /// </summary>
+        public double CameraToDefect
+        {
+            get { return m_CameraToDefect; }
+            set
+            {
+                if (value == m_CameraToDefect)
+                    return;
+                m_CameraToDefect = value;
+                GD.SystemProvider.RaiseCameraToDefectChanged();
+            }
+        }
+
+        /// <summary>
+        /// A change is announced through GD.SystemProvider.TargetPositionChanged.
+        /// </summary>
+        public double CameraToTarget
+        {
+            get { return m_CameraToTarget; }
+            set
+            {
+                if (value == m_CameraToTarget)
+                    return;
+                m_CameraToTarget = value;
+                GD.SystemProvider.RaiseTargetPositionChanged();
+            }
+        }
 
         public double PlacementOffset { get; set; }
 

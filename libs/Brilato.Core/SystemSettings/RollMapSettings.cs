@@ -8,7 +8,9 @@ namespace Brilato.Core.SystemSettings
     /// <summary>
     /// Roll map view and defect size classes, kept with the system. A defect is medium or large
     /// either relative to the blob filter's minimum area (the size factors) or absolutely by its
-    /// area in mm² (converted to pixels with the stripe camera resolution).
+    /// area in mm² (converted to pixels with the stripe camera resolution). A change of the
+    /// appearance (direction, lane order, smallest defect, bookmarks) is also announced through
+    /// GD.SystemProvider.ChangeRollMapAppearanceEvent.
     /// </summary>
     [StoreIn(StoreIn.System)]
     public class RollMapSettings : ObservableSettings, ISettings, IRollMapExtendedSettings
@@ -46,7 +48,7 @@ namespace Brilato.Core.SystemSettings
         public string RollmapDirection
         {
             get { return m_RollmapDirection; }
-            set { SetValue(ref m_RollmapDirection, value); }
+            set { if (SetValue(ref m_RollmapDirection, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
         }
 
         public bool AutoFullScaleEnabledOnStartUp
@@ -95,7 +97,7 @@ namespace Brilato.Core.SystemSettings
         public string LaneArrangement
         {
             get { return m_LaneArrangement; }
-            set { SetValue(ref m_LaneArrangement, value); }
+            set { if (SetValue(ref m_LaneArrangement, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
         }
 
         public int MinimumRegistrationQualityForLivePixelsShow
@@ -113,7 +115,7 @@ namespace Brilato.Core.SystemSettings
         public int MinimumVisualDefectSize
         {
             get { return m_MinimumVisualDefectSize; }
-            set { SetValue(ref m_MinimumVisualDefectSize, value); }
+            set { if (SetValue(ref m_MinimumVisualDefectSize, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
         }
 
         public bool ShowBookmarksOnLiveViewScreen
@@ -125,7 +127,7 @@ namespace Brilato.Core.SystemSettings
         public bool ShowBookmarksOnRollMapScrollbar
         {
             get { return m_ShowBookmarksOnRollMapScrollbar; }
-            set { SetValue(ref m_ShowBookmarksOnRollMapScrollbar, value); }
+            set { if (SetValue(ref m_ShowBookmarksOnRollMapScrollbar, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
         }
 
         public bool IconizeOnInspectionOff

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -15,9 +16,10 @@ namespace TubeStorage.Persistence
     /// <see cref="CustomXmlDeserializer"/>, created with the folder as constructor argument where
     /// <typeparamref name="T"/> has a constructor taking a string. The folder's items are read on
     /// first access and then kept in step with this queue's own changes;
-    /// <see cref="WatchingDirectoryQueue{T}"/> also follows changes made by others.
+    /// <see cref="WatchingDirectoryQueue{T}"/> also follows changes made by others. Enumerating
+    /// gives the items held at that moment.
     /// </summary>
-    public class DirectoryQueue<T> where T : class, IDirectoryItem
+    public class DirectoryQueue<T> : IEnumerable<T> where T : class, IDirectoryItem
     {
         private static Logger log = LogManager.GetCurrentClassLogger();
 
@@ -101,6 +103,25 @@ namespace TubeStorage.Persistence
                     return m_items.TryGetValue(uniqueId, out Entry entry) ? entry.Item : null;
                 }
             }
+        }
+
+        /// <summary>
+        /// The items held now, in no particular order; later changes do not affect the copy.
+        /// </summary>
+        public IEnumerator<T> GetEnumerator()
+        {
+            EnsureLoaded();
+            List<T> items;
+            lock (m_lock)
+            {
+                items = m_items.Values.Select(e => e.Item).ToList();
+            }
+            return items.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         private protected string QueuePath { get; }

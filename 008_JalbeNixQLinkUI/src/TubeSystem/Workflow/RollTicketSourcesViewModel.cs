@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using TubeContracts.Configuration;
 using TubeWpfControls.Commands;
 
-using TubeResources.Theming;
 
 namespace TubeSystem.Workflow
 {

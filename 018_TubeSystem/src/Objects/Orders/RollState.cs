@@ -13,6 +13,12 @@ namespace TubeSystem.Objects.Orders
         Skipped,
         Deleted,
         Finished,
-        Archived
+        Archived,
+
+        // Other names the callers use: Production and Online for the roll in production, Any
+        // where no particular state is meant.
+        Production = InProduction,
+        Online = InProduction,
+        Any = None
     }
 }

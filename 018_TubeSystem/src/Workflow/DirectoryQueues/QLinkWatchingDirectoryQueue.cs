@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 
 using TubeSystem.Objects.Orders;
@@ -12,7 +15,7 @@ namespace TubeSystem.Workflow.DirectoryQueues
 	/// Queue of roll tickets in a watched folder, tied to one workflow state whose localized name
 	/// it exposes.
 	/// </summary>
-	public class QLinkWatchingDirectoryQueue : WatchingDirectoryQueue<RollTicket>, ILocalized , INamedCollection
+	public class QLinkWatchingDirectoryQueue : WatchingDirectoryQueue<RollTicket>, ILocalized , INamedCollection, IGetContainingQueue, INotifyCollectionChanged
 	{
 		RollState m_LinkedState;
 		bool m_Accessible;
@@ -50,6 +53,7 @@ namespace TubeSystem.Workflow.DirectoryQueues
             base(path, 1, typeof(RollTicket).Name, nqTubeScanVersion.TubeScanAssemblyVersion, includeSubDirectories, FileOptions.WriteThrough, false)
         {
             Name = name;
+            FollowItemChanges();
         }
 
 		public QLinkWatchingDirectoryQueue(string root, string queuePath, RollState _linkedState, bool cleanUp = false) :
@@ -63,6 +67,7 @@ namespace TubeSystem.Workflow.DirectoryQueues
 		{
 			m_LinkedState = _linkedState;
             Name = m_LinkedState.ToString();
+            FollowItemChanges();
         }
 
         /// <summary>
@@ -137,6 +142,56 @@ namespace TubeSystem.Workflow.DirectoryQueues
 			base.OnStateChanged(isAccessible);
 		}
 
+
+        #region Change notification and state look-up
+
+        private SynchronizationContext m_Context;
+
+        /// <summary>
+        /// Raised when the tickets of the queue change, with the queue's hash code and the new
+        /// number of tickets; on the thread that created the queue when that has a
+        /// synchronization context (the UI thread), else on the thread that saw the change.
+        /// </summary>
+        public event Action<int, int> FileWatcherChanged;
+
+        /// <summary>
+        /// Raised as a reset when the tickets change, on the same thread as FileWatcherChanged, so
+        /// lists bound to the queue show its tickets again.
+        /// </summary>
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        /// <summary>
+        /// This queue for its own state; a single queue holds no other.
+        /// </summary>
+        public QLinkWatchingDirectoryQueue GetQueue(RollState state)
+        {
+            return state == m_LinkedState ? this : null;
+        }
+
+        private void FollowItemChanges()
+        {
+            m_Context = SynchronizationContext.Current;
+            PropertyChanged += OnQueuePropertyChanged;
+        }
+
+        private void OnQueuePropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(Count))
+                return;
+
+            if (m_Context == null)
+                RaiseItemsChanged();
+            else
+                m_Context.Post(_ => RaiseItemsChanged(), null);
+        }
+
+        private void RaiseItemsChanged()
+        {
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            FileWatcherChanged?.Invoke(GetHashCode(), Count);
+        }
+
+        #endregion
 
         public static string GetLocalizedStateName(RollState state)
         {

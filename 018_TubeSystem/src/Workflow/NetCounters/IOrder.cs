@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace TubeSystem.Workflow.NetCounters
 {
     /// <summary>
@@ -14,5 +16,10 @@ namespace TubeSystem.Workflow.NetCounters
         string Directory { get; }
 
         OrderPosition CurrentPosition { get; }
+
+        /// <summary>
+        /// The counters of the rolls produced for the order, one entry per roll.
+        /// </summary>
+        IEnumerable<OrderRollCounter> RollCounters { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace TubeSystem.Workflow.NetCounters
@@ -32,13 +33,35 @@ namespace TubeSystem.Workflow.NetCounters
             OrderDescription = orderDescription;
             Directory = directory;
             Positions = new List<OrderPosition>(positions);
-            CurrentPosition = Positions.Count > 0 ? Positions[0] : null;
+            m_CurrentPosition = Positions.Count > 0 ? Positions[0] : null;
         }
 
         public string OrderID { get; }
         public string OrderDescription { get; }
         public string Directory { get; }
         public List<OrderPosition> Positions { get; }
-        public OrderPosition CurrentPosition { get; set; }
+
+        /// <summary>
+        /// Raised when the current position of any order changes to another one.
+        /// </summary>
+        public static event Action<IOrder> PositionChanged;
+
+        private OrderPosition m_CurrentPosition;
+
+        public OrderPosition CurrentPosition
+        {
+            get { return m_CurrentPosition; }
+            set
+            {
+                if (m_CurrentPosition == value)
+                    return;
+                m_CurrentPosition = value;
+                PositionChanged?.Invoke(this);
+            }
+        }
+
+        public List<OrderRollCounter> RollCounters { get; } = new List<OrderRollCounter>();
+
+        IEnumerable<OrderRollCounter> IOrder.RollCounters => RollCounters;
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using TubeWpfControls.Controls;
 using System.ComponentModel;
 
 namespace JalbeNix.QLink.Utility
