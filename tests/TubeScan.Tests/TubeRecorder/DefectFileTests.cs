@@ -36,7 +36,7 @@ namespace TubeScan.Tests.TubeRecorder
             m_Folder.Dispose();
         }
 
-        private static ExclusiveNativeBuffer Image(Func<int, int, int> pixel)
+        internal static ExclusiveNativeBuffer Image(Func<int, int, int> pixel)
         {
             var buffer = new ExclusiveNativeBuffer(0, 64, 32, false) { ColumnsInUse = 60, RowsInUse = 30 };
             for (int y = 0; y < 32; y++)
@@ -49,7 +49,7 @@ namespace TubeScan.Tests.TubeRecorder
         /// Two inspected repeats with one reference: a 4x4 defect in lane 1 and a line across lanes
         /// 3 and 4, then a single pixel.
         /// </summary>
-        private void Record(DefectFileService service)
+        internal static void Record(DefectFileService service)
         {
             var reference = Image((x, y) => unchecked((int)0xFF000000) | (x * 4 << 8) | (y * 8));
             var live = Image((x, y) => unchecked((int)0xFF000000) | (200 << 16) | (y << 8) | x).CreateCircularSnapShot(0, 32);
