@@ -10,6 +10,7 @@ using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Vision.Services;
 using NLog;
+using TubeLog;
 using System;
 using System.Drawing;
 using System.Windows;

@@ -13,14 +13,11 @@ using System.ServiceModel;
 using TubeSystem;
 using TubeSystem.Workflow;
 using Brilato.Core;
-using Brilato.Core.Extensions;
 using TubeRecorder.DefectFile;
 using AuxiliaryFunctions;
 using TubeContracts;
-using Brilato.Core.Files;
 using TubeWpfControls.Commands;
 using System.Linq;
-using TubeSystem.Objects.Orders.Extensions;
 using TubeSystem.Objects.Orders;
 using Brilato.Core.Threading;
 
@@ -37,14 +34,11 @@ using Brilato.Core.SystemSettings;
 using JalbeNix.QLink.Resources;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
-using Brilato.Core.DirectoryQueues;
-using TubeSystem.Objects.Orders.Processors;
 using static TubeWorkflowEditor.WorkflowEditorMainWindow;
-using TubeSystem.License;
 using System.Threading.Tasks;
-using TubeSystem.Workflow.Extensions;
 using System.Windows.Media.Animation;
 using NLog;
+using TubeLog;
 using Brilato.Core.SystemSettings.QLink;
 using TubeContracts.Rollmap;
 using RemotableObjects.WcfClient;
@@ -55,8 +49,6 @@ using TubeSystem.Workflow.NetCounters;
 using TubeSystem.Objects;
 using TubeWpfControls;
 using TubeWpfControls.Extensions;
-using TubeContracts.Stock;
-using TubeSystem.Labels;
 
 namespace TubeWorkflowEditor
 {
@@ -488,6 +480,35 @@ public partial class WorkflowEditorMainWindow : System.Windows.Window
         Timeline.DesiredFrameRateProperty.OverrideMetadata(typeof(Timeline), new FrameworkPropertyMetadata() { DefaultValue = 20 });
     }
     #endregion
+
+    /// <summary>
+    /// Takes the editor's settings and the roll ticket sources from the registered settings and
+    /// services, then sets up the window, its commands, the defect image view, the settings
+    /// window, the roll map and the roll management window, in that order. The editor works
+    /// online with TubeScan when a source is the local press, else offline on roll folders.
+    /// </summary>
+    public WorkflowEditorMainWindow()
+    {
+        InitializeComponent();
+
+        m_EditorSettings = ServiceExtensions.Settings[SettingsType.QLinkEditor] as IQLinkEditorConfiguration;
+        m_RollMapSettings = ServiceExtensions.Settings[SettingsType.RollMapBase] as IQLinkRollMapConfiguration;
+        m_EditorQueues = new TubeSystem.Workflow.DirectoryQueues.EditorRollTicketSources();
+        localPressQueues = m_EditorQueues.LocalPress;
+        m_ImageBuffers = new Brilato.Core.RewinderImageBuffer();
+        webNetCounters = new WebNetCountersSupport();
+        m_CurrentProductionInfo = new ProductionInfo();
+        m_ConnectionMode = m_EditorQueues.HasLocalPress ? QLinkConnectionMode.Online : QLinkConnectionMode.Offline;
+        UpdateViewerMode();
+        this.SetWindowLocation(m_EditorSettings.EditorWindowBounds);
+
+        WindowSetup(m_EditorSettings);
+        InitializeCommands();
+        ImageViewControllerSetup();
+        SettingsWindowSetup();
+        RollMapDefaultSetup(true);
+        RollManagementWindowSetup();
+    }
 
     #region DataViewingThread
 
@@ -1481,6 +1502,7 @@ public partial class WorkflowEditorMainWindow : System.Windows.Window
         string wonSpaceByAcceptedErrors = string.Format("Won space by accepted errors: {0}", webNetCounters.WonLabelsByAcceptedErrorCount);
         string totalSpaceDifference = string.Format("Total space difference: {0}", webNetCounters.TotalDifference);
         string totalSpaceDifferenceExclAccepted = string.Format("Total space difference excl. single accepted defects: {0}", webNetCounters.TotalDifferenceExclSingleAccepted);
+        LogCalculatedNetCounters(notAcceptedDefectsInWasteZones, acceptedDefectsInWasteZones, spaceInWasteZones, lostSpaceInWasteZones, wonSpaceByAcceptedErrors, totalSpaceDifference, totalSpaceDifferenceExclAccepted);
     }
     [Conditional("DEBUG")]
     private static void LogCalculatedNetCounters(
@@ -1936,7 +1958,7 @@ public partial class WorkflowEditorMainWindow : System.Windows.Window
         {
             if (defectsData != null)
             {
-                return defectsData.Workflow.HasSelectedUserWasteZones(DebugModeEnabled);
+                return defectsData.Workflow.HasSelectedUserWasteZones();
             }
             return false;
         }

@@ -696,6 +696,10 @@ namespace TubeWpfControls.RollMap
                         result.Add(e);
                     }
                 }
+                if (searchTypes.HasFlag(DefectSearchTypes.UserAccepted))
+                {
+                    result.AddRange(data.Workflow.AcceptedDefects[lane].Where(e => e != null));
+                }
             }
             return result.OrderBy(e => e.DefectPosition).ThenBy(e => e.Lane);
         }
@@ -711,7 +715,11 @@ namespace TubeWpfControls.RollMap
             {
                 return null;
             }
-            nqListLaneError list = data.Defects[lane];
+            return FindDefectNear(data.Defects[lane], position, tolerance) ?? FindDefectNear(data.Workflow.AcceptedDefects[lane], position, tolerance);
+        }
+
+        private static LaneError FindDefectNear(nqListLaneError list, double position, double tolerance)
+        {
             LaneError best = null;
             double bestDistance = double.MaxValue;
             for (int i = FirstIndexFrom(list, position - tolerance - 1); i < list.Count; i++)
@@ -1167,33 +1175,42 @@ namespace TubeWpfControls.RollMap
             {
                 return;
             }
-            double height = LaneHeight;
-            double viewEnd = m_ViewStart + ViewLength;
             for (int lane = 0; lane < m_ActiveLanes && lane < data.Defects.Length; lane++)
             {
-                nqListLaneError list = data.Defects[lane];
-                double top = LaneTop(lane);
-                double lastColumn = double.MinValue;
-                for (int i = FirstIndexFrom(list, m_ViewStart - 1); i < list.Count; i++)
+                DrawLaneDefects(dc, data.Defects[lane], LaneTop(lane), false);
+                DrawLaneDefects(dc, data.Workflow.AcceptedDefects[lane], LaneTop(lane), true);
+            }
+        }
+
+        /// <summary>
+        /// The defects of one lane list in the view; the workflow's list of accepted defects is
+        /// drawn as accepted.
+        /// </summary>
+        private void DrawLaneDefects(DrawingContext dc, nqListLaneError list, double top, bool accepted)
+        {
+            double height = LaneHeight;
+            double viewEnd = m_ViewStart + ViewLength;
+            double lastColumn = double.MinValue;
+            for (int i = FirstIndexFrom(list, m_ViewStart - 1); i < list.Count; i++)
+            {
+                LaneError e = list[i];
+                if (e == null)
                 {
-                    LaneError e = list[i];
-                    if (e == null)
-                    {
-                        continue;
-                    }
-                    if (e.DefectPosition > viewEnd + 1)
-                    {
-                        break;
-                    }
-                    Rect rect = DefectRect(e.DefectPosition, top, height, e.Accepted ? -1 : SizeFactor(e.DefectSize));
-                    double column = Math.Floor(rect.Left);
-                    if (column == lastColumn && rect.Width <= m_MinDefectVisualWidth)
-                    {
-                        continue;
-                    }
-                    lastColumn = column;
-                    dc.DrawRectangle(e.Accepted ? m_Brushes[PenType.Accepted] : m_Brushes[PenTypeOf(e.DefectSize)], null, rect);
+                    continue;
                 }
+                if (e.DefectPosition > viewEnd + 1)
+                {
+                    break;
+                }
+                bool isAccepted = accepted || e.Accepted;
+                Rect rect = DefectRect(e.DefectPosition, top, height, isAccepted ? -1 : SizeFactor(e.DefectSize));
+                double column = Math.Floor(rect.Left);
+                if (column == lastColumn && rect.Width <= m_MinDefectVisualWidth)
+                {
+                    continue;
+                }
+                lastColumn = column;
+                dc.DrawRectangle(isAccepted ? m_Brushes[PenType.Accepted] : m_Brushes[PenTypeOf(e.DefectSize)], null, rect);
             }
         }
 

@@ -8,6 +8,13 @@ namespace TubeSystem.Objects.Orders
     {
         None,
         Viewable,
-        Editable
+        Editable,
+        /// <summary>
+        /// The workflow editor's usages (006): no roll loaded yet, a roll shown as production, a
+        /// roll to rework.
+        /// </summary>
+        NonRoll,
+        Industrialization,
+        Todo
     }
 }

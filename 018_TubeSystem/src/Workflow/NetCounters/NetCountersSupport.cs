@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using TubeSystem.Objects;
+using TubeSystem.Objects.Orders;
 using TubeStorage.Binary;
 
 namespace TubeSystem.Workflow.NetCounters
@@ -11,6 +16,96 @@ namespace TubeSystem.Workflow.NetCounters
     {
         public uint ActiveLanesState { get; set; }
         public bool HasLaneInformations { get; set; }
+
+        /// <summary>
+        /// The roll the counters are for.
+        /// </summary>
+        public RollTicket Roll { get; private set; }
+
+        /// <summary>
+        /// Defects not accepted that lie in a user waste zone.
+        /// </summary>
+        public int NotAcceptedTotalDefectsCount { get; private set; }
+
+        /// <summary>
+        /// Accepted defects that lie in a user waste zone.
+        /// </summary>
+        public int AcceptedLabelsCount { get; private set; }
+
+        /// <summary>
+        /// Labels (one a lane and repeat) the user waste zones cover.
+        /// </summary>
+        public int ZonesSpaceInLabels { get; private set; }
+
+        /// <summary>
+        /// Labels without a defect that the user waste zones throw away.
+        /// </summary>
+        public int LostLabelsInUserWasteZones { get; private set; }
+
+        /// <summary>
+        /// Labels with an accepted defect outside the waste zones: kept by the user.
+        /// </summary>
+        public int WonLabelsByAcceptedErrorCount { get; private set; }
+
+        /// <summary>
+        /// Labels won less labels lost.
+        /// </summary>
+        public int TotalDifference => WonLabelsByAcceptedErrorCount - LostLabelsInUserWasteZones;
+
+        /// <summary>
+        /// The difference the waste zones alone make, without the single accepted defects.
+        /// </summary>
+        public int TotalDifferenceExclSingleAccepted => -LostLabelsInUserWasteZones;
+
+        public void SetRollDescription(RollTicket roll)
+        {
+            Roll = roll;
+        }
+
+        /// <summary>
+        /// Counts the workflow of the roll over its first activeLanes lanes: which lanes are
+        /// enabled, and the labels the user waste zones and accepted defects lose and win.
+        /// </summary>
+        public void calculateNetCounters(DefectsData data, int activeLanes)
+        {
+            activeLanes = Math.Max(0, Math.Min(activeLanes, data.Defects.Length));
+            uint enabled = 0;
+            for (int lane = 0; lane < activeLanes; lane++)
+            {
+                if (!data.Workflow.UserLaneState[lane].HasFlag(nqLaneState.lsUserDisabled))
+                {
+                    enabled |= 1u << lane;
+                }
+            }
+            ActiveLanesState = enabled;
+            HasLaneInformations = data.Workflow.UserLaneState.Take(activeLanes).Any(s => s.HasFlag(nqLaneState.lsUserDisabled));
+
+            nqUserWasteZone[] zones;
+            lock (data.Workflow.userWasteLock)
+            {
+                zones = data.Workflow.UserWasteZoneCollection.ToArray();
+            }
+            int notAccepted = 0, accepted = 0, space = 0, defectiveInZones = 0, won = 0;
+            for (int lane = 0; lane < activeLanes; lane++)
+            {
+                nqUserWasteZone[] laneZones = zones.Where(z => z.IsWebZone || (lane >= z.LaneStart && lane <= z.LaneStop)).ToArray();
+                space += laneZones.Sum(z => (int)(Math.Floor(z.Stop) - Math.Ceiling(z.Start)) + 1);
+                List<LaneError> acceptedList = data.Workflow.AcceptedDefects[lane];
+                List<LaneError> defects = data.Defects[lane].Concat(acceptedList).ToList();
+                Func<LaneError, bool> inZone = d => laneZones.Any(z => d.DefectPosition >= z.Start && d.DefectPosition <= z.Stop);
+                Func<LaneError, bool> isAccepted = d => d.Accepted || acceptedList.Contains(d);
+                Func<LaneError, double> label = d => Math.Floor(d.DefectPosition);
+                notAccepted += defects.Count(d => inZone(d) && !isAccepted(d));
+                accepted += defects.Where(d => inZone(d) && isAccepted(d)).Select(label).Distinct().Count();
+                won += defects.Where(d => !inZone(d) && isAccepted(d)).Select(label).Distinct().Count();
+                defectiveInZones += defects.Where(inZone).Select(label).Distinct().Count();
+            }
+            NotAcceptedTotalDefectsCount = notAccepted;
+            AcceptedLabelsCount = accepted;
+            ZonesSpaceInLabels = space;
+            LostLabelsInUserWasteZones = space - defectiveInZones;
+            WonLabelsByAcceptedErrorCount = won;
+        }
 
         int IBinaryAccess.BinaryRead(IBinaryTypeIO io, BinaryReader reader, short aObjectVersion)
         {

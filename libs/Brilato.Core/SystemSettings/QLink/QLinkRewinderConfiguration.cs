@@ -264,12 +264,12 @@ namespace Brilato.Core.SystemSettings.QLink
             return (long)Math.Round(distance_mm / lineHeight);
         }
 
-        private static uint ToArgb(Color color)
+        internal static uint ToArgb(Color color)
         {
             return (uint)color.A << 24 | (uint)color.R << 16 | (uint)color.G << 8 | color.B;
         }
 
-        private static Color FromArgb(uint argb)
+        internal static Color FromArgb(uint argb)
         {
             return Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
         }
