@@ -12,7 +12,7 @@ using ImageUI.WpfControls;
 using NLog;
 using Brilato.Core;
 using Brilato.Core.Converter;
-using Brilato.Core.GD;
+using static Brilato.Core.GD;
 using Brilato.Core.ImageProcessing;
 using JalbeNix.PdfValidation.BitmapMerge;
 using JalbeNix.PdfValidation.PdfHandling;
