@@ -83,12 +83,13 @@ namespace JalbeNix.PdfValidation.PdfHandling
         public event Action<PageRenderMode> ReRender = mode => { };
 
         /// <summary>
-        /// The rendering of the document changed (layers, separations, settings, die cut).
+        /// The document's pages or their rendering changed (pages on or off, copies, layers,
+        /// separations, settings, die cut).
         /// </summary>
         public event Action<PdfDocument> DocumentChanged = document => { };
 
         /// <summary>
-        /// A page was switched on or off, its copies or its image changed.
+        /// The image of a page changed.
         /// </summary>
         public event Action<PdfDocument, PdfPage> PageChanged = (document, page) => { };
 
@@ -225,9 +226,20 @@ namespace JalbeNix.PdfValidation.PdfHandling
             Changed(resolution ? PageRenderMode.All : PageRenderMode.Transform);
         }
 
+        /// <summary>
+        /// A page switched on or off or given other copies changes the document's layout; a new
+        /// image changes only the page.
+        /// </summary>
         private void Page_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            PageChanged(this, (PdfPage)sender);
+            if (e.PropertyName == nameof(PdfPage.Enabled) || e.PropertyName == nameof(PdfPage.CopyCount))
+            {
+                DocumentChanged(this);
+            }
+            else
+            {
+                PageChanged(this, (PdfPage)sender);
+            }
         }
 
         private void Changed(PageRenderMode mode)
