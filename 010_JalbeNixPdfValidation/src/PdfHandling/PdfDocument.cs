@@ -67,10 +67,10 @@ namespace JalbeNix.PdfValidation.PdfHandling
                 separation.PropertyChanged += (s, e) => Changed(PageRenderMode.All);
             }
 
-            var groups = pdfDocument.OptionalContentGroups.ToList();
-            if (groups.Count > 0)
+            var groups = pdfDocument.OCProperties?.Groups?.ToList();
+            if (groups != null && groups.Count > 0)
             {
-                Layers = new PdfLayerGroup(groups, pdfDocument.OptionalContentConfiguration);
+                Layers = new PdfLayerGroup(groups, pdfDocument.OCProperties.DefaultConfiguration);
                 SubscribeLayers(Layers);
             }
 
