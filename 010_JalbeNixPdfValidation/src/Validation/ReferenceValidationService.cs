@@ -445,7 +445,7 @@ namespace JalbeNix.PdfValidation.Validation
                             string directoryStart = directory.Substring(0, junctionTarget.Length);
                             if (junctionTarget.Equals(directoryStart, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                directory = Path.Combine(nqDirectory.pathNycamPdfComparison, directory.Substring(junctionTarget.Length));
+                                directory = Path.Combine(nqDirectory.pathNycamPdfComparison, directory.Substring(junctionTarget.Length).TrimStart('\\', '/'));
                             }
                         }
                         catch
