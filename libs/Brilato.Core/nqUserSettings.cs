@@ -97,6 +97,29 @@ namespace Brilato.Core
         public bool MirrorUpDown { get; set; }
 
         /// <summary>
+        /// The live image is shown turned by half a turn, taken from the web viewing setting in use.
+        /// </summary>
+        [XmlIgnore]
+        public bool RotateLiveImage { get; set; }
+
+        /// <summary>
+        /// Height of one repeat on the web, in millimetres.
+        /// </summary>
+        public double PhysicalRepeatHeight_mm { get; set; }
+
+        /// <summary>
+        /// Camera lines of one repeat after the encoder correction; set with the repeat.
+        /// </summary>
+        [XmlIgnore]
+        public int CameraRepeatHeightCorrected_lines { get; set; }
+
+        /// <summary>
+        /// Columns in use of the stripe image, all stripe cameras together; set with the cameras.
+        /// </summary>
+        [XmlIgnore]
+        public int StripeWidthTotalNumberOfUsedPixels { get; set; }
+
+        /// <summary>
         /// The ways of viewing the web ("NORMAL", ...): mirroring, rotation, encoder direction.
         /// </summary>
         [XmlIgnore]

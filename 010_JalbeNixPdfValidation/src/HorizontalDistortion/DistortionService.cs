@@ -5,7 +5,6 @@ using NLog;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.ExceptionServices;
-using Brilato.Core.FileHandling;
 using Brilato.Core.ImageProcessing;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry;
@@ -115,7 +114,7 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
                             var width = cameraInfoTuple.Item3;
                             // One camera: the file is looked up by that camera's serial number,
                             // and its settings are used only if Init leaves them calibrated.
-                            var settings = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(serialNumber));
+                            var settings = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(serialNumber), DistortionSettings2.VERSION);
                             if (settings == null)
                                 NotCalibratedReasons += "Settings not found for " + serialNumber + Environment.NewLine;
                             else
@@ -137,8 +136,8 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
                             var leftCalibration2 = cameraInfoTuple2.Item2;
                             var width2 = cameraInfoTuple2.Item3;
 
-                            var settings = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(DistortionOffsetSettings.CameraInfo[0].Item1));
-                            var settings2 = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(DistortionOffsetSettings.CameraInfo[1].Item1));
+                            var settings = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(DistortionOffsetSettings.CameraInfo[0].Item1), DistortionSettings2.VERSION);
+                            var settings2 = storage.Load<DistortionSettings2>(DistortionSettings2.GetFilePrefix(DistortionOffsetSettings.CameraInfo[1].Item1), DistortionSettings2.VERSION);
                             // Two cameras: if either file is missing this leaves without adding a
                             // reason, so only the fallback reason below explains it.
                             if (settings == null || settings2 == null)
@@ -168,7 +167,7 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             if (!Settings.Calibrated)
             {
                 loadPath = storage.Info.Directory;
-                var distortionSettings = storage.Load<DistortionSettings>(CommonFileNamePart);
+                var distortionSettings = storage.Load<DistortionSettings>(CommonFileNamePart, 1);
                 if (distortionSettings != null)
                 {
                     log.Warn("Not yet calibrated for TubeScan 7.x using 6.x calibration data for pdf");
@@ -435,6 +434,102 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             }
         }
 
+
+        /// <summary>
+        /// Repeats what is drawn in the lanes of a mask (a zone map of the reference image) into
+        /// every lane: a column of a lane gets the columns of all lanes that lie the same number of
+        /// millimetres from their lane's first column, and takes the first of them that is drawn
+        /// (lanes in the order given). So lanes of equal width on the web get the same mask even
+        /// where the camera shows them narrower or wider. White and fully transparent pixels count
+        /// as not drawn; columns outside every lane are kept. The mask lies as the reference
+        /// image does (GD.Settings.MirrorLeftRight ^ RotateLiveImage).
+        /// </summary>
+        public Bitmap MultiplyMask(Bitmap mask, IWebLane[] webLanes)
+        {
+            if (!Initialized)
+                throw new System.InvalidOperationException("HorizontalDistortionService not initialized");
+
+            bool rotated = Brilato.Core.GD.Settings.MirrorLeftRight ^ Brilato.Core.GD.Settings.RotateLiveImage;
+            int width = mask.Width;
+
+            // Each lane's columns inside the mask and the millimetre position of each of them.
+            var lanes = webLanes.Select(l => new
+                {
+                    First = Math.Max(0, (int)Math.Ceiling(l.Left)),
+                    Last = Math.Min(width - 1, (int)Math.Ceiling(l.Right) - 1)
+                })
+                .Where(l => l.First <= l.Last).ToArray();
+            var laneStartMM = lanes.Select(l => GetAbsolutePositionInsideMM(l.First, rotated)).ToArray();
+            var laneDirection = lanes.Select(l => Math.Sign(GetAbsolutePositionInsideMM(l.Last, rotated) - GetAbsolutePositionInsideMM(l.First, rotated))).ToArray();
+
+            // sources[x]: for a column in a lane, the matching column of every lane (-1 where that
+            // lane is too narrow); null outside the lanes.
+            var sources = new int[width][];
+            for (int i = 0; i < lanes.Length; i++)
+            {
+                for (int x = lanes[i].First; x <= lanes[i].Last; x++)
+                {
+                    double distanceMM = Math.Abs(GetAbsolutePositionInsideMM(x, rotated) - laneStartMM[i]);
+                    sources[x] = new int[lanes.Length];
+                    for (int j = 0; j < lanes.Length; j++)
+                    {
+                        int column = j == i ? x : (int)Math.Round(GetAbsolutePositionInsidePX(laneStartMM[j] + laneDirection[j] * distanceMM, rotated));
+                        sources[x][j] = column >= lanes[j].First && column <= lanes[j].Last ? column : -1;
+                    }
+                }
+            }
+
+            var result = new Bitmap(width, mask.Height, PixelFormat.Format32bppArgb);
+            var source = new Image(mask, "mask");
+            var destination = new Image(result, "multiplied mask");
+            // Without alpha (32 bit RGB) every pixel counts as opaque.
+            bool hasAlpha = source.Bitmap.PixelFormat == PixelFormat.Format32bppArgb;
+            using (var sourcePtr = new ImagePointer(source))
+            using (var destPtr = new ImagePointer(destination))
+            {
+                unsafe
+                {
+                    System.Threading.Tasks.Parallel.For(0, mask.Height, y =>
+                    {
+                        for (int x = 0; x < width; x++)
+                        {
+                            int pixel = ReadMaskPixel(sourcePtr, x, y, hasAlpha);
+                            if (sources[x] != null)
+                            {
+                                foreach (int column in sources[x])
+                                {
+                                    if (column < 0)
+                                        continue;
+                                    int candidate = ReadMaskPixel(sourcePtr, column, y, hasAlpha);
+                                    if (candidate != -1 && (candidate >> 24 & 0xFF) != 0)
+                                    {
+                                        pixel = candidate;
+                                        break;
+                                    }
+                                }
+                            }
+                            *(int*)destPtr.GetLocationPointer(new Point(x, y)) = pixel;
+                        }
+                    });
+                }
+            }
+
+            // A mask of another format was copied by Image; the caller's bitmap stays theirs.
+            if (!ReferenceEquals(source.Bitmap, mask))
+                source.Dispose();
+            return result;
+        }
+
+        /// <summary>
+        /// A pixel of the mask as ARGB; a grey byte g is the opaque colour (g, g, g).
+        /// </summary>
+        private static unsafe int ReadMaskPixel(ImagePointer mask, int x, int y, bool hasAlpha)
+        {
+            byte* pixel = mask.GetLocationPointer(new Point(x, y));
+            if (mask.BytesPerPixel == 1)
+                return unchecked((int)0xFF000000) | (*pixel << 16) | (*pixel << 8) | *pixel;
+            return hasAlpha ? *(int*)pixel : *(int*)pixel | unchecked((int)0xFF000000);
+        }
 
         #region Vector positions
         private Vector[] MirrorLeftRight(Vector[] distortionArray, double srcWidth,double destWidth)

@@ -8,7 +8,6 @@ using System.Reflection;
 using Brilato.Core.SystemSettings;
 using System.Xml.Schema;
 using AuxiliaryFunctions.CommandLineParser;
-using Brilato.Core.FileHandling;
 using Brilato.Core.ImageProcessing;
 
 namespace JalbeNix.PdfValidation.HorizontalDistortion

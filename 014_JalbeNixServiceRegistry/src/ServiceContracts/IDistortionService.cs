@@ -35,5 +35,11 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// Explains why Calibrated is false.
         /// </summary>
         string NotCalibratedReasons { get; }
+
+        /// <summary>
+        /// A new bitmap with what is drawn in the mask repeated into every web lane, at the same
+        /// distance in millimetres from the lane's left border.
+        /// </summary>
+        Bitmap MultiplyMask(Bitmap mask, IWebLane[] webLanes);
     }
 }
