@@ -47,6 +47,8 @@ namespace Brilato.Core
 
         public WasteConfiguration WasteConfiguration { get; set; } = new WasteConfiguration();
 
+        public ZoneProcessingConfiguration ZoneProcessingConfiguration { get; set; } = new ZoneProcessingConfiguration();
+
         private static QLinkRewinderConfiguration s_QLinkRewinderConfiguration;
 
         /// <summary>
