@@ -1846,7 +1846,7 @@ namespace TubeForms
             // Only the used stripe width of the single repeat image is passed on for mask
             // creation. The crop is disposed after the call.
             Image sourceCropped = ZoneProcessing.SingleRepeatImage.Crop(new Rectangle(0, 0, ScanModeInspectionSettings.StripeWidthTotalNumberOfUsedPixels, ZoneProcessing.SingleRepeatImage.Height), "temp");
-            if (validationService.CreateMask(sourceCropped.Bitmap, zoneEditingControl1.CurrentZoneType,
+            if (validationService.CreateMask(sourceCropped.Bitmap, GD.Settings.MirrorLeftRight ^ GD.Settings.RotateLiveImage, zoneEditingControl1.CurrentZoneType,
                 zoneToColorMapping))
             {
                 var temp = validationService.Mask;
