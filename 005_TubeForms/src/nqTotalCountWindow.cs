@@ -24,7 +24,7 @@ namespace TubeForms
         private bool m_IsRollMap;
         private static Brilato.Licensing.ILicenseService s_licenseService => ServiceExtensions.Services[ServiceType.LicenseService] as Brilato.Licensing.ILicenseService;
 
-        public nqTotalCountWindow(bool isRollmap)
+        public nqTotalCountWindow(bool isRollmap = false)
         {
             InitializeComponent();
             m_IsRollMap = isRollmap;

@@ -21,6 +21,19 @@ namespace TubeHardware
         /// <summary>
         /// The cameras capture again for the inspection.
         /// </summary>
-        Inspecting = Running
+        Inspecting = Running,
+
+        // Other names the windows use for the states above: the thread captures (Running), the
+        // cameras pause while the thread keeps cycling (Pausing), or the thread ends (Stopped).
+        Alive = Running,
+        Live = Running,
+        Freerun = Running,
+        PlayCycling = Running,
+        THREAD_PLAY = Running,
+        Pause = Pausing,
+        Paused = Pausing,
+        HaltCycling = Pausing,
+        THREAD_PAUSE = Pausing,
+        Halt = Stopped
     }
 }

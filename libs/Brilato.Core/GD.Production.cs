@@ -55,6 +55,17 @@ namespace Brilato.Core
             public static string CurrentlyLoadedJobName { get; set; }
 
             /// <summary>
+            /// True when the operator chose to update the job about to load to this version
+            /// before it loads (set by the job list, read by the job load).
+            /// </summary>
+            public static bool UpdateJobBeforeLoad { get; set; }
+
+            /// <summary>
+            /// True while the dynamic roll map runs, drawn as the web passes.
+            /// </summary>
+            public static bool RunDynamicRollMap { get; set; }
+
+            /// <summary>
             /// Entries a signal queue holds at most.
             /// </summary>
             private const int SignalQueueCapacity = 1024;

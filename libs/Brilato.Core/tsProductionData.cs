@@ -8,6 +8,35 @@ namespace Brilato.Core
     public class tsProductionData
     {
         /// <summary>
+        /// The one instance the windows reach the production state through; its properties are
+        /// the values of GD.Production, so both names read and write the same state.
+        /// </summary>
+        public static tsProductionData Instance { get; } = new tsProductionData();
+
+        private tsProductionData()
+        {
+        }
+
+        /// <summary>
+        /// The job about to load is brought up to date (the settings updates of TubeUpdate) before
+        /// it loads: GD.Production.UpdateJobBeforeLoad.
+        /// </summary>
+        public bool UpdateJobBeforeLoad
+        {
+            get { return GD.Production.UpdateJobBeforeLoad; }
+            set { GD.Production.UpdateJobBeforeLoad = value; }
+        }
+
+        /// <summary>
+        /// GD.Production.RunDynamicRollMap.
+        /// </summary>
+        public bool RunDynamicRollMap
+        {
+            get { return GD.Production.RunDynamicRollMap; }
+            set { GD.Production.RunDynamicRollMap = value; }
+        }
+
+        /// <summary>
         /// Raised with true when the machine stops and false when it runs again (see
         /// GD.Production.MachineStopped).
         /// </summary>

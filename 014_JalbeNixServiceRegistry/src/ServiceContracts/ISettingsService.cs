@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace JalbeNix.ServiceRegistry.ServiceContracts
 {
@@ -10,6 +11,12 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
     {
         event Action<ISettings> RegisteredEvent;
         event Action<ISettings> UnregisteredEvent;
+
+        /// <summary>
+        /// Raised when a property of a registered setting that is stored with a scope changes;
+        /// the sender is the setting.
+        /// </summary>
+        event PropertyChangedEventHandler PersistentSettingChanged;
         IEnumerable<ISettings> RegisteredSettings { get; }
 
         /// <summary>

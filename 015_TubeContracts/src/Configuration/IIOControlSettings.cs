@@ -1,11 +1,13 @@
+using System.ComponentModel;
 using TubeContracts.Enums;
 
 namespace TubeContracts.Configuration
 {
     /// <summary>
-    /// Selects which output signals are driven and which defect size triggers them.
+    /// Selects which output signals are driven and which defect size triggers them; a change
+    /// of a value is announced through PropertyChanged.
     /// </summary>
-    public interface IIOControlSettings
+    public interface IIOControlSettings : INotifyPropertyChanged
     {
         bool OutputSignalsEnabled { get; set; }
         bool DefectControlEnabled { get; set; }
@@ -22,5 +24,10 @@ namespace TubeContracts.Configuration
         /// Read-only summary of the enabled signals.
         /// </summary>
         SignalTypes EnabledSignals { get; }
+
+        /// <summary>
+        /// How a rewound web is handled.
+        /// </summary>
+        RewindHandling RewindHandling { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using TubeContracts.Enums;
 
 namespace TubeContracts.Configuration
@@ -17,5 +18,21 @@ namespace TubeContracts.Configuration
         bool CreateInMakeReady { get; set; }
         bool GroupByJobName { get; set; }
         LaneDefectSize InspectionDefectSizeToPdfReport { get; set; }
+
+        /// <summary>
+        /// Number of the machine the report names when the report's setup names none.
+        /// </summary>
+        string MachineNumber { get; set; }
+
+        /// <summary>
+        /// The operators chosen lately, the current one first; the report names the first when
+        /// the report's setup names no operator.
+        /// </summary>
+        ObservableCollection<string> RecentOperators { get; set; }
+
+        /// <summary>
+        /// Write the report of a roll by itself when the roll counter is reset.
+        /// </summary>
+        bool AutomaticallyCreateReportOnRollReset { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using JalbeNix.ServiceRegistry;
@@ -43,6 +44,7 @@ namespace Brilato.Core.Services
 
         public event Action<ISettings> RegisteredEvent = s => { };
         public event Action<ISettings> UnregisteredEvent = s => { };
+        public event PropertyChangedEventHandler PersistentSettingChanged = (s, e) => { };
 
         /// <summary>
         /// Needs the storage service, whose events it follows.
@@ -146,6 +148,10 @@ namespace Brilato.Core.Services
             {
                 LoadSetting(setting, storage);
             }
+            if (GetScope(setting) != null && setting is INotifyPropertyChanged observable)
+            {
+                observable.PropertyChanged += OnPersistentSettingChanged;
+            }
             RegisteredEvent(setting);
         }
 
@@ -158,7 +164,19 @@ namespace Brilato.Core.Services
                     return;
                 }
             }
+            if (setting is INotifyPropertyChanged observable)
+            {
+                observable.PropertyChanged -= OnPersistentSettingChanged;
+            }
             UnregisteredEvent(setting);
+        }
+
+        /// <summary>
+        /// Passes on the change of a stored setting, with the setting as sender.
+        /// </summary>
+        private void OnPersistentSettingChanged(object sender, PropertyChangedEventArgs e)
+        {
+            PersistentSettingChanged(sender, e);
         }
 
         /// <summary>

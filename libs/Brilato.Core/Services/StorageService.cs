@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using NLog;
+using TubeResources;
 using TubeSystem;
 
 namespace Brilato.Core.Services
@@ -42,6 +44,86 @@ namespace Brilato.Core.Services
         /// The configuration folder the system settings were last loaded from.
         /// </summary>
         public IStorage SystemStorage { get; private set; } = new Storage(new StorageEventArgs(null));
+
+        /// <summary>
+        /// Folder name of the default job under the jobs folder, whatever its display text.
+        /// </summary>
+        public const string DefaultJobFolderName = "DEFAULT_JOB";
+
+        /// <summary>
+        /// The job of the production (GD.Production.CurrentlyLoadedJobName), which the main
+        /// window loads. The default job's display text is kept as its folder name.
+        /// </summary>
+        public string CurrentJobName
+        {
+            get { return GD.Production.CurrentlyLoadedJobName; }
+            set
+            {
+                string name = value?.Trim();
+                if (string.Equals(name, UserMessages.DEFAULT_JOB, StringComparison.CurrentCultureIgnoreCase))
+                {
+                    name = DefaultJobFolderName;
+                }
+                GD.Production.CurrentlyLoadedJobName = name;
+            }
+        }
+
+        public bool JobIsLoaded => !IsConfigurationFolder(CurrentJobName);
+
+        public string CurrentDisplayJobName
+        {
+            get
+            {
+                if (!JobIsLoaded)
+                {
+                    return string.Empty;
+                }
+                return IsDefaultJob(CurrentJobName) ? UserMessages.DEFAULT_JOB : CurrentJobName;
+            }
+        }
+
+        public string CurrentReportJobName => JobIsLoaded ? CurrentDisplayJobName : UserMessages.DEFAULT_JOB;
+
+        /// <summary>
+        /// A job is saved into its folder under the jobs folder, made when missing; without a job
+        /// the settings go to the configuration folder.
+        /// </summary>
+        public void Save()
+        {
+            if (JobIsLoaded)
+            {
+                string jobName = CurrentJobName;
+                string directory = Path.Combine(nqDirectory.pathJobs, jobName);
+                Directory.CreateDirectory(directory);
+                GD.SystemProvider.RaiseSaveJobEvent(directory, jobName);
+            }
+            else
+            {
+                GD.SystemProvider.RaiseSaveJobEvent(nqDirectory.pathRenlatixConfig, nqDirectory.noJob_subdir);
+            }
+        }
+
+        /// <summary>
+        /// The copy is written straight through this service's events, so listeners of a job save
+        /// (GD.SystemProvider.JobSaved) don't take it for a save of the current job.
+        /// </summary>
+        public void Backup(string directory, string jobName, string orderName)
+        {
+            Directory.CreateDirectory(directory);
+            log.Info("Backing up the settings of job '{0}' to {1}", jobName, directory);
+            IStorage storage = new Storage(new StorageEventArgs(directory));
+            SystemSave(storage);
+            JobSave(storage);
+            if (orderName != null)
+            {
+                OrderSave(storage);
+            }
+        }
+
+        private static bool IsDefaultJob(string jobName)
+        {
+            return string.Equals(jobName, DefaultJobFolderName, StringComparison.OrdinalIgnoreCase);
+        }
 
         /// <summary>
         /// Follows the job events and loads the system scope from the configuration folder.

@@ -21,6 +21,7 @@ namespace Brilato.Core.SystemSettings
         private bool m_AlarmControlEnabled;
         private DefectSignalOutputMethod m_DefectControlMethod = DefectSignalOutputMethod.Regular;
         private bool m_InspectionActiveControlEnabled;
+        private RewindHandling m_RewindHandling = RewindHandling.None;
 
         public SettingsType[] Type => new[] { SettingsType.IOControl };
 
@@ -100,6 +101,12 @@ namespace Brilato.Core.SystemSettings
             set { SetValue(ref m_InspectionActiveControlEnabled, value); }
         }
 
+        public RewindHandling RewindHandling
+        {
+            get { return m_RewindHandling; }
+            set { SetValue(ref m_RewindHandling, value); }
+        }
+
         /// <summary>
         /// The defect control methods RewinderControl and EverySecondRollOnStripe drive the pin of
         /// the inspection-active output.
@@ -154,6 +161,7 @@ namespace Brilato.Core.SystemSettings
                 AlarmControlEnabled = source.AlarmControlEnabled;
                 DefectControlMethod = source.DefectControlMethod;
                 InspectionActiveControlEnabled = source.InspectionActiveControlEnabled;
+                RewindHandling = source.RewindHandling;
             }
         }
     }

@@ -45,6 +45,8 @@ namespace JalbeNix.PdfReport.Service
         private readonly string[] m_Address;
         private readonly bool m_GroupByJobName;
         private readonly LaneDefectSize m_DefectSize;
+        private readonly string m_MachineNumber;
+        private readonly string m_Operator;
 
         public RollReport(string jobName, IPdfReportSetup setup, IPdfReportSettings settings, IRollCounterRead counter, bool notInspectedAsDefect, DateTime time)
         {
@@ -60,6 +62,10 @@ namespace JalbeNix.PdfReport.Service
             m_Address = new[] { settings.AddressLine1, settings.AddressLine2, settings.AddressLine3 };
             m_GroupByJobName = settings.GroupByJobName;
             m_DefectSize = settings.InspectionDefectSizeToPdfReport;
+            // The setup names the machine and operator of the roll; the settings' machine number
+            // and latest operator stand in when it leaves them empty.
+            m_MachineNumber = string.IsNullOrEmpty(setup.MachineName) ? settings.MachineNumber : setup.MachineName;
+            m_Operator = string.IsNullOrEmpty(setup.Operator) ? settings.RecentOperators?.FirstOrDefault() : setup.Operator;
         }
 
         public string JobName { get; }
@@ -138,8 +144,8 @@ namespace JalbeNix.PdfReport.Service
             writer.Skip(8);
             writer.Row(PDFReportTranslations.JOB, JobName);
             writer.Row(PDFReportTranslations.ROLL_NUMBER, RollNumber.ToString(CultureInfo.CurrentCulture));
-            writer.Row(PDFReportTranslations.MACHINE_NUMBER, m_Setup.MachineName);
-            writer.Row(PDFReportTranslations.OPERATOR, m_Setup.Operator);
+            writer.Row(PDFReportTranslations.MACHINE_NUMBER, m_MachineNumber);
+            writer.Row(PDFReportTranslations.OPERATOR, m_Operator);
             writer.Row(PDFReportTranslations.TIME, m_Time.ToString("G", CultureInfo.CurrentCulture));
             writer.Rule();
         }

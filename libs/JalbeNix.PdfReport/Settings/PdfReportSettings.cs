@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using System.Linq;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Enums;
@@ -45,6 +47,12 @@ namespace JalbeNix.PdfReport.Settings
         /// </summary>
         public LaneDefectSize InspectionDefectSizeToPdfReport { get; set; } = LaneDefectSize.Small;
 
+        public string MachineNumber { get; set; } = string.Empty;
+
+        public ObservableCollection<string> RecentOperators { get; set; } = new ObservableCollection<string>();
+
+        public bool AutomaticallyCreateReportOnRollReset { get; set; }
+
         /// <summary>
         /// Copies the values of another IPdfReportSettings; anything else is ignored.
         /// </summary>
@@ -62,6 +70,9 @@ namespace JalbeNix.PdfReport.Settings
                 CreateInMakeReady = source.CreateInMakeReady;
                 GroupByJobName = source.GroupByJobName;
                 InspectionDefectSizeToPdfReport = source.InspectionDefectSizeToPdfReport;
+                MachineNumber = source.MachineNumber;
+                RecentOperators = new ObservableCollection<string>(source.RecentOperators ?? Enumerable.Empty<string>());
+                AutomaticallyCreateReportOnRollReset = source.AutomaticallyCreateReportOnRollReset;
             }
         }
     }

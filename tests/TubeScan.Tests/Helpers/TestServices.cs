@@ -25,6 +25,7 @@ namespace TubeScan.Tests.Helpers
         public MemorySettingsService() : base(ServiceType.SettingsService) { }
         public event Action<ISettings> RegisteredEvent = s => { };
         public event Action<ISettings> UnregisteredEvent = s => { };
+        public event System.ComponentModel.PropertyChangedEventHandler PersistentSettingChanged = (s, e) => { };
         public IEnumerable<ISettings> RegisteredSettings => m_Settings;
         public ISettings this[SettingsType type] => m_Settings.FirstOrDefault(s => s.Type.Contains(type));
         public bool HasSetting(SettingsType type) => this[type] != null;

@@ -65,6 +65,12 @@ namespace TubeScan.Tests.PdfValidation
             public event Action<IStorage> SystemSave = s => { };
             public IStorage RollStorage => null;
             public IStorage SystemStorage { get; }
+            public string CurrentJobName { get; set; }
+            public bool JobIsLoaded => false;
+            public string CurrentDisplayJobName => string.Empty;
+            public string CurrentReportJobName => string.Empty;
+            public void Save() => SystemSave(SystemStorage);
+            public void Backup(string directory, string jobName, string orderName) => SystemSave(new Storage(new StorageEventArgs(directory)));
         }
 
         /// <summary>

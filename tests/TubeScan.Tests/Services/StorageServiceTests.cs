@@ -1,0 +1,141 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using Brilato.Core;
+using Brilato.Core.Services;
+using Brilato.Core.SystemSettings;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeHardware;
+using TubeResources;
+using TubeScan.Tests.Helpers;
+using TubeSystem;
+using Xunit;
+
+namespace TubeScan.Tests.Services
+{
+    /// <summary>
+    /// The storage service's job (the job list saves and loads through it) and the settings
+    /// service's change event, on a configuration folder of their own.
+    /// </summary>
+    [Collection("nqDirectory")]
+    public class StorageServiceTests : IDisposable
+    {
+        private readonly TempFolder m_Folder = new TempFolder();
+        private readonly IuEyeThreadClass m_PreviousVision = GD.Vision;
+
+        private class IdleCameraThread : IuEyeThreadClass
+        {
+            public bool IsSCRunning => false;
+            public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
+        }
+
+        public StorageServiceTests()
+        {
+            nqDirectory.BasePath = m_Folder.Path;
+            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
+            GD.Vision = m_PreviousVision ?? new IdleCameraThread();
+            GD.Production.CurrentlyLoadedJobName = null;
+            ServiceExtensions.Services.Uninitialize();
+            new StorageService();
+            new SettingsService();
+            Assert.True(ServiceExtensions.Services.Initialize());
+        }
+
+        public void Dispose()
+        {
+            ServiceExtensions.Services.Uninitialize();
+            GD.Production.CurrentlyLoadedJobName = null;
+            GD.Vision = m_PreviousVision;
+            nqDirectory.BasePath = null;
+            m_Folder.Dispose();
+        }
+
+        private static IStorageService Storage => (IStorageService)ServiceExtensions.Services[ServiceType.StorageService];
+
+        [Fact]
+        public void SaveWritesTheCurrentJobIntoItsFolderAndTheSystemIntoTheConfiguration()
+        {
+            var roll = new RollSettings { NumberOfLanes = 5 };
+            var placement = new PlacementSettings { CameraToDefect = 320 };
+            ((ISettings)roll).Register();
+            ((ISettings)placement).Register();
+
+            Storage.CurrentJobName = " Label 7 ";
+            Storage.Save();
+
+            Assert.Equal("Label 7", GD.Production.CurrentlyLoadedJobName);
+            Assert.True(Storage.JobIsLoaded);
+            Assert.Equal("Label 7", Storage.CurrentDisplayJobName);
+            Assert.True(File.Exists(Path.Combine(nqDirectory.pathJobs, "Label 7", "Roll.xml")));
+            Assert.True(File.Exists(Path.Combine(nqDirectory.pathRenlatixConfig, "Placement.xml")));
+        }
+
+        [Fact]
+        public void TheDefaultJobsTextNamesItsFolderAndNoJobIsTheConfiguration()
+        {
+            Assert.False(Storage.JobIsLoaded);
+            Assert.Equal(string.Empty, Storage.CurrentDisplayJobName);
+            Assert.Equal(UserMessages.DEFAULT_JOB, Storage.CurrentReportJobName);
+
+            Storage.CurrentJobName = UserMessages.DEFAULT_JOB;
+
+            Assert.Equal(StorageService.DefaultJobFolderName, GD.Production.CurrentlyLoadedJobName);
+            Assert.Equal(UserMessages.DEFAULT_JOB, Storage.CurrentDisplayJobName);
+        }
+
+        [Fact]
+        public void BackupWritesSystemAndJobSettingsElsewhereAndKeepsTheJob()
+        {
+            ((ISettings)new RollSettings()).Register();
+            ((ISettings)new PlacementSettings()).Register();
+            Storage.CurrentJobName = "A";
+            string backup = Path.Combine(m_Folder.Path, "sim", "run1");
+            string saved = null;
+            GD.SystemProvider.JobSaved += OnSaved;
+            try
+            {
+                Storage.Backup(backup, "DEFAULT_JOB", null);
+            }
+            finally
+            {
+                GD.SystemProvider.JobSaved -= OnSaved;
+            }
+
+            Assert.True(File.Exists(Path.Combine(backup, "Roll.xml")));
+            Assert.True(File.Exists(Path.Combine(backup, "Placement.xml")));
+            Assert.Equal("A", Storage.CurrentJobName);
+            Assert.Null(saved);
+
+            void OnSaved(string name) => saved = name;
+        }
+
+        [Fact]
+        public void AChangeOfAStoredSettingIsPassedOnUntilItIsRemoved()
+        {
+            var counter = new RollCounterSettings();
+            ((ISettings)counter).Register();
+            object sender = null;
+            string property = null;
+            ServiceExtensions.Settings.PersistentSettingChanged += (s, e) => { sender = s; property = e.PropertyName; };
+
+            counter.CountGood = !counter.CountGood;
+            Assert.Same(counter, sender);
+            Assert.Equal(nameof(RollCounterSettings.CountGood), property);
+
+            ServiceExtensions.Settings.Remove(counter);
+            sender = null;
+            counter.CountGood = !counter.CountGood;
+            Assert.Null(sender);
+        }
+
+        [Fact]
+        public void TheJobListsUpdateChoiceIsTheValueTheJobLoadReads()
+        {
+            tsProductionData.Instance.UpdateJobBeforeLoad = true;
+            Assert.True(GD.Production.UpdateJobBeforeLoad);
+            GD.Production.UpdateJobBeforeLoad = false;
+            Assert.False(tsProductionData.Instance.UpdateJobBeforeLoad);
+        }
+    }
+}
