@@ -7,7 +7,7 @@ using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Pattern;
 using TubeHardware;
 using AuxiliaryFunctions;

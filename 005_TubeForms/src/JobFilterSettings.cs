@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using static JalbeNix.ServiceRegistry.ServiceExtensions;
 
 namespace TubeForms

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Brilato.Core;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.ServiceRegistry;
 using TubeResources;
 using TubeContracts;

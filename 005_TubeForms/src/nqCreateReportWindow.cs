@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.ServiceRegistry;
 using TubeContracts;
 using TubeResources;

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Forms;
 
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 
 using TubeControls;
 using TubeResources;
@@ -68,11 +68,11 @@ namespace TubeForms
         /// </summary>
         private DefectControlAdvancedView m_DefectControlAdvancedView { get { return new DefectControlAdvancedView(); } }
 
-        private static Brilato.Licensing.ILicenseService s_licenseService
+        private static ILicenseService s_licenseService
         {
             get
             {
-                return Services[ServiceType.LicenseService] as Brilato.Licensing.ILicenseService;
+                return Services[ServiceType.LicenseService] as ILicenseService;
             }
         }
 
@@ -116,9 +116,9 @@ namespace TubeForms
         {
             nqCheckBox_UseDynamicRollMap.Visible = s_licenseService.IsDynamicRollmapEnabled();
             
-            nqCheckBox_ShowDefectQueue.Visible = s_licenseService.IsLicenseFeatureEnabled(Brilato.Licensing.Licenses.DefectQueue);
+            nqCheckBox_ShowDefectQueue.Visible = s_licenseService.IsLicenseFeatureEnabled(Licenses.DefectQueue);
 
-            nqCheckBox_UseSnapshotRecording.Visible = s_licenseService.IsLicenseFeatureEnabled(Brilato.Licensing.Licenses.SnapshotRecording);
+            nqCheckBox_UseSnapshotRecording.Visible = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording);
 
             // The Programmatically setters take the change handler so the refresh does not write
             // the same value straight back into the settings.

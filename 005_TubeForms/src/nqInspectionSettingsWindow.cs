@@ -19,7 +19,7 @@ using TubeContracts.Configuration;
 using TubeContracts.Configuration.Inspection;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeControls;
 using TubeControls.BaseControls;
 using TubeHardware;
@@ -41,7 +41,7 @@ namespace TubeForms
         private static uEyeThreadClass MyVision => (uEyeThreadClass) Brilato.Core.Vision.Instance;
 
         private static ILicenseService s_licenseService =>
-            ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.LicenseService] as ILicenseService;
+            ServiceExtensions.Services[ServiceType.LicenseService] as ILicenseService;
 
         private void SetInspectionSpecificSettingsVisibleState()
         {

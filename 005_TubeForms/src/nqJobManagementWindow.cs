@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AuxiliaryFunctions.IO;
 using TubeContracts.Enums;
-using TubeContracts.Infrastructure;
-using TubeContracts.IO;
 using TubeControls;
 using JalbeNix.ServiceRegistry;
 using TubeResources;

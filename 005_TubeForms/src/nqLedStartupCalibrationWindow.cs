@@ -7,6 +7,7 @@ using Brilato.Core;
 using Native;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration.EagleView;
 
 namespace TubeForms

@@ -5,7 +5,7 @@ using System.Drawing;
 using TubeContracts.Configuration;
 using TubeControls.Properties;
 using JalbeNix.ServiceRegistry;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using Brilato.Core;
 using TubeContracts.Inspection.ReferenceImage;
 

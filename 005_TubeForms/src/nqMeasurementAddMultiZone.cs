@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeUtilities;
 using TubeContracts.Configuration;
 using JalbeNix.ServiceRegistry;

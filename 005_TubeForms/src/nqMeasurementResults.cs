@@ -9,7 +9,7 @@ using JalbeNix.ServiceRegistry;
 using Brilato.Core.ServiceRegistry;
 using TubeContracts.Enums;
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Inspection.Features.Measurement;
 using JalbeNix.Extensions;
 using TubeWpfControls;

@@ -12,9 +12,8 @@ using Brilato.Core.GrayValueProfile;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
 using TubeContracts.DataPipeline;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Inspection.Features.Measurement;
-using TubeContracts.IO;
 using TubeControls;
 using TubeCore.Controller;
 using static JalbeNix.ServiceRegistry.ServiceExtensions;
@@ -34,12 +33,12 @@ namespace TubeForms
         {
             get
             {
-                return Services[TubeContracts.Infrastructure.ServiceType.ReferenceImageService] as IReferenceImageService;
+                return Services[ServiceType.ReferenceImageService] as IReferenceImageService;
             }
         }
 
         private static IStorageService StorageService =>
-            Services[TubeContracts.Infrastructure.ServiceType.StorageService] as IStorageService;
+            Services[ServiceType.StorageService] as IStorageService;
 
         private nqMeasurementZoneSettingsWindow reticleSettingsEditor;
         private bool reticleSettingsEditorWasVisible;

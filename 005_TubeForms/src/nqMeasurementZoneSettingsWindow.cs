@@ -74,11 +74,11 @@ namespace TubeForms
 
 		private nqNumericTextBox textBoxIconBasedMinQuality;
 
-		private IDistanceMonitoringSettings m_DistanceMonitoringConfiguration = ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.DistanceMonitoring] as IDistanceMonitoringSettings;
+		private IDistanceMonitoringSettings m_DistanceMonitoringConfiguration = ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.DistanceMonitoring] as IDistanceMonitoringSettings;
 
-		private IHardwareSettings m_HardwareSettings = ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.Hardware] as IHardwareSettings;
+		private IHardwareSettings m_HardwareSettings = ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.Hardware] as IHardwareSettings;
 
-		private MeasurementSettings m_MeasurementSettings = ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.MeasurementZones] as MeasurementSettings;
+		private MeasurementSettings m_MeasurementSettings = ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.MeasurementZones] as MeasurementSettings;
 
 		public Action<bool, int> ProcessingAreaExtensionChangedAction { get; set; }
 

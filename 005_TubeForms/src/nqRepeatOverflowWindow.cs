@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using TubeContracts;
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Utilities;
 using SpectralSynthesisDotNet;
 using JalbeNix.ServiceRegistry;
@@ -81,7 +81,7 @@ namespace TubeForms
         private void nqHandleRepeatOverflowWindow_Load(object sender, EventArgs e)
         {
             // The report button appears only when the PDF report licence feature is enabled.
-            button_CreateReport.Visible = (ServiceExtensions.Services[ServiceType.LicenseService] as Brilato.Licensing.ILicenseService).IsLicenseFeatureEnabled(Brilato.Licensing.Licenses.nqPdfReport);
+            button_CreateReport.Visible = (ServiceExtensions.Services[ServiceType.LicenseService] as ILicenseService).IsLicenseFeatureEnabled(Licenses.nqPdfReport);
             TopMost = true;
         }
 

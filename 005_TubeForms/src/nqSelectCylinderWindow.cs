@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TubeContracts;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration.EagleView;
 using TubeControls;
 

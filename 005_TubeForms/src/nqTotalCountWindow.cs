@@ -4,7 +4,7 @@ using Brilato.Core;
 using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeResources;
 using TubeWpfControls.Utilities;
 
@@ -22,7 +22,7 @@ namespace TubeForms
         private IRollCounterSettings m_RollCounterSettings = ServiceExtensions.Settings[SettingsType.RollCounter] as IRollCounterSettings;
         private IPdfReportSettings m_PdfReportSettings = ServiceExtensions.Settings[SettingsType.PdfReporter] as IPdfReportSettings;
         private bool m_IsRollMap;
-        private static Brilato.Licensing.ILicenseService s_licenseService => ServiceExtensions.Services[ServiceType.LicenseService] as Brilato.Licensing.ILicenseService;
+        private static ILicenseService s_licenseService => ServiceExtensions.Services[ServiceType.LicenseService] as ILicenseService;
 
         public nqTotalCountWindow(bool isRollmap = false)
         {

@@ -4,6 +4,7 @@ using ImageUI.ImageAdjuster;
 using Brilato.Core;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration.EagleView;
 using TubeContracts.Enums;
 

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Brilato.Core;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 
 namespace TubeForms
 {

@@ -11,7 +11,7 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
 using TubeContracts.Configuration;
-using TubeContracts.Infrastructure;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeControls;
 using System.Windows;
 using AuxiliaryFunctions;

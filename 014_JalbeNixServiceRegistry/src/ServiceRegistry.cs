@@ -103,6 +103,18 @@ namespace JalbeNix.ServiceRegistry
             }
         }
 
+        public bool TryGet(ServiceType serviceType, out IService service)
+        {
+            if (services.TryGetValue(serviceType, out ServiceAdapter adapter) && adapter.Initialized)
+            {
+                service = adapter.Service;
+                return true;
+            }
+
+            service = null;
+            return false;
+        }
+
         /// <summary>
         /// Repeats passes until every service is initialized or a pass makes no progress, which
         /// resolves dependency order without an explicit sort.

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using AuxiliaryFunctions.CommandLineParser;
+using AuxiliaryFunctions.IO;
 
 namespace TubeSystem
 {
@@ -12,22 +12,14 @@ namespace TubeSystem
     /// </summary>
     public static class nqDirectory
     {
-        private static string s_BasePath;
-
         /// <summary>
         /// Root of all data folders; without a value set, the path argument, else the folder of
-        /// the program itself.
+        /// the program itself. The same value as AuxiliaryFunctions.IO.Directories.BasePath.
         /// </summary>
         public static string BasePath
         {
-            get { return s_BasePath ?? ArgumentValue("path") ?? AssemblyDirectory; }
-            set { s_BasePath = value; }
-        }
-
-        private static string ArgumentValue(string name)
-        {
-            IArgument argument = Arguments.Instance[name];
-            return argument.IsSet && argument.Values.Count > 0 ? argument.Values[0] : null;
+            get { return Directories.BasePath; }
+            set { Directories.BasePath = value; }
         }
 
         /// <summary>
@@ -51,20 +43,20 @@ namespace TubeSystem
         /// Configuration of the system and of the loaded job (settings, camera settings, white
         /// balance images); the configpath argument names another folder.
         /// </summary>
-        public static string pathRenlatixConfig => ArgumentValue("configpath") ?? Path.Combine(BasePath, "Config");
+        public static string pathRenlatixConfig => Directories.PathConfig;
         public static string pathNycamConfig => pathRenlatixConfig;
         public static string pathBackupRenlatixConfig => Path.Combine(pathRenlatixConfig, BackupSuffix);
         public static string pathConfigArchive => Path.Combine(BasePath, "ConfigArchive");
 
         public const string pathJobs_subdir = "Jobs";
-        public static string pathJobs => Path.Combine(BasePath, pathJobs_subdir);
+        public static string pathJobs => Directories.PathJobs;
         public static string pathNoJobInJobs => Path.Combine(pathJobs, noJob_subdir);
         public static string pathBackup => Path.Combine(BasePath, "Backup");
-        public static string pathReports => Path.Combine(BasePath, "Reports");
+        public static string pathReports => Directories.PathReports;
         public static string pathLog => Path.Combine(BasePath, "Log");
-        public static string pathDebug => Path.Combine(BasePath, "Debug");
+        public static string pathDebug => Directories.PathDebug;
         public static string pathSnapshot => Path.Combine(BasePath, "Snapshot");
-        public static string pathOutputSim => Path.Combine(BasePath, "Simulation");
+        public static string pathOutputSim => Directories.PathSimulationOutput;
 
         /// <summary>
         /// Junction to the order folder of the PDF comparison, in the configuration.

@@ -56,16 +56,7 @@ namespace TubeSystem
         /// </summary>
         public static string MakeSafeFileName(string name, char[] additionalInvalidChars, char replacement)
         {
-            var invalid = Path.GetInvalidFileNameChars().Concat(additionalInvalidChars ?? new char[0]).Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }).ToArray();
-            var chars = (name ?? string.Empty).ToCharArray();
-            for (int i = 0; i < chars.Length; i++)
-            {
-                if (invalid.Contains(chars[i]))
-                {
-                    chars[i] = replacement;
-                }
-            }
-            return new string(chars);
+            return AuxiliaryFunctions.IO.Files.MakeSafeFileName(name, additionalInvalidChars, replacement);
         }
     }
 }

@@ -17,6 +17,9 @@ namespace Brilato.Core.SystemSettings
         private bool m_CountNotInspectedAsDefect;
         private bool m_CountMeasurmentAsDefect;
         private LaneDefectSize m_TubeScanCounterFilter = LaneDefectSize.Small;
+        private bool m_TotalRepeatCountStopEnabled;
+        private bool m_GoodCountStopEnabled;
+        private int m_TotalRepeatCountStop;
 
         public SettingsType[] Type => new[] { SettingsType.RollCounter };
 
@@ -69,6 +72,27 @@ namespace Brilato.Core.SystemSettings
             set { SetValue(ref m_TubeScanCounterFilter, value); }
         }
 
+        public bool TotalRepeatCountStopEnabled
+        {
+            get { return m_TotalRepeatCountStopEnabled; }
+            set { SetValue(ref m_TotalRepeatCountStopEnabled, value); }
+        }
+
+        public bool GoodCountStopEnabled
+        {
+            get { return m_GoodCountStopEnabled; }
+            set { SetValue(ref m_GoodCountStopEnabled, value); }
+        }
+
+        /// <summary>
+        /// Never below 0.
+        /// </summary>
+        public int TotalRepeatCountStop
+        {
+            get { return m_TotalRepeatCountStop; }
+            set { SetValue(ref m_TotalRepeatCountStop, System.Math.Max(0, value)); }
+        }
+
         /// <summary>
         /// Copies the values of another IRollCounterSettings; anything else is ignored.
         /// </summary>
@@ -82,6 +106,9 @@ namespace Brilato.Core.SystemSettings
                 CountNotInspectedAsDefect = source.CountNotInspectedAsDefect;
                 CountMeasurmentAsDefect = source.CountMeasurmentAsDefect;
                 TubeScanCounterFilter = source.TubeScanCounterFilter;
+                TotalRepeatCountStopEnabled = source.TotalRepeatCountStopEnabled;
+                GoodCountStopEnabled = source.GoodCountStopEnabled;
+                TotalRepeatCountStop = source.TotalRepeatCountStop;
             }
         }
     }

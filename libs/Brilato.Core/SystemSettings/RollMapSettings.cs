@@ -13,7 +13,7 @@ namespace Brilato.Core.SystemSettings
     /// GD.SystemProvider.ChangeRollMapAppearanceEvent.
     /// </summary>
     [StoreIn(StoreIn.System)]
-    public class RollMapSettings : ObservableSettings, ISettings, IRollMapExtendedSettings
+    public class RollMapSettings : ObservableSettings, ISettings, IRollMapExtendedSettings, IRollMapSettings
     {
         private string m_RollmapDirection = string.Empty;
         private bool m_AutoFullScaleEnabledOnStartUp;
@@ -21,6 +21,7 @@ namespace Brilato.Core.SystemSettings
         private double m_UserPreferredRepeatWidthInScreenPixel = 100;
         private int m_FlushIntervalSeconds = 30;
         private bool m_ShowCameraErrors;
+        private bool m_UseDynamicRollMap;
         private bool m_HideWebDisplacementIndicator;
         private string m_LaneArrangement = string.Empty;
         private int m_MinimumRegistrationQualityForLivePixelsShow;
@@ -194,6 +195,12 @@ namespace Brilato.Core.SystemSettings
             set { SetValue(ref m_Show, value); }
         }
 
+        public bool UseDynamicRollMap
+        {
+            get { return m_UseDynamicRollMap; }
+            set { SetValue(ref m_UseDynamicRollMap, value); }
+        }
+
         /// <summary>
         /// A pixel covers the square of the stripe camera resolution of the registered hardware
         /// settings. Example: 0.1 mm per pixel gives 100 pixels per mm², so 5 mm² are 500 pixels.
@@ -235,6 +242,7 @@ namespace Brilato.Core.SystemSettings
                 MediumSizeAbsoluteMM2 = source.MediumSizeAbsoluteMM2;
                 LargeSizeAbsoluteMM2 = source.LargeSizeAbsoluteMM2;
                 Show = source.Show;
+                UseDynamicRollMap = source.UseDynamicRollMap;
             }
         }
     }

@@ -45,6 +45,9 @@ namespace TubeScan.Tests.Helpers
         public bool CountNotInspectedAsDefect { get; set; }
         public bool CountMeasurmentAsDefect { get; set; }
         public LaneDefectSize TubeScanCounterFilter { get; set; } = LaneDefectSize.Small;
+        public bool TotalRepeatCountStopEnabled { get; set; }
+        public bool GoodCountStopEnabled { get; set; }
+        public int TotalRepeatCountStop { get; set; }
     }
 
     class MemoryDistanceMonitoringSettings : NotifyingSettings, IDistanceMonitoringSettings

@@ -36,6 +36,21 @@ namespace TubeScan.Tests.ServiceRegistry
         }
 
         [Fact]
+        public void TryGetFindsOnlyAnInitializedService()
+        {
+            var ready = false;
+            var service = new InitializableService(ServiceType.QLinkRewinder, () => ready);
+
+            Assert.False(ServiceExtensions.Services.TryGet(ServiceType.QLINK_COMMUNICATION_SERVICE, out IService found));
+            Assert.Null(found);
+            ready = true;
+            ServiceExtensions.Services.Initialize();
+            Assert.True(ServiceExtensions.Services.TryGet(ServiceType.QLINK_COMMUNICATION_SERVICE, out found));
+            Assert.Same(service, found);
+            Assert.False(ServiceExtensions.Services.TryGet(ServiceType.CermService, out found));
+        }
+
+        [Fact]
         public void ServiceRegistersInItsConstructorAndIsFoundByEachNameOfItsKey()
         {
             var queue = new KeyService(ServiceType.Queue);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
 
 namespace Brilato.Core.SystemSettings.QLink
 {
@@ -10,7 +11,7 @@ namespace Brilato.Core.SystemSettings.QLink
     /// NSLookupCommand the IP address, Login the IP address and the command to run there.
     /// </summary>
     [StoreIn(StoreIn.System)]
-    public class QLinkConfiguration : ISettings
+    public class QLinkConfiguration : ISettings, IQLinkSettings
     {
         private bool m_UseJobManagement;
 

@@ -1,0 +1,38 @@
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
+
+namespace Brilato.Core.SystemSettings
+{
+    /// <summary>
+    /// The units the operator works in, kept with the system; the user IO conversion service
+    /// formats lengths by it. Metric by default.
+    /// </summary>
+    [StoreIn(StoreIn.System)]
+    public class UserIOSettings : ObservableSettings, ISettings, IUserIOSettings
+    {
+        private bool m_Metric = true;
+
+        public SettingsType[] Type => new[] { SettingsType.UserIO };
+
+        public Settingsgroup Settingsgroup => Settingsgroup.UserInterface;
+
+        public string Name => "UserIO";
+
+        public bool Metric
+        {
+            get { return m_Metric; }
+            set { SetValue(ref m_Metric, value); }
+        }
+
+        /// <summary>
+        /// Copies the values of another IUserIOSettings; anything else is ignored.
+        /// </summary>
+        public void Assign(object other)
+        {
+            if (other is IUserIOSettings source)
+            {
+                Metric = source.Metric;
+            }
+        }
+    }
+}
