@@ -82,10 +82,23 @@ namespace Brilato.Core
             /// </summary>
             public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
 
+            private static bool s_ReferenceImagePresent;
+
             /// <summary>
-            /// True while the job has a reference image.
+            /// True while the job has a reference image; a change is announced through
+            /// tsProductionData.ReferenceImagePresentChanged.
             /// </summary>
-            public static bool ReferenceImagePresent { get; set; }
+            public static bool ReferenceImagePresent
+            {
+                get { return s_ReferenceImagePresent; }
+                set
+                {
+                    if (value == s_ReferenceImagePresent)
+                        return;
+                    s_ReferenceImagePresent = value;
+                    tsProductionData.RaiseReferenceImagePresentChanged(value);
+                }
+            }
 
             /// <summary>
             /// True while the machine stands; a change is announced through

@@ -33,6 +33,22 @@ namespace Brilato.Core
             public static event NamedSenderHandler JobSaved;
 
             /// <summary>
+            /// Raised when the job named by the storage service is to be loaded; the main window
+            /// stops the threads, loads it and starts again.
+            /// </summary>
+            public static event Action LoadNewJob;
+
+            /// <summary>
+            /// Raised when the reference image is to be dropped; the main window drops it.
+            /// </summary>
+            public static event Action DiscardReferenceImageEvent;
+
+            public static void RaiseDiscardReferenceImageEvent()
+            {
+                DiscardReferenceImageEvent?.Invoke();
+            }
+
+            /// <summary>
             /// Raised with the new ratio when the rewinder's retrospect ratio (how much of the
             /// roll map is shown behind the position) changes.
             /// </summary>
@@ -81,6 +97,14 @@ namespace Brilato.Core
             {
                 SaveJobEvent?.Invoke(directory, jobName);
                 JobSaved?.Invoke(jobName);
+            }
+
+            /// <summary>
+            /// Asks for the job named by the storage service to be loaded.
+            /// </summary>
+            public static void RaiseLoadNewJobEvent()
+            {
+                LoadNewJob?.Invoke();
             }
 
             /// <summary>

@@ -13,6 +13,12 @@ namespace Brilato.Core
         public static readonly TimeSpan MinimumExposureTime = TimeSpan.FromTicks(100);
 
         /// <summary>
+        /// Shortest flash a light may be set to: the exposure follows the longest flash and is
+        /// never shorter than MinimumExposureTime, so a shorter flash would gain nothing.
+        /// </summary>
+        public static readonly TimeSpan MinimumFlashDuration = MinimumExposureTime;
+
+        /// <summary>
         /// Name of the capture group that holds the roll ID in a parsed roll input (barcode).
         /// </summary>
         public const string KeyName_RollID = "RollID";

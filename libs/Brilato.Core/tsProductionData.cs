@@ -48,6 +48,17 @@ namespace Brilato.Core
         /// </summary>
         public static event Action<bool, ulong, double> ReferenceImageChanged;
 
+        /// <summary>
+        /// Raised with true when the job gets a reference image and false when it is dropped (see
+        /// GD.Production.ReferenceImagePresent).
+        /// </summary>
+        public static event Action<bool> ReferenceImagePresentChanged;
+
+        internal static void RaiseReferenceImagePresentChanged(bool present)
+        {
+            ReferenceImagePresentChanged?.Invoke(present);
+        }
+
         internal static void RaiseMachineStoppedStateChanged(bool machineStopped)
         {
             MachineStoppedStateChanged?.Invoke(machineStopped);

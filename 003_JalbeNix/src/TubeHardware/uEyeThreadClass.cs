@@ -1054,6 +1054,39 @@ namespace TubeHardware
             return 0;
         }
 
+        /// <summary>
+        /// Applies the illumination settings in use again, after their values were changed in
+        /// place (the flash duration screen changes the registered settings objects).
+        /// </summary>
+        public void ApplyUpdatedIlluminationData()
+        {
+            ApplyUpdatedIlluminationData(IlluminationSettings.StrobeCameraSettings, IlluminationSettings.EagleViewCameraSettings);
+        }
+
+        /// <summary>
+        /// The IO controller's FPGA as the windows address it: it sends the flash of one light of
+        /// the settings in use, for the FPGA type the cameras were initialized with.
+        /// </summary>
+        public IlluminationController Controller => new IlluminationController(this);
+
+        /// <summary>
+        /// Sends one light's flash through the camera thread to the FPGA.
+        /// </summary>
+        public sealed class IlluminationController
+        {
+            private readonly uEyeThreadClass m_Owner;
+
+            internal IlluminationController(uEyeThreadClass owner)
+            {
+                m_Owner = owner;
+            }
+
+            public void UpdateIllumination(IlluminationDevice device, bool isEagleView)
+            {
+                m_Owner.UpdateIllumination(m_Owner.isFpga5M570, device, isEagleView);
+            }
+        }
+
         public void ApplyUpdatedIlluminationData(IIlluminationSettings illuminationSettingsDS, IIlluminationSettings illuminationSettingsEV)
         {
             IlluminationSettings.StrobeCameraSettings = illuminationSettingsDS;

@@ -1,5 +1,6 @@
 using System.Linq;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
 
 namespace Brilato.Core.SystemSettings
 {
@@ -7,7 +8,7 @@ namespace Brilato.Core.SystemSettings
     /// The cameras and the controller of the machine, kept with the system.
     /// </summary>
     [StoreIn(StoreIn.System)]
-    public class HardwareSettings : ISettings
+    public class HardwareSettings : ISettings, IHardwareSettings
     {
         /// <summary>
         /// Millimetres one stripe camera pixel covers, until another is set.
@@ -56,6 +57,15 @@ namespace Brilato.Core.SystemSettings
         public string ControllerVersion { get; set; } = string.Empty;
 
         /// <summary>
+        /// The lights built in on the stripe camera side; a machine has its front light unless
+        /// set otherwise.
+        /// </summary>
+        public bool HasMainFrontLight { get; set; } = true;
+        public bool HasMainUVLight { get; set; }
+        public bool HasMainBackLight { get; set; }
+        public bool HasMainBackLight2 { get; set; }
+
+        /// <summary>
         /// Copies the values of another HardwareSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -72,6 +82,10 @@ namespace Brilato.Core.SystemSettings
                 SoftwareTrigger = source.SoftwareTrigger;
                 SoftwareTriggerSpeed = source.SoftwareTriggerSpeed;
                 ControllerVersion = source.ControllerVersion;
+                HasMainFrontLight = source.HasMainFrontLight;
+                HasMainUVLight = source.HasMainUVLight;
+                HasMainBackLight = source.HasMainBackLight;
+                HasMainBackLight2 = source.HasMainBackLight2;
             }
         }
     }

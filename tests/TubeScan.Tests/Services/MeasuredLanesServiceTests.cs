@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using Brilato.Core.Services.Lanes;
 using Brilato.Core.SystemSettings;
@@ -64,6 +65,10 @@ namespace TubeScan.Tests.Services
             Assert.Equal(new[] { 0, 17.5, 37.5, 50 }, lanes.GetLanes());
             lanes.SetTrimKnifes(true);
             Assert.Equal(new[] { 5, 17.5, 37.5, 45 }, lanes.GetLanes());
+            // The zone editor's lanes: the same borders in image columns.
+            IWebLane[] webLanes = ((ILaneService)ServiceExtensions.Services[ServiceType.LaneService]).GetWebLanes();
+            Assert.Equal(new double[] { 10, 35, 75 }, webLanes.Select(l => l.Left));
+            Assert.Equal(new double[] { 35, 75, 90 }, webLanes.Select(l => l.Right));
             lanes.TriggerStartRequest(true);
             Assert.Equal(LaneServiceState.Confirmed, lanes.State);
             Assert.Equal(MeasuredLanesService.NoFault, lanes.Fault);

@@ -130,6 +130,52 @@ namespace TubeScan.Tests.Services
         }
 
         [Fact]
+        public void LoadingAJobAsksTheMainWindowToLoadTheCurrentJob()
+        {
+            new JobService();
+            int asked = 0;
+            Action onLoad = () => asked++;
+            GD.SystemProvider.LoadNewJob += onLoad;
+            try
+            {
+                Storage.CurrentJobName = "B";
+                ((IJobService)ServiceExtensions.Services[ServiceType.JobService]).LoadJob();
+            }
+            finally
+            {
+                GD.SystemProvider.LoadNewJob -= onLoad;
+            }
+
+            Assert.Equal(1, asked);
+            Assert.Equal("B", GD.Production.CurrentlyLoadedJobName);
+        }
+
+        [Fact]
+        public void TheReferenceImageProviderFollowsThePresenceAndAsksForTheDiscard()
+        {
+            var provider = new ReferenceImageProvider();
+            int changes = 0, discards = 0;
+            provider.ReferenceImagePresentChanged += () => changes++;
+            Action onDiscard = () => discards++;
+            GD.SystemProvider.DiscardReferenceImageEvent += onDiscard;
+            try
+            {
+                GD.Production.ReferenceImagePresent = true;
+                GD.Production.ReferenceImagePresent = true;
+                Assert.True(provider.ReferenceImagePresent);
+                provider.DiscardReferenceImage();
+            }
+            finally
+            {
+                GD.SystemProvider.DiscardReferenceImageEvent -= onDiscard;
+                GD.Production.ReferenceImagePresent = false;
+            }
+
+            Assert.Equal(2, changes);
+            Assert.Equal(1, discards);
+        }
+
+        [Fact]
         public void TheJobListsUpdateChoiceIsTheValueTheJobLoadReads()
         {
             tsProductionData.Instance.UpdateJobBeforeLoad = true;

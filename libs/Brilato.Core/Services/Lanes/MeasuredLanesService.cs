@@ -23,7 +23,7 @@ namespace Brilato.Core.Services.Lanes
     /// settings): with trim knives the outer borders are the outer lanes' edges, without them the
     /// image edges.
     /// </summary>
-    public class MeasuredLanesService : IMeasuredLanesService
+    public class MeasuredLanesService : IMeasuredLanesService, ILaneService
     {
         private static Logger log = LogManager.GetCurrentClassLogger();
 
@@ -189,6 +189,37 @@ namespace Brilato.Core.Services.Lanes
                 double resolution = m_HardwareSettings.StripeCameraResolutionMM;
                 return borders.Select(b => b * resolution).ToArray();
             }
+        }
+
+        /// <summary>
+        /// The lanes of GetLanes in image columns, each from its left border to the next lane's.
+        /// </summary>
+        public IWebLane[] GetWebLanes()
+        {
+            double[] borders = GetLanes();
+            double resolution = m_HardwareSettings.StripeCameraResolutionMM;
+            var lanes = new IWebLane[Math.Max(0, borders.Length - 1)];
+            for (int i = 0; i < lanes.Length; i++)
+            {
+                lanes[i] = new WebLane(borders[i] / resolution, borders[i + 1] / resolution);
+            }
+            return lanes;
+        }
+
+        /// <summary>
+        /// A lane's first column and the column just past it.
+        /// </summary>
+        private class WebLane : IWebLane
+        {
+            public WebLane(double left, double right)
+            {
+                Left = left;
+                Right = right;
+            }
+
+            public double Left { get; }
+
+            public double Right { get; }
         }
 
         private void CheckInitialized()

@@ -1,4 +1,6 @@
+using Brilato.Core.Illumination;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Vision.Contracts;
 using TubeContracts.Hardware;
 using ServiceType = JalbeNix.ServiceRegistry.ServiceType;
@@ -7,9 +9,14 @@ namespace JalbeNix.CameraLogic.I2c {
   /// <summary>
   /// Keeps an I/O bit image and writes it to I2C only when it changes, unless the write is forced.
   /// </summary>
-  public class I2cIOControl : IIOControl, IService {
+  public class I2cIOControl : IIOControlService, IService {
     private II2C m_i2c;
     public ServiceType ServiceType => ServiceType.IOControl;
+
+    /// <summary>
+    /// The flash durations the controller's FPGA sends.
+    /// </summary>
+    public IIlluminationTimingLimits TimingsCalculator => IlluminationTimingsCalculator.Instance;
     private readonly byte[] m_payload;
     private readonly byte[] m_lastPayload;
     private object m_lock = new object();
