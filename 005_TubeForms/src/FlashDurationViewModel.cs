@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Brilato.Core;
 using Brilato.Core.InspectionConfig;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;

@@ -704,7 +704,7 @@ namespace TubeForms
                     StatusMessageService.PopupMessage(string.Format(UserMessages.QUERY_DISABLE_SYNC, "X"),
                         () => { RegistrationSettings.DisableXSynchronisation = true; },
                         () => { butSyncX.ToggleState = nqToggleState.Up; },
-                        null, MessageButtons.OkCancel);
+                        null);
                 }
                 else
                 {
@@ -746,7 +746,7 @@ namespace TubeForms
                     StatusMessageService.PopupMessage(string.Format(UserMessages.QUERY_DISABLE_SYNC, "Y"),
                         () => { RegistrationSettings.DisableYSynchronisation = true; },
                         () => { butSyncY.ToggleState = nqToggleState.Up; },
-                        null, MessageButtons.OkCancel);
+                        null);
                 }
                 else
                 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.Utilities;
-using SpectralSynthesisDotNet;
 using AuxiliaryFunctions;
 using Brilato.Core;
 

@@ -1,8 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Apitron.PDF.Rasterizer;
-using JalbeNix.Utilities;
-using SpectralSynthesisDotNet;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Enums;
 using AuxiliaryFunctions;
@@ -130,7 +129,7 @@ namespace TubeForms
                 if (sms != null)
                 {
                     string message = "Nothing to print";
-                    sms.PopupMessage(message, null, null, null, MessageButtons.SystemAskOkCancel, InteractionWindowStatus.NoWait, null, false);
+                    sms.PopupMessage(message, null, null, null);
                 }
             }
 

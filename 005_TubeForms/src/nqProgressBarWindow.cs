@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using AuxiliaryFunctions;
 using JalbeNix.ServiceRegistry;
-using SpectralSynthesisDotNet;
+using TubeSystem;
 
 namespace TubeForms
 {

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using TubeContracts;
 using TubeContracts.Configuration;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using JalbeNix.Utilities;
-using SpectralSynthesisDotNet;
 using JalbeNix.ServiceRegistry;
 using Brilato.Core;
 

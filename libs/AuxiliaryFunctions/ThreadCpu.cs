@@ -77,6 +77,19 @@ namespace AuxiliaryFunctions
         public static double IdleCpuUsage { get; private set; } = 100;
 
         /// <summary>
+        /// Forgets the threads and times seen so far: the next update finds every thread new.
+        /// </summary>
+        public static void Clear()
+        {
+            lock (s_Lock)
+            {
+                s_LastThreadTimes.Clear();
+                s_LastUpdate = DateTime.MinValue;
+                s_LastSystemTimes = null;
+            }
+        }
+
+        /// <summary>
         /// Reads the threads of the program and raises CallNewThread, CallThreadUpdate and
         /// CallThreadClose; the first call finds every thread new, with no use yet.
         /// </summary>

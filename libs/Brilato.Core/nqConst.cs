@@ -19,6 +19,11 @@ namespace Brilato.Core
         public static readonly TimeSpan MinimumFlashDuration = MinimumExposureTime;
 
         /// <summary>
+        /// Bounds of the operator's monitor, which the tool windows fill.
+        /// </summary>
+        public static System.Drawing.Rectangle PrimaryMonitorRectangle => System.Windows.Forms.Screen.PrimaryScreen.Bounds;
+
+        /// <summary>
         /// Name of the capture group that holds the roll ID in a parsed roll input (barcode).
         /// </summary>
         public const string KeyName_RollID = "RollID";
