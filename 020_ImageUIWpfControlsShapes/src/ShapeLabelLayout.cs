@@ -9,7 +9,7 @@ namespace ImageUI.WpfControls.Shapes
         /// <summary>
         /// Read once when the type is first used; later label colour changes aren't picked up.
         /// </summary>
-        protected static Color FillColor = ZoneEditorControl.Settings.LabelColor.ToWpfColor();
+        protected static Color FillColor = ZoneEditingControl.Settings.LabelColor.ToWpfColor();
         /// <summary>
         /// Declared after FillColor so static initialisation has already set the colour.
         /// </summary>
