@@ -8,8 +8,9 @@ namespace TubeControls
 {
     /// <summary>
     /// On-screen keypad for touch screens: a modal window with digits, sign, decimal point,
-    /// backspace and clear. The static Get...FromNumericalKeyboard methods show it and return the
-    /// number entered, or null when the user cancels.
+    /// backspace and clear. The static Get...FromNumericalKeyboard methods show it (through
+    /// WindowHelper.ShowModal, so a host or test can answer instead) and return the number
+    /// entered, or null when the user cancels.
     /// </summary>
     public class nqNumKeyboard : Form
     {
@@ -98,7 +99,7 @@ namespace TubeControls
         {
             using (var keyboard = new nqNumKeyboard(text, false))
             {
-                if (keyboard.ShowDialog() == DialogResult.OK && TryParseInt(keyboard.m_Display.Text, out int value))
+                if (WindowHelper.ShowModal(keyboard) == DialogResult.OK && TryParseInt(keyboard.m_Display.Text, out int value))
                     return value;
                 return null;
             }
@@ -113,7 +114,7 @@ namespace TubeControls
         {
             using (var keyboard = new nqNumKeyboard(text, true))
             {
-                if (keyboard.ShowDialog() == DialogResult.OK && TryParseDouble(keyboard.m_Display.Text, out double value))
+                if (WindowHelper.ShowModal(keyboard) == DialogResult.OK && TryParseDouble(keyboard.m_Display.Text, out double value))
                     return value;
                 return null;
             }

@@ -1,24 +1,36 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace TubeControls
 {
     /// <summary>
-    /// On-screen keyboard for touch screens: a modal window with letters, digits, space,
-    /// backspace and clear. GetStringFromTextKeyboard shows it and returns the text typed, or null
-    /// when the user cancels.
+    /// Keys a caller may ask for beyond the standard layout.
+    /// </summary>
+    public enum AdditionalKeys
+    {
+        /// <summary>The standard layout only.</summary>
+        None
+    }
+
+    /// <summary>
+    /// On-screen keyboard for touch screens: a window with letters, digits, space, backspace and
+    /// clear. GetStringFromTextKeyboard shows it modally and returns the text typed, or null when
+    /// the user cancels. Used as an instance, Text is the text typed (the window title stays
+    /// apart), TextChanged follows every key, and OK or Cancel close a keyboard shown non-modally.
     /// </summary>
     public class nqTextKeyboard : Form
     {
         private static readonly string[] Rows = { "1234567890", "QWERTYUIOP", "ASDFGHJKL-", "ZXCVBNM_.\u2190" };
 
         private readonly TextBox m_Display;
+        private readonly bool m_Constructed;
         private bool m_Shift;
 
         /// <param name="text">Text shown at the start; null starts empty.</param>
         public nqTextKeyboard(string text = null)
         {
-            Text = "Text";
+            base.Text = "Text";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             MinimizeBox = false;
@@ -29,6 +41,7 @@ namespace TubeControls
 
             var font = new Font(FontFamily.GenericSansSerif, 14f);
             m_Display = new TextBox { Dock = DockStyle.Top, Font = font, Text = text ?? string.Empty };
+            m_Display.TextChanged += (s, e) => OnTextChanged(e);
 
             var keys = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 10, RowCount = Rows.Length + 1, Padding = new Padding(4) };
             for (int column = 0; column < 10; column++)
@@ -50,19 +63,57 @@ namespace TubeControls
             Controls.Add(keys);
             Controls.Add(m_Display);
             Shown += (s, e) => { m_Display.Focus(); m_Display.SelectAll(); };
+            m_Constructed = true;
         }
 
         /// <summary>
-        /// Shows the keyboard.
+        /// The text typed (not the window title).
+        /// </summary>
+        public override string Text
+        {
+            get { return m_Display == null ? base.Text : m_Display.Text; }
+            set
+            {
+                if (m_Display == null)
+                    base.Text = value;
+                else
+                    m_Display.Text = value ?? string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Shows the keyboard modally.
         /// </summary>
         /// <param name="text">Text shown at the start.</param>
+        /// <param name="title">Window title; null keeps "Text".</param>
+        /// <param name="textChanged">Called with the text after every change while the keyboard is open.</param>
+        /// <param name="additionalKeys">Keys beyond the standard layout.</param>
         /// <returns>The text typed, or null when cancelled.</returns>
-        public static string GetStringFromTextKeyboard(string text = null)
+        public static string GetStringFromTextKeyboard(string text = null, string title = null, Action<string> textChanged = null, AdditionalKeys additionalKeys = AdditionalKeys.None)
         {
             using (var keyboard = new nqTextKeyboard(text))
             {
-                return keyboard.ShowDialog() == DialogResult.OK ? keyboard.m_Display.Text : null;
+                if (title != null)
+                    keyboard.SetTitle(title);
+                if (textChanged != null)
+                    keyboard.m_Display.TextChanged += (s, e) => textChanged(keyboard.m_Display.Text);
+                return WindowHelper.ShowModal(keyboard) == DialogResult.OK ? keyboard.m_Display.Text : null;
             }
+        }
+
+        private void SetTitle(string title)
+        {
+            base.Text = title;
+        }
+
+        /// <summary>
+        /// A position set before the keyboard is shown is kept instead of centring it.
+        /// </summary>
+        protected override void OnLocationChanged(EventArgs e)
+        {
+            if (m_Constructed && !IsHandleCreated)
+                StartPosition = FormStartPosition.Manual;
+            base.OnLocationChanged(e);
         }
 
         private void AddKey(TableLayoutPanel keys, string key, int column, int row, int span, Font font)
@@ -95,10 +146,10 @@ namespace TubeControls
             switch (key)
             {
                 case "OK":
-                    DialogResult = DialogResult.OK;
-                    return;
                 case "Cancel":
-                    DialogResult = DialogResult.Cancel;
+                    DialogResult = key == "OK" ? DialogResult.OK : DialogResult.Cancel;
+                    if (!Modal)
+                        Close();
                     return;
                 case "Shift":
                     m_Shift = !m_Shift;

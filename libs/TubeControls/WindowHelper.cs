@@ -23,7 +23,7 @@ namespace TubeControls
         /// <summary>
         /// Same rule for common dialogs: a non-null hook wins, otherwise the real dialog is shown.
         /// </summary>
-        public static DialogResult ShowModal(CommonDialog commonDialogToShow)
+        public static DialogResult ShowModal(this CommonDialog commonDialogToShow)
         {
             if (ShowModalCommonDialogHandler != null)
             {
