@@ -21,7 +21,6 @@ using TubeContracts.Enums;
 using TubeContracts.Hardware;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeControls;
-using TubeControls.BaseControls;
 using TubeHardware;
 using TubeResources;
 using TubeWpfControls;

@@ -3,7 +3,7 @@ using ImageUI;
 using System.Windows.Forms;
 using System.Drawing;
 using TubeContracts.Configuration;
-using TubeControls.Properties;
+using TubeForms.Properties;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using Brilato.Core;
