@@ -78,6 +78,46 @@ namespace TubeForms
             }
         }
 
+        /// <summary>
+        /// Writes the shapes of the drawing context back as the stored no-inspection zones,
+        /// the inverse of SettingsShapesToDisplayShapes: a rotated live image shows the zones
+        /// turned by 180 degrees, so they are turned back (RotateGoFn) before they are stored.
+        /// Shapes of other kinds and shapes that belong to another shape are not stored; the
+        /// matrix and secondary zones stay as they are.
+        /// </summary>
+        private void DisplayShapesToSettingsShapes()
+        {
+            var noInspectionZones = new System.Collections.Generic.List<nqShape>();
+            foreach (var shape in drawingContext.Shapes)
+            {
+                nqShape s;
+                if (shape.HasParent)
+                {
+                    continue;
+                }
+                else if (shape is ImageUI.Shapes.RectangleShape)
+                {
+                    s = new nqShapeRectangle(shape.Bounds.Location, shape.Bounds.Size);
+                }
+                else if (shape is ImageUI.Shapes.EllipseShape)
+                {
+                    s = new nqShapeEllipse(shape.Bounds.Location, shape.Bounds.Size);
+                }
+                else if (shape is ImageUI.Shapes.PolygonShape polygon)
+                {
+                    s = new nqShapePolygon(polygon.Bounds.Location, polygon.Bounds.Size, polygon.Points);
+                }
+                else
+                {
+                    continue;
+                }
+
+                noInspectionZones.Add(m_WebViewingSetting.RotateLiveImage ? RotateGoFn(s) : s);
+            }
+
+            ZoneSettings.SetZones(noInspectionZones, ZoneSettings.MatrixZones, ZoneSettings.SecondaryZones);
+        }
+
         private void AcceptCreatedShape()
         {
             drawingContext.AcceptCreatedShape();

@@ -56,6 +56,49 @@ namespace TubeScan.Tests.Settings
         }
 
         [Fact]
+        public void StoredZonesAreCopiesOfTheEditorsShapes()
+        {
+            var mask = new nqShapeRectangle(new Point(1, 2), new Size(3, 4));
+            var zones = new ZoneSettings();
+            string changed = null;
+            zones.PropertyChanged += (s, e) => changed = e.PropertyName;
+
+            zones.SetZones(new[] { mask }, null, zones.SecondaryZones);
+            mask.Location = new Point(50, 50);
+
+            Assert.Equal(new Point(1, 2), zones.NoInspectionZones.Single().Location);
+            Assert.Empty(zones.MatrixZones);
+            Assert.NotNull(changed);
+        }
+
+        [Fact]
+        public void TheAlternativeWebViewIsChosenOnlyWhileAllowedAndTurnsTheImage()
+        {
+            nqUserSettings previous = GD.Settings;
+            GD.Settings = new nqUserSettings();
+            try
+            {
+                var viewing = new WebViewingSettings();
+                viewing.SelectedSettingsKey = WebViewingSettings.Alternative;
+                Assert.Equal(nqWebViewingSettings.Normal, viewing.SelectedSettingsKey);
+
+                viewing.AllowAlt1WebViewing = true;
+                viewing.SelectedSettingsKey = "alt1";
+                Assert.Equal(WebViewingSettings.Alternative, viewing.SelectedSettingsKey);
+                Assert.True(GD.Settings.RotateLiveImage);
+                Assert.True(viewing.RotateLiveImage);
+
+                viewing.AllowAlt1WebViewing = false;
+                Assert.Equal(nqWebViewingSettings.Normal, viewing.SelectedSettingsKey);
+                Assert.False(GD.Settings.RotateLiveImage);
+            }
+            finally
+            {
+                GD.Settings = previous;
+            }
+        }
+
+        [Fact]
         public void OnlyAMasterSynchronizesClients()
         {
             var settings = new HotFolderExtensionSettings { SynchronizeClients = true };
