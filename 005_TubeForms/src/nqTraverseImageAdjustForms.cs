@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using AuxiliaryFunctions;
 using TubeBase;
+using Brilato.Core;
 
 namespace TubeForms {
     public partial class nqTraverseImageAdjustForms : nqForm {

@@ -185,7 +185,7 @@ namespace TubeWorkflowEditor
 
 
             // The job is loaded only after all settings are registered.
-            SystemProvider.RaiseLoadJobEvent(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
+            GD.SystemProvider.RaiseLoadJobEvent(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
         }
     }
 }

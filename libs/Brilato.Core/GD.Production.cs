@@ -66,6 +66,26 @@ namespace Brilato.Core
             public static bool RunDynamicRollMap { get; set; }
 
             /// <summary>
+            /// The live view shows the camera images.
+            /// </summary>
+            public static bool ShowLiveImages { get; set; } = true;
+
+            /// <summary>
+            /// The live view shows the images without their layout (debug).
+            /// </summary>
+            public static bool DisableLiveImageLayout { get; set; }
+
+            /// <summary>
+            /// Every new image of the traversing camera is announced (debug).
+            /// </summary>
+            public static bool RaiseNewTraversingCameraImageEvent { get; set; }
+
+            /// <summary>
+            /// Pixels the simulated camera images are moved sideways (-50 to 50).
+            /// </summary>
+            public static int SimulationXOffset { get; set; }
+
+            /// <summary>
             /// Entries a signal queue holds at most.
             /// </summary>
             private const int SignalQueueCapacity = 1024;
@@ -81,6 +101,17 @@ namespace Brilato.Core
             /// Defect signals, by camera line.
             /// </summary>
             public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
+
+            /// <summary>
+            /// Defects waiting on the web for the operator (the defect queue windows), by camera
+            /// line.
+            /// </summary>
+            public static nqErrorQueue qErrorQueue { get; } = new nqErrorQueue(ErrorQueueCapacity);
+
+            /// <summary>
+            /// Defects the defect queue holds at most.
+            /// </summary>
+            private const int ErrorQueueCapacity = 131072;
 
             private static bool s_ReferenceImagePresent;
 

@@ -5,7 +5,7 @@ namespace Brilato.Core
     /// <summary>
     /// Events about the running production that windows and services follow.
     /// </summary>
-    public class tsProductionData
+    public partial class tsProductionData
     {
         /// <summary>
         /// The one instance the windows reach the production state through; its properties are

@@ -28,6 +28,7 @@ namespace TubeScan.Tests.Services
         {
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
+            public InqEye TraversingCamera => null;
         }
 
         public StorageServiceTests()

@@ -36,6 +36,7 @@ namespace TubeScan.Tests.Settings
         {
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
+            public InqEye TraversingCamera => null;
         }
 
         public SettingsServiceTests()

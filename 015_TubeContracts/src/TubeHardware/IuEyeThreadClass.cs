@@ -15,5 +15,10 @@ namespace TubeHardware
         /// has reached it.
         /// </summary>
         void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false);
+
+        /// <summary>
+        /// The traversing (EagleView) camera; null when the machine has none.
+        /// </summary>
+        InqEye TraversingCamera { get; }
     }
 }
