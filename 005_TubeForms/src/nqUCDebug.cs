@@ -21,7 +21,7 @@ namespace TubeForms
         /// The settings object is fetched once, at construction. Later changes go to that same
         /// instance.
         /// </summary>
-        private Brilato.Core.SystemSettings.nqSystemSettingsDefectViewEnhancement m_DefectViewSettings = ServiceExtensions.Settings[SettingsType.DefectView] as Brilato.Core.SystemSettings.nqSystemSettingsDefectViewEnhancement;
+        private DefectViewSettings m_DefectViewSettings = ServiceExtensions.Settings[SettingsType.DefectView] as DefectViewSettings;
         /// <summary>
         /// Inclusive bounds for stripe skipping per camera.
         /// </summary>

@@ -102,17 +102,6 @@ namespace Brilato.Core
             /// </summary>
             public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
 
-            /// <summary>
-            /// Defects waiting on the web for the operator (the defect queue windows), by camera
-            /// line.
-            /// </summary>
-            public static nqErrorQueue qErrorQueue { get; } = new nqErrorQueue(ErrorQueueCapacity);
-
-            /// <summary>
-            /// Defects the defect queue holds at most.
-            /// </summary>
-            private const int ErrorQueueCapacity = 131072;
-
             private static bool s_ReferenceImagePresent;
 
             /// <summary>

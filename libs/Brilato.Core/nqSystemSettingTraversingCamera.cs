@@ -45,12 +45,6 @@ namespace Brilato.Core
         /// </summary>
         public class nqCameraImage
         {
-            /// <summary>
-            /// Size of the traversing camera's image in pixels (the uEye sensor, 1280 x 1024).
-            /// </summary>
-            public int ImageWidth { get; set; } = 1280;
-            public int ImageHeight { get; set; } = 1024;
-
             public nqImageStabilization Stabilization { get; set; } = new nqImageStabilization();
 
             /// <summary>

@@ -2,8 +2,6 @@ using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
 using Brilato.Core.SystemSettings.QLink;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.ServiceRegistry.ServiceContracts;
-using TubeContracts.Configuration;
 using TubeContracts.Enums;
 
 namespace Brilato.Core
@@ -36,32 +34,6 @@ namespace Brilato.Core
         /// True: the camera mirrors the image; false: the driver does.
         /// </summary>
         public bool ApplyMirroringOnCamera { get; set; }
-
-        private bool m_Metric = true;
-
-        /// <summary>
-        /// True: lengths in metres and millimetres, else in feet and inches. It is the Metric of
-        /// the registered user IO settings (SettingsType.UserIO), and is kept here as well while
-        /// none are registered.
-        /// </summary>
-        [XmlIgnore]
-        public bool bMetric
-        {
-            get
-            {
-                var userIO = ServiceExtensions.Settings?[SettingsType.UserIO] as IUserIOSettings;
-                return userIO?.Metric ?? m_Metric;
-            }
-            set
-            {
-                m_Metric = value;
-                var userIO = ServiceExtensions.Settings?[SettingsType.UserIO] as IUserIOSettings;
-                if (userIO != null)
-                {
-                    userIO.Metric = value;
-                }
-            }
-        }
 
         public nqSystemSettingStripeCamera StripeCameraConfiguration { get; set; } = new nqSystemSettingStripeCamera();
 

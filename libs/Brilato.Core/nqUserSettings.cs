@@ -66,31 +66,6 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Brightness of the traversing camera: its master gain in percent (0 to 100).
-        /// </summary>
-        public int TraversingCameraCameraMasterGainFactor { get; set; }
-
-        /// <summary>
-        /// Millimetres of web one camera line covers (LineHeight of the placement settings).
-        /// </summary>
-        [XmlIgnore]
-        public double CameraResolution_mm => Placement.LineHeight;
-
-        /// <summary>
-        /// Camera lines from the camera to the target (CameraToTarget of the placement settings,
-        /// in mm, over the line height).
-        /// </summary>
-        [XmlIgnore]
-        public long CurrentCameraToTarget_lines
-        {
-            get
-            {
-                PlacementSettings placement = Placement;
-                return (long)Math.Round(placement.CameraToTarget / placement.LineHeight);
-            }
-        }
-
-        /// <summary>
         /// The registered placement settings, or their defaults while none are registered.
         /// </summary>
         private static PlacementSettings Placement => ServiceExtensions.Settings?[SettingsType.Placement] as PlacementSettings ?? new PlacementSettings();

@@ -96,18 +96,6 @@ namespace Brilato.Core.SystemSettings
             set { SetValue(ref m_GenerateDebugDefectAreaImages, value); }
         }
 
-        private bool m_ShowFullHeight;
-
-        /// <summary>
-        /// The live view shows the whole height of the camera image, not only the stripe (a
-        /// debug view).
-        /// </summary>
-        public bool ShowFullHeight
-        {
-            get { return m_ShowFullHeight; }
-            set { SetValue(ref m_ShowFullHeight, value); }
-        }
-
         /// <summary>
         /// The defect areas are kept with the defect data while their outlines are shown.
         /// </summary>
@@ -146,7 +134,6 @@ namespace Brilato.Core.SystemSettings
                 SuppressEnhancementInCaseOfBiggerDefects = source.SuppressEnhancementInCaseOfBiggerDefects;
                 VisualDefectViewEnhancementEnabled = source.VisualDefectViewEnhancementEnabled;
                 GenerateDebugDefectAreaImages = source.GenerateDebugDefectAreaImages;
-                ShowFullHeight = source.ShowFullHeight;
             }
         }
     }
