@@ -6,7 +6,6 @@ using System.Drawing;
 using System.ComponentModel;
 using Brilato.Core.DistanceMonitoring;
 using JalbeNix.ServiceRegistry;
-using Brilato.Core.ServiceRegistry;
 using TubeContracts.Enums;
 using TubeContracts.Configuration;
 using JalbeNix.ServiceRegistry.ServiceContracts;

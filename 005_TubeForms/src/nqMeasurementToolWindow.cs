@@ -11,11 +11,10 @@ using Brilato.Core.DistanceMonitoring;
 using Brilato.Core.GrayValueProfile;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
-using TubeContracts.DataPipeline;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Inspection;
 using TubeContracts.Inspection.Features.Measurement;
 using TubeControls;
-using TubeCore.Controller;
 using static JalbeNix.ServiceRegistry.ServiceExtensions;
 
 namespace TubeForms
