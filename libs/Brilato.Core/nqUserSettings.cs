@@ -136,5 +136,13 @@ namespace Brilato.Core
         /// </summary>
         [XmlIgnore]
         public nqScanModeInspectionSetting ScanModeInspectionSetting { get; set; } = new nqScanModeInspectionSetting();
+
+        /// <summary>
+        /// The measurement zones of the job: the MeasurementSettings registered as
+        /// SettingsType.Measurement (kept in a file of their own); null while none is registered.
+        /// </summary>
+        [XmlIgnore]
+        public DistanceMonitoring.MeasurementSettings mMeasurementSettings =>
+            ServiceExtensions.Settings?[SettingsType.Measurement] as DistanceMonitoring.MeasurementSettings;
     }
 }

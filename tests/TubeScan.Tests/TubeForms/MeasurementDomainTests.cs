@@ -303,12 +303,14 @@ namespace TubeScan.Tests.Measurement
             bad.Id = 2;
             bad.PositiveToleranceInMillimeter = 0.1;
             settings.MeasurementZones.AddRange(new[] { good, bad });
+            registry.Add(settings);
             DistanceMonitoring.Instance.ReferenceImage = EdgeAt(50);
             DistanceMonitoring.Instance.CreateZones(settings, false);
 
             IMeasurementResult[] results = DistanceMonitoring.Instance.DoMeasure(EdgeAt(53), 7, 0, 0, false);
 
             Assert.True(DistanceMonitoring.Instance.Enabled);
+            Assert.Same(settings, Brilato.Core.GD.Settings.mMeasurementSettings);
             Assert.Equal(new Size(Width, Height), settings.ReferenceImageSize);
             Assert.Equal(new[] { false, true }, results.Select(r => r.Failed));
             Assert.Equal("+0.30 mm", good.GetResult(out _));
