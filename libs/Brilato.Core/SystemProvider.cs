@@ -1,5 +1,3 @@
-using System;
-
 namespace Brilato.Core
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using Native;
 using TubeContracts.Enums;
 using TubeContracts.Inspection.Features.Measurement;
