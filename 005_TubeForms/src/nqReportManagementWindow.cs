@@ -184,7 +184,7 @@ namespace TubeForms
 
         private void button_Delete_Click(object sender, EventArgs e)
 		{
-            if (nqMessageBox.Show(string.Format(UserMessages.DO_YOU_WANT_TO_DELETE_THE_REPORT, touchScrollListBox_Reports.SelectedItem),nqMessageBox.nqMessageBoxButton.OKCancel, true) == DialogResult.Yes)
+            if (nqMessageBox.Show(string.Format(UserMessages.DO_YOU_WANT_TO_DELETE_THE_REPORT, touchScrollListBox_Reports.SelectedItem),nqMessageBox.nqMessageBoxButton.YesNo, true) == DialogResult.Yes)
 			{
 				var report = (PDFReportFile) touchScrollListBox_Reports.SelectedItem;
 				try

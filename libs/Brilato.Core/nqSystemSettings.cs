@@ -49,6 +49,8 @@ namespace Brilato.Core
 
         public ZoneProcessingConfiguration ZoneProcessingConfiguration { get; set; } = new ZoneProcessingConfiguration();
 
+        public DefectQueueConfiguration DefectQueueConfiguration { get; set; } = new DefectQueueConfiguration();
+
         private static QLinkRewinderConfiguration s_QLinkRewinderConfiguration;
 
         /// <summary>
