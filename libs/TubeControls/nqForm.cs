@@ -53,7 +53,20 @@ namespace TubeForms
         {
             if (!CanClose())
                 btnOkClose.Visible = btnCancelClose.Visible = false;
+            PlaceButtons();
             base.OnLoad(e);
+        }
+
+        /// <summary>
+        /// Puts OK 10 pixels inside the bottom right corner of the client area and Cancel where it
+        /// stands beside OK. A window's own client size (from its resources) is set while its
+        /// layout is suspended, which Mono's anchoring does not follow.
+        /// </summary>
+        private void PlaceButtons()
+        {
+            Size cancelOffset = new Size(btnCancelClose.Left - btnOkClose.Left, btnCancelClose.Top - btnOkClose.Top);
+            btnOkClose.Location = new Point(ClientSize.Width - btnOkClose.Width - 10, ClientSize.Height - btnOkClose.Height - 10);
+            btnCancelClose.Location = btnOkClose.Location + cancelOffset;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

@@ -52,9 +52,16 @@ namespace TubeScan.Tests.TubeForms
     }
 
     /// <summary>
+    /// The window tests run alone, after the others: Mono's WinForms does not take windows made on
+    /// two threads at once, and the tests set nqDirectory's folder and WindowHelper's hook.
+    /// </summary>
+    [CollectionDefinition(nameof(WindowCollection), DisableParallelization = true)]
+    public class WindowCollection { }
+
+    /// <summary>
     /// The job and report lists on a data folder of their own, as the main window opens them.
     /// </summary>
-    [Collection("nqDirectory")]
+    [Collection(nameof(WindowCollection))]
     public class FolderWindowTests : IDisposable
     {
         private readonly TempFolder m_Folder = new TempFolder();
@@ -147,7 +154,7 @@ namespace TubeScan.Tests.TubeForms
     /// Windows that ask through the on-screen keyboards (WindowHelper's hook answers for them)
     /// and windows on settings and services the tests register.
     /// </summary>
-    [Collection("WindowHelper")]
+    [Collection(nameof(WindowCollection))]
     public class OperatorWindowTests : IDisposable
     {
         private readonly MemorySettingsService m_Settings;
