@@ -26,6 +26,7 @@ using TubeResources;
 using TubeWpfControls;
 using TubeWpfControls.Utilities;
 using MessageBox = System.Windows.Forms.MessageBox;
+using PdfComparisonSettings = Brilato.Core.SystemSettings.PdfComparisonConfiguration;
 
 namespace TubeForms
 {
@@ -388,7 +389,7 @@ namespace TubeForms
                 if (aRefreshComboEntries || nqComboBox_ScanModeInspection.Items.Count == 0)
                 {
                     nqComboBox_ScanModeInspection.Items.Clear();
-                    bool showReflectiveBright = MyVision != null && MyVision.HasReflectiveBrightConfiguration;
+                    bool showReflectiveBright = MyVision != null && MyVision.HasAngledBackingBarConfiguration;
 
                     // Scan modes with an angled backing bar are listed only when the vision system
                     // has a reflective-bright configuration.

@@ -1,9 +1,7 @@
 using JalbeNix.ServiceRegistry;
 
 using Brilato.Core;
-using Brilato.Core.Forms;
 using Brilato.Core.ImageProcessing;
-using Brilato.Core.Service;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

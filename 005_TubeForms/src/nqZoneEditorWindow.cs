@@ -247,7 +247,7 @@ namespace TubeForms
         public nqZoneEditorWindow()
         {
             InitializeComponent();
-            ZoneEditorControl.ApplySettings(ZoneProcessingSettings);
+            ZoneEditingControl.ApplySettings(ZoneProcessingSettings);
             InitializeButtons();
             zoneEditingControl1.NewEdgeDrawnAction = OnNewEdgeDrawn;
             zoneEditingControl1.NewPixelBasedStrokeDrawnAction = OnNewPixelBasedStrokeDrawn;

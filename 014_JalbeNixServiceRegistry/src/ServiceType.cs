@@ -38,11 +38,13 @@ namespace JalbeNix.ServiceRegistry
         Inspection,
         Job,
         Production,
-        ReferenceImageService,
         ReferenceImageProvider,
         STYPE_DefectQueue,
         STYPE_QLinkSignalService,
         ZoneMapService,
+        DeltaE,
+        Barcode,
+        NumberRecognition,
 
         // Other names the callers use for the keys above: a service that registers under one
         // name is found under each of its other names.
@@ -92,7 +94,8 @@ namespace JalbeNix.ServiceRegistry
         MVVMService = MVVM,
         PdfReports = PdfReport,
         EnhancedZoneInspectionService = EnhancedZoneInspection,
-        Feature_ReferenceImage_ServiceType2 = ReferenceImageService,
+        ReferenceImageService = ReferenceImageProvider,
+        Feature_ReferenceImage_ServiceType2 = ReferenceImageProvider,
         IReferenceImageProvider = ReferenceImageProvider,
         ReferenceImageLibrary = ReferenceImageProvider,
         InspectionService = Inspection,

@@ -15,6 +15,13 @@ namespace Brilato.Core
             /// </summary>
             public static ExclusiveNativeBuffer[] WhiteBalanceBuffer { get; set; } = new ExclusiveNativeBuffer[StripeCameraSlots];
             public static ExclusiveNativeBuffer[] WhiteBalanceShadowBuffer { get; set; } = new ExclusiveNativeBuffer[StripeCameraSlots];
+
+            /// <summary>
+            /// The reference image: the repeats taken as reference, all stripe cameras side by
+            /// side; its rows in use are those of one repeat. Null until the program has allocated
+            /// it at the stripe size.
+            /// </summary>
+            public static ExclusiveNativeBuffer mReference { get; set; }
         }
     }
 }

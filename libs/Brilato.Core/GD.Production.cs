@@ -117,6 +117,34 @@ namespace Brilato.Core
             }
 
             /// <summary>
+            /// The processing of the zones drawn on the reference image (zone map, labels, magic
+            /// wand); the program creates it once the cameras are initialised.
+            /// </summary>
+            public static nqZoneProcessing ZoneProcessing { get; set; }
+
+            /// <summary>
+            /// The defects waiting to reach the target (the defect queue), by camera line.
+            /// </summary>
+            public static nqErrorQueue qErrorQueue { get; } = new nqErrorQueue(SignalQueueCapacity);
+
+            /// <summary>
+            /// Per stripe camera: lines of its AOI above the stripe, left out when the stripe is
+            /// copied.
+            /// </summary>
+            public static int[] NumberOfLinesToSkipFromTopDuringCopyStripe { get; } = new int[StripeCameraSlots];
+
+            /// <summary>
+            /// Takes the lines to skip from the AOI start offset of the system settings: every
+            /// camera's AOI starts that many lines above its stripe (none below zero).
+            /// </summary>
+            public static void UpdateNumberOfLinesToSkipFromTopDuringCopyStripe()
+            {
+                int skip = System.Math.Max(0, SystemSettings.AoiStartOffset);
+                for (int i = 0; i < NumberOfLinesToSkipFromTopDuringCopyStripe.Length; i++)
+                    NumberOfLinesToSkipFromTopDuringCopyStripe[i] = skip;
+            }
+
+            /// <summary>
             /// Height of a repeat in camera lines, averaged over the last ten measurements.
             /// </summary>
             public static nqAveragedValue DynRepeatHeight { get; } = new nqAveragedValue(10);

@@ -8,9 +8,18 @@ namespace Brilato.Core
         public static class Statistic
         {
             /// <summary>
-            /// Camera lines acquired by the master camera since the start.
+            /// Camera lines acquired by each stripe camera since the start.
             /// </summary>
-            public static long AccumulatedLines0 { get; set; }
+            public static long[] AccumulatedLines { get; } = new long[StripeCameraSlots];
+
+            /// <summary>
+            /// Camera lines acquired by the master camera since the start (AccumulatedLines[0]).
+            /// </summary>
+            public static long AccumulatedLines0
+            {
+                get { return AccumulatedLines[0]; }
+                set { AccumulatedLines[0] = value; }
+            }
 
             /// <summary>
             /// Web speed averaged over the last stripes, in metres per second.

@@ -49,6 +49,48 @@ namespace Brilato.Core
             }
 
             /// <summary>
+            /// Raised when the reference image is to be shown again from the reference buffer,
+            /// e.g. after its settings changed; the main window shows it.
+            /// </summary>
+            public static event Action RefreshReferenceImageEvent;
+
+            public static void RaiseRefreshReferenceImageEvent()
+            {
+                RefreshReferenceImageEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised when the inspection is to stop; the main window stops it. With the
+            /// inspection button disabled as well: DeactivateInspectionAndDisableInspectionButtonEvent.
+            /// </summary>
+            public static event Action DeactivateInspectionEvent;
+
+            public static event Action DeactivateInspectionAndDisableInspectionButtonEvent;
+
+            /// <summary>
+            /// Asks the main window to stop the inspection; disableInspectionButton also keeps
+            /// it from being started again until the button is enabled.
+            /// </summary>
+            public static void RaiseDeactivateInspectionEvent(bool disableInspectionButton)
+            {
+                if (disableInspectionButton)
+                    DeactivateInspectionAndDisableInspectionButtonEvent?.Invoke();
+                else
+                    DeactivateInspectionEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised when the zones changed, so the averaged minimum and maximum images and the
+            /// inspection zones built from them are made anew.
+            /// </summary>
+            public static event Action InvalidateMinMaxImagesEvent;
+
+            public static void RaiseInvalidateMinMaxImagesEvent()
+            {
+                InvalidateMinMaxImagesEvent?.Invoke();
+            }
+
+            /// <summary>
             /// Raised with the new ratio when the rewinder's retrospect ratio (how much of the
             /// roll map is shown behind the position) changes.
             /// </summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Brilato.Core
 {
     /// <summary>
@@ -30,5 +32,22 @@ namespace Brilato.Core
         /// its own.
         /// </summary>
         public bool BackingBarIsAngled { get; set; }
+
+        /// <summary>
+        /// Encoder pulses from the trigger to the start of a stripe.
+        /// </summary>
+        public int EncoderStripeOffset_pulses { get; set; }
+
+        /// <summary>
+        /// Lines each stripe camera's stripe is moved by, besides GlobalStripeOffset; a camera
+        /// without an entry is not moved.
+        /// </summary>
+        public List<int> StripeOffsets { get; set; } = new List<int>();
+
+        /// <summary>
+        /// Gain of each stripe camera in this scan mode, in percent of its range; a camera without
+        /// an entry keeps its gain.
+        /// </summary>
+        public List<int> DigitalGains { get; set; } = new List<int>();
     }
 }

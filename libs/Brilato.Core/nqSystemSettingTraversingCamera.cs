@@ -12,6 +12,12 @@ namespace Brilato.Core
         /// </summary>
         public class nqCameraImage
         {
+            /// <summary>
+            /// Size of the traversing camera's image in pixels, as its initialisation found it.
+            /// </summary>
+            public int ImageWidth { get; set; }
+            public int ImageHeight { get; set; }
+
             public nqImageStabilization Stabilization { get; set; } = new nqImageStabilization();
 
             /// <summary>

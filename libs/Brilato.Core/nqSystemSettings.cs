@@ -35,6 +35,11 @@ namespace Brilato.Core
         /// </summary>
         public bool ApplyMirroringOnCamera { get; set; }
 
+        /// <summary>
+        /// True: lengths are shown in metres; false: in feet and inches.
+        /// </summary>
+        public bool bMetric { get; set; } = true;
+
         public nqSystemSettingStripeCamera StripeCameraConfiguration { get; set; } = new nqSystemSettingStripeCamera();
 
         public nqSystemSettingTraversingCamera TraversingCameraConfiguration { get; set; } = new nqSystemSettingTraversingCamera();

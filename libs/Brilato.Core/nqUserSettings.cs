@@ -66,6 +66,26 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// Millimetres of web one camera line covers (LineHeight of the placement settings).
+        /// </summary>
+        [XmlIgnore]
+        public double CameraResolution_mm => Placement.LineHeight;
+
+        /// <summary>
+        /// Camera lines from the camera to the target (the signal output): CameraToTarget of the
+        /// placement settings, in millimetres, over the line height, rounded.
+        /// </summary>
+        [XmlIgnore]
+        public long CurrentCameraToTarget_lines
+        {
+            get
+            {
+                PlacementSettings placement = Placement;
+                return (long)Math.Round(placement.CameraToTarget / placement.LineHeight);
+            }
+        }
+
+        /// <summary>
         /// The registered placement settings, or their defaults while none are registered.
         /// </summary>
         private static PlacementSettings Placement => ServiceExtensions.Settings?[SettingsType.Placement] as PlacementSettings ?? new PlacementSettings();
@@ -112,6 +132,26 @@ namespace Brilato.Core
         /// </summary>
         [XmlIgnore]
         public int CameraRepeatHeightCorrected_lines { get; set; }
+
+        /// <summary>
+        /// Width of each stripe camera's image and height of its sensor, in pixels, as the camera
+        /// initialisation found them.
+        /// </summary>
+        [XmlIgnore]
+        public int StripeWidthPerCamera { get; set; }
+        [XmlIgnore]
+        public int CameraSensorHeightOfStripeCameras { get; set; }
+
+        /// <summary>
+        /// Master gain of the traversing camera in percent (0 to 100).
+        /// </summary>
+        public int TraversingCameraCameraMasterGainFactor
+        {
+            get { return m_TraversingCameraCameraMasterGainFactor; }
+            set { m_TraversingCameraCameraMasterGainFactor = Math.Max(0, Math.Min(100, value)); }
+        }
+
+        private int m_TraversingCameraCameraMasterGainFactor = 50;
 
         /// <summary>
         /// Columns in use of the stripe image, all stripe cameras together; set with the cameras.

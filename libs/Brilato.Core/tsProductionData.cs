@@ -37,6 +37,28 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// GD.Production.ZoneProcessing.
+        /// </summary>
+        public nqZoneProcessing ZoneProcessing
+        {
+            get { return GD.Production.ZoneProcessing; }
+            set { GD.Production.ZoneProcessing = value; }
+        }
+
+        /// <summary>
+        /// GD.Production.UseWhiteBalanceShadowBuffer.
+        /// </summary>
+        public bool[] UseWhiteBalanceShadowBuffer => GD.Production.UseWhiteBalanceShadowBuffer;
+
+        /// <summary>
+        /// GD.Production.UpdateNumberOfLinesToSkipFromTopDuringCopyStripe.
+        /// </summary>
+        public void UpdateNumberOfLinesToSkipFromTopDuringCopyStripe()
+        {
+            GD.Production.UpdateNumberOfLinesToSkipFromTopDuringCopyStripe();
+        }
+
+        /// <summary>
         /// Raised with true when the machine stops and false when it runs again (see
         /// GD.Production.MachineStopped).
         /// </summary>

@@ -24,6 +24,7 @@ namespace Native
         private int columnsInUse;
         private int rowsInUse;
         private bool disposed;
+        private readonly string name;
 
         /// <summary>
         /// Allocates aWidth by aHeight pixels, cleared to zero. aTopLine is the buffer row where
@@ -56,6 +57,28 @@ namespace Native
 
             columnsInUse = aWidth;
             rowsInUse = aIsCircular ? aHeight : aHeight - aTopLine;
+        }
+
+        /// <summary>
+        /// Allocates aWidth by aHeight pixels like the constructor above, named aName for the log.
+        /// aBytesPerPixel must be 4, the only pixel size the buffer holds. The pixels start black
+        /// (B, G, R and A zero); aWhite makes every byte 0xFF, aOpaque sets the alpha byte of every
+        /// pixel to 0xFF.
+        /// </summary>
+        public ExclusiveNativeBuffer(string aName, int aWidth, int aHeight, int aBytesPerPixel, bool aIsCircular, bool aWhite, bool aOpaque)
+            : this(0, aWidth, aHeight, aIsCircular)
+        {
+            if (aBytesPerPixel != PixelSize)
+            {
+                Dispose();
+                throw new ArgumentOutOfRangeException(nameof(aBytesPerPixel), $"The buffer holds {PixelSize} bytes per pixel, not {aBytesPerPixel}.");
+            }
+
+            name = aName;
+            if (aWhite || aOpaque)
+            {
+                FillBytes(aWhite ? (byte) 0xFF : (byte) 0x00, aOpaque || aWhite);
+            }
         }
 
         /// <summary>
@@ -225,6 +248,58 @@ namespace Native
         }
 
         /// <summary>
+        /// Like ToBitmap(), but with aWithAlpha the bitmap is 32-bit ARGB and keeps the fourth byte
+        /// of every pixel as its alpha.
+        /// </summary>
+        public Bitmap ToBitmap(bool aWithAlpha)
+        {
+            if (!aWithAlpha)
+            {
+                return ToBitmap();
+            }
+
+            CheckNotDisposed();
+            var width = Math.Max(1, ColumnsInUse);
+            var height = Math.Max(1, RowsInUse);
+            var bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+            var data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            try
+            {
+                for (var row = 0; row < RowsInUse; row++)
+                {
+                    CopyMemory(RowPointer(row), new IntPtr(data.Scan0.ToInt64() + (long) row * data.Stride), ColumnsInUse * PixelSize);
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(data);
+            }
+
+            return bitmap;
+        }
+
+        /// <summary>
+        /// Like FromBitmapARGB; without aWithAlpha every copied pixel is made opaque (alpha 0xFF).
+        /// </summary>
+        public unsafe void FromBitmap(Bitmap aBitmap, bool aWithAlpha)
+        {
+            FromBitmapARGB(aBitmap);
+            if (aWithAlpha)
+            {
+                return;
+            }
+
+            for (var row = 0; row < RowsInUse; row++)
+            {
+                var pixel = (byte*) RowPointer(row).ToPointer();
+                for (var column = 0; column < ColumnsInUse; column++)
+                {
+                    pixel[column * PixelSize + 3] = 0xFF;
+                }
+            }
+        }
+
+        /// <summary>
         /// Copies a bitmap, converted to 32-bit ARGB, to the top left of the image; the columns and
         /// rows in use become the part that fits.
         /// </summary>
@@ -350,7 +425,7 @@ namespace Native
 
         public override string ToString()
         {
-            return $"{GetType().Name} {Width}x{Height} in use {ColumnsInUse}x{RowsInUse} top line {TopLine}{(IsCircular ? " circular" : string.Empty)}{(disposed ? " disposed" : string.Empty)}";
+            return $"{GetType().Name}{(name == null ? string.Empty : " " + name)} {Width}x{Height} in use {ColumnsInUse}x{RowsInUse} top line {TopLine}{(IsCircular ? " circular" : string.Empty)}{(disposed ? " disposed" : string.Empty)}";
         }
 
         public void Dispose()
@@ -381,6 +456,19 @@ namespace Native
             if (disposed)
             {
                 throw new ObjectDisposedException(GetType().Name);
+            }
+        }
+
+        /// <summary>
+        /// Sets the B, G and R bytes of every pixel to aValue, and the alpha byte to 0xFF when
+        /// aOpaque, else to aValue.
+        /// </summary>
+        private unsafe void FillBytes(byte aValue, bool aOpaque)
+        {
+            var p = (byte*) memory.ToPointer();
+            for (long i = 0; i < sizeInBytes; i++)
+            {
+                p[i] = (i % PixelSize == 3 && aOpaque) ? (byte) 0xFF : aValue;
             }
         }
 

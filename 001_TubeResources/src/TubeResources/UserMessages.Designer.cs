@@ -1184,6 +1184,16 @@ namespace TubeResources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Changing the scan mode drops the reference image and sets the cameras up anew.
+        ///Do you want to change the scan mode to {0}?.
+        /// </summary>
+        public static string QUERY_CHANGE_SCAN_MODE {
+            get {
+                return ResourceManager.GetString("QUERY_CHANGE_SCAN_MODE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Do you want to disable the {0} synchronisation?.
         /// </summary>
         public static string QUERY_DISABLE_SYNC {

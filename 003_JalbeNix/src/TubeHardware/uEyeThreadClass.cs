@@ -1322,6 +1322,20 @@ namespace TubeHardware
             );
         }
 
+        /// <summary>
+        /// Sets the gain of each stripe camera to the one the scan mode in use keeps for it
+        /// (GD.Settings.ScanModeInspectionSetting.DigitalGains, in percent); a camera without one
+        /// keeps its gain.
+        /// </summary>
+        public void ApplyDigitalGains()
+        {
+            List<int> gains = Brilato.Core.GD.Settings.ScanModeInspectionSetting?.DigitalGains;
+            for (int i = 0; gains != null && i < gains.Count && i < NumberOfStripeCamerasExpected; i++)
+            {
+                SetMasterGain(i + 1, gains[i]);
+            }
+        }
+
         public string[] GetBayerDefinitionsFromVisionMaster()
         {
             return stripeCameras.Master.DeviceDefinitions.BayerDefinitions.DisplayNames;
@@ -1828,6 +1842,7 @@ namespace TubeHardware
                             ResumeStripeCameras(true);
 
                             CurrentStripeCameraState = uEyeThreadState.Running;
+                            (ServiceExtensions.Services[ServiceType.CameraInfoService] as CameraInfoService)?.FireCameraResumed();
                             skipIdsTimingMeasure = 3;
                             // Resuming starts the cameras from a common point, so the top lines of
                             // the slave cameras are copied from the master camera.
@@ -2067,6 +2082,7 @@ namespace TubeHardware
                             ResumeStripeCameras(true);
 
                             CurrentStripeCameraState = uEyeThreadState.Running;
+                            (ServiceExtensions.Services[ServiceType.CameraInfoService] as CameraInfoService)?.FireCameraResumed();
                             skipIdsTimingMeasure = 3;
                             for (int iCam = 1; iCam < NumberOfStripeCamerasExpected; iCam++)
                             {

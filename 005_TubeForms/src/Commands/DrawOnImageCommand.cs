@@ -27,6 +27,15 @@ namespace TubeForms.Commands
     }
 
     /// <summary>
+    /// Moves what the command draws by offset.
+    /// </summary>
+    public virtual void Shift(Point offset)
+    {
+      foreach (var line in lines)
+        line.AddOffsetToLine(offset);
+    }
+
+    /// <summary>
     /// Checked by FinishCommand so that empty strokes are not recorded.
     /// </summary>
     public bool IsEmpty => lines.Count == 0;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using Brilato.Core;
 using ImageUI;
 using System.Drawing;
+using TubeContracts.Enums;
 
 namespace TubeForms.Commands
 {
@@ -8,20 +10,49 @@ namespace TubeForms.Commands
   public class DrawPenCommand : DrawPixelBasedCommand
   {
     /// <summary>
-    /// Differs from the eraser's black by one blue step, so pen pixels can be told apart from
-    /// erased ones by value.
+    /// The pen colours of the zone types (the zone map's colours): each differs from the eraser's
+    /// black by a blue step of its own, so pen pixels can be told apart from erased ones and from
+    /// each other by value.
     /// </summary>
-    private static readonly Color PenColor = Color.FromArgb(255, 0, 0, 1);
-    private static readonly Brush PenBrush = new SolidBrush(PenColor);
-    private static readonly Pen PenPen = new Pen(PenColor);
+    public static readonly Color PenColorMask = ZonePixelMapColors.Mask;
+    public static readonly Color PenColorMatrix = ZonePixelMapColors.Matrix;
+    public static readonly Color PenColorSecondary = ZonePixelMapColors.Secondary;
 
-    public DrawPenCommand(List<DrawingLineInfo> lines) : base(lines)
+    private static readonly Dictionary<ZoneType, Pen> Pens = new Dictionary<ZoneType, Pen>
     {
+      { ZoneType.Mask, new Pen(PenColorMask) },
+      { ZoneType.Matrix, new Pen(PenColorMatrix) },
+      { ZoneType.Secondary, new Pen(PenColorSecondary) }
+    };
+
+    private static readonly Dictionary<ZoneType, Brush> Brushes = new Dictionary<ZoneType, Brush>
+    {
+      { ZoneType.Mask, new SolidBrush(PenColorMask) },
+      { ZoneType.Matrix, new SolidBrush(PenColorMatrix) },
+      { ZoneType.Secondary, new SolidBrush(PenColorSecondary) }
+    };
+
+    private readonly ZoneType zoneType;
+
+    /// <summary>
+    /// A stroke that draws zone pixels of zoneType.
+    /// </summary>
+    public DrawPenCommand(List<DrawingLineInfo> lines, ZoneType zoneType) : base(lines)
+    {
+      this.zoneType = zoneType;
     }
 
-    public override Brush Brush => PenBrush;
+    public override Brush Brush => Brushes[zoneType];
 
-    public override Pen Pen => PenPen;
+    public override Pen Pen => Pens[zoneType];
+
+    /// <summary>
+    /// The pen colour of the zone type.
+    /// </summary>
+    public static Color PenColorOf(ZoneType zoneType)
+    {
+      return Pens[zoneType].Color;
+    }
 
   }
 }

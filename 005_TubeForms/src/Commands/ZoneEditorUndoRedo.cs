@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
 using ImageUI;
+using TubeContracts.Enums;
 using TubeContracts.Pattern; 
 
 namespace TubeForms.Commands
@@ -13,26 +16,26 @@ namespace TubeForms.Commands
   public class ZoneEditorUndoRedo
   {
     /// <summary>
-    /// Static state, so all editors in the process share one history; Clear resets it for everyone.
+    /// Each instance is one history; the zone editor keeps one per zone map it edits.
     /// </summary>
-    private static List<ICommand> undoCommands = new List<ICommand>();
-    private static List<ICommand> redoCommands = new List<ICommand>();
+    private List<ICommand> undoCommands = new List<ICommand>();
+    private List<ICommand> redoCommands = new List<ICommand>();
     
     /// <summary>
     /// Stroke still being drawn; it is shown by Do but is not undoable until FinishCommand moves it
     /// to the undo list.
     /// </summary>
-    private static DrawPixelBasedCommand unfinishedCommand;
+    private DrawPixelBasedCommand unfinishedCommand;
 
-    public static Action<bool, bool> UpdateAfterCommandAction;
+    public Action<bool, bool> UpdateAfterCommandAction;
 
-    public static bool CanUndo => undoCommands.Count > 0;
-    public static bool CanRedo => redoCommands.Count > 0;
+    public bool CanUndo => undoCommands.Count > 0;
+    public bool CanRedo => redoCommands.Count > 0;
 
     /// <summary>
     /// Only contour commands that have not been undone, in drawing order.
     /// </summary>
-    public static List<LineStruct> EdgeStrokes
+    public List<LineStruct> EdgeStrokes
     {
       get
       {
@@ -54,8 +57,9 @@ namespace TubeForms.Commands
     /// Daher darf nur der Contour-Command nicht ausgeführt werden, da dieser zu weiss führt, was erst im zweiten Schritt gezeichnet werden muss
     /// </summary>
     /// <param name="g"></param>
-    public static void DoBeforeLabelExtraction(Graphics g)
+    public void DoBeforeLabelExtraction(Graphics g)
     {
+      g.SmoothingMode = SmoothingMode.None;
       // All preliminary passes run before any contour is drawn, so a later pen or eraser stroke
       // cannot cover a contour line.
       DrawContourCommand.ExecutesBeforeLabelExtraction = true;
@@ -72,8 +76,10 @@ namespace TubeForms.Commands
     /// Hauptmethode, um die Zeichnungen auf dem Schirm anzuzeigen.
     /// </summary>
     /// <param name="g"></param>
-    public static void Do(Graphics g)
+    public void Do(Graphics g)
     {
+      // Pixels are told apart by exact colour, so nothing may be smoothed.
+      g.SmoothingMode = SmoothingMode.None;
       // Unlike the label pass, everything is replayed in order, so a later stroke paints over an
       // earlier one.
       DrawContourCommand.ExecutesBeforeLabelExtraction = false;
@@ -89,7 +95,7 @@ namespace TubeForms.Commands
     /// Kann nur für fertiggestellte Commands hier benutzt werden. Für den kombinierten unfinishedCommand wird der dann fertiggestellte Command hier übergeben.
     /// </summary>
     /// <param name="command"></param>
-    public static void AddCommand(DrawOnImageCommand command)
+    public void AddCommand(DrawOnImageCommand command)
     {
       undoCommands.Add(command);
       // A new command discards the redo history, as usual for undo stacks.
@@ -100,7 +106,7 @@ namespace TubeForms.Commands
     /// <summary>
     /// Undo
     /// </summary>
-    public static void Undo()
+    public void Undo()
     {
       UndoRedo(redoCommands, undoCommands); // Aus der undo-Liste wird in diesem Fall die redo-Liste.
     }
@@ -108,7 +114,7 @@ namespace TubeForms.Commands
     /// <summary>
     /// Redo
     /// </summary>
-    public static void Redo()
+    public void Redo()
     {
       UndoRedo(undoCommands, redoCommands); // Aus der redo-Liste wird in diesem Fall die undo-Liste.
     }
@@ -118,7 +124,7 @@ namespace TubeForms.Commands
     /// </summary>
     /// <param name="addCommands"></param>
     /// <param name="removeCommands"></param>
-    private static void UndoRedo(List<ICommand> addCommands, List<ICommand> removeCommands)
+    private void UndoRedo(List<ICommand> addCommands, List<ICommand> removeCommands)
     {
       // Takes from the end so commands are undone and redone in reverse order; an empty list does
       // nothing and raises no update.
@@ -136,7 +142,8 @@ namespace TubeForms.Commands
     /// Das ist notwendig, weil der beim Loslassen der Maus fertiggestellte Command als ganzer, d.h. er muss mit allen Linien in der undo-Liste zusammen sein.
     /// </summary>
     /// <param name="lineInfo"></param>
-    public static void AddLineInfoForCombinedCommand(DrawingLineInfo lineInfo, bool isFromEraser)
+    /// <param name="zoneType">The zone a pen stroke draws; its colour is the zone's pen colour.</param>
+    public void AddLineInfoForCombinedCommand(DrawingLineInfo lineInfo, bool isFromEraser, ZoneType zoneType)
     {
       // The first segment decides the type; later segments are appended whatever isFromEraser
       // says, until FinishCommand.
@@ -145,7 +152,7 @@ namespace TubeForms.Commands
         if (isFromEraser)
           unfinishedCommand = new DrawEraserCommand(new List<DrawingLineInfo>() { lineInfo });
         else
-          unfinishedCommand = new DrawPenCommand(new List<DrawingLineInfo>() { lineInfo });
+          unfinishedCommand = new DrawPenCommand(new List<DrawingLineInfo>() { lineInfo }, zoneType);
       }
       else
         unfinishedCommand.AddLine(lineInfo);
@@ -154,7 +161,7 @@ namespace TubeForms.Commands
     /// <summary>
     /// eigentliche Beendigung des Kommandos. Der wird dann ganz hinzugefügt.
     /// </summary>
-    public static void FinishCommand()
+    public void FinishCommand()
     {
       // A stroke with no lines is dropped rather than added as an empty undo step.
       if (unfinishedCommand != null && !unfinishedCommand.IsEmpty)
@@ -163,9 +170,20 @@ namespace TubeForms.Commands
     }
 
     /// <summary>
+    /// Moves everything drawn, also what was undone and a stroke in progress, by offset, as when
+    /// all zones are moved together.
+    /// </summary>
+    public void Shift(Point offset)
+    {
+      foreach (var command in undoCommands.Concat(redoCommands).OfType<DrawOnImageCommand>())
+        command.Shift(offset);
+      unfinishedCommand?.Shift(offset);
+    }
+
+    /// <summary>
     /// Also drops a stroke in progress.
     /// </summary>
-    public static void Clear()
+    public void Clear()
     {
       undoCommands.Clear();
       redoCommands.Clear();

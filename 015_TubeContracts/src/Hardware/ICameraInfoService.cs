@@ -17,6 +17,11 @@ namespace TubeContracts.Hardware
         /// </summary>
         event Action<long> AcquiredLine;
         event Action<long> MachineStopped;
+
+        /// <summary>
+        /// Raised when the stripe cameras take images again after a pause.
+        /// </summary>
+        event EventHandler<CameraStripeEventArgs> CameraResumed;
         #endregion
     }
 }

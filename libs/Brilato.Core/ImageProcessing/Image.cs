@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using Native;
 using NLog;
 using TubeContracts.Imaging;
 
@@ -247,6 +248,30 @@ namespace Brilato.Core.ImageProcessing
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The image copied into a new native buffer of its size (4 bytes per pixel; a grey pixel
+        /// g becomes the opaque colour g, g, g), all columns and rows in use.
+        /// </summary>
+        public ExclusiveNativeBuffer ToBuffer()
+        {
+            var buffer = new ExclusiveNativeBuffer(0, Width, Height, false);
+            using (var source = new ImagePointer(this))
+            {
+                unsafe
+                {
+                    for (int y = 0; y < Height; y++)
+                    {
+                        byte* from = source.GetLocationPointer(new Point(0, y));
+                        int* to = (int*)(buffer.MemoryPtr.ToInt64() + (long)y * buffer.Stride);
+                        for (int x = 0; x < Width; x++)
+                            to[x] = ImageTask.ReadArgb(from + x * BytesPerPixel, BytesPerPixel);
+                    }
+                }
+            }
+
+            return buffer;
         }
 
         /// <summary>

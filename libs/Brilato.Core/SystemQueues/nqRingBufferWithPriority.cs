@@ -60,5 +60,49 @@ namespace Brilato.Core.SystemQueues
                 m_Count++;
             }
         }
+
+        /// <summary>
+        /// Drops every entry.
+        /// </summary>
+        public void Clear()
+        {
+            lock (m_Lock)
+            {
+                m_First = 0;
+                m_Count = 0;
+            }
+        }
+
+        /// <summary>
+        /// The entries waiting, oldest first.
+        /// </summary>
+        public T[] ToArray()
+        {
+            lock (m_Lock)
+            {
+                var entries = new T[m_Count];
+                for (int i = 0; i < m_Count; i++)
+                    entries[i] = m_Entries[(m_First + i) % m_Entries.Length];
+                return entries;
+            }
+        }
+
+        /// <summary>
+        /// Drops entries from the oldest on as long as condition holds for them; gives how many.
+        /// </summary>
+        public int DequeueWhile(Predicate<T> condition)
+        {
+            lock (m_Lock)
+            {
+                int dropped = 0;
+                while (m_Count > 0 && condition(m_Entries[m_First]))
+                {
+                    m_First = (m_First + 1) % m_Entries.Length;
+                    m_Count--;
+                    dropped++;
+                }
+                return dropped;
+            }
+        }
     }
 }

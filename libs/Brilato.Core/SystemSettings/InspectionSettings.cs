@@ -10,6 +10,10 @@ namespace Brilato.Core.SystemSettings
     public class InspectionSettings : ObservableSettings, ISettings, IInspectionSettings
     {
         private int m_StripedBitmapRingBufferLines = 10000;
+        private bool m_UseFineInspection = true;
+        private bool m_UseCoarseInspection;
+        private bool m_EdgeTolerantMode;
+        private bool m_GenerateDebugImages;
 
         public SettingsType[] Type => new[] { SettingsType.Inspection };
 
@@ -28,6 +32,36 @@ namespace Brilato.Core.SystemSettings
         }
 
         /// <summary>
+        /// Fine (high resolution) inspection with zones; the default.
+        /// </summary>
+        public bool UseFineInspection
+        {
+            get { return m_UseFineInspection; }
+            set { SetValue(ref m_UseFineInspection, value); }
+        }
+
+        /// <summary>
+        /// Coarse (low resolution) inspection.
+        /// </summary>
+        public bool UseCoarseInspection
+        {
+            get { return m_UseCoarseInspection; }
+            set { SetValue(ref m_UseCoarseInspection, value); }
+        }
+
+        public bool EdgeTolerantMode
+        {
+            get { return m_EdgeTolerantMode; }
+            set { SetValue(ref m_EdgeTolerantMode, value); }
+        }
+
+        public bool GenerateDebugImages
+        {
+            get { return m_GenerateDebugImages; }
+            set { SetValue(ref m_GenerateDebugImages, value); }
+        }
+
+        /// <summary>
         /// Copies the values of another InspectionSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -35,6 +69,10 @@ namespace Brilato.Core.SystemSettings
             if (other is InspectionSettings source)
             {
                 StripedBitmapRingBufferLines = source.StripedBitmapRingBufferLines;
+                UseFineInspection = source.UseFineInspection;
+                UseCoarseInspection = source.UseCoarseInspection;
+                EdgeTolerantMode = source.EdgeTolerantMode;
+                GenerateDebugImages = source.GenerateDebugImages;
             }
         }
     }

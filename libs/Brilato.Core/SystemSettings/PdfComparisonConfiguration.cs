@@ -1,3 +1,4 @@
+using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
 
@@ -50,6 +51,19 @@ namespace Brilato.Core.SystemSettings
         public string ReportDirectory { get; set; } = string.Empty;
 
         public bool ShowConfirmationMessage { get; set; } = true;
+
+        /// <summary>
+        /// True when the reference can be compared against its PDF: the comparison is licensed
+        /// and the job names PDF files (the reference validation service, once initialized).
+        /// </summary>
+        public bool IsEnabled()
+        {
+            var licenseService = ServiceExtensions.Services[ServiceType.LicenseService] as ILicenseService;
+            var validationService = ServiceExtensions.Services[ServiceType.ReferenceValidation] as IReferenceValidationService;
+            return licenseService != null && licenseService.IsLicenseFeatureEnabled(Licenses.PdfComparison) &&
+                validationService != null && validationService.Initialized &&
+                validationService.PdfFiles != null && validationService.PdfFiles.Length > 0;
+        }
 
         /// <summary>
         /// Copies the values of another PdfComparisonConfiguration; anything else is ignored.

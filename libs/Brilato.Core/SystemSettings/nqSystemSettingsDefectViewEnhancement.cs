@@ -8,9 +8,10 @@ namespace Brilato.Core.SystemSettings
     /// Zooming in on defects in the live view and outlining small blobs, kept with the system. A
     /// blob no larger than MaximumBlobSizeForDefectViewEnhancementInPixel in either direction is
     /// drawn as a rectangle enlarged by EnhancedBlobRectangleEnlargementInPixel on every side.
+    /// The options of the live view (DefectViewSettings) are kept with them.
     /// </summary>
     [StoreIn(StoreIn.System)]
-    public class nqSystemSettingsDefectViewEnhancement : ObservableSettings, ISettings, IDefectViewEnhancementSettings
+    public class nqSystemSettingsDefectViewEnhancement : DefectViewSettings, ISettings, IDefectViewEnhancementSettings
     {
         private bool m_AutoDefectZoomEnabled;
         private int m_DefectZoomWidth = 200;
@@ -125,6 +126,7 @@ namespace Brilato.Core.SystemSettings
         {
             if (other is nqSystemSettingsDefectViewEnhancement source)
             {
+                AssignDefectView(source);
                 AutoDefectZoomEnabled = source.AutoDefectZoomEnabled;
                 DefectZoomWidth = source.DefectZoomWidth;
                 EnhancedBlobRectangleEnlargementInPixel = source.EnhancedBlobRectangleEnlargementInPixel;

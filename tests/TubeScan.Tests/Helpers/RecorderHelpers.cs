@@ -33,6 +33,10 @@ namespace TubeScan.Tests.Helpers
         public bool ShowCameraErrors { get; set; }
 
         public int StripedBitmapRingBufferLines => 100;
+        public bool UseFineInspection { get; set; } = true;
+        public bool UseCoarseInspection { get; set; }
+        public bool EdgeTolerantMode => false;
+        public bool GenerateDebugImages => false;
 
         public bool AutoDefectZoomEnabled { get; set; }
         public int DefectZoomWidth { get; set; }

@@ -46,6 +46,7 @@ namespace TubeScan.Tests.Helpers
         public ServiceType ServiceType => ServiceType.CameraInfo;
         public event Action<long> AcquiredLine = l => { };
         public event Action<long> MachineStopped = l => { };
+        public event EventHandler<CameraStripeEventArgs> CameraResumed = (s, e) => { };
         public double CurrentSpeed { get; set; }
         public (int, long) LastInspectedRepeat { get; set; } = (0, 0L);
         public long LastAcquiredLine { get; private set; }

@@ -20,6 +20,7 @@ namespace JalbeNix.CameraLogic {
     /// </summary>
     public event Action<long> MachineStopped = (p) => { };
     public event Action<long> AcquiredLine = (p) => { };
+    public event EventHandler<CameraStripeEventArgs> CameraResumed = (s, e) => { };
     public double CurrentSpeed => Statistic.AverageMachineSpeed_m_per_sec;
     public (int, long) LastInspectedRepeat => Production.CurrentProcessedRepeatInfo.Get();
     public long LastAcquiredLine => Statistic.AccumulatedLines0;
@@ -28,5 +29,6 @@ namespace JalbeNix.CameraLogic {
     /// </summary>
     public void FireMachineStopped() => MachineStopped(Statistic.AccumulatedLines0);
     public void FireAcquiredLine() => AcquiredLine(Statistic.AccumulatedLines0);
+    public void FireCameraResumed() => CameraResumed(this, new CameraStripeEventArgs(Statistic.AccumulatedLines0));
   }
 }

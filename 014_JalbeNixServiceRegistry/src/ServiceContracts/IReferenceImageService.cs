@@ -1,0 +1,37 @@
+using System;
+using System.Drawing;
+using Native;
+using TubeContracts.Inspection.ReferenceImage;
+
+namespace JalbeNix.ServiceRegistry.ServiceContracts
+{
+    /// <summary>
+    /// The reference image of the job for the windows that draw on it (zone, mask and
+    /// measurement editors): the image buffer, what of it is in use, and the request to show it
+    /// again; besides whether there is one at all (IReferenceImageProvider).
+    /// </summary>
+    public interface IReferenceImageService : IReferenceImageProvider
+    {
+        /// <summary>
+        /// The reference image buffer; null before the program allocated it.
+        /// </summary>
+        ExclusiveNativeBuffer ReferenceImage { get; }
+
+        /// <summary>
+        /// The used columns and rows and the single repeat; empty while there is no reference
+        /// image.
+        /// </summary>
+        IReferenceRepeatInfo ReferenceImageInfo { get; }
+
+        /// <summary>
+        /// A copy of the used part of the reference image and that part's rectangle; without a
+        /// reference image no bitmap and the rectangle of the stripe image a repeat would fill.
+        /// </summary>
+        Tuple<Bitmap, Rectangle> GetReferenceImageWithRect();
+
+        /// <summary>
+        /// Asks the program to show the reference image again, e.g. after its settings changed.
+        /// </summary>
+        void RefreshReferenceImage();
+    }
+}

@@ -1,0 +1,23 @@
+namespace AuxiliaryFunctions.Convert
+{
+    /// <summary>
+    /// Conversions between the units of length the windows show: metres, feet and inches
+    /// (1 ft = 0.3048 m = 12 in).
+    /// </summary>
+    public static class Length
+    {
+        public const double MetresPerFoot = 0.3048;
+
+        public const double InchesPerFoot = 12.0;
+
+        public static double From_m_To_ft(double length_m)
+        {
+            return length_m / MetresPerFoot;
+        }
+
+        public static double From_ft_To_inch(double length_ft)
+        {
+            return length_ft * InchesPerFoot;
+        }
+    }
+}

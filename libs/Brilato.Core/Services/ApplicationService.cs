@@ -1,0 +1,61 @@
+using System;
+using System.Windows.Forms;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using NLog;
+using TubeControls;
+using TubeResources;
+
+namespace Brilato.Core.Services
+{
+    /// <summary>
+    /// Changes of the running program that windows ask for.
+    /// </summary>
+    public class ApplicationService : IApplicationService, IService
+    {
+        private static Logger log = LogManager.GetCurrentClassLogger();
+
+        public ApplicationService()
+        {
+            this.Register();
+        }
+
+        public ServiceType ServiceType => ServiceType.Application;
+
+        /// <summary>
+        /// The scan mode chosen is the key of the combo box's entry (or the entry itself). It is
+        /// not changed while the production runs, when it is the one in use already, or when the
+        /// operator does not confirm it; the combo box then shows the one in use again.
+        /// </summary>
+        public bool ChangeScanMode(IWin32Window owner, ComboBox scanModeComboBox, EventHandler selectedIndexChanged)
+        {
+            var scanModes = ServiceExtensions.Settings?[SettingsType.ScanModeInspection] as ScanModeInspectionSettings;
+            string chosen = (scanModeComboBox as nqComboBox)?.SelectedKey ?? scanModeComboBox?.SelectedItem?.ToString();
+            if (scanModes == null || string.IsNullOrEmpty(chosen) ||
+                string.Equals(chosen, scanModes.SelectedSettingsKey, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+
+            bool confirmed = !GD.Production.State.IsInProduction &&
+                MessageBox.Show(owner, string.Format(UserMessages.QUERY_CHANGE_SCAN_MODE, scanModeComboBox.Text), Application.ProductName, MessageBoxButtons.YesNo) == DialogResult.Yes;
+            if (confirmed)
+            {
+                scanModes.SelectedSettingsKey = chosen;
+                confirmed = string.Equals(chosen, scanModes.SelectedSettingsKey, StringComparison.OrdinalIgnoreCase);
+            }
+
+            if (!confirmed)
+            {
+                if (scanModeComboBox is nqComboBox keyed)
+                {
+                    VisualHelper.SetSelectedKeyProgrammatically(keyed, selectedIndexChanged, scanModes.SelectedSettingsKey);
+                }
+                return false;
+            }
+
+            log.Info("Scan mode changed to {0}", scanModes.SelectedSettingsKey);
+            return true;
+        }
+    }
+}
