@@ -77,8 +77,18 @@ namespace Brilato.Core.Inspection
             }
         }
 
+        /// <summary>
+        /// True while this is the registered zone map; one replaced in the registry no longer
+        /// saves or loads.
+        /// </summary>
+        private bool IsRegistered => ReferenceEquals(ServiceExtensions.Services[ServiceType.ZoneMapService], this);
+
         private void OnSaveJob(string directory, string jobName)
         {
+            if (!IsRegistered)
+            {
+                return;
+            }
             try
             {
                 ExclusiveNativeBuffer map = ZonePixelMap;
@@ -103,6 +113,10 @@ namespace Brilato.Core.Inspection
 
         private void OnLoadJob(string directory, string jobName)
         {
+            if (!IsRegistered)
+            {
+                return;
+            }
             string path = Path.Combine(directory, FileName);
             ExclusiveNativeBuffer map = ZonePixelMap;
             map.Lock();
