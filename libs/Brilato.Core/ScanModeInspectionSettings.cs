@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Brilato.Core.SystemSettings;
@@ -10,13 +9,14 @@ namespace Brilato.Core
 {
     /// <summary>
     /// The scan mode in use, kept with the job. The scan modes themselves ("REFLECTIVE", ...)
-    /// are those of the job's settings (GD.Settings.mScanModeInspectionSettings), enumerated here
-    /// by key; choosing one makes it GD.Settings.ScanModeInspectionSetting, whose stripe geometry
+    /// are those of the job's settings (GD.Settings.mScanModeInspectionSettings), listed here by
+    /// key with Where; choosing one makes it GD.Settings.ScanModeInspectionSetting, whose stripe geometry
     /// the cameras are set up with. Every property of the geometry changes with the choice, so a
-    /// change is announced for all of them (a null property name) after SelectedSettingsKey.
+    /// change is announced for all of them (a null property name) after SelectedSettingsKey. It is
+    /// no collection itself, so the settings service stores it as its choice.
     /// </summary>
     [StoreIn(StoreIn.Job)]
-    public class ScanModeInspectionSettings : ObservableSettings, ISettings, IScanModeInspectionSetting, IEnumerable<KeyValuePair<string, nqScanModeInspectionSetting>>
+    public class ScanModeInspectionSettings : ObservableSettings, ISettings, IScanModeInspectionSetting
     {
         private string m_SelectedSettingsKey = string.Empty;
 
@@ -97,14 +97,12 @@ namespace Brilato.Core
             return offsets;
         }
 
-        public IEnumerator<KeyValuePair<string, nqScanModeInspectionSetting>> GetEnumerator()
+        /// <summary>
+        /// The scan modes of the job (key and stripe geometry) that match.
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, nqScanModeInspectionSetting>> Where(Func<KeyValuePair<string, nqScanModeInspectionSetting>, bool> predicate)
         {
-            return Modes.ToList().GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
+            return Modes.Where(predicate).ToList();
         }
 
         /// <summary>

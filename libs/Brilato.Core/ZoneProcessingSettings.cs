@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
@@ -40,18 +41,21 @@ namespace Brilato.Core
 
         public string Name => "ZoneProcessing";
 
+        [XmlIgnore]
         public Color MaskColor
         {
             get { return Color.FromArgb(m_MaskColor); }
             set { SetValue(ref m_MaskColor, value.ToArgb()); }
         }
 
+        [XmlIgnore]
         public Color MatrixColor
         {
             get { return Color.FromArgb(m_MatrixColor); }
             set { SetValue(ref m_MatrixColor, value.ToArgb()); }
         }
 
+        [XmlIgnore]
         public Color SecondaryZoneColor
         {
             get { return Color.FromArgb(m_SecondaryZoneColor); }
@@ -61,6 +65,7 @@ namespace Brilato.Core
         /// <summary>
         /// Colour of the labels the automatic matrix detection found.
         /// </summary>
+        [XmlIgnore]
         public Color LabelColor
         {
             get { return Color.FromArgb(m_LabelColor); }

@@ -119,7 +119,7 @@ namespace Brilato.Core
         /// <summary>
         /// The bounds of the selection of all zones (DetermineCurrentZoneBoundaries).
         /// </summary>
-        public Rectangle ZoneBoundaries { get; private set; }
+        private Rectangle ZoneBoundaries { get; set; }
 
         /// <summary>
         /// Takes the repeat selection of the reference image (IReferenceImageService) as the single

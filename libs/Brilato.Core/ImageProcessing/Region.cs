@@ -84,13 +84,6 @@ namespace Brilato.Core.ImageProcessing
             }
         }
 
-        public IReadOnlyList<Run> Runs => m_Runs;
-
-        public bool Contains(int x, int y)
-        {
-            return m_Runs.Any(r => r.Y == y && x >= r.X && x < r.X + r.Length);
-        }
-
         /// <summary>
         /// The same pixels moved by offset.
         /// </summary>
@@ -116,7 +109,7 @@ namespace Brilato.Core.ImageProcessing
         /// <summary>
         /// Length consecutive pixels of row Y from column X on.
         /// </summary>
-        public struct Run
+        private struct Run
         {
             public Run(int y, int x, int length)
             {

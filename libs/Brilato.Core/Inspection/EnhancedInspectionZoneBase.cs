@@ -8,12 +8,12 @@ namespace Brilato.Core.Inspection
 {
     /// <summary>
     /// A secondary rectangle inspected more closely (text or texture): its place in the reference
-    /// image and the grey values of the reference there, which it learns when it is made. Given
-    /// an overlay of the reference's size, it draws itself into it.
+    /// image and the grey values of the reference there, which it learns when it is made. A zone
+    /// draws itself into an overlay of the reference's size when it is made with one.
     /// </summary>
     public abstract class EnhancedInspectionZoneBase
     {
-        protected EnhancedInspectionZoneBase(ExclusiveNativeBuffer reference, Rectangle zoneRect, WpfImage overlay)
+        protected EnhancedInspectionZoneBase(ExclusiveNativeBuffer reference, Rectangle zoneRect)
         {
             if (reference == null)
             {
@@ -26,7 +26,7 @@ namespace Brilato.Core.Inspection
         /// <summary>
         /// The zone in reference image pixels (cut to the image).
         /// </summary>
-        public Rectangle ZoneRect { get; }
+        protected Rectangle ZoneRect { get; }
 
         /// <summary>
         /// Grey values of the reference in the zone, row after row.
@@ -36,7 +36,7 @@ namespace Brilato.Core.Inspection
         /// <summary>
         /// Draws the zone into an overlay of the reference's size.
         /// </summary>
-        public void Draw(WpfImage overlay)
+        protected void Draw(WpfImage overlay)
         {
             if (overlay == null || ZoneRect.Width <= 0 || ZoneRect.Height <= 0)
             {

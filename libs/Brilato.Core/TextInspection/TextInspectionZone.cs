@@ -23,22 +23,22 @@ namespace Brilato.Core.TextInspection
         private static readonly int FrameColor = Color.Purple.ToArgb();
         private static readonly int CharacterColor = Color.Cyan.ToArgb();
 
-        public TextInspectionZone(ExclusiveNativeBuffer reference, Rectangle zoneRect, WpfImage overlay)
-            : base(reference, zoneRect, overlay)
-        {
-            Characters = FindCharacters();
-            Draw(overlay);
-        }
-
         /// <summary>
         /// The boxes of the characters, in zone coordinates, left to right.
         /// </summary>
-        public IList<Rectangle> Characters { get; }
+        private readonly IList<Rectangle> m_Characters;
+
+        public TextInspectionZone(ExclusiveNativeBuffer reference, Rectangle zoneRect, WpfImage overlay)
+            : base(reference, zoneRect)
+        {
+            m_Characters = FindCharacters();
+            Draw(overlay);
+        }
 
         protected override void DrawInto(ImagePointer target)
         {
             DrawFrame(target, new Rectangle(Point.Empty, ZoneRect.Size), FeatureDetection.GridLineThickness, FrameColor);
-            foreach (Rectangle character in Characters)
+            foreach (Rectangle character in m_Characters)
             {
                 Rectangle box = character;
                 box.Inflate(FeatureDetection.GridLineThickness, FeatureDetection.GridLineThickness);

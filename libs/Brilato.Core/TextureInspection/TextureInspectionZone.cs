@@ -23,39 +23,25 @@ namespace Brilato.Core.TextureInspection
         private static readonly int LightColor = Color.Red.ToArgb();
         private static readonly int DarkColor = Color.Blue.ToArgb();
 
+        private readonly double m_Mean;
+        private readonly int m_Range;
+
         public TextureInspectionZone(ExclusiveNativeBuffer reference, Rectangle zoneRect, WpfImage overlay)
-            : base(reference, zoneRect, overlay)
+            : base(reference, zoneRect)
         {
             if (Gray.Length > 0)
             {
-                Mean = Gray.Average(g => (double)g);
-                Range = Gray.Max() - Gray.Min();
+                m_Mean = Gray.Average(g => (double)g);
+                m_Range = Gray.Max() - Gray.Min();
             }
             Draw(overlay);
         }
 
-        public double Mean { get; }
-
-        public int Range { get; }
-
-        /// <summary>
-        /// Grey values a pixel may lie above or below the mean.
-        /// </summary>
-        public double Tolerance => Range * Settings.BlobsLightTolerancePercentage / 100.0;
-
-        public bool IsLightBlob(byte gray)
-        {
-            return gray > Mean + Tolerance;
-        }
-
-        public bool IsDarkBlob(byte gray)
-        {
-            return gray < Mean - Tolerance;
-        }
-
         protected override void DrawInto(ImagePointer target)
         {
-            SelectedTextureInspectionOverlayImage shown = Settings.SelectedOverlayImage;
+            ITextureInspectionSettings settings = Settings;
+            SelectedTextureInspectionOverlayImage shown = settings.SelectedOverlayImage;
+            double tolerance = m_Range * settings.BlobsLightTolerancePercentage / 100.0;
             int width = ZoneRect.Width;
             for (int i = 0; i < Gray.Length; i++)
             {
@@ -67,14 +53,14 @@ namespace Brilato.Core.TextureInspection
                         SetPixel(target, x, y, Color.FromArgb(g, g, g).ToArgb());
                         break;
                     case SelectedTextureInspectionOverlayImage.Texture:
-                        int contrast = (int)Math.Min(255, Math.Abs(g - Mean) * 255 / Math.Max(1, Range));
+                        int contrast = (int)Math.Min(255, Math.Abs(g - m_Mean) * 255 / Math.Max(1, m_Range));
                         SetPixel(target, x, y, Color.FromArgb(contrast, contrast, contrast).ToArgb());
                         break;
                     case SelectedTextureInspectionOverlayImage.LightBlobs:
                     case SelectedTextureInspectionOverlayImage.DarkBlobs:
                     case SelectedTextureInspectionOverlayImage.AllBlobs:
-                        bool light = shown != SelectedTextureInspectionOverlayImage.DarkBlobs && IsLightBlob(g);
-                        bool dark = shown != SelectedTextureInspectionOverlayImage.LightBlobs && IsDarkBlob(g);
+                        bool light = shown != SelectedTextureInspectionOverlayImage.DarkBlobs && g > m_Mean + tolerance;
+                        bool dark = shown != SelectedTextureInspectionOverlayImage.LightBlobs && g < m_Mean - tolerance;
                         if (light || dark)
                         {
                             SetPixel(target, x, y, light ? LightColor : DarkColor);

@@ -137,7 +137,8 @@ namespace TubeScan.Tests.Settings
                 Assert.Equal(1, changes);
                 Assert.Equal(50, scanModes.CameraStripeHeight_lines);
                 Assert.Equal(new[] { 1, 2, 0, 0 }, scanModes.StripeOffsetArray());
-                Assert.Single(scanModes);
+                Assert.Single(scanModes.Where(m => m.Value.GlobalStripeOffset == 3));
+                Assert.Contains("SelectedSettingsKey", TubeStorage.Xml.CustomXmlSerializer.Serialize(scanModes, 1, "ScanMode", null).OuterXml);
             }
             finally
             {
