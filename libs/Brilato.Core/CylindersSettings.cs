@@ -1,33 +1,28 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 
 namespace Brilato.Core
 {
     /// <summary>
-    /// A print cylinder the traversing camera follows: its name, the length the operator entered
-    /// and a correction of that length, all in millimetres. The cylinder lists show it by name.
+    /// A print cylinder: its name, the length (circumference) the operator entered in
+    /// millimetres and the offset added to it; the repeat it prints is RealLength_mm long.
     /// </summary>
     public class nqCylinderSetting
     {
         public string Name { get; set; } = string.Empty;
 
-        /// <summary>
-        /// Length of the cylinder as entered (in teeth, inches or mm, kept in mm).
-        /// </summary>
         public double UserEnteredLength_mm { get; set; }
 
-        /// <summary>
-        /// Correction added to the entered length; may be negative.
-        /// </summary>
         public double LengthOffset_mm { get; set; }
 
-        /// <summary>
-        /// The length the camera works with: entered length plus offset.
-        /// </summary>
         public double RealLength_mm => UserEnteredLength_mm + LengthOffset_mm;
 
+        /// <summary>
+        /// The name, as the cylinder lists show it.
+        /// </summary>
         public override string ToString()
         {
             return Name;
@@ -35,13 +30,12 @@ namespace Brilato.Core
     }
 
     /// <summary>
-    /// The print cylinders of the machine (SettingsType.Cylinders), kept with the system. Names
-    /// are unique regardless of letter case.
+    /// The print cylinders of the machine, kept with the system, found by name (case ignored).
+    /// A cylinder added with the name of one already there takes its place.
     /// </summary>
     [StoreIn(StoreIn.System)]
-    public class CylindersSettings : ISettings
+    public class CylindersSettings : ObservableSettings, ISettings
     {
-        private readonly object m_Lock = new object();
         private List<nqCylinderSetting> m_Cylinders = new List<nqCylinderSetting>();
 
         public SettingsType[] Type => new[] { SettingsType.Cylinders };
@@ -50,62 +44,50 @@ namespace Brilato.Core
 
         public string Name => "Cylinders";
 
-        /// <summary>
-        /// The cylinders in the order they were added (the stored list).
-        /// </summary>
         public List<nqCylinderSetting> Cylinders
         {
-            get { lock (m_Lock) { return m_Cylinders; } }
-            set { lock (m_Lock) { m_Cylinders = value ?? new List<nqCylinderSetting>(); } }
-        }
-
-        public nqCylinderSetting[] ToArray()
-        {
-            lock (m_Lock)
-            {
-                return m_Cylinders.ToArray();
-            }
-        }
-
-        /// <summary>
-        /// The cylinders ordered by name (current culture, ignoring case).
-        /// </summary>
-        public nqCylinderSetting[] ToSortedArray()
-        {
-            lock (m_Lock)
-            {
-                return m_Cylinders.OrderBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase).ToArray();
-            }
-        }
-
-        /// <summary>
-        /// The cylinder of that name (exact), or null.
-        /// </summary>
-        public nqCylinderSetting ElementFromName(string name)
-        {
-            lock (m_Lock)
-            {
-                return m_Cylinders.FirstOrDefault(c => c.Name == name);
-            }
+            get { return m_Cylinders; }
+            set { SetValue(ref m_Cylinders, value ?? new List<nqCylinderSetting>()); }
         }
 
         public void Add(nqCylinderSetting cylinder)
         {
-            lock (m_Lock)
+            if (cylinder == null)
             {
-                m_Cylinders.Add(cylinder);
+                throw new ArgumentNullException(nameof(cylinder));
             }
+            m_Cylinders.RemoveAll(c => SameName(c, cylinder.Name));
+            m_Cylinders.Add(cylinder);
+            NotifyPropertyChange(nameof(Cylinders));
         }
 
         /// <summary>
-        /// Removes the cylinders of that name (exact); false when there was none.
+        /// The cylinder of that name, or null.
         /// </summary>
-        public bool RemoveByName(string name)
+        public nqCylinderSetting ElementFromName(string name)
         {
-            lock (m_Lock)
+            return m_Cylinders.FirstOrDefault(c => SameName(c, name));
+        }
+
+        public void RemoveByName(string name)
+        {
+            if (m_Cylinders.RemoveAll(c => SameName(c, name)) > 0)
             {
-                return m_Cylinders.RemoveAll(c => c.Name == name) > 0;
+                NotifyPropertyChange(nameof(Cylinders));
             }
+        }
+
+        public nqCylinderSetting[] ToArray()
+        {
+            return m_Cylinders.ToArray();
+        }
+
+        /// <summary>
+        /// The cylinders ordered by name.
+        /// </summary>
+        public nqCylinderSetting[] ToSortedArray()
+        {
+            return m_Cylinders.OrderBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase).ToArray();
         }
 
         /// <summary>
@@ -115,8 +97,13 @@ namespace Brilato.Core
         {
             if (other is CylindersSettings source)
             {
-                Cylinders = source.ToArray().Select(c => new nqCylinderSetting { Name = c.Name, UserEnteredLength_mm = c.UserEnteredLength_mm, LengthOffset_mm = c.LengthOffset_mm }).ToList();
+                Cylinders = source.Cylinders.Select(c => new nqCylinderSetting { Name = c.Name, UserEnteredLength_mm = c.UserEnteredLength_mm, LengthOffset_mm = c.LengthOffset_mm }).ToList();
             }
+        }
+
+        private static bool SameName(nqCylinderSetting cylinder, string name)
+        {
+            return string.Equals(cylinder.Name, name, StringComparison.CurrentCultureIgnoreCase);
         }
     }
 }
