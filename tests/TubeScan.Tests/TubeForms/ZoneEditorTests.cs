@@ -166,9 +166,10 @@ namespace TubeScan.Tests.TubeForms
     /// The mask editor (nqMaskEditorWindow, a WinForms window that opens here) and the visual
     /// settings window (likewise) with the settings and services they look up; the zone editor
     /// and the inspection settings window host WPF controls and do not open under Mono. The
-    /// reference is 100 by 60 pixels.
+    /// reference is 100 by 60 pixels. They run with the other window tests, alone (see
+    /// WindowCollection).
     /// </summary>
-    [Collection("nqDirectory")]
+    [Collection(nameof(WindowCollection))]
     public class ZoneWindowsTests : IDisposable
     {
         private readonly ExclusiveNativeBuffer m_PreviousReference = GD.Memory.mReference;
