@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using TubeControls;
+using TubeScan.Tests.TubeForms;
 using Xunit;
 
 namespace TubeScan.Tests.Controls
@@ -10,7 +11,7 @@ namespace TubeScan.Tests.Controls
     /// Entries through the on-screen keypad, answered by the WindowHelper hook as a user would
     /// type them.
     /// </summary>
-    [Collection("WindowHelper")]
+    [Collection(nameof(WindowCollection))]
     public class NumericEntryTests : IDisposable
     {
         /// <summary>

@@ -4,11 +4,12 @@ using System.Linq;
 using System.Windows.Forms;
 using TubeControls;
 using TubeForms;
+using TubeScan.Tests.TubeForms;
 using Xunit;
 
 namespace TubeScan.Tests.Controls
 {
-    [Collection("WindowHelper")]
+    [Collection(nameof(WindowCollection))]
     public class WindowTests : IDisposable
     {
         public void Dispose()

@@ -6,13 +6,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using Brilato.Core;
 using Brilato.Core.DistanceMonitoring;
+using Brilato.Core.Services;
 using Brilato.Core.SystemSettings;
 using ImageUI;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.ServiceRegistry.ServiceContracts;
-using Native;
 using TubeControls;
 using TubeForms;
+using TubeScan.Tests.TubeForms;
 using TubeScan.Tests.Helpers;
 using Xunit;
 
@@ -24,32 +24,9 @@ namespace TubeScan.Tests.Measurement
     /// x 50 (100 × 40 pixels, 0.1 mm a pixel). The results window holds the WPF details window and
     /// does not load under Mono.
     /// </summary>
-    [Collection("DistanceMonitoring")]
+    [Collection(nameof(WindowCollection))]
     public class MeasurementWindowTests : IDisposable
     {
-        /// <summary>
-        /// The reference image of the job.
-        /// </summary>
-        private class ReferenceImages : IReferenceImageService, IService
-        {
-            public ReferenceImages(ExclusiveNativeBuffer image)
-            {
-                ReferenceImage = image;
-                this.Register();
-            }
-
-            public ServiceType ServiceType => ServiceType.ReferenceImageService;
-
-            public ExclusiveNativeBuffer ReferenceImage { get; }
-
-            public int Refreshed { get; private set; }
-
-            public void RefreshReferenceImage()
-            {
-                Refreshed++;
-            }
-        }
-
         private readonly MeasurementSettings m_Measurement = new MeasurementSettings();
         private readonly nqSystemSettingDistanceMonitoring m_DistanceMonitoring = new nqSystemSettingDistanceMonitoring
         {
@@ -57,7 +34,7 @@ namespace TubeScan.Tests.Measurement
             InitialProcessingAreaHeight = 10,
             MaximumNumberOfZonesAllowed = 20
         };
-        private readonly ReferenceImages m_Reference;
+        private int m_Refreshed;
 
         public MeasurementWindowTests()
         {
@@ -67,12 +44,21 @@ namespace TubeScan.Tests.Measurement
             settings.Add(m_DistanceMonitoring);
             settings.Add(new HardwareSettings());
             settings.Add(new WebViewingSettings());
-            m_Reference = new ReferenceImages(MeasurementDomainTests.EdgeAt(50));
+            GD.Memory.mReference = MeasurementDomainTests.EdgeAt(50);
+            new ReferenceImageProvider();
+            GD.SystemProvider.RefreshReferenceImageEvent += OnRefreshed;
         }
 
         public void Dispose()
         {
+            GD.SystemProvider.RefreshReferenceImageEvent -= OnRefreshed;
+            GD.Memory.mReference = null;
             ServiceExtensions.Services.Uninitialize();
+        }
+
+        private void OnRefreshed()
+        {
+            m_Refreshed++;
         }
 
         private static T Field<T>(object owner, string name)
@@ -134,7 +120,7 @@ namespace TubeScan.Tests.Measurement
                 Assert.Equal(zone.Id, reticle.ParentId);
                 Assert.False(zone.ReferenceFailed);
                 Assert.Equal(1, changes);
-                Assert.Equal(1, m_Reference.Refreshed);
+                Assert.Equal(1, m_Refreshed);
                 Assert.False(window.Visible);
             }
             finally
