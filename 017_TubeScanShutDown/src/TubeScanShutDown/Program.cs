@@ -29,7 +29,7 @@ namespace TubeScanShutDown
             }
             if ((pro != null)&&(pro.Length!=0))
             {
-                PostMessage((IntPtr)HWND_BROADCAST, WM_MY_TUBESCANCLOSE, (IntPtr)0xAA00, (IntPtr)0xCCEE);
+                PostMessage((IntPtr)HWND_BROADCAST, WM_MY_TUBESCANCLOSE, (IntPtr)0xAA00, (IntPtr)0xCD0E);
             }
             else
             {
