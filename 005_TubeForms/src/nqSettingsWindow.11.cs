@@ -285,11 +285,11 @@ namespace TubeForms
                     // Numbering starts at 2 because the unnumbered file counts as the first; the
                     // pre-increment makes the first candidate number 2.
                     int nr = 1;
-                    serialNumberWithExtension = CreateNumberedFileName(myDocumentsFolder, serialNumber, ++nr);
+                    serialNumberWithExtension = GetSerialFilePath(myDocumentsFolder, serialNumber, ++nr);
                     // Counts upward until a number is found whose file does not exist yet.
                     while (File.Exists(serialNumberWithExtension))
                     {
-                        serialNumberWithExtension = CreateNumberedFileName(myDocumentsFolder, serialNumber, ++nr);
+                        serialNumberWithExtension = GetSerialFilePath(myDocumentsFolder, serialNumber, ++nr);
                     }
                     // Only the file name goes into the dialog, since the folder is set through
                     // InitialDirectory.

@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
+using Brilato.Core;
 using JalbeNix.Signaling.Interface;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Enums;
@@ -28,6 +30,43 @@ namespace TubeForms
         // Produces "<serial>_<count>.xml" inside the given folder, e.g. serial "A7" and count 3
         // give "A7_3.xml".
         return Path.Combine(path, string.Format("{0}_{1}.xml", serial, count));
+    }
+
+    /// <summary>
+    /// The main window's form of the constructor: the main window does the debug actions; the
+    /// reference image width is not read here.
+    /// </summary>
+    public nqSettingsWindow(ITSDebug debug, int referenceImageWidth) : this(debug, (Action)null)
+    {
+    }
+
+    /// <summary>
+    /// Set by the main window: the settings are saved when the operator closes the window.
+    /// </summary>
+    public bool SaveSettingsOnClose { get; set; }
+
+    /// <summary>
+    /// The filter timings of the inspection are shown on the diagnosis tab beside the others.
+    /// </summary>
+    public bool FITimingUpdateable => DiagnosisUpdateable;
+
+    /// <summary>Raised after the number of parallel feeds of the algorithms was changed.</summary>
+    public event SenderHandler NumberOfParallelFeedsInAlgorithmsChanged;
+    /// <summary>Raised before a restart: the main window saves the settings and stops its threads.</summary>
+    public event SenderHandler EventTerminateSystemThreads;
+    /// <summary>Raised after the stripe cameras' left/right mirror was changed: the lanes and zones follow.</summary>
+    public event SenderHandler EventChangeLeftRightMirrorMode;
+    /// <summary>Raised with the queue dump: the main window logs its QLink signal queues.</summary>
+    public event SenderHandler DumpQLinkSignalQueue;
+
+    /// <summary>
+    /// Saves the settings and stops the system threads (through the main window), then starts
+    /// the program again.
+    /// </summary>
+    private void Restart()
+    {
+      EventTerminateSystemThreads?.Invoke();
+      Application.Restart();
     }
 
     /// <summary>
@@ -61,7 +100,11 @@ namespace TubeForms
     {
       tabConfiguration1,
       tabTraversingCamera1,
-      tabDebug
+      tabDebug,
+      // The names the main window's hotkeys use: Ctrl+Shift+C, T and D.
+      Camera = tabConfiguration1,
+      Sensor = tabTraversingCamera1,
+      LogConfig = tabDebug
     }
     }
 }

@@ -484,6 +484,8 @@ namespace TubeForms
         private void butRetMain_Click(object sender, EventArgs e)
         {
             InspectionService.InvalidateMinMaxImages();
+            if (SaveSettingsOnClose)
+                StorageService.Save();
             Hide();
         }
 

@@ -323,6 +323,7 @@ namespace TubeForms
                 uEyeInitStripeAOI();
                 uEyeSetLeftRightMirrorForStripeCameras();
                 uEyeCalculateColorCorr();
+                EventChangeLeftRightMirrorMode?.Invoke();
                 ReferenceImageService.DiscardReferenceImage();
                 ResumeSystem(isActive);
             }

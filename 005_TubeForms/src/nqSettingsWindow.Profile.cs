@@ -72,6 +72,9 @@ namespace TubeForms
                     log.Info(dump);
                 }
 
+                // The main window logs its QLink signal queues as well.
+                DumpQLinkSignalQueue?.Invoke();
+
                 var licenseService = JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_LicenseService] as Brilato.Licensing.ILicenseService;
                 // The QLink signal log is only written on licences that identify as a QLink
                 // rewinder.

@@ -311,6 +311,20 @@ namespace TubeForms
             UpdatePaddingValues(cameraIDMinus1, newLeftPadding, width);
         }
 
+        /// <summary>
+        /// Captures the full sensor width: every stripe camera's window starts at the left edge
+        /// and uses all its pixels, and the cameras get their AOIs anew.
+        /// </summary>
+        private void SetWindowAOIWidthInCameras()
+        {
+            for (int cameraIDMinus1 = 0; cameraIDMinus1 < m_ScanModeInspectionSettings.LeftPaddings.Length; cameraIDMinus1++)
+            {
+                m_ScanModeInspectionSettings.SetPadding(cameraIDMinus1, 0, StripeCameraSettings.StripeCameraSensorWidthPX);
+            }
+            UpdateCameraIDDependedValues();
+            PerformActionWhenCameraStopped(uEyeInitStripeAOI);
+        }
+
         private void UpdateCameraIDDependedValues()
         {
             selectedCameraIDMinus1 = ((ListControl)nqComboBox_CameraID).SelectedIndex;
@@ -495,6 +509,7 @@ namespace TubeForms
         {
             InspectionSettings.NumberOfParallelFeedsInAlgorithms =
                 int.Parse(nqComboBox_NumberOfFeeds.Text);
+            NumberOfParallelFeedsInAlgorithmsChanged?.Invoke();
         }
 
         private void nqCheckBox_UseAvx2_CheckedChanged(object sender, EventArgs e)

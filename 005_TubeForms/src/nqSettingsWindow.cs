@@ -1038,5 +1038,74 @@ namespace TubeForms
         private ColumnHeader chLicenseValidity;
         internal nqTextButton btnDecreaseHeightCompensation;
         internal nqTextButton btnIncreaseHeightCompensation;
+        /// <summary>
+        /// The timings of the diagnosis tab, filled by the main window while DiagnosisUpdateable
+        /// (stripe, GUI frame, histogram, fine registration, inspection, thread frame time, line
+        /// lag) or FITimingUpdateable (the min/max and detect-defects steps of the inspection, and
+        /// the filter details on UCFITimingDetails1) is true.
+        /// </summary>
+        public TextBox tbxStripeTimeMin;
+        public TextBox textBox_stripeTimeAverage;
+        public TextBox tbxStripeTimeMax;
+        public TextBox tbxGUIFrameTimeMin;
+        public TextBox textBox_GUIFrameTimeAverage;
+        public TextBox tbxGUIFrameTimeMax;
+        public TextBox tbxHistogramTimeMin;
+        public TextBox textBox_histogramTimeAverage;
+        public TextBox tbxHistogramTimeMax;
+        public TextBox textBox_registrationFineTuningTimeMin;
+        public TextBox textBox_registrationFineTuningTimeAverage;
+        public TextBox textBox_registrationFineTuningTimeMax;
+        public TextBox textBox_InspectionMin;
+        public TextBox textBox_InspectionAverage;
+        public TextBox textBox_InspectionMax;
+        public TextBox tbxThreadFrametimeMin;
+        public TextBox textBox_threadFrametimeAverage;
+        public TextBox tbxThreadFrametimeMax;
+        public TextBox textBox_lineLagMin;
+        public TextBox textBox_lineLagAverage;
+        public TextBox textBox_lineLagMax;
+        public TextBox tbxFiMMBlurTimeMin;
+        public TextBox tbxFiMMBlurTimeAvg;
+        public TextBox tbxFiMMBlurTimeMax;
+        public TextBox tbxFiMMSplitTimeMin;
+        public TextBox tbxFiMMSplitTimeAvg;
+        public TextBox tbxFiMMSplitTimeMax;
+        public TextBox tbxFiMMMinMaxTimeMin;
+        public TextBox tbxFiMMMinMaxTimeAvg;
+        public TextBox tbxFiMMMinMaxTimeMax;
+        public TextBox tbxFiMMErodeTimeMin;
+        public TextBox tbxFiMMErodeTimeAvg;
+        public TextBox tbxFiMMErodeTimeMax;
+        public TextBox tbxFiMMDilateTimeMin;
+        public TextBox tbxFiMMDilateTimeAvg;
+        public TextBox tbxFiMMDilateTimeMax;
+        public TextBox tbxFiMMSumTimeMin;
+        public TextBox tbxFiMMSumTimeAvg;
+        public TextBox tbxFiMMSumTimeMax;
+        public TextBox tbxFiDDCompareTimeMin;
+        public TextBox tbxFiDDCompareTimeAvg;
+        public TextBox tbxFiDDCompareTimeMax;
+        public TextBox tbxFiDDMorphTimeMin;
+        public TextBox tbxFiDDMorphTimeAvg;
+        public TextBox tbxFiDDMorphTimeMax;
+        public TextBox tbxFiDDLaneMaskTimeMin;
+        public TextBox tbxFiDDLaneMaskTimeAvg;
+        public TextBox tbxFiDDLaneMaskTimeMax;
+        public TextBox tbxFiDDBlobFilterTimeMin;
+        public TextBox tbxFiDDBlobFilterTimeAvg;
+        public TextBox tbxFiDDBlobFilterTimeMax;
+        public TextBox tbxFiDDErrorAssignTimeMin;
+        public TextBox tbxFiDDErrorAssignTimeAvg;
+        public TextBox tbxFiDDErrorAssignTimeMax;
+        public TextBox tbxFiDDSumTimeMin;
+        public TextBox tbxFiDDSumTimeAvg;
+        public TextBox tbxFiDDSumTimeMax;
+        public nqFITimingDetails UCFITimingDetails1;
+        /// <summary>
+        /// Sizing defect tab: when checked, a padding change goes into the repeat configuration at run
+        /// time; otherwise the cameras capture their full width.
+        /// </summary>
+        internal nqCheckBox nqCheckBox_RepeatInspection;
     }
 }
