@@ -2,21 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Brilato.AuxiliaryFunctions;
-using Brilato.Core.Configuration;
-using Brilato.Core.License;
-using Brilato.Core.Sensoflex;
 using TubeContracts;
 using TubeContracts.Configuration.QLink;
 using TubeControls;
-using Brilato.TubeSystem.Configuration;
 
 using JalbeNix.ServiceRegistry;
 
-using TubeSystem.Configuration;
-using TubeSystem.QLink;
 
-using static TubeContracts.Configuration.QLink.IRollManagementSettings;
+using static TubeContracts.Configuration.IRollManagementSettings;
 
 namespace TubeForms
 {

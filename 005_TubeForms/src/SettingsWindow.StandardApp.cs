@@ -1,14 +1,6 @@
-using Brilato.AuxiliaryFunctions;
-using Brilato.Controller;
-using Brilato.Core.Configuration;
-using Brilato.Core.License;
-using Brilato.Core.QLinkHelper;
-using Brilato.Core.Signaling;
 using TubeContracts;
 using TubeControls;
-using Brilato.TubeSystem.Configuration;
 
-using JalbeNix.ServiceContracts;
 using JalbeNix.ServiceRegistry;
 
 using System;
@@ -16,9 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using Button = TubeControls.nqButton;
 using ComboBox = TubeControls.nqComboBox;
-using TextBox = TubeControls.nqNumericTextBoxWithBorder;
 
 namespace TubeForms
 {

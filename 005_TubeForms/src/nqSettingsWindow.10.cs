@@ -1,17 +1,10 @@
 namespace TubeForms
 {
     using AuxiliaryFunctions;
-    using AuxiliaryFunctions.Communication;
     using AuxiliaryFunctions.IO;
-    using AuxiliaryFunctions.License;
-    using DefectHist;
     using Brilato.Core;
     using Brilato.Core.Converter;
-    using Brilato.Core.Infrastructure.UserRole.Accounts;
     using Brilato.Core.InspectionConfig;
-    using Brilato.Core.Resources;
-    using Brilato.GraphicalUserInterface;
-    using QLink;
     using System;
     using System.Diagnostics;
     using System.Drawing;
@@ -21,14 +14,10 @@ namespace TubeForms
     using TubeContracts.Configuration;
     using TubeContracts.Enums;
     using TubeContracts.Hardware;
-    using TubeContracts.Interface;
     using TubeControls;
     using TubeForms.Properties;
     using TubeResources.Properties;
     using TubeUtilities;
-    using TubeUtilities.Controls;
-    using TubeUtilities.Helpers;
-    using TubeUtilities.Rest;
     using JalbeNix.ServiceRegistry;
     using Debug = System.Diagnostics.Debug;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using JalbeNix.Signaling.Interface;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Enums;
-using TubeContracts.Infrastructure;
 
 namespace TubeForms
 {

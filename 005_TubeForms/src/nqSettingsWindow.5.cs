@@ -1,21 +1,11 @@
 using AuxiliaryFunctions.CommandLineParser;
 using CameraLogic;
 using Brilato.Core;
-using Brilato.Core.Counter;
 using Brilato.Core.InspectionConfig;
 using Brilato.Licensing;
 using JalbeNix.CameraLogic.CameraControl;
-using JalbeNix.Controller.Contracts;
 using JalbeNix.QLink;
-using JalbeNix.Reports;
-using JalbeNix.Reports.Configuration;
-using JalbeNix.RollMap.Serialization;
-using JalbeNix.Serialization.Settings;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.SystemSerialization.Settings;
-using JalbeNix.TubeHardware;
-using JalbeNix.TubeUtilities.Configurations;
-using JalbeNix.TubeWpfControls;
 using JalbeNix.Vision.Contracts;
 using System;
 using System.Collections.Generic;
@@ -28,13 +18,9 @@ using TubeContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Configuration.Inspection;
 using TubeContracts.Enums;
-using TubeContracts.Events;
 using TubeContracts.Hardware;
 using TubeControls;
-using TubeControls.ArchivedPropertyControls;
-using TubeControls.QLink;
 using TubeHardware;
-using TubeSystem.SystemSerialization.Settings;
 using TubeUpdate;
 
 namespace TubeForms

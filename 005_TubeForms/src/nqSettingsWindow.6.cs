@@ -1,37 +1,14 @@
-using ApitronPdfFill;
-using Brilato.Core.Configuration;
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.IO;
 using CameraLogic;
 using JalbeNix.CameraLogic.CameraControl;
-using Controller.Types;
 using ImageUI;
 using Brilato.Core;
-using Brilato.Core.Cell;
-using Brilato.Core.Defects;
-using Brilato.Core.Defects.File;
-using Brilato.Core.Defects.FlashReport;
-using Brilato.Core.Defects.History;
-using Brilato.Core.Defects.Model;
-using Brilato.Core.Licensing;
-using Brilato.Core.Maculature;
-using Brilato.Core.Passes;
-using Brilato.Core.Registration;
-using Brilato.Core.Signaling;
-using Brilato.Core.Submit;
-using Brilato.Core.Web;
-using Brilato.Web;
 using System.IO;
-using PdfReport;
 
-using JalbeNix.TraversingCameraAcquisition;
 using Brilato.Core.InspectionConfig;
 
-using QLink;
-using ServiceRegistry;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.Controller.Contracts;
-using StateMachineInterface;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -45,25 +22,12 @@ using TubeContracts.Configuration;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
 using TubeContracts.Inspection;
-using TubeContracts.Infrastructure;
-using TubeContracts.Locking;
-using TubeContracts.Parameters;
-using TubeContracts.Passes;
-using TubeContracts.ProductionData;
-using TubeContracts.Services;
-using TubeContracts.TransferObjects;
 using TubeControls;
 using TubeHardware;
-using TubeLogic;
 using System.Management;
 
-using TubeResources.Resources.Packing;
-using TubeUpdate.Model;
 using TubeUtilities;
 
-using WinFormsSlider;
-using TubeContracts.Packing;
-using AuxiliaryFunctions.Diagnostics;
 namespace TubeForms
 {
     using JalbeNix.Utils;

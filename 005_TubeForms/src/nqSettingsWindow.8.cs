@@ -13,9 +13,7 @@ using TubeControls;
 
 using Brilato.Core;
 
-using QLink;
 
-using ServiceRegistry;
 
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Immutable;
 using System.Drawing;
 using System.Management;
 using System.Windows.Forms;
@@ -7,52 +6,25 @@ using System.Windows.Forms;
 using AuxiliaryFunctions;
 
 using Brilato.Core;
-using Brilato.Core.Anomaly;
-using Brilato.Core.Configuration;
-using Brilato.Core.Databridge;
 using Brilato.Core.InspectionConfig;
-using Brilato.CustomControl;
-using Brilato.CustomControl010;
-using Brilato.Logging;
-using Brilato.LogStorage;
-using Brilato.NDC;
-using Brilato.TubeSystem;
-using Brilato.TubeSystem.IO;
-using Brilato.UI;
-using Brilato.UI.Resources.Localization.Strings;
-using Brilato.UI.Resources.Pictures;
-using Brilato.Visualization;
 
-using JalbeNix.RollMap;
 
-using TubeCameraLogic;
 
 using TubeContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Configuration.EagleView;
-using TubeContracts.Configuration.EyeInspect;
 
 using TubeControls;
-using TubeControls010;
-using TubeControls010.Databridge;
 
-using TubeForms.Utils;
 
 using TubeHardware;
 
-using TubeLicensing;
 
-using TubeReport.ExportJob;
 
 using TubeResources;
 
-using TubeUILib.Helpers;
 using TubeUpdate;
-using TubeUpdate.Server.Drive;
-using TubeUI_Wpf.UserControls;
-using Brilato.VinQ.Configuration;
 
-using DefectInspectionSettings = Brilato.Core.InspectionConfig.nqDefectInspectionSettings;
 
 // ReSharper disable once CheckNamespace
 namespace TubeForms

@@ -4,10 +4,7 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows.Forms;
 using TubeContracts.Enums;
-using TubeContracts.IO;
-using TubeForms.ProcessCommands;
 using TubeWpfControls.Utilities;
-using TwinControl;
 
 namespace TubeForms
 {

@@ -6,18 +6,10 @@ using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
-using JalbeNix.Logging.ErrorHandling;
-using TubeContracts.Infrastructure;
 using TubeContracts.Configuration;
 using TubeHardware;
 using TubeWpfControls.Utilities;
-using nqAuxiliaryFunctions.Logging;
-using Brilato.Registration;
-using JalbeNix.Controller.Contracts;
 using TubeControls;
-using TubeSystem.ProgramCode.Services.ReferenceImage;
-using Brilato.Core.Utils;
-using IControlLampService = TubeContracts.Service.IControlLampService;
 
 #endregion
 

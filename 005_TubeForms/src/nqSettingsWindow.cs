@@ -6,11 +6,11 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.Integration;
 using CpuUsageManaged;
 using NLog;
-using JalbeNix.QLink.Services;
 using JalbeNix.QLink.UI.Settings;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Configuration;
 using TubeControls;
+using TubeWpfControls.Workflow;
 
 namespace TubeForms
 {

@@ -8,6 +8,11 @@ namespace Brilato.Core
     /// </summary>
     public delegate void NamedSenderHandler(string name);
 
+    /// <summary>
+    /// Handler of an event that carries nothing but that it happened.
+    /// </summary>
+    public delegate void SenderHandler();
+
     public static partial class GD
     {
         /// <summary>
