@@ -6,7 +6,6 @@ using Brilato.Core;
 using JalbeNix.Signaling.Interface;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Enums;
-using TubeContracts.Infrastructure;
 
 namespace TubeForms
 {
