@@ -6,6 +6,7 @@ using TubeContracts;
 using TubeContracts.Configuration.QLink;
 using TubeControls;
 
+using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
 
 

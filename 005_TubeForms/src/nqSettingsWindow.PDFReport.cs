@@ -45,7 +45,7 @@ namespace TubeForms
 
         private void cbxDefectAreas_CheckedChanged(object sender, EventArgs e)
         {
-            (JalbeNix.ServiceRegistry.ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.STYPE_DefectViewEnhancementSettings] as Brilato.Core.SystemSettings.DefectViewEnhancementSettings).StoreDefectAreas = cbxDefectAreas.Checked;
+            (JalbeNix.ServiceRegistry.ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_DefectViewEnhancementSettings] as Brilato.Core.SystemSettings.nqSystemSettingsDefectViewEnhancement).StoreDefectAreas = cbxDefectAreas.Checked;
         }
 
         private void cbxTakeLastReportName_CheckedChanged(object sender, EventArgs e)
@@ -55,7 +55,7 @@ namespace TubeForms
       
         private void txtController_TextChanged(object sender, EventArgs e)
         {
-            (JalbeNix.ServiceRegistry.ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.STYPE_HardwareSettings] as Brilato.Core.SystemSettings.HardwareSettings).ControllerVersion = txtController.Text;
+            (JalbeNix.ServiceRegistry.ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_HardwareSettings] as Brilato.Core.SystemSettings.HardwareSettings).ControllerVersion = txtController.Text;
         }
 
         private void nqCheckBoxUseSSDX_CheckedChanged(object sender, EventArgs e)
@@ -75,7 +75,7 @@ namespace TubeForms
             TubeWpfControls.ExtendedSettingsWindow.ShowWindow();
             // Settings.Invalidate is not actually required, as Properties return "live" information from corresponding SystemSettings instances
             // but we need to propagate this information
-            JalbeNix.ServiceRegistry.ServiceExtensions.Settings.Invalidate(TubeContracts.IO.StoreIn.STORE_IN_APPLICATION_SETTING);
+            JalbeNix.ServiceRegistry.ServiceExtensions.Settings.Invalidate(JalbeNix.ServiceRegistry.ServiceContracts.StoreIn.STORE_IN_APPLICATION_SETTING);
         }
     }
 }

@@ -12,8 +12,8 @@ namespace TubeForms
             // scale is used for X and Y.
             int selectedValue = (int)Math.Pow(2, nqComboBoxDistanceMonitoringIconBasedUpsampleRate.SelectedIndex);
 
-            Brilato.Core.DistanceMonitoring.DistanceMonitoringConfiguration.IconBasedUpSamplingScaleX = selectedValue;
-            Brilato.Core.DistanceMonitoring.DistanceMonitoringConfiguration.IconBasedUpSamplingScaleY = selectedValue;
+            DistanceMonitoringConfiguration.IconBasedUpSamplingScaleX = selectedValue;
+            DistanceMonitoringConfiguration.IconBasedUpSamplingScaleY = selectedValue;
 
             // The warning is only shown when a reference image already exists.
             if (ReferenceImageService.ReferenceImagePresent)

@@ -16,14 +16,14 @@ namespace TubeForms
         /// </summary>
         private void cbxAskToCreateAndShowPdfReport_CheckedChanged(object sender, EventArgs e)
         {
-            Brilato.Core.PdfReportSettings.AskToCreateAfterReset = cbxAskToCreateAndShowPdfReport.Checked;
+            PdfReportSettings.AskToCreateAfterReset = cbxAskToCreateAndShowPdfReport.Checked;
             if (cbxAskToCreateAndShowPdfReport.Checked)
                 cbxAutoCreateReport.Checked = false;
         }
 
         private void cbxAutoCreateReport_CheckedChanged(object sender, EventArgs e)
         {
-            Brilato.Core.PdfReportSettings.AutomaticallyCreateReportOnRollReset = cbxAutoCreateReport.Checked;
+            PdfReportSettings.AutomaticallyCreateReportOnRollReset = cbxAutoCreateReport.Checked;
             if (cbxAutoCreateReport.Checked)
                 cbxAskToCreateAndShowPdfReport.Checked = false;
         }
@@ -36,7 +36,7 @@ namespace TubeForms
             try
             {
                 StringBuilder dump = new StringBuilder();
-                var signalQueue = JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_SignalQueueService] as JalbeNix.Signaling.Interface.ISignalQueue;
+                var signalQueue = JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_SignalQueueService] as JalbeNix.Signaling.Interface.ISignalQueue;
                 if (signalQueue != null)
                 {
                     // Reads the whole queue from the start up to int.MaxValue.
@@ -48,7 +48,7 @@ namespace TubeForms
                     }
                 }
 
-                var defectQueue = JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DefectQueue] as JalbeNix.ServiceRegistry.IDefectQueueService;
+                var defectQueue = JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DefectQueue] as JalbeNix.ServiceRegistry.IDefectQueueService;
                 if (defectQueue != null)
                 {
                     var defects = defectQueue.GetDefects();
@@ -72,12 +72,12 @@ namespace TubeForms
                 // The main window logs its QLink signal queues as well.
                 DumpQLinkSignalQueue?.Invoke();
 
-                var licenseService = JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_LicenseService] as Brilato.Licensing.ILicenseService;
+                var licenseService = JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_LicenseService] as JalbeNix.ServiceRegistry.ServiceContracts.ILicenseService;
                 // The QLink signal log is only written on licences that identify as a QLink
                 // rewinder.
-                if (licenseService != null && JalbeNix.ServiceRegistry.LicenseServiceExtensions.IsQLinkRewinder(licenseService))
+                if (licenseService != null && Brilato.Licensing.LicenseServiceExtensions.IsQLinkRewinder(licenseService))
                 {
-                    var qLinkSignalService = JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_QLinkSignalService] as JalbeNix.ServiceRegistry.IQLinkSignalService;
+                    var qLinkSignalService = JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_QLinkSignalService] as JalbeNix.ServiceRegistry.IQLinkSignalService;
                     if (qLinkSignalService != null)
                     {
                         qLinkSignalService.LogSignals();
@@ -107,7 +107,7 @@ namespace TubeForms
 
         private void cbxCreateAutoWasteSignals_CheckedChanged(object sender, EventArgs e)
         {
-            Core.Rewinder.RewinderSettings.CreateAutoWasteSignals = this.cbxCreateAutoWasteSignals.Checked;
+            RewinderSettings.CreateAutoWasteSignals = this.cbxCreateAutoWasteSignals.Checked;
         }
 
         private void nqCheckBox_StoreCsvResultsForDefaultJob_CheckedChanged(object sender, EventArgs e)
@@ -117,12 +117,12 @@ namespace TubeForms
 
         private void buttonTextInspectionSettings_Click(object sender, EventArgs e)
         {
-            TubeHardware.EnhancedZoneInspectionService.ShowSettingsWindow(this.Handle);
+            EnhancedZoneInspectionService.ShowSettingsWindow(this.Handle);
         }
 
         private void cbxShowDefectOnTarget_CheckedChanged(object sender, EventArgs e)
         {
-            Brilato.Core.DefectQueueSettings.ShowDefectOnTarget = cbxShowDefectOnTarget.Checked;
+            DefectQueueSettings.ShowDefectOnTarget = cbxShowDefectOnTarget.Checked;
         }
     }
 }

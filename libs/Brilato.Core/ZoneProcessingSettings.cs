@@ -34,6 +34,8 @@ namespace Brilato.Core
         private int m_MaximumPenSize = 50;
         private int m_PenSize = 5;
         private string m_DefaultZoneTypeSelected = "mask";
+        private bool m_TeachingEnabled;
+        private int m_TeachDilation;
 
         public SettingsType[] Type => new[] { SettingsType.ZoneProcessing };
 
@@ -129,6 +131,21 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// Whether the zones may be taught, and by how many pixels a taught zone is dilated.
+        /// </summary>
+        public bool TeachingEnabled
+        {
+            get { return m_TeachingEnabled; }
+            set { SetValue(ref m_TeachingEnabled, value); }
+        }
+
+        public int TeachDilation
+        {
+            get { return m_TeachDilation; }
+            set { SetValue(ref m_TeachDilation, value); }
+        }
+
+        /// <summary>
         /// Copies the values of another ZoneProcessingSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -145,6 +162,8 @@ namespace Brilato.Core
                 MaximumPenSize = source.MaximumPenSize;
                 PenSize = source.PenSize;
                 DefaultZoneTypeSelected = source.DefaultZoneTypeSelected;
+                TeachingEnabled = source.TeachingEnabled;
+                TeachDilation = source.TeachDilation;
             }
         }
     }

@@ -23,5 +23,13 @@ namespace Brilato.Licensing
         {
             return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsQLinkRewinder(me);
         }
+
+        /// <summary>
+        /// True when this installation runs as a QLink press or archiver.
+        /// </summary>
+        public static bool IsQLinkPressOrArchiver(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.QLinkPress) || me.IsLicenseFeatureEnabled(Licenses.QLinkArchiver);
+        }
     }
 }

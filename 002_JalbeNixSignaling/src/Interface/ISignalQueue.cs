@@ -18,5 +18,10 @@ namespace JalbeNix.Signaling.Interface
         ISignal[] GetSignals(int repeat, int count = 1);
 
         ISignal CreateSignal(int repeat, int image, SignalTypes types);
+
+        /// <summary>
+        /// A signal due at once, before any repeat (e.g. a system reset).
+        /// </summary>
+        ISignal CreateImmediateSignal(SignalTypes types);
     }
 }

@@ -124,6 +124,16 @@ namespace JalbeNix.Signaling.Queue
     {
       return SignalFactory.CreateSignal(repeat, image, types);
     }
+
+    /// <summary>
+    /// Its stop position lies before every repeat, so the next look for due signals hands it out.
+    /// </summary>
+    public ISignal CreateImmediateSignal(SignalTypes types)
+    {
+      var signal = (InspectionSignal)SignalFactory.CreateSignal(0, 1, types);
+      signal.StopPosition = double.MinValue;
+      return signal;
+    }
   }
 
   internal class SignalComparer : IComparer<ISignal>

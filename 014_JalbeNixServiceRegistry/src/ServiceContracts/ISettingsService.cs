@@ -30,6 +30,12 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         bool HasSetting(SettingsType type);
         void Add(ISettings setting);
         void Remove(ISettings setting);
+
+        /// <summary>
+        /// Tells the listeners of PersistentSettingChanged that every setting of the scope may
+        /// have changed, e.g. after a window wrote them without their change events.
+        /// </summary>
+        void Invalidate(StoreIn scope);
     }
 
     /// <summary>
@@ -47,7 +53,7 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         HRColorInspection, HRDefectInspection, HRDefectInspectionClearLabel, HRDefectInspectionMatrix,
         HRDefectInspectionSecondary, HRLightInspection, IDSCamera, IlluminationSettings, ImageAcquisition,
         LRColorInspection, LRDefectInspection, LRLightInspection, Measurement, QLinkNetCounter, QLinkRewinder,
-        Registration, RollManagement, RollMapSettings, ScanModeInspection, SharpenVisual, SnapshotRecording,
+        Registration, RollMapSettings, ScanModeInspection, SharpenVisual, SnapshotRecording,
         StripeCamera, StrobeIllumination, TextInspection, TextureInspection, UI, UserIO, WebViewing, Zone,
         ZoneProcessing,
 
@@ -69,6 +75,8 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         RollCounterSettings = RollCounter, RepeatCounterSettings = RollCounter,
         RollMap = RollMapBase, RollMapView = RollMapBase, MarkingRollMap = RollMapSettings,
         RollSettings = Roll, RollManager = Roll,
+        // The rewinder's configuration holds the roll management switches.
+        RollManagement = QLinkRewinder,
         MachineSpeedLogger = SpeedLogger,
         SignalOutput = SignalQueue,
         WasteRemovalDetectionSettings = WasteRemoval,

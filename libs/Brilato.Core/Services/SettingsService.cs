@@ -172,6 +172,18 @@ namespace Brilato.Core.Services
         }
 
         /// <summary>
+        /// Raises PersistentSettingChanged for each setting of the scope with an empty property
+        /// name, which stands for all of its properties.
+        /// </summary>
+        public void Invalidate(StoreIn scope)
+        {
+            foreach (ISettings setting in SettingsOf(scope))
+            {
+                PersistentSettingChanged(setting, new PropertyChangedEventArgs(string.Empty));
+            }
+        }
+
+        /// <summary>
         /// Passes on the change of a stored setting, with the setting as sender.
         /// </summary>
         private void OnPersistentSettingChanged(object sender, PropertyChangedEventArgs e)

@@ -1,5 +1,7 @@
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using System.Xml.Serialization;
 using TubeContracts.Configuration;
+using TubeContracts.Enums;
 
 namespace Brilato.Core.SystemSettings
 {
@@ -10,6 +12,7 @@ namespace Brilato.Core.SystemSettings
     public class DefectQueueSettings : ObservableSettings, ISettings, IDefectQueueSettings
     {
         private bool m_Show;
+        private UsedDefectQueue m_UsedQueue;
 
         public SettingsType[] Type => new[] { SettingsType.DefectQueue };
 
@@ -23,6 +26,23 @@ namespace Brilato.Core.SystemSettings
             set { SetValue(ref m_Show, value); }
         }
 
+        public UsedDefectQueue UsedQueue
+        {
+            get { return m_UsedQueue; }
+            set { SetValue(ref m_UsedQueue, value); }
+        }
+
+        /// <summary>
+        /// The graphical queue's own option (GD.SystemSettings.DefectQueueConfiguration), which
+        /// its settings view edits as well.
+        /// </summary>
+        [XmlIgnore]
+        public bool ShowDefectOnTarget
+        {
+            get { return GD.SystemSettings.DefectQueueConfiguration.ShowDefectOnTarget; }
+            set { GD.SystemSettings.DefectQueueConfiguration.ShowDefectOnTarget = value; }
+        }
+
         /// <summary>
         /// Copies the values of another IDefectQueueSettings; anything else is ignored.
         /// </summary>
@@ -31,6 +51,7 @@ namespace Brilato.Core.SystemSettings
             if (other is IDefectQueueSettings source)
             {
                 Show = source.Show;
+                UsedQueue = source.UsedQueue;
             }
         }
     }

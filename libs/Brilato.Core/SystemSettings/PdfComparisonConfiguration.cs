@@ -53,6 +53,14 @@ namespace Brilato.Core.SystemSettings
         public bool ShowConfirmationMessage { get; set; } = true;
 
         /// <summary>
+        /// The operator confirms a comparison's result, and may validate the reference more than
+        /// once.
+        /// </summary>
+        public bool ConfirmationRequired { get; set; }
+
+        public bool MultipleValidationsAllowed { get; set; }
+
+        /// <summary>
         /// True when the reference can be compared against its PDF: the comparison is licensed
         /// and the job names PDF files (the reference validation service, once initialized).
         /// </summary>
@@ -82,6 +90,8 @@ namespace Brilato.Core.SystemSettings
                 PdfDirectory = source.PdfDirectory;
                 ReportDirectory = source.ReportDirectory;
                 ShowConfirmationMessage = source.ShowConfirmationMessage;
+                ConfirmationRequired = source.ConfirmationRequired;
+                MultipleValidationsAllowed = source.MultipleValidationsAllowed;
             }
         }
     }

@@ -22,6 +22,7 @@ namespace Brilato.Core.SystemSettings
         private bool m_SuppressEnhancementInCaseOfBiggerDefects;
         private bool m_VisualDefectViewEnhancementEnabled;
         private bool m_GenerateDebugDefectAreaImages;
+        private bool m_StoreDefectAreas;
 
         public SettingsType[] Type => new[] { SettingsType.DefectViewEnhancement };
 
@@ -98,9 +99,13 @@ namespace Brilato.Core.SystemSettings
         }
 
         /// <summary>
-        /// The defect areas are kept with the defect data while their outlines are shown.
+        /// The defect areas are kept with the defect data (settings window, "defect areas").
         /// </summary>
-        public bool StoreDefectAreas => VisualDefectViewEnhancementEnabled;
+        public bool StoreDefectAreas
+        {
+            get { return m_StoreDefectAreas; }
+            set { SetValue(ref m_StoreDefectAreas, value); }
+        }
 
         /// <summary>
         /// Example: with maximum 10 and enlargement 5, a blob of 4 x 6 at (20, 30) becomes 14 x 16
@@ -136,6 +141,7 @@ namespace Brilato.Core.SystemSettings
                 SuppressEnhancementInCaseOfBiggerDefects = source.SuppressEnhancementInCaseOfBiggerDefects;
                 VisualDefectViewEnhancementEnabled = source.VisualDefectViewEnhancementEnabled;
                 GenerateDebugDefectAreaImages = source.GenerateDebugDefectAreaImages;
+                StoreDefectAreas = source.StoreDefectAreas;
             }
         }
     }

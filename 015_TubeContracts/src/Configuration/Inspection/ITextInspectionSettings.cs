@@ -8,6 +8,6 @@ namespace TubeContracts.Configuration.Inspection
     /// </summary>
     public interface ITextInspectionSettings : INotifyPropertyChanged
     {
-        bool IsEnabled { get; }
+        bool IsEnabled { get; set; }
     }
 }

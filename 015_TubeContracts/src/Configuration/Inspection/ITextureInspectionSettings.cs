@@ -10,7 +10,7 @@ namespace TubeContracts.Configuration.Inspection
     /// </summary>
     public interface ITextureInspectionSettings : INotifyPropertyChanged
     {
-        bool IsEnabled { get; }
+        bool IsEnabled { get; set; }
 
         /// <summary>
         /// Percent of the zone's local contrast a pixel may lie above (or below) the zone's mean

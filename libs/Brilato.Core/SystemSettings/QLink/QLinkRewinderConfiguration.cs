@@ -43,6 +43,7 @@ namespace Brilato.Core.SystemSettings.QLink
         private bool m_StopForNotInspected;
         private bool m_GroupingEnabled;
         private bool m_FilterEnabled;
+        private bool m_SingleLaneProcessing;
         private Rect m_DefectImageWindowBounds = Rect.Empty;
         private bool m_ShowDefectImageWindow = true;
 
@@ -213,6 +214,12 @@ namespace Brilato.Core.SystemSettings.QLink
             set { SetValue(ref m_FilterEnabled, value); }
         }
 
+        public bool SingleLaneProcessing
+        {
+            get { return m_SingleLaneProcessing; }
+            set { SetValue(ref m_SingleLaneProcessing, value); }
+        }
+
         /// <summary>
         /// Where the defect image window was last; empty before it was shown.
         /// </summary>
@@ -253,6 +260,7 @@ namespace Brilato.Core.SystemSettings.QLink
             StopForNotInspected = source.StopForNotInspected;
             GroupingEnabled = source.GroupingEnabled;
             FilterEnabled = source.FilterEnabled;
+            SingleLaneProcessing = source.SingleLaneProcessing;
             DefectImageWindowBounds = source.DefectImageWindowBounds;
             ShowDefectImageWindow = source.ShowDefectImageWindow;
         }
