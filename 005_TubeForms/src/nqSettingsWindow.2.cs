@@ -27,6 +27,8 @@ using TubeContracts.Enums;
 using TubeContracts.Hardware;
 using TubeResources;
 using TubeUpdate;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using IWriteableCameraDeviceSettings = JalbeNix.Vision.Contracts.ICameraSettings;
 
 namespace TubeForms
 {

@@ -22,6 +22,11 @@ using static System.Windows.Forms.TextBox;
 using System.Runtime.Remoting;
 using Brilato.Core.Converter;
 using TubeContracts.Configuration;
+using TubeControls;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeSystem;
+using DefectViewEnhancementSettings = Brilato.Core.SystemSettings.nqSystemSettingsDefectViewEnhancement;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeForms
 {

@@ -28,6 +28,9 @@ using JalbeNix.ServiceRegistry;
 using JalbeNix.Signaling;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.ProgressBar;
 using Apitron.PDF.Rasterizer;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeSystem.Objects;
+using TubeWpfControls.RollMap;
 
 #endregion Using directives
 

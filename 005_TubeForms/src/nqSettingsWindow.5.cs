@@ -22,6 +22,7 @@ using TubeContracts.Hardware;
 using TubeControls;
 using TubeHardware;
 using TubeUpdate;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 
 namespace TubeForms
 {
@@ -98,9 +99,9 @@ namespace TubeForms
         /// </summary>
         private void HandleCameraBufferOverloadControls()
         {
-            if (MyVision.OverloadHandlerAvailable)
+            if (MyVision.OverloadHandlerAvailable())
             {
-                var overloadHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings(TubeContracts.Configuration.SettingsType.Inspection) as IOverloadHandlerSettings;
+                var overloadHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[SettingsType.Inspection] as IOverloadHandlerSettings;
                 groupBox_OverloadHandler.Visible = true;
 
                 // A check rate of zero or less turns the check off, so the buffer limit cannot be

@@ -27,6 +27,8 @@ using TubeHardware;
 using System.Management;
 
 using TubeUtilities;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeForms
 {
@@ -47,7 +49,7 @@ namespace TubeForms
         {
             // The -= operator removes a handler only if it is equal to the one added, so this
             // expression must build the delegate the same way the subscription did.
-            if (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.WasteRemovalDetection]
+            if (JalbeNix.ServiceRegistry.ServiceExtensions.Services[ServiceType.WasteRemovalDetection]
                 is IWasteRemovalDetection wasteRemovalDetectionService)
             {
                 wasteRemovalDetectionService.OnWasteThresholdMeasurement -=
@@ -650,6 +652,16 @@ namespace TubeForms
                     cf();
                 },
                 null, null, MessageButtons.OkCancel);
+        }
+
+        /// <summary>
+        /// Drops the braking curve, so that it is measured again from the next stops, and shows
+        /// the chart of the empty curve.
+        /// </summary>
+        private void cf()
+        {
+            (ServiceExtensions.Settings[SettingsType.BrakingCurve] as IBrakingCurveSettings)?.Recalibrate();
+            FillBrakingChart();
         }
 
         private void nqComboBox_BayerFilter_SelectedIndexChanged(object sender, EventArgs e)

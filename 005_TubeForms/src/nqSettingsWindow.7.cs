@@ -15,6 +15,7 @@ using TubeContracts.Configuration.Inspection;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
 using TubeHardware;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 #pragma warning disable CA1816 // Dispose-Methoden müssen SuppressFinalize aufrufen
 

@@ -1,3 +1,4 @@
+using TubeContracts.Enums;
 using System;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry.ServiceContracts;
@@ -93,6 +94,16 @@ namespace Brilato.Core
         public bool BoundaryDetectionEnabled { get; set; }
 
         /// <summary>
+        /// True: the matrix is found by its contours; false: by the threshold.
+        /// </summary>
+        public bool ContourProcessing { get; set; }
+
+        /// <summary>
+        /// The kind of zone the detected matrix becomes.
+        /// </summary>
+        public ZoneType ZoneType { get; set; } = ZoneType.Matrix;
+
+        /// <summary>
         /// Copies the values of another AutoMatrixDetectionSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -116,6 +127,8 @@ namespace Brilato.Core
                 ContourNeighbourhoodDetectionMaximumDistanceInPixel = source.ContourNeighbourhoodDetectionMaximumDistanceInPixel;
                 EquidistanceLaneTolerance = source.EquidistanceLaneTolerance;
                 BoundaryDetectionEnabled = source.BoundaryDetectionEnabled;
+                ContourProcessing = source.ContourProcessing;
+                ZoneType = source.ZoneType;
             }
         }
     }

@@ -9,6 +9,13 @@ namespace Brilato.Core
     public class nqColorInspectionSetting : nqBaseInspectionSetting
     {
         public double ColorDistanceThreshold { get; set; }
+
+        /// <summary>
+        /// How far each channel may lie from the reference's.
+        /// </summary>
+        public double ColorToleranceRed { get; set; }
+        public double ColorToleranceGreen { get; set; }
+        public double ColorToleranceBlue { get; set; }
     }
 
     /// <summary>
@@ -20,6 +27,27 @@ namespace Brilato.Core
         protected override string DefaultKey => "NORMAL";
 
         protected abstract double Scale { get; }
+
+        /// <summary>
+        /// The channel tolerances of the sensitivity in use.
+        /// </summary>
+        public double ColorToleranceRed
+        {
+            get { return GetSelected(s => s.ColorToleranceRed); }
+            set { SetSelected(value, s => s.ColorToleranceRed, (s, v) => s.ColorToleranceRed = v); }
+        }
+
+        public double ColorToleranceGreen
+        {
+            get { return GetSelected(s => s.ColorToleranceGreen); }
+            set { SetSelected(value, s => s.ColorToleranceGreen, (s, v) => s.ColorToleranceGreen = v); }
+        }
+
+        public double ColorToleranceBlue
+        {
+            get { return GetSelected(s => s.ColorToleranceBlue); }
+            set { SetSelected(value, s => s.ColorToleranceBlue, (s, v) => s.ColorToleranceBlue = v); }
+        }
 
         protected override nqBaseInspectionSettings<nqColorInspectionSetting> CreateDefaultEntries()
         {

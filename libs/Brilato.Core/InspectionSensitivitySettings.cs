@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 
@@ -69,9 +70,9 @@ namespace Brilato.Core
         /// <summary>
         /// The keys with the names to show in the operator's language.
         /// </summary>
-        public IEnumerable<KeyValuePair<string, string>> GetLocalizedKeyNamesRange()
+        public Dictionary<string, string> GetLocalizedKeyNamesRange()
         {
-            return nqBaseInspectionSettings<T>.GetLocalizedKeyNamesRange(m_Entries);
+            return nqBaseInspectionSettings<T>.GetLocalizedKeyNamesRange(m_Entries).ToDictionary(p => p.Key, p => p.Value);
         }
 
         /// <summary>
@@ -85,6 +86,28 @@ namespace Brilato.Core
                 var source = (InspectionSensitivitySettings<T>)other;
                 Entries = source.Entries;
                 SelectedSettingsKey = source.SelectedSettingsKey;
+            }
+        }
+
+        /// <summary>
+        /// A value of the settings in use; the default while none is chosen.
+        /// </summary>
+        protected TValue GetSelected<TValue>(Func<T, TValue> get)
+        {
+            T selected = Selected;
+            return selected == null ? default(TValue) : get(selected);
+        }
+
+        /// <summary>
+        /// Sets a value of the settings in use and announces the property when it changed.
+        /// </summary>
+        protected void SetSelected<TValue>(TValue value, Func<T, TValue> get, Action<T, TValue> set, [CallerMemberName] string propertyName = "")
+        {
+            T selected = Selected;
+            if (selected != null && !EqualityComparer<TValue>.Default.Equals(get(selected), value))
+            {
+                set(selected, value);
+                NotifyPropertyChange(propertyName);
             }
         }
 

@@ -10,6 +10,13 @@ namespace Brilato.Core
     {
         public int BrighterThreshold { get; set; }
         public int DarkerThreshold { get; set; }
+
+        /// <summary>
+        /// How far each channel's brightness may lie from the reference's.
+        /// </summary>
+        public double LightToleranceRed { get; set; }
+        public double LightToleranceGreen { get; set; }
+        public double LightToleranceBlue { get; set; }
     }
 
     /// <summary>
@@ -24,6 +31,27 @@ namespace Brilato.Core
         /// Factor of the default thresholds.
         /// </summary>
         protected abstract double Scale { get; }
+
+        /// <summary>
+        /// The channel tolerances of the sensitivity in use.
+        /// </summary>
+        public double LightToleranceRed
+        {
+            get { return GetSelected(s => s.LightToleranceRed); }
+            set { SetSelected(value, s => s.LightToleranceRed, (s, v) => s.LightToleranceRed = v); }
+        }
+
+        public double LightToleranceGreen
+        {
+            get { return GetSelected(s => s.LightToleranceGreen); }
+            set { SetSelected(value, s => s.LightToleranceGreen, (s, v) => s.LightToleranceGreen = v); }
+        }
+
+        public double LightToleranceBlue
+        {
+            get { return GetSelected(s => s.LightToleranceBlue); }
+            set { SetSelected(value, s => s.LightToleranceBlue, (s, v) => s.LightToleranceBlue = v); }
+        }
 
         protected override nqBaseInspectionSettings<nqLightInspectionSetting> CreateDefaultEntries()
         {

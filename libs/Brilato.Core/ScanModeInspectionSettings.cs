@@ -4,6 +4,7 @@ using System.Linq;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
+using TubeStorage.Xml;
 
 namespace Brilato.Core
 {
@@ -19,6 +20,12 @@ namespace Brilato.Core
     public class ScanModeInspectionSettings : ObservableSettings, ISettings, IScanModeInspectionSetting
     {
         private string m_SelectedSettingsKey = string.Empty;
+        private int m_PlacementOffset_mm;
+        private bool m_MinimizeStripeWidth;
+        [XmlSerializeNonPublic]
+        private List<int> m_LeftPaddings = new List<int>();
+        [XmlSerializeNonPublic]
+        private List<int> m_UsedPixels = new List<int>();
 
         public SettingsType[] Type => new[] { SettingsType.ScanModeInspection };
 
@@ -106,6 +113,114 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// Height of the stripe on the web of the scan mode in use, in millimetres.
+        /// </summary>
+        public double PhysicalStripeHeight_mm
+        {
+            get { return Selected.PhysicalStripeHeight_mm; }
+            set { SetSelected(Selected.PhysicalStripeHeight_mm, value, v => Selected.PhysicalStripeHeight_mm = v); }
+        }
+
+        /// <summary>
+        /// Factor the physical stripe height is corrected by for the cameras.
+        /// </summary>
+        public double HeightCompensationFactor
+        {
+            get { return Selected.HeightCompensationFactor; }
+            set { SetSelected(Selected.HeightCompensationFactor, value, v => Selected.HeightCompensationFactor = v); }
+        }
+
+        /// <summary>
+        /// The physical stripe height corrected by the height compensation factor, in millimetres.
+        /// </summary>
+        public double CameraCorrectedStripeHeight_mm => Selected.PhysicalStripeHeight_mm * Selected.HeightCompensationFactor;
+
+        /// <summary>
+        /// Millimetres of web of a stripe with its offset (its encoder pulses, one per camera line).
+        /// </summary>
+        public double StripeCamera_EncoderStripeHeightWithOffset_mm_per_stripe =>
+            StripeCamera_EncoderStripeHeightWithOffset_pulses * GD.Settings.CameraResolution_mm;
+
+        /// <summary>
+        /// Offset of the placement (the signals) along the web, in millimetres.
+        /// </summary>
+        public int PlacementOffset_mm
+        {
+            get { return m_PlacementOffset_mm; }
+            set { SetValue(ref m_PlacementOffset_mm, value); }
+        }
+
+        /// <summary>
+        /// True: each camera takes only its used pixels (the paddings cut off); false: the whole
+        /// sensor width.
+        /// </summary>
+        public bool MinimizeStripeWidth
+        {
+            get { return m_MinimizeStripeWidth; }
+            set { SetValue(ref m_MinimizeStripeWidth, value); }
+        }
+
+        /// <summary>
+        /// Pixels left out at the left of each stripe camera slot's sensor.
+        /// </summary>
+        public int[] LeftPaddings => Enumerable.Range(0, GD.StripeCameraSlots).Select(i => ValueAt(m_LeftPaddings, i, 0)).ToArray();
+
+        /// <summary>
+        /// Pixels in use of each stripe camera slot's sensor after its left padding; the sensor
+        /// width while none is set.
+        /// </summary>
+        public int[] StripeWidthNumberOfUsedPixels =>
+            Enumerable.Range(0, GD.StripeCameraSlots).Select(i => ValueAt(m_UsedPixels, i, GD.Settings.StripeWidthPerCamera)).ToArray();
+
+        /// <summary>
+        /// Sets the left padding and the used pixels of one stripe camera (zero-based).
+        /// </summary>
+        public void SetPadding(int camera, int leftPadding, int numberOfUsedPixels)
+        {
+            SetAt(m_LeftPaddings, camera, leftPadding, 0);
+            SetAt(m_UsedPixels, camera, numberOfUsedPixels, GD.Settings.StripeWidthPerCamera);
+            NotifyPropertyChange(nameof(LeftPaddings));
+            NotifyPropertyChange(nameof(StripeWidthNumberOfUsedPixels));
+        }
+
+        /// <summary>
+        /// Where the stripe image shows the traversing camera's sync LEDs, by LED: across (pixels
+        /// from the left) and along (lines from the middle of the stripe), as the system settings
+        /// hold them (TraversingCameraConfiguration.SyncLeds). The arrays are the stored ones, so
+        /// writing an element changes the setting.
+        /// </summary>
+        public int[] TraversingCameraSyncLedOffsetX => GD.SystemSettings.TraversingCameraConfiguration.SyncLeds.LedX;
+        public int[] TraversingCameraSyncLedOffsetY => GD.SystemSettings.TraversingCameraConfiguration.SyncLeds.LedY;
+
+        /// <summary>
+        /// The keys of the scan modes with the names to show.
+        /// </summary>
+        public static IEnumerable<KeyValuePair<string, string>> GetLocalizedKeyNamesRange(IEnumerable<KeyValuePair<string, nqScanModeInspectionSetting>> entries)
+        {
+            return nqBaseInspectionSettings<nqScanModeInspectionSetting>.GetLocalizedKeyNamesRange(entries);
+        }
+
+        private void SetSelected(double before, double value, Action<double> set, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
+        {
+            if (before != value)
+            {
+                set(value);
+                NotifyPropertyChange(propertyName);
+            }
+        }
+
+        private static int ValueAt(List<int> values, int index, int unset) => index < values.Count ? values[index] : unset;
+
+        private static void SetAt(List<int> values, int index, int value, int unset)
+        {
+            while (values.Count <= index)
+            {
+                values.Add(unset);
+            }
+            values[index] = value;
+        }
+
+        /// <summary>
         /// Copies the choice of another ScanModeInspectionSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -113,6 +228,10 @@ namespace Brilato.Core
             if (other is ScanModeInspectionSettings source)
             {
                 SelectedSettingsKey = source.SelectedSettingsKey;
+                PlacementOffset_mm = source.PlacementOffset_mm;
+                MinimizeStripeWidth = source.MinimizeStripeWidth;
+                m_LeftPaddings = new List<int>(source.m_LeftPaddings);
+                m_UsedPixels = new List<int>(source.m_UsedPixels);
             }
         }
 

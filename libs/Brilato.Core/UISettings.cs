@@ -12,6 +12,7 @@ namespace Brilato.Core
     [StoreIn(StoreIn.System)]
     public class UISettings : ObservableSettings, ISettings, IUISettings
     {
+        private bool m_ShowCoarseRegistrationSettings;
         private string m_SettingsDlgCode = string.Empty;
         private bool m_AdvancedPermissions;
         private bool m_MovableMainWindow;
@@ -56,6 +57,12 @@ namespace Brilato.Core
             }
         }
 
+        public bool ShowCoarseRegistrationSettings
+        {
+            get { return m_ShowCoarseRegistrationSettings; }
+            set { SetValue(ref m_ShowCoarseRegistrationSettings, value); }
+        }
+
         /// <summary>
         /// Copies the values of another IUISettings; anything else is ignored.
         /// </summary>
@@ -67,6 +74,7 @@ namespace Brilato.Core
                 AdvancedPermissions = source.AdvancedPermissions;
                 MovableMainWindow = source.MovableMainWindow;
                 ZoomRectangleColorName = source.ZoomRectangleColorName;
+                ShowCoarseRegistrationSettings = source.ShowCoarseRegistrationSettings;
             }
         }
     }

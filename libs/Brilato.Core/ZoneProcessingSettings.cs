@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Brilato.Core.Converter;
 using System.Drawing;
 using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
@@ -34,6 +37,13 @@ namespace Brilato.Core
         private int m_MaximumPenSize = 50;
         private int m_PenSize = 5;
         private string m_DefaultZoneTypeSelected = "mask";
+        private bool m_TeachingEnabled;
+        private int m_TeachDilation;
+
+        /// <summary>
+        /// Entries the lists of morphology sizes offer.
+        /// </summary>
+        private const int MorphValueCount = 16;
 
         public SettingsType[] Type => new[] { SettingsType.ZoneProcessing };
 
@@ -129,6 +139,35 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// True: zones are taught from the repeats; the taught zones are widened by TeachDilation
+        /// pixels.
+        /// </summary>
+        public bool TeachingEnabled
+        {
+            get { return m_TeachingEnabled; }
+            set { SetValue(ref m_TeachingEnabled, value); }
+        }
+
+        public int TeachDilation
+        {
+            get { return m_TeachDilation; }
+            set { SetValue(ref m_TeachDilation, Math.Max(0, value)); }
+        }
+
+        /// <summary>
+        /// The texts of the morphology sizes, in the order of PixelToSelectedIndexConverter: the
+        /// size in pixels and in millimetres of web (written with format).
+        /// </summary>
+        public static List<string> GetPossibleMorphValues(string format)
+        {
+            return Enumerable.Range(0, MorphValueCount).Select(index =>
+            {
+                int pixels = PixelToSelectedIndexConverter.Instance.ConvertBack(index);
+                return $"{pixels} px ({(pixels * GD.Settings.CameraResolution_mm).ToString(format)} mm)";
+            }).ToList();
+        }
+
+        /// <summary>
         /// Copies the values of another ZoneProcessingSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -145,6 +184,8 @@ namespace Brilato.Core
                 MaximumPenSize = source.MaximumPenSize;
                 PenSize = source.PenSize;
                 DefaultZoneTypeSelected = source.DefaultZoneTypeSelected;
+                TeachingEnabled = source.TeachingEnabled;
+                TeachDilation = source.TeachDilation;
             }
         }
     }

@@ -9,6 +9,66 @@ namespace Brilato.Core
 
         public nqViewWindow ViewWindow { get; set; } = new nqViewWindow();
 
+        public nqSyncLeds SyncLeds { get; set; } = new nqSyncLeds();
+
+        public nqStepperMotor StepperMotor { get; set; } = new nqStepperMotor();
+
+        /// <summary>
+        /// The four sync LEDs the stripe cameras see of the traversing camera: where they are in
+        /// the stripe image (LedX pixels from the left, LedY lines from the middle of the stripe),
+        /// how bright each is at most when off and at least when on, and where they are searched
+        /// (millimetres across the web from the left of the stripe image).
+        /// </summary>
+        public class nqSyncLeds
+        {
+            public int[] LedX { get; set; } = new int[4];
+            public int[] LedY { get; set; } = new int[4];
+            public byte[] LedMaxOffBrightness { get; set; } = { 64, 64, 64, 64 };
+            public byte[] LedMinOnBrightness { get; set; } = { 192, 192, 192, 192 };
+
+            /// <summary>
+            /// Where between the off (0) and the on brightness (1) of a LED the threshold of its
+            /// state lies.
+            /// </summary>
+            public double MaxOffVsMinOnBrightnessWeight { get; set; } = 0.5;
+
+            public byte LedsSearchBrightnessThreshold { get; set; } = 128;
+            public double SearchStart_mm { get; set; }
+            public double SearchWidth_mm { get; set; } = 20;
+
+            /// <summary>
+            /// Left of the stripe image shown in the settings window, in screen pixels.
+            /// </summary>
+            public int StripeShowLeftPosition { get; set; }
+
+            /// <summary>
+            /// The brightness above which each LED counts as on.
+            /// </summary>
+            [System.Xml.Serialization.XmlIgnore]
+            public byte[] BrightnessThreshold
+            {
+                get
+                {
+                    var threshold = new byte[LedMaxOffBrightness.Length];
+                    for (int i = 0; i < threshold.Length && i < LedMinOnBrightness.Length; i++)
+                    {
+                        threshold[i] = (byte)System.Math.Round(LedMaxOffBrightness[i] + MaxOffVsMinOnBrightnessWeight * (LedMinOnBrightness[i] - LedMaxOffBrightness[i]));
+                    }
+                    return threshold;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The stepper motor that moves the traversing camera across the web.
+        /// </summary>
+        public class nqStepperMotor
+        {
+            public double LengthOfTraverse_mm { get; set; } = 1000;
+            public double TraverseResolution_mm { get; set; } = 0.1;
+            public short MaxPositionX { get; set; } = 10000;
+        }
+
         /// <summary>
         /// The part of the camera image the traversing camera's window shows. AoiZoom runs from
         /// ViewZoom (the whole image) up; the shown area is ViewVsAoiZoom of the image in each
@@ -51,12 +111,29 @@ namespace Brilato.Core
             public int ImageWidth { get; set; }
             public int ImageHeight { get; set; }
 
+            /// <summary>
+            /// Millimetres of web one pixel of the image covers.
+            /// </summary>
+            public double Resolution_mm { get; set; } = 0.1;
+
+            /// <summary>
+            /// Colour saturation per channel (U and V), in percent.
+            /// </summary>
+            public int ColorSaturationU { get; set; } = 100;
+            public int ColorSaturationV { get; set; } = 100;
+
+            /// <summary>
+            /// The edge enhancement and the Bayer filter by name; empty for the default.
+            /// </summary>
+            public string EdgeEnhancement { get; set; } = string.Empty;
+            public string BayerFilter { get; set; } = string.Empty;
+
             public nqImageStabilization Stabilization { get; set; } = new nqImageStabilization();
 
             /// <summary>
             /// How the images are kept at the same place of the repeat.
             /// </summary>
-            public class nqImageStabilization
+            public class nqImageStabilization : TubeContracts.Configuration.EagleView.IImageStabilization
             {
                 /// <summary>
                 /// The image trigger comes from the hardware signal of the IO sensor.
@@ -67,6 +144,11 @@ namespace Brilato.Core
                 /// A sensor on the web marks the repeat.
                 /// </summary>
                 public bool UseSensor { get; set; }
+
+                /// <summary>
+                /// Part of the vertical registration offset that is corrected in one image (0 to 1).
+                /// </summary>
+                public double VerticalRegistrationOffsetProportionalPart { get; set; } = 1.0;
             }
         }
     }

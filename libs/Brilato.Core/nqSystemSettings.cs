@@ -18,6 +18,35 @@ namespace Brilato.Core
         public bool UseVision { get; set; }
 
         /// <summary>
+        /// Black level of the stripe cameras: the offset (-1 until the camera's default is taken)
+        /// and whether the cameras set it themselves.
+        /// </summary>
+        public int BlackLevelOffset { get; set; } = -1;
+        public bool BlackLevelModeAuto { get; set; }
+
+        /// <summary>
+        /// Priority of the camera threads.
+        /// </summary>
+        public System.Threading.ThreadPriority CameraThreadPriority { get; set; } = System.Threading.ThreadPriority.Highest;
+
+        /// <summary>
+        /// True: the stripes of the cameras are put together into one image.
+        /// </summary>
+        public bool CombineStripes { get; set; }
+
+        /// <summary>
+        /// Bayer filter of the stripe cameras by name; empty for the default.
+        /// </summary>
+        public string BayerFilter { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Missing triggers of the stripe cameras are detected; so many in a row are an emergency
+        /// error.
+        /// </summary>
+        public bool EnableStripeCamerasMissingTriggerDetection { get; set; }
+        public int NumberOfMissingTriggerAsEmergencyError { get; set; } = 10;
+
+        /// <summary>
         /// Lines the camera AOI starts above the stripe, and lines it is higher than the stripe,
         /// so the stripe can be moved in software.
         /// </summary>

@@ -70,7 +70,7 @@ namespace CameraLogic {
       return GUINamesStrings;
     }
 
-    public static explicit operator string(nqBayerFilter nqBayerFilter) => nqBayerFilter.name;
+    public static implicit operator string(nqBayerFilter nqBayerFilter) => nqBayerFilter.name;
     public static readonly nqBayerFilter Software3x3 = new nqBayerFilter("SOFTWARE_3X3", "SW 3x3", nqEyeColorConverter.RGB8_Median);
     public static readonly nqBayerFilter Software5x5 = new nqBayerFilter("SOFTWARE_5x5", "SW 5x5", nqEyeColorConverter.RGB8);
     public static readonly nqBayerFilter Hardware3x3 = new nqBayerFilter("HARDWARE_3X3", "HW 3x3", nqEyeColorConverter.RGB8_Interpolated);

@@ -1070,9 +1070,11 @@ namespace TubeHardware
         public IlluminationController Controller => new IlluminationController(this);
 
         /// <summary>
-        /// Sends one light's flash through the camera thread to the FPGA.
+        /// Sends one light's flash through the camera thread to the FPGA, and tells what the
+        /// controller was last set to for the traversing camera (millimetres by the traversing
+        /// camera's encoder resolution of the hardware settings).
         /// </summary>
-        public sealed class IlluminationController
+        public sealed class IlluminationController : nqIHardwareInfo
         {
             private readonly uEyeThreadClass m_Owner;
 
@@ -1084,6 +1086,24 @@ namespace TubeHardware
             public void UpdateIllumination(IlluminationDevice device, bool isEagleView)
             {
                 m_Owner.UpdateIllumination(m_Owner.isFpga5M570, device, isEagleView);
+            }
+
+            private static double EncoderResolution_mm =>
+                (ServiceExtensions.Settings?[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.Hardware] as Brilato.Core.SystemSettings.HardwareSettings)?.TraversingCamera_EncoderResolution_mm ?? 0.1;
+
+            public double CurrentDistanceBetweenImages_mm => m_Owner.CurrentDistanceBetweenImages_mm(EncoderResolution_mm);
+
+            public double CurrentCurrentTriggerOffset_mm => m_Owner.CurrentCurrentTriggerOffset_mm(EncoderResolution_mm);
+
+            public ushort CurrentDistanceBetweenImages_EncoderPulses => m_Owner.CurrentDistanceBetweenImages_EncoderPulses;
+
+            public ushort CurrentTriggerOffset_EncoderPulses => m_Owner.CurrentTriggerOffset_EncoderPulses;
+
+            public ushort CurrentSpecialModes => m_Owner.CurrentSpecialModes;
+
+            public void SendSpecialModes(bool isHardwareFullResolutionMode)
+            {
+                m_Owner.SendSpecialModes(isHardwareFullResolutionMode);
             }
         }
 
@@ -1417,6 +1437,48 @@ namespace TubeHardware
 
             return sensorTemperature.HasValue || boardTemperature.HasValue;
         }
+
+        /// <summary>
+        /// The colour processing the program offers besides the Bayer definitions of the cameras:
+        /// direct debayering, the colours made from the raw images with the white balance files.
+        /// </summary>
+        public const string DirectDebayering = "Direct debayering";
+
+        private string m_ColorProcessingMode = string.Empty;
+
+        public string[] GetColorProcessingModeFromVisionMaster()
+        {
+            return new[] { DirectDebayering };
+        }
+
+        /// <summary>
+        /// The colour processing in use; empty while the Bayer definition is.
+        /// </summary>
+        public string GetCurrentColorProcessingModeFromVisionMaster()
+        {
+            return m_ColorProcessingMode;
+        }
+
+        public void SetCurrentColorProcessingMode(string displayName)
+        {
+            m_ColorProcessingMode = GetColorProcessingModeFromVisionMaster().Contains(displayName) ? displayName : string.Empty;
+        }
+
+        /// <summary>
+        /// True when every stripe camera has a white balance file (with the camera service).
+        /// </summary>
+        public bool HasWhiteBalanceConfiguration => VISION && stripeCameras.WhiteBalanceFilesAvailable;
+
+        /// <summary>
+        /// True when the white balance files for an angled backing bar (reflective bright) are
+        /// there (with the camera service).
+        /// </summary>
+        public bool HasReflectiveBrightConfiguration => VISION && stripeCameras.Master != null && stripeCameras.HasBackingBarAngledConfiguration(nqDirectory.pathNycamConfig);
+
+        /// <summary>
+        /// True when the master stripe camera has no colours (with the camera service).
+        /// </summary>
+        public bool IsGrayScaleMode => VISION && stripeCameras.Master != null && stripeCameras.Master.IsGrayScale;
 
         public bool CameraTemperaturesAvailable()
         {

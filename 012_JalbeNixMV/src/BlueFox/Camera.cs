@@ -110,6 +110,8 @@ namespace JalbeNix.MV.BlueFox
 
         public IDeviceDefinitions DeviceDefinitions => Definitions.Instance;
 
+        public bool IsGrayScale => DeviceDefinitions.BayerDefinitions.DisplayNames.Length == 0;
+
         public string SerialNumber => this.Device.serial.readS();
 
         public string Model => this.Device.product.readS();

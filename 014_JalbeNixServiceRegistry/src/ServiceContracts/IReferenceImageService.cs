@@ -6,6 +6,12 @@ using TubeContracts.Inspection.ReferenceImage;
 namespace JalbeNix.ServiceRegistry.ServiceContracts
 {
     /// <summary>
+    /// Handler of IReferenceImageService.ReferenceImageChanged: whether a reference image is
+    /// present and the repeat it was taken from.
+    /// </summary>
+    public delegate void ReferenceImageChangedEventHandler(bool referenceImagePresent, ulong repeatNumber);
+
+    /// <summary>
     /// The reference image of the job for the windows that draw on it (zone, mask and
     /// measurement editors): the image buffer, what of it is in use, and the request to show it
     /// again; besides whether there is one at all (IReferenceImageProvider).
@@ -33,5 +39,10 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// Asks the program to show the reference image again, e.g. after its settings changed.
         /// </summary>
         void RefreshReferenceImage();
+
+        /// <summary>
+        /// Raised when the reference image is taken or dropped.
+        /// </summary>
+        event ReferenceImageChangedEventHandler ReferenceImageChanged;
     }
 }

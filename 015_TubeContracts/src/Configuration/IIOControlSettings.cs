@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.ComponentModel;
+using TubeContracts.Hardware;
 using TubeContracts.Enums;
 
 namespace TubeContracts.Configuration
@@ -18,7 +20,7 @@ namespace TubeContracts.Configuration
         bool QLinkWaste { get; set; }
         bool AlarmControlEnabled { get; set; }
         DefectSignalOutputMethod DefectControlMethod { get; set; }
-        bool InspectionActiveControlEnabled { get; }
+        bool InspectionActiveControlEnabled { get; set; }
         bool InspectionActiveOccupied { get; }
         /// <summary>
         /// Read-only summary of the enabled signals.
@@ -29,5 +31,31 @@ namespace TubeContracts.Configuration
         /// How a rewound web is handled.
         /// </summary>
         RewindHandling RewindHandling { get; set; }
+
+        /// <summary>
+        /// The defect and the rewinder control of the rewind handling in use.
+        /// </summary>
+        bool DefectControlForCurrentModeEnabled { get; set; }
+        bool RewinderControlForCurrentModeEnabled { get; set; }
+
+        /// <summary>
+        /// True while the defect output's pin is driven by the defect control.
+        /// </summary>
+        bool DefectFoundOccupied { get; }
+
+        /// <summary>
+        /// The pin that tells the machine the inspection is ready.
+        /// </summary>
+        IOPins InspectionReadyOutput { get; set; }
+
+        /// <summary>
+        /// The lane outputs free for lane signals.
+        /// </summary>
+        IEnumerable<IOPins> AvailableLaneIOPins { get; }
+
+        /// <summary>
+        /// True while outputs are set by hand; not stored.
+        /// </summary>
+        bool IOManuallyActivated { get; set; }
     }
 }

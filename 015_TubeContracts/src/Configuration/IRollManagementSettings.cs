@@ -8,5 +8,11 @@ namespace TubeContracts.Configuration
         bool GroupingEnabled { get; set; }
         bool FilterEnabled { get; set; }
         bool CanSeal { get; set; }
+
+        /// <summary>
+        /// The roll number is shown with the roll; each lane is a roll of its own.
+        /// </summary>
+        bool ShowRollNumber { get; set; }
+        bool SingleLaneProcessing { get; set; }
     }
 }

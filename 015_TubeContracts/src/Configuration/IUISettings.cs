@@ -30,5 +30,10 @@ namespace TubeContracts.Configuration
         /// reference image.
         /// </summary>
         string ZoomRectangleColorName { get; set; }
+
+        /// <summary>
+        /// The settings window shows the limits of the coarse registration.
+        /// </summary>
+        bool ShowCoarseRegistrationSettings { get; set; }
     }
 }

@@ -12,5 +12,10 @@ namespace TubeContracts.Configuration
         /// Millimetres and metres; else inches and feet.
         /// </summary>
         new bool Metric { get; set; }
+
+        /// <summary>
+        /// Language of the operator interface.
+        /// </summary>
+        TubeContracts.Enums.Language CurrentLanguage { get; set; }
     }
 }

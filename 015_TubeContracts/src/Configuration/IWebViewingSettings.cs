@@ -16,10 +16,22 @@ namespace TubeContracts.Configuration
         /// </summary>
         bool AllowAlt1WebViewing { get; set; }
 
-        bool MirrorLeftRight { get; }
+        bool MirrorLeftRight { get; set; }
 
-        bool MirrorUpDown { get; }
+        bool MirrorUpDown { get; set; }
 
-        bool RotateLiveImage { get; }
+        bool RotateLiveImage { get; set; }
+
+        /// <summary>
+        /// The encoder direction and the traversing camera's mirroring of the way in use.
+        /// </summary>
+        bool InvertEncoderDirection { get; set; }
+        bool TraversingCameraMirrorLeftRight { get; set; }
+        bool TraversingCameraMirrorUpDown { get; set; }
+
+        /// <summary>
+        /// The way of that key ("NORMAL", "ALT1"); null when the job has none.
+        /// </summary>
+        IWebViewingSetting GetSettings(string key);
     }
 }

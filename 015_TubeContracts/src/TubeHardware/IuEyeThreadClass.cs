@@ -20,5 +20,15 @@ namespace TubeHardware
         /// The traversing (EagleView) camera; null when the machine has none.
         /// </summary>
         InqEye TraversingCamera { get; }
+
+        /// <summary>
+        /// True once the cameras have been initialised without an error.
+        /// </summary>
+        bool CameraInitializedOK { get; }
+
+        /// <summary>
+        /// Runs the camera threads at the priority given; false when it could not be set.
+        /// </summary>
+        bool SetThreadPriority(System.Threading.ThreadPriority newPrio);
     }
 }

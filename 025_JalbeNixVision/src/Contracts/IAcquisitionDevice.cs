@@ -29,6 +29,11 @@ namespace JalbeNix.Vision.Contracts {
         IAcquisitionStatistics Statistics { get; }
         ICameraStripe GetStripeById(int id);
         ICameraSettings Settings { get; }
+
+        /// <summary>
+        /// True for a camera without colours (one without Bayer definitions).
+        /// </summary>
+        bool IsGrayScale { get; }
         IDeviceDefinitions DeviceDefinitions { get; }
         event Action<DeviceStatus> DeviceStatusChanged;
         void NotifyDeviceStatusChanged (DeviceStatus status);

@@ -22,6 +22,7 @@ namespace Brilato.Core.Services
         public ReferenceImageProvider()
         {
             tsProductionData.ReferenceImagePresentChanged += OnReferenceImagePresentChanged;
+            tsProductionData.ReferenceImageChanged += (present, repeat, quality) => ReferenceImageChanged(present, repeat);
             this.Register();
         }
 
@@ -30,6 +31,8 @@ namespace Brilato.Core.Services
         public bool ReferenceImagePresent => GD.Production.ReferenceImagePresent;
 
         public event Action ReferenceImagePresentChanged = () => { };
+
+        public event ReferenceImageChangedEventHandler ReferenceImageChanged = (present, repeat) => { };
 
         public ExclusiveNativeBuffer ReferenceImage => GD.Memory.mReference;
 

@@ -10,6 +10,8 @@ namespace Brilato.Core.SystemSettings
     public class DefectQueueSettings : ObservableSettings, ISettings, IDefectQueueSettings
     {
         private bool m_Show;
+        private UsedDefectQueue m_UsedQueue = UsedDefectQueue.Standard;
+        private bool m_ShowDefectOnTarget;
 
         public SettingsType[] Type => new[] { SettingsType.DefectQueue };
 
@@ -26,11 +28,25 @@ namespace Brilato.Core.SystemSettings
         /// <summary>
         /// Copies the values of another IDefectQueueSettings; anything else is ignored.
         /// </summary>
+        public UsedDefectQueue UsedQueue
+        {
+            get { return m_UsedQueue; }
+            set { SetValue(ref m_UsedQueue, value); }
+        }
+
+        public bool ShowDefectOnTarget
+        {
+            get { return m_ShowDefectOnTarget; }
+            set { SetValue(ref m_ShowDefectOnTarget, value); }
+        }
+
         public void Assign(object other)
         {
             if (other is IDefectQueueSettings source)
             {
                 Show = source.Show;
+                UsedQueue = source.UsedQueue;
+                ShowDefectOnTarget = source.ShowDefectOnTarget;
             }
         }
     }

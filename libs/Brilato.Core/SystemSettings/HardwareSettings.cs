@@ -57,6 +57,11 @@ namespace Brilato.Core.SystemSettings
         public string ControllerVersion { get; set; } = string.Empty;
 
         /// <summary>
+        /// Firmware revision of the IO controller; from 3 on it has the lane outputs.
+        /// </summary>
+        public int FirmwareRevision { get; set; }
+
+        /// <summary>
         /// The lights built in on the stripe camera side; a machine has its front light unless
         /// set otherwise.
         /// </summary>
@@ -82,6 +87,7 @@ namespace Brilato.Core.SystemSettings
                 SoftwareTrigger = source.SoftwareTrigger;
                 SoftwareTriggerSpeed = source.SoftwareTriggerSpeed;
                 ControllerVersion = source.ControllerVersion;
+                FirmwareRevision = source.FirmwareRevision;
                 HasMainFrontLight = source.HasMainFrontLight;
                 HasMainUVLight = source.HasMainUVLight;
                 HasMainBackLight = source.HasMainBackLight;

@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Enums;
+using TubeContracts.Hardware;
 
 namespace Brilato.Core.SystemSettings
 {
@@ -22,6 +26,8 @@ namespace Brilato.Core.SystemSettings
         private DefectSignalOutputMethod m_DefectControlMethod = DefectSignalOutputMethod.Regular;
         private bool m_InspectionActiveControlEnabled;
         private RewindHandling m_RewindHandling = RewindHandling.None;
+        private IOPins m_InspectionReadyOutput = IOPins.IOLampOutInspectionIsActive;
+        private bool m_IOManuallyActivated;
 
         public SettingsType[] Type => new[] { SettingsType.IOControl };
 
@@ -145,6 +151,44 @@ namespace Brilato.Core.SystemSettings
         }
 
         /// <summary>
+        /// The defect and the rewinder control; one pair serves every rewind handling.
+        /// </summary>
+        [XmlIgnore]
+        public bool DefectControlForCurrentModeEnabled
+        {
+            get { return DefectControlEnabled; }
+            set { DefectControlEnabled = value; }
+        }
+
+        [XmlIgnore]
+        public bool RewinderControlForCurrentModeEnabled
+        {
+            get { return RewinderControlEnabled; }
+            set { RewinderControlEnabled = value; }
+        }
+
+        public bool DefectFoundOccupied => DefectControlEnabled;
+
+        public IOPins InspectionReadyOutput
+        {
+            get { return m_InspectionReadyOutput; }
+            set { SetValue(ref m_InspectionReadyOutput, value); }
+        }
+
+        /// <summary>
+        /// LaneOut1 to LaneOut10 but the one the inspection-ready output is on.
+        /// </summary>
+        public IEnumerable<IOPins> AvailableLaneIOPins =>
+            Enumerable.Range(0, 10).Select(i => (IOPins)((uint)IOPins.LaneOut1 << i)).Where(pin => pin != InspectionReadyOutput).ToList();
+
+        [XmlIgnore]
+        public bool IOManuallyActivated
+        {
+            get { return m_IOManuallyActivated; }
+            set { SetValue(ref m_IOManuallyActivated, value); }
+        }
+
+        /// <summary>
         /// Copies the values of another IOControlSettings; anything else is ignored.
         /// </summary>
         public void Assign(object other)
@@ -162,6 +206,7 @@ namespace Brilato.Core.SystemSettings
                 DefectControlMethod = source.DefectControlMethod;
                 InspectionActiveControlEnabled = source.InspectionActiveControlEnabled;
                 RewindHandling = source.RewindHandling;
+                InspectionReadyOutput = source.InspectionReadyOutput;
             }
         }
     }

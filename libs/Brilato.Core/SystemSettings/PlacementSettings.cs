@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Serialization;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
@@ -93,6 +94,30 @@ namespace Brilato.Core.SystemSettings
         /// </summary>
         public double SlowDownDistance_mm { get; set; } = 500;
 
+        [XmlIgnore]
+        public int AlarmSignalDuration_s
+        {
+            get { return AlarmSignalDuration_ms / 1000; }
+            set { AlarmSignalDuration_ms = value * 1000; }
+        }
+
+        [XmlIgnore]
+        public int HoldBeforeStop_mm
+        {
+            get { return (int)Math.Round(HoldeBeforeStop); }
+            set { HoldeBeforeStop = value; }
+        }
+
+        public int DefectSignalDuration_stripes { get; set; } = 1;
+
+        public int ResumeAfterStart_mm { get; set; }
+
+        public int StartSlowDownDistance_mm { get; set; }
+
+        public int DefectRepeatAccumulation { get; set; } = 1;
+
+        public bool UseBrakingCurve { get; set; }
+
         /// <summary>
         /// Copies the stored values of another PlacementSettings; anything else is ignored.
         /// </summary>
@@ -112,6 +137,11 @@ namespace Brilato.Core.SystemSettings
                 DecelTime_s = source.DecelTime_s;
                 SlowDownSpeed_mpmin = source.SlowDownSpeed_mpmin;
                 SlowDownDistance_mm = source.SlowDownDistance_mm;
+                DefectSignalDuration_stripes = source.DefectSignalDuration_stripes;
+                ResumeAfterStart_mm = source.ResumeAfterStart_mm;
+                StartSlowDownDistance_mm = source.StartSlowDownDistance_mm;
+                DefectRepeatAccumulation = source.DefectRepeatAccumulation;
+                UseBrakingCurve = source.UseBrakingCurve;
             }
         }
     }

@@ -36,6 +36,7 @@ namespace Brilato.Core.SystemSettings
         private int m_MediumSizeAbsoluteMM2 = 5;
         private int m_LargeSizeAbsoluteMM2 = 10;
         private bool m_Show = true;
+        private bool m_MirrorLaneNumbers;
 
         public SettingsType[] Type => new[] { SettingsType.RollMapBase, SettingsType.RollMapExtended, SettingsType.RollMapSettings };
 
@@ -129,6 +130,15 @@ namespace Brilato.Core.SystemSettings
         {
             get { return m_ShowBookmarksOnRollMapScrollbar; }
             set { if (SetValue(ref m_ShowBookmarksOnRollMapScrollbar, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
+        }
+
+        /// <summary>
+        /// True: the lanes are numbered from the other side of the web.
+        /// </summary>
+        public bool MirrorLaneNumbers
+        {
+            get { return m_MirrorLaneNumbers; }
+            set { if (SetValue(ref m_MirrorLaneNumbers, value)) GD.SystemProvider.RaiseChangeRollMapAppearanceEvent(this); }
         }
 
         public bool IconizeOnInspectionOff
@@ -243,6 +253,7 @@ namespace Brilato.Core.SystemSettings
                 LargeSizeAbsoluteMM2 = source.LargeSizeAbsoluteMM2;
                 Show = source.Show;
                 UseDynamicRollMap = source.UseDynamicRollMap;
+                MirrorLaneNumbers = source.MirrorLaneNumbers;
             }
         }
     }

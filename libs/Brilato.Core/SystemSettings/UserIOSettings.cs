@@ -27,6 +27,22 @@ namespace Brilato.Core.SystemSettings
         /// <summary>
         /// Copies the values of another IUserIOSettings; anything else is ignored.
         /// </summary>
+        /// <summary>
+        /// The system settings' language (GD.SystemSettings.CurrentLanguage).
+        /// </summary>
+        public TubeContracts.Enums.Language CurrentLanguage
+        {
+            get { return GD.SystemSettings.CurrentLanguage; }
+            set
+            {
+                if (value != GD.SystemSettings.CurrentLanguage)
+                {
+                    GD.SystemSettings.CurrentLanguage = value;
+                    NotifyPropertyChange();
+                }
+            }
+        }
+
         public void Assign(object other)
         {
             if (other is IUserIOSettings source)

@@ -79,11 +79,66 @@ namespace Brilato.Core.SystemSettings
             }
         }
 
-        public bool MirrorLeftRight => GD.Settings.MirrorLeftRight;
+        /// <summary>
+        /// The mirroring and rotation in use (GD.Settings); setting one changes the way in use
+        /// too.
+        /// </summary>
+        public bool MirrorLeftRight
+        {
+            get { return GD.Settings.MirrorLeftRight; }
+            set { Current.MirrorLeftRight = value; Apply(Current); }
+        }
 
-        public bool MirrorUpDown => GD.Settings.MirrorUpDown;
+        public bool MirrorUpDown
+        {
+            get { return GD.Settings.MirrorUpDown; }
+            set { Current.MirrorUpDown = value; Apply(Current); }
+        }
 
-        public bool RotateLiveImage => GD.Settings.RotateLiveImage;
+        public bool RotateLiveImage
+        {
+            get { return GD.Settings.RotateLiveImage; }
+            set { Current.RotateLiveImage = value; Apply(Current); }
+        }
+
+        public bool InvertEncoderDirection
+        {
+            get { return Current.InvertEncoderDirection; }
+            set { if (Current.InvertEncoderDirection != value) { Current.InvertEncoderDirection = value; NotifyPropertyChange(); } }
+        }
+
+        public bool TraversingCameraMirrorLeftRight
+        {
+            get { return Current.TraversingCameraMirrorLeftRight; }
+            set { if (Current.TraversingCameraMirrorLeftRight != value) { Current.TraversingCameraMirrorLeftRight = value; NotifyPropertyChange(); } }
+        }
+
+        public bool TraversingCameraMirrorUpDown
+        {
+            get { return Current.TraversingCameraMirrorUpDown; }
+            set { if (Current.TraversingCameraMirrorUpDown != value) { Current.TraversingCameraMirrorUpDown = value; NotifyPropertyChange(); } }
+        }
+
+        public IWebViewingSetting GetSettings(string key)
+        {
+            return key != null && Ways.TryGetValue(key.ToUpperInvariant(), out nqWebViewingSetting way) ? way : null;
+        }
+
+        /// <summary>
+        /// The way in use; the normal way is made when the job has none.
+        /// </summary>
+        private nqWebViewingSetting Current
+        {
+            get
+            {
+                if (!Ways.TryGetValue(m_SelectedSettingsKey, out nqWebViewingSetting way))
+                {
+                    way = new nqWebViewingSetting();
+                    Ways[m_SelectedSettingsKey] = way;
+                }
+                return way;
+            }
+        }
 
         /// <summary>
         /// Copies the choice of another WebViewingSettings and applies its way; anything else is

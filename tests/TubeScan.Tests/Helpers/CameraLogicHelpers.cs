@@ -77,6 +77,12 @@ namespace TubeScan.Tests.Helpers
     {
         public int BlackLevelOffset { get; set; } = -1;
         public bool BlackLevelModeAuto { get; set; } = true;
+        public ThreadPriority CameraThreadPriority { get; set; }
+        public bool CombineStripes { get; set; }
+        public string BayerFilter { get; set; }
+        public bool EnableStripeCamerasMissingTriggerDetection { get; set; }
+        public int NumberOfMissingTriggerAsEmergencyError { get; set; }
+        public bool UseVision => false;
     }
 
     static class CameraLogicHelpers

@@ -35,8 +35,12 @@ namespace TubeScan.Tests.Helpers
         public int StripedBitmapRingBufferLines => 100;
         public bool UseFineInspection { get; set; } = true;
         public bool UseCoarseInspection { get; set; }
-        public bool EdgeTolerantMode => false;
+        public bool EdgeTolerantMode { get; set; }
         public bool GenerateDebugImages => false;
+        public bool GenerateDebugInspectionFeatureImages { get; set; }
+        public bool Use24V8Erosion { get; set; }
+        public int NumberOfBlobFilterThreads { get; set; }
+        public int NumberOfParallelFeedsInAlgorithms { get; set; }
 
         public bool AutoDefectZoomEnabled { get; set; }
         public int DefectZoomWidth { get; set; }

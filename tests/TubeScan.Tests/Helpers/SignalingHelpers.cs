@@ -34,6 +34,13 @@ namespace TubeScan.Tests.Helpers
         public double DecelTime_s { get; set; } = 1;
         public double SlowDownSpeed_mpmin { get; set; }
         public double SlowDownDistance_mm { get; set; } = 1;
+        public int AlarmSignalDuration_s { get; set; }
+        public int HoldBeforeStop_mm { get; set; }
+        public int DefectSignalDuration_stripes { get; set; }
+        public int ResumeAfterStart_mm { get; set; }
+        public int StartSlowDownDistance_mm { get; set; }
+        public int DefectRepeatAccumulation { get; set; }
+        public bool UseBrakingCurve { get; set; }
     }
 
     /// <summary>

@@ -29,6 +29,8 @@ namespace TubeScan.Tests.Services
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
             public InqEye TraversingCamera => null;
+            public bool CameraInitializedOK => false;
+            public bool SetThreadPriority(System.Threading.ThreadPriority newPrio) => false;
         }
 
         public StorageServiceTests()

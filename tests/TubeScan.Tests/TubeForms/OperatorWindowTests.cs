@@ -72,6 +72,8 @@ namespace TubeScan.Tests.TubeForms
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
             public InqEye TraversingCamera => null;
+            public bool CameraInitializedOK => false;
+            public bool SetThreadPriority(System.Threading.ThreadPriority newPrio) => false;
         }
 
         public FolderWindowTests()
@@ -163,12 +165,17 @@ namespace TubeScan.Tests.TubeForms
         {
             public UserInterface() : base(SettingsType.EagleViewUserInterface) { }
             public bool CylinderLengthInputUnitIsTeeth { get; set; }
+            public int ReferenceSequenceUpdateTimerIntervalInSeconds { get; set; }
         }
 
         private class ImageAcquisition : FakeSettings, IImageAcquisitionSettings
         {
             public ImageAcquisition() : base(SettingsType.ImageAcquisition) { }
             public double TraversingCamera_MaxDistanceBetweenImages_mm => 1000.0;
+            public int CameraRepeatHeightCorrected_lines => 0;
+            public double TraversingCamera_DistanceBetweenImages_mm { get; set; }
+            public int TraversingCamera_NumberOfLabelsOnCylinder { get; set; }
+            public bool TraversingCamera_IsHardwareFullResolutionMode { get; set; }
         }
 
         private class StripeCamera : FakeSettings, IStripeCameraSettings
@@ -197,6 +204,20 @@ namespace TubeScan.Tests.TubeForms
             public SyncLeds() : base(SettingsType.EagleViewSyncLeds) { }
             public int[] LedX { get; } = { 100, 140, 180, 220 };
             public int[] LedY { get; } = { 0, 0, 0, 0 };
+            public byte[] LedMaxOffBrightness { get; } = new byte[4];
+            public byte[] LedMinOnBrightness { get; } = new byte[4];
+            public double MaxOffVsMinOnBrightnessWeight { get; set; }
+            public byte[] BrightnessThreshold { get; } = new byte[4];
+            public byte LedsSearchBrightnessThreshold { get; set; }
+            public double SearchStart_mm { get; set; }
+            public double SearchWidth_mm { get; set; }
+            public int SearchStart => 0;
+            public int SearchEnd => 0;
+            public int StripeShowLeftPosition { get; set; }
+            public event Action SearchStart_mm_Changed { add { } remove { } }
+            public event Action SearchWidth_mm_Changed { add { } remove { } }
+            public event Action LedsLocationsChanged { add { } remove { } }
+            public event Action BrightnessThresholdChanged { add { } remove { } }
         }
 
         private class Archiver : KeyService, ITicketArchiver

@@ -9,5 +9,26 @@ namespace TubeContracts.Configuration.EagleView
         int ImageWidth { get; }
         int ImageHeight { get; }
         int MasterGainFactor { get; set; }
+
+        /// <summary>
+        /// Millimetres of web a pixel covers, and so the width and height the image covers.
+        /// </summary>
+        double Resolution_mm { get; set; }
+        double FieldOfViewWidth_mm { get; }
+        double FieldOfViewHeight_mm { get; }
+
+        /// <summary>
+        /// Colour saturation per channel (U and V), in percent.
+        /// </summary>
+        int ColorSaturationU { get; set; }
+        int ColorSaturationV { get; set; }
+
+        /// <summary>
+        /// The edge enhancement and the Bayer filter by name; empty for the default.
+        /// </summary>
+        string EdgeEnhancement { get; set; }
+        string BayerFilter { get; set; }
+
+        IImageStabilization Stabilization { get; }
     }
 }

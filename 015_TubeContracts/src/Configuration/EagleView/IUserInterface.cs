@@ -10,5 +10,10 @@ namespace TubeContracts.Configuration.EagleView
         /// inches.
         /// </summary>
         bool CylinderLengthInputUnitIsTeeth { get; set; }
+
+        /// <summary>
+        /// Seconds between two updates of the reference image sequence.
+        /// </summary>
+        int ReferenceSequenceUpdateTimerIntervalInSeconds { get; set; }
     }
 }

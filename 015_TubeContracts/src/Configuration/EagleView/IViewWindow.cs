@@ -14,5 +14,10 @@ namespace TubeContracts.Configuration.EagleView
         /// True while a zoom is shown (ViewVsAoiZoom above 1).
         /// </summary>
         bool CanZoomOut { get; }
+
+        /// <summary>
+        /// The most images per second the window shows.
+        /// </summary>
+        int MaxFps { get; set; }
     }
 }

@@ -45,6 +45,26 @@ namespace Brilato.Core.SystemSettings.QLink
         public bool AllowOrderSwitchOnRollRenaming { get; set; }
 
         /// <summary>
+        /// A renamed roll is spliced: the part before the renaming becomes a roll of its own.
+        /// </summary>
+        public bool AllowRollSpliceOnRollRenaming { get; set; }
+
+        /// <summary>
+        /// The rolls and orders are managed as with QLink, without a QLink server.
+        /// </summary>
+        public bool UseProductionWithoutQLink { get; set; }
+
+        /// <summary>
+        /// Name of the press, as QLink knows it.
+        /// </summary>
+        public string PressName { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The press keeps its QLink data on a NAS.
+        /// </summary>
+        public bool NasInUse { get; set; }
+
+        /// <summary>
         /// How the roll information is entered: typed or read from a barcode.
         /// </summary>
         public QLinkExpressionInputMode RollInfoInputMode { get; set; } = QLinkExpressionInputMode.Text;
@@ -104,6 +124,10 @@ namespace Brilato.Core.SystemSettings.QLink
             {
                 UseJobManagement = source.UseJobManagement;
                 AllowOrderSwitchOnRollRenaming = source.AllowOrderSwitchOnRollRenaming;
+                AllowRollSpliceOnRollRenaming = source.AllowRollSpliceOnRollRenaming;
+                UseProductionWithoutQLink = source.UseProductionWithoutQLink;
+                PressName = source.PressName;
+                NasInUse = source.NasInUse;
                 RollInfoInputMode = source.RollInfoInputMode;
                 InputExpression = source.InputExpression;
                 NamedCaptureGroups = source.NamedCaptureGroups?.ToArray() ?? new string[0];

@@ -38,6 +38,8 @@ namespace Brilato.Core.SystemSettings.QLink
         private bool m_GroupingEnabled;
         private bool m_FilterEnabled;
         private bool m_CanSeal = true;
+        private bool m_ShowRollNumber = true;
+        private bool m_SingleLaneProcessing;
 
         /// <summary>
         /// For reading from the settings file.
@@ -74,6 +76,8 @@ namespace Brilato.Core.SystemSettings.QLink
         public bool GroupingEnabled { get { return m_GroupingEnabled; } set { SetValue(ref m_GroupingEnabled, value); } }
         public bool FilterEnabled { get { return m_FilterEnabled; } set { SetValue(ref m_FilterEnabled, value); } }
         public bool CanSeal { get { return m_CanSeal; } set { SetValue(ref m_CanSeal, value); } }
+        public bool ShowRollNumber { get { return m_ShowRollNumber; } set { SetValue(ref m_ShowRollNumber, value); } }
+        public bool SingleLaneProcessing { get { return m_SingleLaneProcessing; } set { SetValue(ref m_SingleLaneProcessing, value); } }
 
         /// <summary>
         /// Code asked before the settings open; empty asks nothing.
@@ -127,6 +131,8 @@ namespace Brilato.Core.SystemSettings.QLink
                 GroupingEnabled = source.GroupingEnabled;
                 FilterEnabled = source.FilterEnabled;
                 CanSeal = source.CanSeal;
+                ShowRollNumber = source.ShowRollNumber;
+                SingleLaneProcessing = source.SingleLaneProcessing;
             }
         }
     }

@@ -43,10 +43,12 @@ namespace Brilato.Core.SystemSettings.QLink
         private bool m_StopForNotInspected;
         private bool m_GroupingEnabled;
         private bool m_FilterEnabled;
+        private bool m_ShowRollNumber = true;
+        private bool m_SingleLaneProcessing;
         private Rect m_DefectImageWindowBounds = Rect.Empty;
         private bool m_ShowDefectImageWindow = true;
 
-        public SettingsType[] Type => new[] { SettingsType.QLinkRewinder };
+        public SettingsType[] Type => new[] { SettingsType.QLinkRewinder, SettingsType.RollManagement };
 
         public Settingsgroup Settingsgroup => Settingsgroup.QLink;
 
@@ -213,6 +215,18 @@ namespace Brilato.Core.SystemSettings.QLink
             set { SetValue(ref m_FilterEnabled, value); }
         }
 
+        public bool ShowRollNumber
+        {
+            get { return m_ShowRollNumber; }
+            set { SetValue(ref m_ShowRollNumber, value); }
+        }
+
+        public bool SingleLaneProcessing
+        {
+            get { return m_SingleLaneProcessing; }
+            set { SetValue(ref m_SingleLaneProcessing, value); }
+        }
+
         /// <summary>
         /// Where the defect image window was last; empty before it was shown.
         /// </summary>
@@ -253,6 +267,8 @@ namespace Brilato.Core.SystemSettings.QLink
             StopForNotInspected = source.StopForNotInspected;
             GroupingEnabled = source.GroupingEnabled;
             FilterEnabled = source.FilterEnabled;
+            ShowRollNumber = source.ShowRollNumber;
+            SingleLaneProcessing = source.SingleLaneProcessing;
             DefectImageWindowBounds = source.DefectImageWindowBounds;
             ShowDefectImageWindow = source.ShowDefectImageWindow;
         }

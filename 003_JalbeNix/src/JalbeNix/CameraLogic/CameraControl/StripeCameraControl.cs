@@ -437,6 +437,17 @@ namespace JalbeNix.CameraLogic.CameraControl
 			return camSpec.GetWhiteBalanceFilename();
 		}
 
+		/// <summary>
+		/// True when cameras are loaded and each has a white balance file of its own or the
+		/// default one of its model in the configuration folder.
+		/// </summary>
+		public bool WhiteBalanceFilesAvailable =>
+			cameras.Count > 0 && cameras.All(cam =>
+			{
+				var spec = new CameraSpec(cam, TubeSystem.nqDirectory.pathNycamConfig, false);
+				return System.IO.File.Exists(spec.GetWhiteBalanceFilename()) || System.IO.File.Exists(spec.GetDefaultWhiteBalanceFilename());
+			});
+
 		public bool HasBackingBarAngledConfiguration(string configPath)
 		{
 			// Needs at least one loaded camera.
