@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Brilato.Core.Converter;
 using System.Drawing;
 using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
@@ -36,6 +39,11 @@ namespace Brilato.Core
         private string m_DefaultZoneTypeSelected = "mask";
         private bool m_TeachingEnabled;
         private int m_TeachDilation;
+
+        /// <summary>
+        /// Entries the lists of morphology sizes offer.
+        /// </summary>
+        private const int MorphValueCount = 16;
 
         public SettingsType[] Type => new[] { SettingsType.ZoneProcessing };
 
@@ -143,6 +151,19 @@ namespace Brilato.Core
         {
             get { return m_TeachDilation; }
             set { SetValue(ref m_TeachDilation, value); }
+        }
+
+        /// <summary>
+        /// The texts of the morphology sizes, in the order of PixelToSelectedIndexConverter: the
+        /// size in pixels and in millimetres of web (written with format).
+        /// </summary>
+        public static List<string> GetPossibleMorphValues(string format)
+        {
+            return Enumerable.Range(0, MorphValueCount).Select(index =>
+            {
+                int pixels = PixelToSelectedIndexConverter.Instance.ConvertBack(index);
+                return $"{pixels} px ({(pixels * GD.Settings.CameraResolution_mm).ToString(format)} mm)";
+            }).ToList();
         }
 
         /// <summary>

@@ -10,8 +10,9 @@ namespace TubeContracts.Configuration
         bool CanSeal { get; set; }
 
         /// <summary>
-        /// The rolls are processed lane by lane (a slitter) instead of all lanes at once.
+        /// The roll number is shown with the roll; each lane is a roll of its own.
         /// </summary>
+        bool ShowRollNumber { get; set; }
         bool SingleLaneProcessing { get; set; }
     }
 }
