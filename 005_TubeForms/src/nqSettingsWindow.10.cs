@@ -20,6 +20,7 @@ namespace TubeForms
     using TubeUtilities;
     using JalbeNix.ServiceRegistry;
     using Debug = System.Diagnostics.Debug;
+    using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
     /// <summary>
     /// Contains all user accessible settings of the StripeCam application.
@@ -355,7 +356,7 @@ namespace TubeForms
         private void nqComboBoxDistanceMonitoringProtocolEntryFrequency_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The index-to-enum cast relies on the items being listed in enum order.
-            DistanceMonitoringConfiguration.ProtocolEntryFrequency = (InspectionResultFileEntryFrequency)nqComboBoxDistanceMonitoringProtocolEntryFrequency.SelectedIndex;
+            DistanceMonitoringConfiguration.ProtocolEntryFrequency = (DistanceMonitoringProtocolEntryFrequency)nqComboBoxDistanceMonitoringProtocolEntryFrequency.SelectedIndex;
         }
 
         private void labelEvaluationMode_Click(object sender, EventArgs e)

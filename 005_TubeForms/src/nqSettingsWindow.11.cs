@@ -33,6 +33,7 @@ using JalbeNix.QLink.UI;
 using JalbeNix.QLink.UI.Settings;
 using IQLinkRewinderSettings = Brilato.Core.SystemSettings.QLink.QLinkRewinderConfiguration;
 using PdfComparisonSettings = Brilato.Core.SystemSettings.PdfComparisonConfiguration;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeForms
 {

@@ -4,6 +4,7 @@ using System.Management;
 using System.Windows.Forms;
 
 using AuxiliaryFunctions;
+using AuxiliaryFunctions.Convert;
 
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
@@ -24,6 +25,8 @@ using TubeHardware;
 using TubeResources;
 
 using TubeUpdate;
+using TubeSystem.Objects;
+using TubeWpfControls.RollMap;
 
 
 // ReSharper disable once CheckNamespace

@@ -25,7 +25,7 @@ namespace TubeForms
         {
             // The averaging settings are looked up through the data store service on every call
             // rather than cached in a field.
-            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
+            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
             pdms.RepeatCount = (int) value;
             acceptedValue = pdms.RepeatCount;
             // Re-evaluates which averaging controls stay editable after the repeat count changes.
@@ -34,7 +34,7 @@ namespace TubeForms
 
         private void OnAveragingValueChanged()
         {
-            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
+            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
             // Erosion and dilation are only editable while the averaging settings report Active;
             // both boxes share one Enabled value.
             nqNumericTextBox_AveragingErosion.Enabled = nqNumericTextBox_AveragingDilation.Enabled = pdms.Active;
@@ -42,14 +42,14 @@ namespace TubeForms
 
         private void nqNumericTextBox_AveragingErosion_ValueChanged(object sender, object value, out object acceptedValue)
         {
-            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
+            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
             pdms.ErosionSize = (int) value;
             acceptedValue = pdms.ErosionSize;
         }
 
         private void nqNumericTextBox_AveragingDilation_ValueChanged(object sender, object value, out object acceptedValue)
         {
-            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
+            Brilato.Core.AveragingSettings pdms = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings;
             pdms.DilationSize = (int) value;
             acceptedValue = pdms.DilationSize;
         }
@@ -144,12 +144,12 @@ namespace TubeForms
 
         private void nqCheckBox_mapAll_CheckedChanged(object sender, EventArgs e)
         {
-            ((JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings).AveragingMapAll = nqCheckBox_mapAll.Checked;
+            ((JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings).AveragingMapAll = nqCheckBox_mapAll.Checked;
         }
 
         private void nqCheckBox_AveragingEnabled_CheckedChanged(object sender, EventArgs e)
         {
-            ((JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ISettingsService)[TubeContracts.Configuration.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings).Enabled = nqCheckBox_AveragingEnabled.Checked;
+            ((JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.STYPE_DataStoreService] as JalbeNix.ServiceRegistry.ServiceContracts.ISettingsService)[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_AveragingSettings] as Brilato.Core.AveragingSettings).Enabled = nqCheckBox_AveragingEnabled.Checked;
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace TubeForms
 
         private void nqNumericTextBox_OverloadCheckRate_ValueChanged(object sender, object value, out object acceptedValue)
         {
-            var oeHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.STYPE_OverloadHandlerSettings] as JalbeNix.Vision.Contracts.IOverloadHandlerSettings;
+            var oeHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_OverloadHandlerSettings] as JalbeNix.Vision.Contracts.IOverloadHandlerSettings;
             oeHandlerSettings.CheckOverloadStatusEverySoManyStripes = (int) value;
             acceptedValue = oeHandlerSettings.CheckOverloadStatusEverySoManyStripes;
             // A check rate of zero or less leaves the buffer limit panel disabled, since that
@@ -216,7 +216,7 @@ namespace TubeForms
 
         private void nqNumericTextBox_OverloadBufferLimit_ValueChanged(object sender, object value, out object acceptedValue)
         {
-            var oeHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[TubeContracts.Configuration.SettingsType.STYPE_OverloadHandlerSettings] as JalbeNix.Vision.Contracts.IOverloadHandlerSettings;
+            var oeHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.STYPE_OverloadHandlerSettings] as JalbeNix.Vision.Contracts.IOverloadHandlerSettings;
             // The UI works in whole percent and the setting stores a fraction. Example: 85 is
             // stored as 0.85 and reported back as 85.
             oeHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages = ((int)value) / 100.0;

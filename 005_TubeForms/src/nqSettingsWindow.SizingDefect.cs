@@ -4,9 +4,11 @@ using System;
 using System.Windows;
 using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
 using TubeContracts.Configuration;
+using TubeContracts.Hardware;
 using TubeHardware;
 using TubeWpfControls.Utilities;
 using TubeControls;
@@ -469,7 +471,7 @@ namespace TubeForms
         private void SetDenunciator()
         {
             // Indicator enabled if either defect found is enabled and not on the controll lamp, or inspection active is enabled, but not on the defect lamp.
-            var alarmEnabled = IOControlSettings.AlarmControlEnabled && (!IOControlSettings.DefectFoundOccupied || !s_licenseService.IsLicenseFeatureEnabled(Brilato.Licensing.Licenses.ControlLamp)) &&
+            var alarmEnabled = IOControlSettings.AlarmControlEnabled && (!IOControlSettings.DefectFoundOccupied || !s_licenseService.IsLicenseFeatureEnabled(Licenses.ControlLamp)) &&
                 (IOControlSettings.InspectionReadyOutput != IOPins.IOLampOutInspectionIsActive);
             var inspectionActiveEnabled = IOControlSettings.InspectionActiveControlEnabled && !IOControlSettings.InspectionActiveOccupied && (IOControlSettings.InspectionReadyOutput != IOPins.IOLampOutDefectFound);
 
@@ -478,7 +480,7 @@ namespace TubeForms
             if (alarmEnabled & inspectionActiveEnabled)
             {
                 panel_UseDefectSignalForAlarm.Enabled = true;
-                pictureBox__UseDefectSignalForAlarm.Image = TubeControls.Properties.Resources.Denunciator;
+                pictureBox__UseDefectSignalForAlarm.Image = TubeForms.Properties.Resources.Denunciator;
             }
             else if (alarmEnabled)
             {
@@ -493,7 +495,7 @@ namespace TubeForms
             else
             {
                 panel_UseDefectSignalForAlarm.Enabled = false;
-                pictureBox__UseDefectSignalForAlarm.Image = TubeControls.Properties.Resources.DenunciatorGray;
+                pictureBox__UseDefectSignalForAlarm.Image = TubeForms.Properties.Resources.DenunciatorGray;
             }
         }
 

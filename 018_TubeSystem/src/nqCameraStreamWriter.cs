@@ -6,17 +6,22 @@ using System.IO;
 using TubeStorage;
 using TubeInterop;
 
-namespace TubeSystem
+namespace TubeSystem.CameraLiveStream
 {
     /// <summary>
     /// Writes camera stripes to one raw file per camera between Start and Stop; Record and Stop
     /// share a lock so no write can reach a closed handle.
     /// </summary>
-    public class nqCameraStreamWriter
+    public class CameraStreamWriter
     {
+        /// <summary>
+        /// The one writer the program records the simulation stream with.
+        /// </summary>
+        public static CameraStreamWriter Instance { get; } = new CameraStreamWriter();
+
         public nqLineNumberDraw lineNumberDraw = new nqLineNumberDraw();
         public nqSyncLedStateDraw syncLedStateDraw = new nqSyncLedStateDraw();
-        public nqCameraWriterOptions options = nqCameraWriterOptions.cwoRecordAll;
+        public nqCameraWriterEaVOptions options = nqCameraWriterEaVOptions.SaveAll;
 
         private object simulationStreamLockObject = new object();
 
@@ -28,14 +33,13 @@ namespace TubeSystem
             }
         }
 
-        public bool Start(int aStripeWidthPerCamera, int aNumberOfStripeCamerasExpected, string fullPath, nqCameraWriterOptions aOptions, nqLineNumberDraw aLineNumberDraw, nqSyncLedStateDraw aSyncLedStateDraw)
+        public bool Start(int aStripeWidthPerCamera, int aNumberOfStripeCamerasExpected, string fullPath, nqLineNumberDraw aLineNumberDraw, nqSyncLedStateDraw aSyncLedStateDraw)
         {
             if (this.isRecordingOn == false)
             {
                 this.numberOfStripeCamerasExpected = aNumberOfStripeCamerasExpected;
                 this.stripeWidthPerCamera = aStripeWidthPerCamera;
 
-                this.options = aOptions; // has to set it first so the rest of the system has a chance to get the right info
                 this.lineNumberDraw = aLineNumberDraw;
                 this.syncLedStateDraw = aSyncLedStateDraw;
 
@@ -88,11 +92,13 @@ namespace TubeSystem
 
         public void Record(IntPtr[] aStripes, int aCameraStripeHeight_lines, int[] aNumberOfLinesToSkipFromTopDuringCopyStripe, Int64 aCurrentLineNumber, int aCurrentSyncLedState, bool syncLedsStateError)
         {
-            // Writing happens if recording everything, or on a sync-LED error with the bad-code
-            // option, or on any nonzero LED code with the any-code option.
-            if (options.HasFlag(nqCameraWriterOptions.cwoRecordAll) ||
-                (syncLedsStateError && options.HasFlag(nqCameraWriterOptions.cwoRecordWithBadLedCode)) ||
-                (aCurrentSyncLedState != 0 && options.HasFlag(nqCameraWriterOptions.cwoRecordWithAnyLedCode)))
+            // Writing happens if recording everything, or on a sync-LED error with the wrong-code
+            // option, or on any nonzero LED code with the any-code option, or on a nonzero LED
+            // code without error with the good-code option.
+            if (options == nqCameraWriterEaVOptions.SaveAll ||
+                (syncLedsStateError && options == nqCameraWriterEaVOptions.SaveWhenLedCodeWrong) ||
+                (aCurrentSyncLedState != 0 && options == nqCameraWriterEaVOptions.SaveIfNoSyncLedPresent) ||
+                (aCurrentSyncLedState != 0 && !syncLedsStateError && options == nqCameraWriterEaVOptions.SaveOnlyIfGoodLedCode))
             {
                 lock (this.simulationStreamLockObject)
                 {

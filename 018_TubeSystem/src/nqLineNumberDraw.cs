@@ -1,4 +1,4 @@
-namespace TubeSystem
+namespace TubeSystem.CameraLiveStream
 {
     /// <summary>
     /// Where and how the line number is stamped on the first camera's image.

@@ -1,4 +1,4 @@
-namespace TubeSystem
+namespace TubeSystem.CameraLiveStream
 {
     /// <summary>
     /// Where and how the sync-LED code is stamped on the first camera's image.

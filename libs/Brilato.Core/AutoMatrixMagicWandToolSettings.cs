@@ -52,12 +52,20 @@ namespace Brilato.Core
         /// <summary>
         /// Pixels the selection grows by (the system's magic wand settings).
         /// </summary>
-        public int ExpansionSizeInPixel => GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.ExpansionSizeInPixel;
+        public int ExpansionSizeInPixel
+        {
+            get { return GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.ExpansionSizeInPixel; }
+            set { GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.ExpansionSizeInPixel = value; }
+        }
 
         /// <summary>
         /// Largest hole in the selection that is closed (the system's magic wand settings).
         /// </summary>
-        public int FillingHoleSizeInPixel => GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.FillingHoleSizeInPixel;
+        public int FillingHoleSizeInPixel
+        {
+            get { return GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.FillingHoleSizeInPixel; }
+            set { GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings.FillingHoleSizeInPixel = value; }
+        }
 
         /// <summary>
         /// Copies the values of another AutoMatrixMagicWandToolSettings; anything else is ignored.

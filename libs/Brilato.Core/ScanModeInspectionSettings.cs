@@ -70,7 +70,11 @@ namespace Brilato.Core
             }
         }
 
-        public int StripeCamera_EncoderStripeOffset_pulses => Selected.EncoderStripeOffset_pulses;
+        public int StripeCamera_EncoderStripeOffset_pulses
+        {
+            get { return Selected.EncoderStripeOffset_pulses; }
+            set { SetSelected(Selected.EncoderStripeOffset_pulses, value, v => Selected.EncoderStripeOffset_pulses = (int)v); }
+        }
 
         /// <summary>
         /// Encoder pulses of a stripe with its offset, one pulse per camera line: the stripe's
@@ -79,7 +83,11 @@ namespace Brilato.Core
         public int StripeCamera_EncoderStripeHeightWithOffset_pulses =>
             CameraStripeHeight_lines + (int)Math.Round(Selected.EncoderStripeCorrection) + Selected.EncoderStripeOffset_pulses;
 
-        public int GlobalStripeOffset => Selected.GlobalStripeOffset;
+        public int GlobalStripeOffset
+        {
+            get { return Selected.GlobalStripeOffset; }
+            set { SetSelected(Selected.GlobalStripeOffset, value, v => Selected.GlobalStripeOffset = (int)v); }
+        }
 
         public bool BackingBarIsAngled => Selected.BackingBarIsAngled;
 
@@ -233,6 +241,66 @@ namespace Brilato.Core
                 m_LeftPaddings = new List<int>(source.m_LeftPaddings);
                 m_UsedPixels = new List<int>(source.m_UsedPixels);
             }
+        }
+
+        /// <summary>
+        /// Largest stripe height with offset, in encoder pulses, that the IO controller takes: it
+        /// is sent less two in one byte (I2cIOControl.SetPhysicalStripeHeight).
+        /// </summary>
+        public const int MaxEncoderStripeHeightWithOffset_pulses = byte.MaxValue + 2;
+
+        /// <summary>
+        /// The physical stripe height the cameras really take: the whole camera lines of the
+        /// stripe back in millimetres of the web.
+        /// </summary>
+        public double CameraPhysicalStripeHeight_mm => CameraStripeHeight_lines * GD.Settings.CameraResolution_mm / Selected.HeightCompensationFactor;
+
+        /// <summary>
+        /// The factor millimetres along the web are corrected by when they are turned into camera
+        /// lines (the height compensation factor of the scan mode in use).
+        /// </summary>
+        public double StripeCamera_StaticStripeCorrectionFactor => Selected.HeightCompensationFactor;
+
+        /// <summary>
+        /// The physical stripe height, at most the largest whose encoder pulses with the offset
+        /// the IO controller takes.
+        /// </summary>
+        public double LimitPhysicalStripeHeight(double physicalStripeHeight_mm)
+        {
+            int maxLines = MaxEncoderStripeHeightWithOffset_pulses - (int)Math.Round(Selected.EncoderStripeCorrection) - Selected.EncoderStripeOffset_pulses;
+            return Math.Min(physicalStripeHeight_mm, maxLines * GD.Settings.CameraResolution_mm / Selected.HeightCompensationFactor);
+        }
+
+        /// <summary>
+        /// The encoder offset, at most the largest that keeps the stripe height with offset within
+        /// what the IO controller takes.
+        /// </summary>
+        public int LimitEncoderOffsetPulses(int encoderStripeOffset_pulses)
+        {
+            return Math.Min(encoderStripeOffset_pulses, MaxEncoderStripeHeightWithOffset_pulses - CameraStripeHeight_lines - (int)Math.Round(Selected.EncoderStripeCorrection));
+        }
+
+        /// <summary>
+        /// The stripe offset of one stripe camera (zero-based) in the scan mode in use.
+        /// </summary>
+        public int GetStripeOffset(int camera) => StripeOffsetArray()[camera];
+
+        public void SetStripeOffset(int camera, int offset)
+        {
+            SetAt(Selected.StripeOffsets, camera, offset, 0);
+            NotifyPropertyChange(nameof(nqScanModeInspectionSetting.StripeOffsets));
+        }
+
+        /// <summary>
+        /// The digital gain of one stripe camera (zero-based) in the scan mode in use, in percent;
+        /// zero while it has none.
+        /// </summary>
+        public double GetDigitalGain(int camera) => ValueAt(Selected.DigitalGains, camera, 0);
+
+        public void SetDigitalGain(int camera, double gain)
+        {
+            SetAt(Selected.DigitalGains, camera, (int)Math.Round(gain), 0);
+            NotifyPropertyChange(nameof(nqScanModeInspectionSetting.DigitalGains));
         }
 
         private static nqScanModeInspectionSettings Modes

@@ -65,5 +65,14 @@ namespace Brilato.Core
         {
             return (shapes ?? Enumerable.Empty<nqShape>()).Select(s => s.Copy()).ToList();
         }
+
+        /// <summary>
+        /// Removes every zone, e.g. when the stripe paddings change and the zones no longer fit
+        /// the reference image.
+        /// </summary>
+        public void ClearZones()
+        {
+            SetZones(null, null, null);
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace TubeHardware
     /// Provides a unified access to the camera threads
     /// </summary>
     /// This enables a Simulation of a camera thread
-    public abstract class uEyeThreadClass : IuEyeThreadClass
+    public abstract partial class uEyeThreadClass : IuEyeThreadClass
     {
         private static Logger log = LogManager.GetCurrentClassLogger();
 
@@ -1104,6 +1104,15 @@ namespace TubeHardware
             public void SendSpecialModes(bool isHardwareFullResolutionMode)
             {
                 m_Owner.SendSpecialModes(isHardwareFullResolutionMode);
+            }
+
+            /// <summary>
+            /// Sends the special modes again with the resolution mode in use, e.g. after the
+            /// stabilization settings changed.
+            /// </summary>
+            public void SendSpecialModes()
+            {
+                m_Owner.SendSpecialModes(m_Owner.IsHardwareFullResolutionMode);
             }
         }
 

@@ -490,6 +490,16 @@ namespace TubeForms.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap Denunciator {
+            get {
+                object obj = ResourceManager.GetObject("Denunciator", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap DenunciatorDefectGray {
             get {
                 object obj = ResourceManager.GetObject("DenunciatorDefectGray", resourceCulture);

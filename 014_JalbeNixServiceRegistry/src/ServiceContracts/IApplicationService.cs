@@ -14,5 +14,11 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// mode in use without raising selectedIndexChanged, its handler.
         /// </summary>
         bool ChangeScanMode(IWin32Window owner, ComboBox scanModeComboBox, EventHandler selectedIndexChanged);
+
+        /// <summary>
+        /// Sets the machine setting named by settingPath ("Section.name") and saves the machine's
+        /// settings, so the value is in force after a restart.
+        /// </summary>
+        void SetSettingValueAndSaveMachineSettings<T>(string settingPath, T value);
     }
 }

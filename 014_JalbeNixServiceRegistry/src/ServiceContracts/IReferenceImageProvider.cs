@@ -20,5 +20,10 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// repeats.
         /// </summary>
         void DiscardReferenceImage();
+
+        /// <summary>
+        /// Asks the program to show the reference image again, e.g. after its settings changed.
+        /// </summary>
+        void RefreshReferenceImage();
     }
 }

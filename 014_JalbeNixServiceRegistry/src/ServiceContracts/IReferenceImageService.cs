@@ -36,11 +36,6 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         Tuple<Bitmap, Rectangle> GetReferenceImageWithRect();
 
         /// <summary>
-        /// Asks the program to show the reference image again, e.g. after its settings changed.
-        /// </summary>
-        void RefreshReferenceImage();
-
-        /// <summary>
         /// Raised when the reference image is taken or dropped.
         /// </summary>
         event ReferenceImageChangedEventHandler ReferenceImageChanged;

@@ -10,9 +10,14 @@ namespace AuxiliaryFunctions.Convert
 
         public const double InchesPerFoot = 12.0;
 
-        public static double From_m_To_ft(double length_m)
+        public static double From_m_To_ft(this double length_m)
         {
             return length_m / MetresPerFoot;
+        }
+
+        public static double From_ft_To_m(this double length_ft)
+        {
+            return length_ft * MetresPerFoot;
         }
 
         public static double From_ft_To_inch(double length_ft)

@@ -34,5 +34,15 @@ namespace AuxiliaryFunctions.IO
         {
             return MakeSafeFileName(name, null, '_');
         }
+
+        /// <summary>
+        /// Start of the names of the cameras' white balance images in the configuration folder.
+        /// </summary>
+        public const string DefaultWhiteBalanceFilenamePrefix = "WhiteBalance";
+
+        /// <summary>
+        /// The company logo of the reports, in the configuration folder.
+        /// </summary>
+        public const string CompanyLogoFileName = "CompanyLogo.png";
     }
 }

@@ -1,10 +1,13 @@
 using System;
+using System.Reflection;
+using AuxiliaryFunctions.IO;
 using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using NLog;
 using TubeControls;
 using TubeResources;
+using TubeSystem;
 
 namespace Brilato.Core.Services
 {
@@ -56,6 +59,35 @@ namespace Brilato.Core.Services
 
             log.Info("Scan mode changed to {0}", scanModes.SelectedSettingsKey);
             return true;
+        }
+
+        /// <summary>
+        /// The path names properties of the machine's system settings (GD.SystemSettings), one
+        /// per part, the case ignored; a path that names none is logged and sets nothing. The
+        /// system settings are then written to the configuration folder.
+        /// </summary>
+        public void SetSettingValueAndSaveMachineSettings<T>(string settingPath, T value)
+        {
+            object target = GD.SystemSettings;
+            string[] names = settingPath.Split('.');
+            for (int i = 0; i < names.Length; i++)
+            {
+                PropertyInfo property = target?.GetType().GetProperty(names[i], BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (property == null)
+                {
+                    log.Warn("No machine setting {0}", settingPath);
+                    break;
+                }
+                if (i == names.Length - 1)
+                {
+                    property.SetValue(target, value);
+                }
+                else
+                {
+                    target = property.GetValue(target);
+                }
+            }
+            GD.SaveAllSettings(Directories.PathConfig, nqDirectory.noJob_subdir);
         }
     }
 }

@@ -10,6 +10,7 @@ using JalbeNix.RollCounter;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
+using TubeContracts.Enums;
 using TubeHardware;
 using TubeScan.Tests.Helpers;
 using TubeStorage.Xml;
@@ -164,6 +165,31 @@ namespace TubeScan.Tests.Settings
             var lateRoll = new RollSettings();
             ((ISettings)lateRoll).Register();
             Assert.Equal(4, lateRoll.NumberOfLanes);
+        }
+
+        /// <summary>
+        /// The settings window's distance monitoring page edits enums (protocol entry frequency,
+        /// evaluation mode, filter); the system settings file carries them back by name.
+        /// </summary>
+        [Fact]
+        public void DistanceMonitoringEnumsComeBackFromTheConfiguration()
+        {
+            StartAsProgram();
+            var monitoring = Setting<nqSystemSettingDistanceMonitoring>(SettingsType.DistanceMonitoringSettings);
+            monitoring.ProtocolEntryFrequency = DistanceMonitoringProtocolEntryFrequency.TenthOfGoods;
+            monitoring.EvaluationMode = GrayValueProfileEvaluationMode.AverageOfAll;
+            monitoring.FilterType = GrayValueProfileFilterType.Gauss;
+            GD.SystemProvider.RaiseSaveJobEvent(Config, nqDirectory.noJob_subdir);
+            Assert.Contains("TenthOfGoods", File.ReadAllText(Path.Combine(Config, monitoring.Name + ".xml")));
+
+            monitoring.ProtocolEntryFrequency = DistanceMonitoringProtocolEntryFrequency.Disabled;
+            monitoring.EvaluationMode = GrayValueProfileEvaluationMode.CenterOnly;
+            monitoring.FilterType = GrayValueProfileFilterType.None;
+            GD.SystemProvider.RaiseLoadJobEvent(Config, nqDirectory.noJob_subdir);
+
+            Assert.Equal(DistanceMonitoringProtocolEntryFrequency.TenthOfGoods, monitoring.ProtocolEntryFrequency);
+            Assert.Equal(GrayValueProfileEvaluationMode.AverageOfAll, monitoring.EvaluationMode);
+            Assert.Equal(GrayValueProfileFilterType.Gauss, monitoring.FilterType);
         }
 
         [Fact]
