@@ -4,6 +4,7 @@ using AuxiliaryFunctions.IO;
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
 using Brilato.Core.SystemSettings;
+using Brilato.Licensing;
 using JalbeNix;
 using JalbeNix.CameraLogic.CameraControl;
 using JalbeNix.ServiceRegistry;

@@ -215,8 +215,8 @@ namespace TubeForms
             // when auto waste is enabled.
             nqNumericTextBox_Waste_ActivationCount.Enabled = cbStoreSamples.Enabled = nqNumericTextBox_Waste_SampleDistance.Enabled = AutoWasteSettings.AutoWasteEnabled;
             txtAutowasteSkipCount.SetText(AutoWasteSettings.SkipInspectionCount);
-            // The skip count applies only to Mode3 and Mode4.
-            txtAutowasteSkipCount.Enabled = AutoWasteSettings.AutoWasteMode == AutoWasteMode.Mode3 || AutoWasteSettings.AutoWasteMode == AutoWasteMode.Mode4;
+            // The skip count applies only to the modes on a false-defect stop and after the last clean stop.
+            txtAutowasteSkipCount.Enabled = AutoWasteSettings.AutoWasteMode == AutoWasteMode.EnabledOnStopFalseDefect || AutoWasteSettings.AutoWasteMode == AutoWasteMode.EnabledAfterLastCleanStop;
             VisualHelper.SetCheckProgrammatically(cbxMirrorLaneNumbers, cbxMirrorLaneNumbers_CheckedChanged, m_RollMapSettings.MirrorLaneNumbers);
             VisualHelper.SetCheckProgrammatically(cbxSingleLaneProcessing, cbxSingleLaneProcessing_CheckedChanged, RollManagementSettings.SingleLaneProcessing);
         }

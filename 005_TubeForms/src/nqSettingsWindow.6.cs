@@ -29,6 +29,7 @@ using System.Management;
 using TubeUtilities;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using nqEyeSimulation = TubeHardware.nqEyeSimulator;
 
 namespace TubeForms
 {
@@ -486,7 +487,7 @@ namespace TubeForms
                 // If the text does not parse, triggerOffset is 0.
                 int.TryParse(nqNumericTextBox_TraversingCameraTriggerOffset.Text, out triggerOffset);
             }
-            MyVision.SendTriggerOffsetFromDebug(triggerOffset, disableSendTriggerOffsetFromSystem);
+            MyVision.SendTriggerOffsetFromDebug(triggerOffset, disableSendTriggerOffsetFromSystem, ImageAcquisitionSettings.TraversingCamera_IsHardwareFullResolutionMode);
             butSetTraversingCameraTriggerOffset.Text = disableSendTriggerOffsetFromSystem ? "Release" : "Set Trigger Offset";
         }
 

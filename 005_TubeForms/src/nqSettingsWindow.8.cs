@@ -12,6 +12,7 @@ using TubeContracts;
 using TubeControls;
 
 using Brilato.Core;
+using TubeHardware;
 
 
 
@@ -133,7 +134,7 @@ namespace TubeForms
 			if (finishedDrive)
 			{
 				// The step count measured by calibration becomes the new maximum X position.
-				EagleViewStepperMotorSettings.MaxPositionX = MyVision.TraversingCameraStepperMotor.FullDistanceInSteps;
+				EagleViewStepperMotorSettings.MaxPositionX = (short)MyVision.TraversingCameraStepperMotor.FullDistanceInSteps;
 				InternalActualiseStepperMotorTargetPosition(aPositionInMm, finishedDrive);
 				SystemProvider.Instance.TraversingCamera.RaiseStepperMotorStoppedEvent(aPositionInMm);
 				SystemProvider.Instance.TraversingCamera.RaiseCalibrationReadyEvent(aPositionInMm);

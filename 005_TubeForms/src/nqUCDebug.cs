@@ -379,18 +379,21 @@ namespace TubeForms
         {
             tsProductionData.Instance.ShowTCDebugPage = !tsProductionData.Instance.ShowTCDebugPage;
             SetupTCDebugPageToggler();
+            SystemProvider.Instance.RaiseToggleTCDebugPage(tsProductionData.Instance.ShowTCDebugPage);
         }
 
         private void btnShowWorkflowDebugPage_Click(object sender, EventArgs e)
         {
             tsProductionData.Instance.ShowWorkflowDebugPage = !tsProductionData.Instance.ShowWorkflowDebugPage;
             SetupWorkflowDebugPageToggler();
+            SystemProvider.Instance.RaiseToggleWorkflowDebugPage(tsProductionData.Instance.ShowWorkflowDebugPage);
         }
 
         private void btnShowDMDebugPage_Click(object sender, EventArgs e)
         {
             tsProductionData.Instance.ShowDMDebugPage = !tsProductionData.Instance.ShowDMDebugPage;
             SetupDMDebugPageToggler();
+            SystemProvider.Instance.RaiseToggleDMDebugPage(tsProductionData.Instance.ShowDMDebugPage);
         }
 
         private void trackbarSimulationXOffset_ValueChanged(object sender, EventArgs e)
@@ -415,6 +418,7 @@ namespace TubeForms
         {
             tsProductionData.Instance.ShowFilmRecorderPage = !tsProductionData.Instance.ShowFilmRecorderPage;
             SetupShowRecorderPageToggler();
+            SystemProvider.Instance.RaiseToggleFilmRecorderPage(tsProductionData.Instance.ShowFilmRecorderPage);
         }
 
         private int GetValidatedInteger(TextBox aTextBox, int aMin, int aMax)

@@ -160,6 +160,25 @@ namespace Brilato.Core
     {
         public override SettingsType[] Type => new[] { SettingsType.HRDefectInspection };
         public override string Name => "HRDefectInspection";
+
+        /// <summary>
+        /// Follows the operator's acceptance of the advanced defect inspection settings
+        /// (IEnhancedZoneInspectionService): the set then announces its entries anew, so their
+        /// users take them up. It attaches once, however often it is called.
+        /// </summary>
+        public void AssignHandler()
+        {
+            if (JalbeNix.ServiceRegistry.ServiceExtensions.Services?[JalbeNix.ServiceRegistry.ServiceType.EnhancedZoneInspection] is IEnhancedZoneInspectionService service)
+            {
+                service.AdvancedDefectInspectionSettingsAccepted -= OnAdvancedDefectInspectionSettingsAccepted;
+                service.AdvancedDefectInspectionSettingsAccepted += OnAdvancedDefectInspectionSettingsAccepted;
+            }
+        }
+
+        private void OnAdvancedDefectInspectionSettingsAccepted()
+        {
+            NotifyPropertyChange(nameof(Entries));
+        }
     }
 
     /// <summary>

@@ -7,6 +7,10 @@ namespace Brilato.Core
     {
         public static tsTCProductionData Instance { get; } = new tsTCProductionData();
 
+        private int m_CameraSyncLedsState;
+        private int m_ImageStabilizationRegistrationY;
+        private double m_ImageStabilizationRegistrationQuality;
+
         private tsTCProductionData()
         {
         }
@@ -19,7 +23,15 @@ namespace Brilato.Core
         /// <summary>
         /// The code the sync LEDs last showed (0: none found).
         /// </summary>
-        public int CameraSyncLedsState { get; set; }
+        public int CameraSyncLedsState
+        {
+            get { return m_CameraSyncLedsState; }
+            set
+            {
+                m_CameraSyncLedsState = value;
+                SystemProvider.Instance.TraversingCamera.RaiseSyncLedsStateChanged(value);
+            }
+        }
 
         /// <summary>
         /// True: the LED code is read on the left side of the web.
@@ -30,8 +42,25 @@ namespace Brilato.Core
         /// Where the image stabilisation last registered the image along the web (lines) and
         /// how well (0 to 1).
         /// </summary>
-        public int ImageStabilizationRegistrationY { get; set; }
-        public double ImageStabilizationRegistrationQuality { get; set; }
+        public int ImageStabilizationRegistrationY
+        {
+            get { return m_ImageStabilizationRegistrationY; }
+            set
+            {
+                m_ImageStabilizationRegistrationY = value;
+                SystemProvider.Instance.TraversingCamera.RaiseImageStabilizationRegistrationYChanged();
+            }
+        }
+
+        public double ImageStabilizationRegistrationQuality
+        {
+            get { return m_ImageStabilizationRegistrationQuality; }
+            set
+            {
+                m_ImageStabilizationRegistrationQuality = value;
+                SystemProvider.Instance.TraversingCamera.RaiseImageStabilizationRegistrationQualityChanged();
+            }
+        }
 
         /// <summary>
         /// The sounds of the traversing camera are played in their playful variant.

@@ -590,5 +590,14 @@ namespace TubeHardware
                 Monitor.PulseAll(sync);
             }
         }
+
+        /// <summary>
+        /// The simulation's stand-in for the camera driver's version: the program's version, as
+        /// the simulated cameras report it.
+        /// </summary>
+        public static string GetDLLVersion()
+        {
+            return "Simulation " + TubeSystem.nqTubeScanVersion.TubeScanAssemblyVersion;
+        }
     }
 }

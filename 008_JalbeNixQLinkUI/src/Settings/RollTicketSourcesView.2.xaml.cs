@@ -5,5 +5,12 @@ namespace JalbeNix.QLink.UI.Settings
     /// </summary>
     public partial class RollTicketSourcesView
     {
+        /// <summary>
+        /// Hides the windows the view opened (the input of a source), e.g. when its host closes.
+        /// </summary>
+        public void HideChildWindows()
+        {
+            m_viewModel?.HideChildWindows();
+        }
     }
 }

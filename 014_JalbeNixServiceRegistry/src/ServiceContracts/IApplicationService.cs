@@ -14,5 +14,10 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// mode in use without raising selectedIndexChanged, its handler.
         /// </summary>
         bool ChangeScanMode(IWin32Window owner, ComboBox scanModeComboBox, EventHandler selectedIndexChanged);
+
+        /// <summary>
+        /// Lets the operator back the settings up into a folder or restore them from one.
+        /// </summary>
+        void ShowSettingsBackupRestoreWindow();
     }
 }

@@ -16,5 +16,10 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// goes to the log.
         /// </summary>
         void DeactivateInspection(string reason);
+
+        /// <summary>
+        /// True while defects are inspected.
+        /// </summary>
+        bool InspectionEnabled { get; }
     }
 }

@@ -34,5 +34,15 @@ namespace AuxiliaryFunctions.IO
         {
             return MakeSafeFileName(name, null, '_');
         }
+
+        /// <summary>
+        /// The company logo of the reports, in the configuration folder.
+        /// </summary>
+        public const string CompanyLogoFileName = "CompanyLogo.png";
+
+        /// <summary>
+        /// The debug list of the settings window written out, in the debug folder.
+        /// </summary>
+        public const string DebugLogFileName = "DebugLog.txt";
     }
 }

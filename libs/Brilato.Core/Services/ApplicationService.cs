@@ -5,6 +5,7 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using NLog;
 using TubeControls;
 using TubeResources;
+using TubeSystem;
 
 namespace Brilato.Core.Services
 {
@@ -56,6 +57,40 @@ namespace Brilato.Core.Services
 
             log.Info("Scan mode changed to {0}", scanModes.SelectedSettingsKey);
             return true;
+        }
+
+        /// <summary>
+        /// The operator chooses backup or restore, then the folder. A backup writes the settings
+        /// into it (IStorageService.Backup); a restore loads them from it as from a configuration
+        /// folder (without a job).
+        /// </summary>
+        public void ShowSettingsBackupRestoreWindow()
+        {
+            var storage = ServiceExtensions.Services?[ServiceType.Storage] as IStorageService;
+            DialogResult choice = MessageBox.Show("Yes: back the settings up into a folder.\nNo: restore the settings from a folder.",
+                "Settings backup and restore", MessageBoxButtons.YesNoCancel);
+            if (storage == null || choice == DialogResult.Cancel)
+            {
+                return;
+            }
+
+            using (var dialog = new FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
+
+                if (choice == DialogResult.Yes)
+                {
+                    storage.Backup(dialog.SelectedPath, nqDirectory.noJob_subdir, null);
+                }
+                else
+                {
+                    log.Info("Restoring the settings from {0}", dialog.SelectedPath);
+                    GD.SystemProvider.RaiseLoadJobEvent(dialog.SelectedPath, nqDirectory.noJob_subdir);
+                }
+            }
         }
     }
 }

@@ -30,5 +30,7 @@ namespace Brilato.Core.Services
             log.Info("The inspection is stopped: {0}", reason);
             GD.SystemProvider.RaiseDeactivateInspectionEvent(false);
         }
+
+        public bool InspectionEnabled => GD.Production.InspectionEnabled;
     }
 }

@@ -126,5 +126,13 @@ namespace TubeSystem.Workflow
             }
             m_AddSourceVM.Dispose();
         }
+
+        /// <summary>
+        /// Hides the input window of a source; an input under way is cancelled.
+        /// </summary>
+        public void HideChildWindows()
+        {
+            m_AddSourceVM.DisableInputCommand.Execute(null);
+        }
     }
 }

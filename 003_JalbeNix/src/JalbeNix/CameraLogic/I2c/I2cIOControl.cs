@@ -105,5 +105,27 @@ namespace JalbeNix.CameraLogic.I2c {
         }
       }
     }
+
+    /// <summary>
+    /// The controller has no trigger generator of its own: a rate switches the encoder trigger off
+    /// (GlobalTriggerDisable) for the cameras' software trigger, 0 switches it on again.
+    /// </summary>
+    public double SetSoftwareTrigger(double framesPerSecond) {
+      SetIO(IOPins.GlobalTriggerDisable, framesPerSecond > 0, true);
+      return framesPerSecond;
+    }
+
+    /// <summary>
+    /// The controller takes the height in one byte (SetPhysicalStripeHeight), so it may use
+    /// another than asked for: that one is returned.
+    /// </summary>
+    public int SetStripeHeight(int stripeHeightInEncoderPulses) {
+      SetPhysicalStripeHeight(stripeHeightInEncoderPulses);
+      return m_payload[0] + 2;
+    }
+
+    public void SetEncoderDirection(bool forward) {
+      SetIO(IOPins.InvertEncoderDirection, !forward, true);
+    }
   }
 }
