@@ -20,5 +20,10 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         /// settings, so the value is in force after a restart.
         /// </summary>
         void SetSettingValueAndSaveMachineSettings<T>(string settingPath, T value);
+
+        /// <summary>
+        /// Lets the operator back the settings up into a folder or restore them from one.
+        /// </summary>
+        void ShowSettingsBackupRestoreWindow();
     }
 }

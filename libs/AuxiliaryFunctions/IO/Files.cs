@@ -44,5 +44,10 @@ namespace AuxiliaryFunctions.IO
         /// The company logo of the reports, in the configuration folder.
         /// </summary>
         public const string CompanyLogoFileName = "CompanyLogo.png";
+
+        /// <summary>
+        /// The debug list of the settings window written out, in the debug folder.
+        /// </summary>
+        public const string DebugLogFileName = "DebugLog.txt";
     }
 }
