@@ -1,17 +1,10 @@
 namespace TubeForms
 {
     using AuxiliaryFunctions;
-    using AuxiliaryFunctions.Communication;
     using AuxiliaryFunctions.IO;
-    using AuxiliaryFunctions.License;
-    using DefectHist;
     using Brilato.Core;
     using Brilato.Core.Converter;
-    using Brilato.Core.Infrastructure.UserRole.Accounts;
     using Brilato.Core.InspectionConfig;
-    using Brilato.Core.Resources;
-    using Brilato.GraphicalUserInterface;
-    using QLink;
     using System;
     using System.Diagnostics;
     using System.Drawing;
@@ -21,16 +14,13 @@ namespace TubeForms
     using TubeContracts.Configuration;
     using TubeContracts.Enums;
     using TubeContracts.Hardware;
-    using TubeContracts.Interface;
     using TubeControls;
     using TubeForms.Properties;
     using TubeResources.Properties;
     using TubeUtilities;
-    using TubeUtilities.Controls;
-    using TubeUtilities.Helpers;
-    using TubeUtilities.Rest;
     using JalbeNix.ServiceRegistry;
     using Debug = System.Diagnostics.Debug;
+    using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
     /// <summary>
     /// Contains all user accessible settings of the StripeCam application.
@@ -366,7 +356,7 @@ namespace TubeForms
         private void nqComboBoxDistanceMonitoringProtocolEntryFrequency_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The index-to-enum cast relies on the items being listed in enum order.
-            DistanceMonitoringConfiguration.ProtocolEntryFrequency = (InspectionResultFileEntryFrequency)nqComboBoxDistanceMonitoringProtocolEntryFrequency.SelectedIndex;
+            DistanceMonitoringConfiguration.ProtocolEntryFrequency = (DistanceMonitoringProtocolEntryFrequency)nqComboBoxDistanceMonitoringProtocolEntryFrequency.SelectedIndex;
         }
 
         private void labelEvaluationMode_Click(object sender, EventArgs e)

@@ -6,20 +6,15 @@ using System.Linq;
 using TubeControls;
 using JalbeNix.ServiceRegistry;
 using TubeContracts.Hardware;
-using TubeContracts.IO;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using TubeContracts.IO.JobManagement;
 using TubeContracts.Configuration;
 using JalbeNix.DigitalIO;
 using TubeHardware;
 using Brilato.Core;
 using JalbeNix.DigitalIO.UI.Views;
 using JalbeNix.DigitalIO.UI.ViewModels;
-using TubeContracts.Business;
-using JalbeNix.ServiceRegistry.InspectionServices;
 using System.Drawing;
 using Brilato.Licensing;
-using JalbeNix.Licensing;
 using static System.FormattableString;
 using Brilato.Core.SystemSettings;
 using AuxiliaryFunctions;
@@ -28,28 +23,17 @@ using TubeContracts.Configuration.EagleView;
 using TubeContracts.Configuration.Inspection;
 using TubeContracts.Configuration.QLink;
 using TubeContracts.Enums;
-using TubeContracts.Infrastructure;
-using TubeContracts.Model.TextDefect;
-using TubeContracts.Query;
-using TubeForms.Utilities;
 using TubeWpfControls;
 using TubeWpfControls.Utilities;
 using JalbeNix.PdfReport.Settings;
 using static JalbeNix.ServiceRegistry.ServiceExtensions;
-using static TubeContracts.Configuration.BackersColorCodeLocation;
-using static TubeContracts.Configuration.Manager;
-using static TubeContracts.Configuration.MonitorsColorCodeLocation;
-using static TubeContracts.Configuration.PlcDistanceCounterLocation;
-using static TubeContracts.Configuration.PlcNetCounterLocation;
-using static TubeContracts.Configuration.PlcReprintNumberLocation;
-using static TubeContracts.Configuration.PlcReprintSignalLocation;
-using static TubeContracts.Defects.WebSide;
 using static TubeContracts.Enums.InteractionWindowStatus;
-using static TubeContracts.HistogramColorationType;
-using Controller;
 using System.Windows.Forms.Integration;
 using JalbeNix.QLink.UI;
 using JalbeNix.QLink.UI.Settings;
+using IQLinkRewinderSettings = Brilato.Core.SystemSettings.QLink.QLinkRewinderConfiguration;
+using PdfComparisonSettings = Brilato.Core.SystemSettings.PdfComparisonConfiguration;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeForms
 {
@@ -85,7 +69,7 @@ namespace TubeForms
         private static IWebViewingSettings WebViewingSettings => Settings[SettingsType.WebViewing] as IWebViewingSettings;
         private static IUserIOSettings UserIOSettings => Settings[SettingsType.UserIO] as IUserIOSettings;
         private static IAutoWasteSettings AutoWasteSettings => Settings[SettingsType.AutoWaste] as IAutoWasteSettings;
-        private static Brilato.Core.SystemSettings.RegistrationSettings RegistrationSettings => Settings[SettingsType.Registration] as Brilato.Core.SystemSettings.RegistrationSettings;
+        private static Brilato.Core.RegistrationSettings RegistrationSettings => Settings[SettingsType.Registration] as Brilato.Core.RegistrationSettings;
         private static SnapshotRecordingSettings SnapshotRecordingSettings => Settings[SettingsType.SnapshotRecording] as SnapshotRecordingSettings;
 
         private static IViewWindow EagleViewViewWindowSettings => Settings[SettingsType.EagleViewViewWindow] as IViewWindow;
@@ -285,11 +269,11 @@ namespace TubeForms
                     // Numbering starts at 2 because the unnumbered file counts as the first; the
                     // pre-increment makes the first candidate number 2.
                     int nr = 1;
-                    serialNumberWithExtension = CreateNumberedFileName(myDocumentsFolder, serialNumber, ++nr);
+                    serialNumberWithExtension = GetSerialFilePath(myDocumentsFolder, serialNumber, ++nr);
                     // Counts upward until a number is found whose file does not exist yet.
                     while (File.Exists(serialNumberWithExtension))
                     {
-                        serialNumberWithExtension = CreateNumberedFileName(myDocumentsFolder, serialNumber, ++nr);
+                        serialNumberWithExtension = GetSerialFilePath(myDocumentsFolder, serialNumber, ++nr);
                     }
                     // Only the file name goes into the dialog, since the folder is set through
                     // InitialDirectory.

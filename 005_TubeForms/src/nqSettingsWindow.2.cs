@@ -1,37 +1,17 @@
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.CommandLineParser;
-using AuxiliaryFunctions.DefectQueue;
-using AuxiliaryFunctions.JobIdentList;
-using AuxiliaryFunctions.MatrixDetection;
-using AuxiliaryFunctions.PdfReport;
-using AuxiliaryFunctions.PdfReport.Utils;
-using AuxiliaryFunctions.TubeException;
-using AuxiliaryFunctions.UnitTest;
 using Brilato.Core;
-using Brilato.Core.DeviceSetup;
-using Brilato.Core.Extensions;
 using Brilato.Core.InspectionConfig;
-using Brilato.Core.Interfaces;
-using Brilato.Core.QLink;
-using Brilato.Core.Series.Features;
-using Brilato.Core.Series.Features.Configuration;
-using Brilato.Core.Serialization;
 using Brilato.Core.SystemSettings;
 using Brilato.Licensing;
-using JalbeNix.Client.UI.Util;
-using JalbeNix.DefectQueue.ServiceRegistry;
-using JalbeNix.DefectQueue.Utility;
-using JalbeNix.H5io;
-using JalbeNix.Platform;
 using JalbeNix.QLink.UI;
-using JalbeNix.QLink.UI.QLink;
 using JalbeNix.QLink.UI.Settings;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Utils;
 using JalbeNix.Vision.Contracts;
 using JalbeNix.Vision.Data;
 using JalbeNix.Vision.Extensions;
-using JalbeNix.Visualization;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -42,17 +22,13 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using TubeContracts;
 using TubeContracts.Configuration;
-using TubeContracts.Configuration.Film;
 using TubeContracts.Configuration.Inspection;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
-using TubeContracts.Helpers;
-using TubeContracts.Hooks;
-using TubeContracts.Infrastructure;
-using TubeContracts.LogConfig;
 using TubeResources;
-using TubeSystem.DefectQueue;
 using TubeUpdate;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using IWriteableCameraDeviceSettings = JalbeNix.Vision.Contracts.ICameraSettings;
 
 namespace TubeForms
 {
@@ -484,6 +460,8 @@ namespace TubeForms
         private void butRetMain_Click(object sender, EventArgs e)
         {
             InspectionService.InvalidateMinMaxImages();
+            if (SaveSettingsOnClose)
+                StorageService.Save();
             Hide();
         }
 

@@ -3,70 +3,34 @@
 using AuxiliaryFunctions;
 using TubeContracts;
 using JalbeNix;
-using JalbeNix.Controls;
 using Brilato.Core;
-using Brilato.Core.Configuration;
 using Brilato.Core.InspectionConfig;
-using Brilato.UI;
 using TubeControls;
 using JalbeNix.Controller;
 using JalbeNix.DefectQueue.Settings;
-using JalbeNix.ImageUI;
-using JalbeNix.RollMap;
-using TubeSystems;
-using JalbeNix.Tube;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TubeContracts.Configuration;
-using TubeContracts.Configuration.OperatorManagement;
-using TubeContracts.Configuration.Signals;
 using TubeContracts.Enums;
-using TubeContracts.Extensions;
-using TubeSystems.Tube;
-using Brilato.UI.Settings;
-using AuxiliaryFunctions.IO.Resources;
-using DigitalIO.TubeExtension;
 using Brilato.Licensing;
 using TubeUpdate;
 using System.Drawing;
 using TubeContracts.Configuration.Inspection;
 using JalbeNix.Vision;
-using JalbeNix.Controls.ImageManagement;
 using TubeContracts.Enums.Extensions;
-using TubeContracts.Facilities;
 using JalbeNix.CameraLogic;
-using JalbeNix.ImagingCore;
 using System.Windows.Forms.DataVisualization.Charting;
-using TubeSystems.Application;
-using TubeContracts.SettingsNames;
-using AuxiliaryFunctions.ErrorDialog;
-using JalbeNix.UI;
 using System.Management;
 using JalbeNix.ServiceRegistry;
-using TubeContracts.Helpers;
-using JalbeNix.Core;
-using JalbeNix.Core.Facades;
-using TubeContracts.Data;
-using TubeSystems.Application.Facades;
-using TubeContracts.Cameras;
-using JalbeNix.Controls.Network;
-using TubeContracts.Controller;
-using JalbeNix.Vision.TypeConversion;
 using JalbeNix.Signaling;
-using TubeContracts.Maintenance;
-using JalbeNix.Controls.Dialogs;
-using m = global::RollMap.MapEvents;
-using AuxiliaryFunctions.Message;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.ProgressBar;
-using JalbeNix.UI.Develop;
-using JalbeNix.ServiceRegistry.Shared;
-using Brilato.UI.PagedSettings;
-using JalbeNix.Core.Configuration;
-using JalbeNix.Core.Interface;
 using Apitron.PDF.Rasterizer;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeSystem.Objects;
+using TubeWpfControls.RollMap;
 
 #endregion Using directives
 
@@ -251,8 +215,8 @@ namespace TubeForms
             // when auto waste is enabled.
             nqNumericTextBox_Waste_ActivationCount.Enabled = cbStoreSamples.Enabled = nqNumericTextBox_Waste_SampleDistance.Enabled = AutoWasteSettings.AutoWasteEnabled;
             txtAutowasteSkipCount.SetText(AutoWasteSettings.SkipInspectionCount);
-            // The skip count applies only to Mode3 and Mode4.
-            txtAutowasteSkipCount.Enabled = AutoWasteSettings.AutoWasteMode == AutoWasteMode.Mode3 || AutoWasteSettings.AutoWasteMode == AutoWasteMode.Mode4;
+            // The skip count applies only to the modes on a false-defect stop and after the last clean stop.
+            txtAutowasteSkipCount.Enabled = AutoWasteSettings.AutoWasteMode == AutoWasteMode.EnabledOnStopFalseDefect || AutoWasteSettings.AutoWasteMode == AutoWasteMode.EnabledAfterLastCleanStop;
             VisualHelper.SetCheckProgrammatically(cbxMirrorLaneNumbers, cbxMirrorLaneNumbers_CheckedChanged, m_RollMapSettings.MirrorLaneNumbers);
             VisualHelper.SetCheckProgrammatically(cbxSingleLaneProcessing, cbxSingleLaneProcessing_CheckedChanged, RollManagementSettings.SingleLaneProcessing);
         }

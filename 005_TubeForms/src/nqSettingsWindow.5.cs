@@ -1,21 +1,11 @@
 using AuxiliaryFunctions.CommandLineParser;
 using CameraLogic;
 using Brilato.Core;
-using Brilato.Core.Counter;
 using Brilato.Core.InspectionConfig;
 using Brilato.Licensing;
 using JalbeNix.CameraLogic.CameraControl;
-using JalbeNix.Controller.Contracts;
 using JalbeNix.QLink;
-using JalbeNix.Reports;
-using JalbeNix.Reports.Configuration;
-using JalbeNix.RollMap.Serialization;
-using JalbeNix.Serialization.Settings;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.SystemSerialization.Settings;
-using JalbeNix.TubeHardware;
-using JalbeNix.TubeUtilities.Configurations;
-using JalbeNix.TubeWpfControls;
 using JalbeNix.Vision.Contracts;
 using System;
 using System.Collections.Generic;
@@ -28,14 +18,11 @@ using TubeContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Configuration.Inspection;
 using TubeContracts.Enums;
-using TubeContracts.Events;
 using TubeContracts.Hardware;
 using TubeControls;
-using TubeControls.ArchivedPropertyControls;
-using TubeControls.QLink;
 using TubeHardware;
-using TubeSystem.SystemSerialization.Settings;
 using TubeUpdate;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 
 namespace TubeForms
 {
@@ -112,9 +99,9 @@ namespace TubeForms
         /// </summary>
         private void HandleCameraBufferOverloadControls()
         {
-            if (MyVision.OverloadHandlerAvailable)
+            if (MyVision.OverloadHandlerAvailable())
             {
-                var overloadHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings(TubeContracts.Configuration.SettingsType.Inspection) as IOverloadHandlerSettings;
+                var overloadHandlerSettings = JalbeNix.ServiceRegistry.ServiceExtensions.Settings[SettingsType.Inspection] as IOverloadHandlerSettings;
                 groupBox_OverloadHandler.Visible = true;
 
                 // A check rate of zero or less turns the check off, so the buffer limit cannot be

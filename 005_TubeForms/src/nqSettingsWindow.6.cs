@@ -1,37 +1,14 @@
-using ApitronPdfFill;
-using Brilato.Core.Configuration;
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.IO;
 using CameraLogic;
 using JalbeNix.CameraLogic.CameraControl;
-using Controller.Types;
 using ImageUI;
 using Brilato.Core;
-using Brilato.Core.Cell;
-using Brilato.Core.Defects;
-using Brilato.Core.Defects.File;
-using Brilato.Core.Defects.FlashReport;
-using Brilato.Core.Defects.History;
-using Brilato.Core.Defects.Model;
-using Brilato.Core.Licensing;
-using Brilato.Core.Maculature;
-using Brilato.Core.Passes;
-using Brilato.Core.Registration;
-using Brilato.Core.Signaling;
-using Brilato.Core.Submit;
-using Brilato.Core.Web;
-using Brilato.Web;
 using System.IO;
-using PdfReport;
 
-using JalbeNix.TraversingCameraAcquisition;
 using Brilato.Core.InspectionConfig;
 
-using QLink;
-using ServiceRegistry;
 using JalbeNix.ServiceRegistry;
-using JalbeNix.Controller.Contracts;
-using StateMachineInterface;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -45,25 +22,15 @@ using TubeContracts.Configuration;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
 using TubeContracts.Inspection;
-using TubeContracts.Infrastructure;
-using TubeContracts.Locking;
-using TubeContracts.Parameters;
-using TubeContracts.Passes;
-using TubeContracts.ProductionData;
-using TubeContracts.Services;
-using TubeContracts.TransferObjects;
 using TubeControls;
 using TubeHardware;
-using TubeLogic;
 using System.Management;
 
-using TubeResources.Resources.Packing;
-using TubeUpdate.Model;
 using TubeUtilities;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using nqEyeSimulation = TubeHardware.nqEyeSimulator;
 
-using WinFormsSlider;
-using TubeContracts.Packing;
-using AuxiliaryFunctions.Diagnostics;
 namespace TubeForms
 {
     using JalbeNix.Utils;
@@ -83,7 +50,7 @@ namespace TubeForms
         {
             // The -= operator removes a handler only if it is equal to the one added, so this
             // expression must build the delegate the same way the subscription did.
-            if (JalbeNix.ServiceRegistry.ServiceExtensions.Services[TubeContracts.Infrastructure.ServiceType.WasteRemovalDetection]
+            if (JalbeNix.ServiceRegistry.ServiceExtensions.Services[ServiceType.WasteRemovalDetection]
                 is IWasteRemovalDetection wasteRemovalDetectionService)
             {
                 wasteRemovalDetectionService.OnWasteThresholdMeasurement -=
@@ -520,7 +487,7 @@ namespace TubeForms
                 // If the text does not parse, triggerOffset is 0.
                 int.TryParse(nqNumericTextBox_TraversingCameraTriggerOffset.Text, out triggerOffset);
             }
-            MyVision.SendTriggerOffsetFromDebug(triggerOffset, disableSendTriggerOffsetFromSystem);
+            MyVision.SendTriggerOffsetFromDebug(triggerOffset, disableSendTriggerOffsetFromSystem, ImageAcquisitionSettings.TraversingCamera_IsHardwareFullResolutionMode);
             butSetTraversingCameraTriggerOffset.Text = disableSendTriggerOffsetFromSystem ? "Release" : "Set Trigger Offset";
         }
 
@@ -686,6 +653,16 @@ namespace TubeForms
                     cf();
                 },
                 null, null, MessageButtons.OkCancel);
+        }
+
+        /// <summary>
+        /// Drops the braking curve, so that it is measured again from the next stops, and shows
+        /// the chart of the empty curve.
+        /// </summary>
+        private void cf()
+        {
+            (ServiceExtensions.Settings[SettingsType.BrakingCurve] as IBrakingCurveSettings)?.Recalibrate();
+            FillBrakingChart();
         }
 
         private void nqComboBox_BayerFilter_SelectedIndexChanged(object sender, EventArgs e)

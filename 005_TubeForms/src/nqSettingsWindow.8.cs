@@ -12,10 +12,9 @@ using TubeContracts;
 using TubeControls;
 
 using Brilato.Core;
+using TubeHardware;
 
-using QLink;
 
-using ServiceRegistry;
 
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -135,7 +134,7 @@ namespace TubeForms
 			if (finishedDrive)
 			{
 				// The step count measured by calibration becomes the new maximum X position.
-				EagleViewStepperMotorSettings.MaxPositionX = MyVision.TraversingCameraStepperMotor.FullDistanceInSteps;
+				EagleViewStepperMotorSettings.MaxPositionX = (short)MyVision.TraversingCameraStepperMotor.FullDistanceInSteps;
 				InternalActualiseStepperMotorTargetPosition(aPositionInMm, finishedDrive);
 				SystemProvider.Instance.TraversingCamera.RaiseStepperMotorStoppedEvent(aPositionInMm);
 				SystemProvider.Instance.TraversingCamera.RaiseCalibrationReadyEvent(aPositionInMm);

@@ -4,20 +4,14 @@ using System;
 using System.Windows;
 using System.Windows.Forms;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
-using JalbeNix.Logging.ErrorHandling;
-using TubeContracts.Infrastructure;
 using TubeContracts.Configuration;
+using TubeContracts.Hardware;
 using TubeHardware;
 using TubeWpfControls.Utilities;
-using nqAuxiliaryFunctions.Logging;
-using Brilato.Registration;
-using JalbeNix.Controller.Contracts;
 using TubeControls;
-using TubeSystem.ProgramCode.Services.ReferenceImage;
-using Brilato.Core.Utils;
-using IControlLampService = TubeContracts.Service.IControlLampService;
 
 #endregion
 
@@ -311,6 +305,20 @@ namespace TubeForms
             UpdatePaddingValues(cameraIDMinus1, newLeftPadding, width);
         }
 
+        /// <summary>
+        /// Captures the full sensor width: every stripe camera's window starts at the left edge
+        /// and uses all its pixels, and the cameras get their AOIs anew.
+        /// </summary>
+        private void SetWindowAOIWidthInCameras()
+        {
+            for (int cameraIDMinus1 = 0; cameraIDMinus1 < m_ScanModeInspectionSettings.LeftPaddings.Length; cameraIDMinus1++)
+            {
+                m_ScanModeInspectionSettings.SetPadding(cameraIDMinus1, 0, StripeCameraSettings.StripeCameraSensorWidthPX);
+            }
+            UpdateCameraIDDependedValues();
+            PerformActionWhenCameraStopped(uEyeInitStripeAOI);
+        }
+
         private void UpdateCameraIDDependedValues()
         {
             selectedCameraIDMinus1 = ((ListControl)nqComboBox_CameraID).SelectedIndex;
@@ -463,7 +471,7 @@ namespace TubeForms
         private void SetDenunciator()
         {
             // Indicator enabled if either defect found is enabled and not on the controll lamp, or inspection active is enabled, but not on the defect lamp.
-            var alarmEnabled = IOControlSettings.AlarmControlEnabled && (!IOControlSettings.DefectFoundOccupied || !s_licenseService.IsLicenseFeatureEnabled(Brilato.Licensing.Licenses.ControlLamp)) &&
+            var alarmEnabled = IOControlSettings.AlarmControlEnabled && (!IOControlSettings.DefectFoundOccupied || !s_licenseService.IsLicenseFeatureEnabled(Licenses.ControlLamp)) &&
                 (IOControlSettings.InspectionReadyOutput != IOPins.IOLampOutInspectionIsActive);
             var inspectionActiveEnabled = IOControlSettings.InspectionActiveControlEnabled && !IOControlSettings.InspectionActiveOccupied && (IOControlSettings.InspectionReadyOutput != IOPins.IOLampOutDefectFound);
 
@@ -472,7 +480,7 @@ namespace TubeForms
             if (alarmEnabled & inspectionActiveEnabled)
             {
                 panel_UseDefectSignalForAlarm.Enabled = true;
-                pictureBox__UseDefectSignalForAlarm.Image = TubeControls.Properties.Resources.Denunciator;
+                pictureBox__UseDefectSignalForAlarm.Image = TubeForms.Properties.Resources.Denunciator;
             }
             else if (alarmEnabled)
             {
@@ -487,7 +495,7 @@ namespace TubeForms
             else
             {
                 panel_UseDefectSignalForAlarm.Enabled = false;
-                pictureBox__UseDefectSignalForAlarm.Image = TubeControls.Properties.Resources.DenunciatorGray;
+                pictureBox__UseDefectSignalForAlarm.Image = TubeForms.Properties.Resources.DenunciatorGray;
             }
         }
 
@@ -495,6 +503,7 @@ namespace TubeForms
         {
             InspectionSettings.NumberOfParallelFeedsInAlgorithms =
                 int.Parse(nqComboBox_NumberOfFeeds.Text);
+            NumberOfParallelFeedsInAlgorithmsChanged?.Invoke();
         }
 
         private void nqCheckBox_UseAvx2_CheckedChanged(object sender, EventArgs e)

@@ -23,5 +23,21 @@ namespace Brilato.Licensing
         {
             return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsQLinkRewinder(me);
         }
+
+        /// <summary>
+        /// True when this installation runs as a QLink press or archiver.
+        /// </summary>
+        public static bool IsQLinkPressOrArchiver(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.QLinkPress) || me.IsLicenseFeatureEnabled(Licenses.QLinkArchiver);
+        }
+
+        /// <summary>
+        /// True when the distance monitoring is licensed.
+        /// </summary>
+        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.DistanceMonitoring);
+        }
     }
 }
