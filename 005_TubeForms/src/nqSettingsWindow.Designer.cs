@@ -1507,10 +1507,8 @@ namespace TubeForms
             this.butRetMain.Text = "Back to main window";
             this.butRetMain.Click += this.butRetMain_Click;
             this.nqNumericTextBox_StripeOffset.Location = new Point(169, 8);
-            this.nqNumericTextBox_StripeOffset.Width = 110;
             this.nqNumericTextBox_StripeOffset.ValueChanged += this.nqNumericTextBox_StripeOffset_ValueChanged;
             this.nqNumericTextBox_LeftPadding.Location = new Point(10, 32);
-            this.nqNumericTextBox_LeftPadding.Width = 110;
             this.nqNumericTextBox_LeftPadding.ValueChanged += this.nqNumericTextBox_LeftPadding_ValueChanged;
             this.buttonSettingBackupRestore.Location = new Point(10, 8);
             this.buttonSettingBackupRestore.Size = new Size(177, 30);
@@ -1551,20 +1549,16 @@ namespace TubeForms
             this.nqCheckBox_EnableLeftRightMirror_norm.Text = "Enable left right mirror (normal view)";
             this.nqCheckBox_EnableLeftRightMirror_norm.CheckedChanged += this.nqCheckBox_EnableLeftRightMirror_CheckedChanged_norm;
             this.nqNumericTextBox_PhysicalStripeHeight.Location = new Point(169, 347);
-            this.nqNumericTextBox_PhysicalStripeHeight.Width = 110;
             this.nqNumericTextBox_PhysicalStripeHeight.ValueType = nqValueType.Double;
             this.nqNumericTextBox_PhysicalStripeHeight.ValueChanged += this.nqNumericTextBox_PhysicalStripeHeight_ValueChanged;
             this.label_StripeParameters.AutoSize = true;
             this.label_StripeParameters.Location = new Point(10, 371);
             this.label_StripeParameters.Text = "Stripe parameters";
             this.nqNumericTextBox_BlueCorr.Location = new Point(4, 8);
-            this.nqNumericTextBox_BlueCorr.Width = 110;
             this.nqNumericTextBox_BlueCorr.ValueChanged += this.nqNumericTextBox_BlueCorr_ValueChanged;
             this.nqNumericTextBox_GreenCorr.Location = new Point(4, 34);
-            this.nqNumericTextBox_GreenCorr.Width = 110;
             this.nqNumericTextBox_GreenCorr.ValueChanged += this.nqNumericTextBox_GreenCorr_ValueChanged;
             this.nqNumericTextBox_RedCorr.Location = new Point(4, 60);
-            this.nqNumericTextBox_RedCorr.Width = 110;
             this.nqNumericTextBox_RedCorr.ValueChanged += this.nqNumericTextBox_RedCorr_ValueChanged;
             this.nqCheckBox_EnableWhiteBalance.AutoSize = true;
             this.nqCheckBox_EnableWhiteBalance.Location = new Point(4, 86);
@@ -1586,17 +1580,14 @@ namespace TubeForms
             this.butLiveAverageImage.Text = "Live average image";
             this.butLiveAverageImage.Click += this.butLiveAverageImage_Click;
             this.nqNumericTextBox_GridY.Location = new Point(136, 22);
-            this.nqNumericTextBox_GridY.Width = 110;
             this.nqNumericTextBox_GridY.ValueChanged += this.nqNumericTextBox_GridY_ValueChanged;
             this.lblGridY.AutoSize = true;
             this.lblGridY.Location = new Point(10, 25);
             this.lblGridY.Text = "Grid y";
             this.nqNumericTextBox_LightTolRed.Location = new Point(10, 22);
-            this.nqNumericTextBox_LightTolRed.Width = 110;
             this.nqNumericTextBox_LightTolRed.ValueType = nqValueType.Double;
             this.nqNumericTextBox_LightTolRed.ValueChanged += this.nqNumericTextBox_LightTolRed_ValueChanged;
             this.nqNumericTextBox_GridX.Location = new Point(136, 46);
-            this.nqNumericTextBox_GridX.Width = 110;
             this.nqNumericTextBox_GridX.ValueChanged += this.nqNumericTextBox_GridX_ValueChanged;
             this.lblRedTol.AutoSize = true;
             this.lblRedTol.Location = new Point(10, 48);
@@ -1605,33 +1596,27 @@ namespace TubeForms
             this.lblGridX.Location = new Point(10, 49);
             this.lblGridX.Text = "Grid x";
             this.nqNumericTextBox_LightTolGreen.Location = new Point(10, 71);
-            this.nqNumericTextBox_LightTolGreen.Width = 110;
             this.nqNumericTextBox_LightTolGreen.ValueType = nqValueType.Double;
             this.nqNumericTextBox_LightTolGreen.ValueChanged += this.nqNumericTextBox_LightTolGreen_ValueChanged;
             this.lblGreenTol.AutoSize = true;
             this.lblGreenTol.Location = new Point(10, 97);
             this.lblGreenTol.Text = "Green tol";
             this.nqNumericTextBox_LightTolBlue.Location = new Point(10, 120);
-            this.nqNumericTextBox_LightTolBlue.Width = 110;
             this.nqNumericTextBox_LightTolBlue.ValueType = nqValueType.Double;
             this.nqNumericTextBox_LightTolBlue.ValueChanged += this.nqNumericTextBox_LightTolBlue_ValueChanged;
             this.lblBlueTol.AutoSize = true;
             this.lblBlueTol.Location = new Point(10, 146);
             this.lblBlueTol.Text = "Blue tol";
             this.nqNumericTextBox_ColorTolBlue.Location = new Point(10, 22);
-            this.nqNumericTextBox_ColorTolBlue.Width = 110;
             this.nqNumericTextBox_ColorTolBlue.ValueType = nqValueType.Double;
             this.nqNumericTextBox_ColorTolBlue.ValueChanged += this.nqNumericTextBox_ColorTolBlue_ValueChanged;
             this.nqNumericTextBox_ColorTolGreen.Location = new Point(10, 48);
-            this.nqNumericTextBox_ColorTolGreen.Width = 110;
             this.nqNumericTextBox_ColorTolGreen.ValueType = nqValueType.Double;
             this.nqNumericTextBox_ColorTolGreen.ValueChanged += this.nqNumericTextBox_ColorTolGreen_ValueChanged;
             this.nqNumericTextBox_ColorTolRed.Location = new Point(10, 74);
-            this.nqNumericTextBox_ColorTolRed.Width = 110;
             this.nqNumericTextBox_ColorTolRed.ValueType = nqValueType.Double;
             this.nqNumericTextBox_ColorTolRed.ValueChanged += this.nqNumericTextBox_ColorTolRed_ValueChanged;
             this.nqNumericTextBox_RightPadding.Location = new Point(10, 394);
-            this.nqNumericTextBox_RightPadding.Width = 110;
             this.nqNumericTextBox_RightPadding.ValueChanged += this.nqNumericTextBox_RightPadding_ValueChanged;
             this.tbxWidth.Location = new Point(10, 420);
             this.tbxWidth.Width = 150;
@@ -1639,10 +1624,8 @@ namespace TubeForms
             this.lblSearchRadius.Location = new Point(10, 97);
             this.lblSearchRadius.Text = "Search radius";
             this.nqNumericTextBox_DefectsInRadius.Location = new Point(136, 70);
-            this.nqNumericTextBox_DefectsInRadius.Width = 110;
             this.nqNumericTextBox_DefectsInRadius.ValueChanged += this.nqNumericTextBox_DefectsInRadius_ValueChanged;
             this.nqNumericTextBox_SearchRadius.Location = new Point(136, 94);
-            this.nqNumericTextBox_SearchRadius.Width = 110;
             this.nqNumericTextBox_SearchRadius.ValueChanged += this.nqNumericTextBox_SearchRadius_ValueChanged;
             this.lblDefectsInRadius.AutoSize = true;
             this.lblDefectsInRadius.Location = new Point(10, 73);
@@ -1651,19 +1634,16 @@ namespace TubeForms
             this.lblPlacementSettings.Location = new Point(10, 8);
             this.lblPlacementSettings.Text = "Placement settings";
             this.nqNumericTextBox_CameraToDefect.Location = new Point(175, 22);
-            this.nqNumericTextBox_CameraToDefect.Width = 110;
             this.nqNumericTextBox_CameraToDefect.ValueChanged += this.nqNumericTextBox_CameraToDefect_ValueChanged;
             this.lblCameraToDefect.AutoSize = true;
             this.lblCameraToDefect.Location = new Point(10, 25);
             this.lblCameraToDefect.Text = "Camera to defect";
             this.nqNumericTextBox_SignalLength.Location = new Point(175, 46);
-            this.nqNumericTextBox_SignalLength.Width = 110;
             this.nqNumericTextBox_SignalLength.ValueChanged += this.nqNumericTextBox_SignalLength_ValueChanged;
             this.lblSignalLength.AutoSize = true;
             this.lblSignalLength.Location = new Point(10, 49);
             this.lblSignalLength.Text = "Signal length";
             this.nqNumericTextBox_ResumeAfterStart.Location = new Point(10, 70);
-            this.nqNumericTextBox_ResumeAfterStart.Width = 110;
             this.nqNumericTextBox_ResumeAfterStart.ValueChanged += this.nqNumericTextBox_ResumeAfterStart_ValueChanged;
             this.lblNoInspectionAfterStart.AutoSize = true;
             this.lblNoInspectionAfterStart.Location = new Point(10, 96);
@@ -1697,7 +1677,6 @@ namespace TubeForms
             this.cmbxEdgeEnhancement.Width = 200;
             this.cmbxEdgeEnhancement.SelectedIndexChanged += this.cmbxEdgeEnhancement_SelectedIndexChanged;
             this.nqNumericTextBox_WebMovement.Location = new Point(169, 525);
-            this.nqNumericTextBox_WebMovement.Width = 110;
             this.nqNumericTextBox_WebMovement.ValueType = nqValueType.Double;
             this.nqNumericTextBox_WebMovement.ValueChanged += this.nqNumericTextBox_WebMovement_ValueChanged;
             this.lblWebMovement.AutoSize = true;
@@ -1713,10 +1692,8 @@ namespace TubeForms
             this.label5.Location = new Point(4, 11);
             this.label5.Text = "Color saturation v";
             this.nqNumericTextBox_ColorSaturationV.Location = new Point(136, 8);
-            this.nqNumericTextBox_ColorSaturationV.Width = 110;
             this.nqNumericTextBox_ColorSaturationV.ValueChanged += this.nqNumericTextBox_ColorSaturationV_ValueChanged;
             this.nqNumericTextBox_ColorSaturationU.Location = new Point(136, 32);
-            this.nqNumericTextBox_ColorSaturationU.Width = 110;
             this.nqNumericTextBox_ColorSaturationU.ValueChanged += this.nqNumericTextBox_ColorSaturationU_ValueChanged;
             this.label4.AutoSize = true;
             this.label4.Location = new Point(4, 35);
@@ -1735,13 +1712,10 @@ namespace TubeForms
             this.pbxPlacementSettings.Location = new Point(10, 119);
             this.pbxPlacementSettings.Size = new Size(120, 90);
             this.nqNumericTextBox_MaxSpeed.Location = new Point(175, 215);
-            this.nqNumericTextBox_MaxSpeed.Width = 110;
             this.nqNumericTextBox_MaxSpeed.ValueChanged += this.nqNumericTextBox_MaxSpeed_ValueChanged;
             this.nqNumericTextBox_DecelTime.Location = new Point(175, 239);
-            this.nqNumericTextBox_DecelTime.Width = 110;
             this.nqNumericTextBox_DecelTime.ValueChanged += this.nqNumericTextBox_DecelTime_ValueChanged;
             this.nqNumericTextBox_CameraToTarget.Location = new Point(175, 263);
-            this.nqNumericTextBox_CameraToTarget.Width = 110;
             this.nqNumericTextBox_CameraToTarget.ValueChanged += this.nqNumericTextBox_CameraToTarget_ValueChanged;
             this.nqCheckBox_RewinderControl.AutoSize = true;
             this.nqCheckBox_RewinderControl.Location = new Point(4, 8);
@@ -1774,7 +1748,7 @@ namespace TubeForms
             this.lblPlacementOffsetDefect,
             this.nqNumericTextBox_PlacementOffsetDefect});
             this.gbxPlacementControl.Location = new Point(196, 8);
-            this.gbxPlacementControl.Size = new Size(295, 488);
+            this.gbxPlacementControl.Size = new Size(285, 488);
             this.gbxPlacementControl.Text = "Placement control";
             this.gbxPlacementControl.Paint += this.gbxPlacementControl_Paint;
             this.nqComboBox_Language.Items.AddRange(new object[] {
@@ -1813,13 +1787,11 @@ namespace TubeForms
             this.lblPhysicalStripeHeight.Location = new Point(10, 350);
             this.lblPhysicalStripeHeight.Text = "Physical stripe height";
             this.nqNumericTextBox_EncoderOffset.Location = new Point(169, 572);
-            this.nqNumericTextBox_EncoderOffset.Width = 110;
             this.nqNumericTextBox_EncoderOffset.ValueChanged += this.nqNumericTextBox_EncoderOffset_ValueChanged;
             this.lblHoldBeforeStop.AutoSize = true;
             this.lblHoldBeforeStop.Location = new Point(10, 290);
             this.lblHoldBeforeStop.Text = "Hold before stop";
             this.nqNumericTextBox_HoldBeforeStop.Location = new Point(175, 287);
-            this.nqNumericTextBox_HoldBeforeStop.Width = 110;
             this.nqNumericTextBox_HoldBeforeStop.ValueChanged += this.nqNumericTextBox_HoldBeforeStop_ValueChanged;
             this.nqCheckBox_InvertEncoderDirection_norm.AutoSize = true;
             this.nqCheckBox_InvertEncoderDirection_norm.Location = new Point(10, 596);
@@ -1840,7 +1812,7 @@ namespace TubeForms
             this.lblDefectsInRadius,
             this.nqComboBox_LRInspectionDefect});
             this.gbxLRDefectSize.Location = new Point(10, 8);
-            this.gbxLRDefectSize.Size = new Size(256, 155);
+            this.gbxLRDefectSize.Size = new Size(246, 155);
             this.gbxLRDefectSize.Text = "LR defect size";
             this.nqComboBox_LRInspectionLight.DropDownStyle = ComboBoxStyle.DropDownList;
             this.nqComboBox_LRInspectionLight.Location = new Point(10, 169);
@@ -1908,7 +1880,7 @@ namespace TubeForms
             this.nqNumericTextBox_MinimumDensityInPercent,
             this.label_MinimumDensityInPercent});
             this.gbxHRDefectSize.Location = new Point(10, 8);
-            this.gbxHRDefectSize.Size = new Size(315, 155);
+            this.gbxHRDefectSize.Size = new Size(305, 155);
             this.gbxHRDefectSize.Text = "HR defect size";
             this.gbxHRColorTolerance.Controls.AddRange(new Control[] {
             this.nqNumericTextBox_HRColorTolRed,
@@ -1927,15 +1899,12 @@ namespace TubeForms
             this.gbxHRLightTolerance.Size = new Size(220, 137);
             this.gbxHRLightTolerance.Text = "HR light tolerance";
             this.nqNumericTextBox_HRLightTolRed.Location = new Point(10, 22);
-            this.nqNumericTextBox_HRLightTolRed.Width = 110;
             this.nqNumericTextBox_HRLightTolRed.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRLightTolRed.ValueChanged += this.nqNumericTextBox_HRLightTolRed_ValueChanged;
             this.nqNumericTextBox_HRLightTolGreen.Location = new Point(10, 48);
-            this.nqNumericTextBox_HRLightTolGreen.Width = 110;
             this.nqNumericTextBox_HRLightTolGreen.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRLightTolGreen.ValueChanged += this.nqNumericTextBox_HRLightTolGreen_ValueChanged;
             this.nqNumericTextBox_HRLightTolBlue.Location = new Point(10, 74);
-            this.nqNumericTextBox_HRLightTolBlue.Width = 110;
             this.nqNumericTextBox_HRLightTolBlue.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRLightTolBlue.ValueChanged += this.nqNumericTextBox_HRLightTolBlue_ValueChanged;
             this.lblHRRedTol.AutoSize = true;
@@ -1947,15 +1916,12 @@ namespace TubeForms
             this.lblHRBlueTol.Location = new Point(10, 501);
             this.lblHRBlueTol.Text = "HR blue tol";
             this.nqNumericTextBox_HRColorTolRed.Location = new Point(10, 22);
-            this.nqNumericTextBox_HRColorTolRed.Width = 110;
             this.nqNumericTextBox_HRColorTolRed.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRColorTolRed.ValueChanged += this.nqNumericTextBox_HRColorTolRed_ValueChanged;
             this.nqNumericTextBox_HRColorTolGreen.Location = new Point(10, 48);
-            this.nqNumericTextBox_HRColorTolGreen.Width = 110;
             this.nqNumericTextBox_HRColorTolGreen.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRColorTolGreen.ValueChanged += this.nqNumericTextBox_HRColorTolGreen_ValueChanged;
             this.nqNumericTextBox_HRColorTolBlue.Location = new Point(10, 74);
-            this.nqNumericTextBox_HRColorTolBlue.Width = 110;
             this.nqNumericTextBox_HRColorTolBlue.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HRColorTolBlue.ValueChanged += this.nqNumericTextBox_HRColorTolBlue_ValueChanged;
             this.lblHRRedCol.AutoSize = true;
@@ -1975,16 +1941,13 @@ namespace TubeForms
             this.nqComboBox_HRInspectionColor.Width = 200;
             this.nqComboBox_HRInspectionColor.SelectedIndexChanged += this.nqComboBox_HRInspectionColor_SelectedIndexChanged;
             this.nqNumericTextBox_HRDefectSplashLength.Location = new Point(195, 49);
-            this.nqNumericTextBox_HRDefectSplashLength.Width = 110;
             this.nqNumericTextBox_HRDefectSplashLength.ValueChanged += this.nqNumericTextBox_HRDefectSplashLength_ValueChanged;
             this.label_HRDefectSplashLength.AutoSize = true;
             this.label_HRDefectSplashLength.Location = new Point(10, 52);
             this.label_HRDefectSplashLength.Text = "HR defect splash length";
             this.nqNumericTextBox_HRDefectMinWidth.Location = new Point(195, 73);
-            this.nqNumericTextBox_HRDefectMinWidth.Width = 110;
             this.nqNumericTextBox_HRDefectMinWidth.ValueChanged += this.nqNumericTextBox_HRDefectMinWidth_ValueChanged;
             this.nqNumericTextBox_HRDefectMinHeight.Location = new Point(195, 97);
-            this.nqNumericTextBox_HRDefectMinHeight.Width = 110;
             this.nqNumericTextBox_HRDefectMinHeight.ValueChanged += this.nqNumericTextBox_HRDefectMinHeight_ValueChanged;
             this.lblHRDefectMinHeight.AutoSize = true;
             this.lblHRDefectMinHeight.Location = new Point(10, 100);
@@ -1992,32 +1955,28 @@ namespace TubeForms
             this.lblHRDefectMinWidth.AutoSize = true;
             this.lblHRDefectMinWidth.Location = new Point(10, 76);
             this.lblHRDefectMinWidth.Text = "HR defect min width";
-            this.gbxHRDefectProcessing.Location = new Point(341, 8);
+            this.gbxHRDefectProcessing.Location = new Point(331, 8);
             this.gbxHRDefectProcessing.Size = new Size(200, 40);
             this.gbxHRDefectProcessing.Text = "HR defect processing";
-            this.nqNumericTextBox_HROpenLoops.Location = new Point(487, 54);
-            this.nqNumericTextBox_HROpenLoops.Width = 110;
+            this.nqNumericTextBox_HROpenLoops.Location = new Point(477, 54);
             this.nqNumericTextBox_HROpenLoops.ValueChanged += this.nqNumericTextBox_HROpenLoops_ValueChanged;
             this.lblHROpenLoops.AutoSize = true;
-            this.lblHROpenLoops.Location = new Point(341, 57);
+            this.lblHROpenLoops.Location = new Point(331, 57);
             this.lblHROpenLoops.Text = "HR open loops";
-            this.nqNumericTextBox_HROpenNeighbourhood.Location = new Point(487, 78);
-            this.nqNumericTextBox_HROpenNeighbourhood.Width = 110;
+            this.nqNumericTextBox_HROpenNeighbourhood.Location = new Point(477, 78);
             this.nqNumericTextBox_HROpenNeighbourhood.ValueChanged += this.nqNumericTextBox_HROpenNeighbourhood_ValueChanged;
             this.lblHROpenNeighborhood.AutoSize = true;
-            this.lblHROpenNeighborhood.Location = new Point(341, 81);
+            this.lblHROpenNeighborhood.Location = new Point(331, 81);
             this.lblHROpenNeighborhood.Text = "HR open neighborhood";
-            this.nqNumericTextBox_HRSnowLoops.Location = new Point(487, 102);
-            this.nqNumericTextBox_HRSnowLoops.Width = 110;
+            this.nqNumericTextBox_HRSnowLoops.Location = new Point(477, 102);
             this.nqNumericTextBox_HRSnowLoops.ValueChanged += this.nqNumericTextBox_HRSnowLoops_ValueChanged;
             this.lblHRSnowLoops.AutoSize = true;
-            this.lblHRSnowLoops.Location = new Point(341, 105);
+            this.lblHRSnowLoops.Location = new Point(331, 105);
             this.lblHRSnowLoops.Text = "HR snow loops";
-            this.nqNumericTextBox_HRSnowNeighbourhood.Location = new Point(487, 126);
-            this.nqNumericTextBox_HRSnowNeighbourhood.Width = 110;
+            this.nqNumericTextBox_HRSnowNeighbourhood.Location = new Point(477, 126);
             this.nqNumericTextBox_HRSnowNeighbourhood.ValueChanged += this.nqNumericTextBox_HRSnowNeighbourhood_ValueChanged;
             this.lblHRSnowNeighborhood.AutoSize = true;
-            this.lblHRSnowNeighborhood.Location = new Point(341, 129);
+            this.lblHRSnowNeighborhood.Location = new Point(331, 129);
             this.lblHRSnowNeighborhood.Text = "HR snow neighborhood";
             this.label_CameraSerialNo.AutoSize = true;
             this.label_CameraSerialNo.Location = new Point(546, 88);
@@ -2051,7 +2010,6 @@ namespace TubeForms
             this.label_PlacementQueueFeatureIsNotLicensed.Location = new Point(10, 407);
             this.label_PlacementQueueFeatureIsNotLicensed.Text = "Placement queue feature is not licensed";
             this.nqNumericTextBox_MinimumDensityInPercent.Location = new Point(195, 121);
-            this.nqNumericTextBox_MinimumDensityInPercent.Width = 110;
             this.nqNumericTextBox_MinimumDensityInPercent.ValueChanged += this.nqNumericTextBox_MinimumDensityInPercent_ValueChanged;
             this.label_MinimumDensityInPercent.AutoSize = true;
             this.label_MinimumDensityInPercent.Location = new Point(10, 124);
@@ -2125,7 +2083,6 @@ namespace TubeForms
             this.label_AlarmSignalDuration_s.Location = new Point(4, 11);
             this.label_AlarmSignalDuration_s.Text = "Alarm signal duration (s)";
             this.nqNumericTextBox_AlarmSignalDuration.Location = new Point(183, 8);
-            this.nqNumericTextBox_AlarmSignalDuration.Width = 110;
             this.nqNumericTextBox_AlarmSignalDuration.ValueChanged += this.nqNumericTextBox_AlarmSignalDuration_ValueChanged;
             this.nqCheckBox_UseDefectSignalForAlarm.AutoSize = true;
             this.nqCheckBox_UseDefectSignalForAlarm.Location = new Point(4, 32);
@@ -2136,8 +2093,8 @@ namespace TubeForms
             this.nqNumericTextBox_AlarmSignalDuration,
             this.nqCheckBox_UseDefectSignalForAlarm,
             this.pictureBox__UseDefectSignalForAlarm});
-            this.panel_UseDefectSignalForAlarm.Location = new Point(507, 8);
-            this.panel_UseDefectSignalForAlarm.Size = new Size(297, 162);
+            this.panel_UseDefectSignalForAlarm.Location = new Point(497, 8);
+            this.panel_UseDefectSignalForAlarm.Size = new Size(287, 162);
             this.pictureBox__UseDefectSignalForAlarm.Location = new Point(4, 62);
             this.pictureBox__UseDefectSignalForAlarm.Size = new Size(120, 90);
             this.nqComboBox_NumberOfFeeds.Items.AddRange(new object[] {
@@ -2175,21 +2132,18 @@ namespace TubeForms
             this.textBox_TraversingCameraLengthOfTraverse_mm.Location = new Point(307, 91);
             this.textBox_TraversingCameraLengthOfTraverse_mm.Width = 150;
             this.nqNumericTextBox_TraversingCameraCameraResolution_mm.Location = new Point(307, 115);
-            this.nqNumericTextBox_TraversingCameraCameraResolution_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraCameraResolution_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraCameraResolution_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraCameraResolution_mm_ValueChanged;
             this.label_GlobalStripeOffset.AutoSize = true;
             this.label_GlobalStripeOffset.Location = new Point(546, 210);
             this.label_GlobalStripeOffset.Text = "Global stripe offset";
             this.nqNumericTextBox_GlobalStripeOffset.Location = new Point(731, 207);
-            this.nqNumericTextBox_GlobalStripeOffset.Width = 110;
             this.nqNumericTextBox_GlobalStripeOffset.ValueChanged += this.nqNumericTextBox_GlobalStripeOffset_ValueChanged;
             this.nqCheckBox_GainBoost.AutoSize = true;
             this.nqCheckBox_GainBoost.Location = new Point(4, 8);
             this.nqCheckBox_GainBoost.Text = "Gain boost";
             this.nqCheckBox_GainBoost.CheckedChanged += this.nqCheckBox_GainBoost_CheckedChanged;
             this.nqNumericTextBox_MasterGain.Location = new Point(90, 38);
-            this.nqNumericTextBox_MasterGain.Width = 110;
             this.nqNumericTextBox_MasterGain.ValueChanged += this.nqNumericTextBox_MasterGain_ValueChanged;
             this.label_MasterGain.AutoSize = true;
             this.label_MasterGain.Location = new Point(4, 41);
@@ -2204,21 +2158,18 @@ namespace TubeForms
             this.label_TraversingCameraCalibration.Location = new Point(10, 162);
             this.label_TraversingCameraCalibration.Text = "Traversing camera calibration";
             this.nqNumericTextBox_TraversingCameraFieldOfViewWidth_mm.Location = new Point(307, 185);
-            this.nqNumericTextBox_TraversingCameraFieldOfViewWidth_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraFieldOfViewWidth_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraFieldOfViewWidth_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraFieldOfViewWidth_mm_ValueChanged;
             this.label_TraversingCameraFieldOfViewWidth_mm.AutoSize = true;
             this.label_TraversingCameraFieldOfViewWidth_mm.Location = new Point(10, 188);
             this.label_TraversingCameraFieldOfViewWidth_mm.Text = "Traversing camera field of view width (mm)";
             this.nqNumericTextBox_TraversingCameraFieldOfViewHeight_mm.Location = new Point(307, 209);
-            this.nqNumericTextBox_TraversingCameraFieldOfViewHeight_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraFieldOfViewHeight_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraFieldOfViewHeight_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraFieldOfViewHeight_mm_ValueChanged;
             this.label_TraversingCameraFieldOfViewHeight_mm.AutoSize = true;
             this.label_TraversingCameraFieldOfViewHeight_mm.Location = new Point(10, 212);
             this.label_TraversingCameraFieldOfViewHeight_mm.Text = "Traversing camera field of view height (mm)";
             this.nqNumericTextBox_TraversingCameraWindowWPFMaxFps.Location = new Point(307, 233);
-            this.nqNumericTextBox_TraversingCameraWindowWPFMaxFps.Width = 110;
             this.nqNumericTextBox_TraversingCameraWindowWPFMaxFps.ValueChanged += this.nqNumericTextBox_TraversingCameraWindowWPFMaxFps_ValueChanged;
             this.label_TraversingCameraWindowWPFMaxFps.AutoSize = true;
             this.label_TraversingCameraWindowWPFMaxFps.Location = new Point(10, 236);
@@ -2245,7 +2196,6 @@ namespace TubeForms
             this.nqCheckBox_RollMap_HideWebDisplacement.Text = "Roll map hide web displacement";
             this.nqCheckBox_RollMap_HideWebDisplacement.CheckedChanged += this.nqCheckBox_HideWebDisplacement_CheckedChanged;
             this.nqNumericTextBox_RollMap_MinimumVisualDefectSize.Location = new Point(255, 111);
-            this.nqNumericTextBox_RollMap_MinimumVisualDefectSize.Width = 110;
             this.nqNumericTextBox_RollMap_MinimumVisualDefectSize.ValueChanged += this.nqNumericTextBox_RollMap_MinimumVisualDefectSize_ValueChanged;
             this.label_RollMap_MinimumVisualDefectSize.AutoSize = true;
             this.label_RollMap_MinimumVisualDefectSize.Location = new Point(10, 114);
@@ -2254,7 +2204,6 @@ namespace TubeForms
             this.label_SnapshotRecordingConfiguration.Location = new Point(10, 8);
             this.label_SnapshotRecordingConfiguration.Text = "Snapshot recording configuration";
             this.nqNumericTextBox_SnapshotRecording_Distance.Location = new Point(261, 31);
-            this.nqNumericTextBox_SnapshotRecording_Distance.Width = 110;
             this.nqNumericTextBox_SnapshotRecording_Distance.ValueType = nqValueType.Double;
             this.nqNumericTextBox_SnapshotRecording_Distance.ValueChanged += this.nqNumericTextBox_SnapshotRecording_Distance_ValueChanged;
             this.textBox_SnapshotRecording_Destination.Location = new Point(261, 55);
@@ -2282,7 +2231,6 @@ namespace TubeForms
             this.label1_TraversingCameraColorSaturationU.Location = new Point(10, 35);
             this.label1_TraversingCameraColorSaturationU.Text = "Traversing camera color saturation u";
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchBrightnessThreshold.Location = new Point(493, 8);
-            this.nqNumericTextBox_TraversingCameraSyncLedsSearchBrightnessThreshold.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchBrightnessThreshold.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLedsSearchBrightnessThreshold_ValueChanged;
             this.label_TraversingCameraSyncLedsSearchBrightnessThreshold.AutoSize = true;
             this.label_TraversingCameraSyncLedsSearchBrightnessThreshold.Location = new Point(4, 11);
@@ -2336,20 +2284,16 @@ namespace TubeForms
             this.label_TraversingCameraSyncLed.Location = new Point(4, 157);
             this.label_TraversingCameraSyncLed.Text = "Traversing camera sync LED";
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchWidth_mm.Location = new Point(493, 226);
-            this.nqNumericTextBox_TraversingCameraSyncLedsSearchWidth_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchWidth_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchWidth_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLedsSearchWidth_mm_ValueChanged;
             this.label_TraversingCameraSyncLedsSearchWidth_mm.AutoSize = true;
             this.label_TraversingCameraSyncLedsSearchWidth_mm.Location = new Point(4, 229);
             this.label_TraversingCameraSyncLedsSearchWidth_mm.Text = "Traversing camera sync LEDs search width (mm)";
             this.nqNumericTextBox_TraversingCameraColorSaturationV.Location = new Point(261, 8);
-            this.nqNumericTextBox_TraversingCameraColorSaturationV.Width = 110;
             this.nqNumericTextBox_TraversingCameraColorSaturationV.ValueChanged += this.nqNumericTextBox_TraversingCameraColorSaturationV_ValueChanged;
             this.nqNumericTextBox_TraversingCameraColorSaturationU.Location = new Point(261, 32);
-            this.nqNumericTextBox_TraversingCameraColorSaturationU.Width = 110;
             this.nqNumericTextBox_TraversingCameraColorSaturationU.ValueChanged += this.nqNumericTextBox_TraversingCameraColorSaturationU_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent.Location = new Point(493, 250);
-            this.nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent_ValueChanged;
             this.label_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeight.AutoSize = true;
             this.label_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeight.Location = new Point(4, 253);
@@ -2369,41 +2313,32 @@ namespace TubeForms
             this.textBox_TraversingCameraSyncLed3CurrentStateDetectionBrightnessThreshold.Location = new Point(4, 350);
             this.textBox_TraversingCameraSyncLed3CurrentStateDetectionBrightnessThreshold.Width = 150;
             this.nqNumericTextBox_TraversingCameraSyncLed0MinOnBrightness.Location = new Point(493, 376);
-            this.nqNumericTextBox_TraversingCameraSyncLed0MinOnBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed0MinOnBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed0MinOnBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed1MinOnBrightness.Location = new Point(4, 400);
-            this.nqNumericTextBox_TraversingCameraSyncLed1MinOnBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed1MinOnBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed1MinOnBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed2MinOnBrightness.Location = new Point(4, 426);
-            this.nqNumericTextBox_TraversingCameraSyncLed2MinOnBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed2MinOnBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed2MinOnBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed3MinOnBrightness.Location = new Point(4, 452);
-            this.nqNumericTextBox_TraversingCameraSyncLed3MinOnBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed3MinOnBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed3MinOnBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed0MaxOffBrightness.Location = new Point(493, 478);
-            this.nqNumericTextBox_TraversingCameraSyncLed0MaxOffBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed0MaxOffBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed0MaxOffBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed1MaxOffBrightness.Location = new Point(4, 502);
-            this.nqNumericTextBox_TraversingCameraSyncLed1MaxOffBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed1MaxOffBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed1MaxOffBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed2MaxOffBrightness.Location = new Point(4, 528);
-            this.nqNumericTextBox_TraversingCameraSyncLed2MaxOffBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed2MaxOffBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed2MaxOffBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLed3MaxOffBrightness.Location = new Point(4, 554);
-            this.nqNumericTextBox_TraversingCameraSyncLed3MaxOffBrightness.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLed3MaxOffBrightness.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLed3MaxOffBrightness_ValueChanged;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchStart_mm.Location = new Point(493, 580);
-            this.nqNumericTextBox_TraversingCameraSyncLedsSearchStart_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchStart_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraSyncLedsSearchStart_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraSyncLedsSearchStart_mm_ValueChanged;
             this.label_TraversingCameraSyncLedsSearchStart_mm.AutoSize = true;
             this.label_TraversingCameraSyncLedsSearchStart_mm.Location = new Point(4, 583);
             this.label_TraversingCameraSyncLedsSearchStart_mm.Text = "Traversing camera sync LEDs search start (mm)";
             this.pictureBox_TraversingCameraSearchSyncLeds.Location = new Point(4, 604);
-            this.pictureBox_TraversingCameraSearchSyncLeds.Size = new Size(860, 100);
             this.pictureBox_TraversingCameraSearchSyncLeds.SizeMode = PictureBoxSizeMode.AutoSize;
             this.pictureBox_TraversingCameraSearchSyncLeds.BorderStyle = BorderStyle.FixedSingle;
             this.pictureBox_TraversingCameraSearchSyncLeds.Cursor = Cursors.Hand;
+            this.pictureBox_TraversingCameraSearchSyncLeds.Size = new Size(860, 100);
             this.pictureBox_TraversingCameraSearchSyncLeds.Paint += this.pictureBox_TraversingCameraSearchSyncLeds_Paint;
             this.pictureBox_TraversingCameraSearchSyncLeds.MouseDown += this.pictureBox_TraversingCameraSearchSyncLeds_MouseDown;
             this.pictureBox_TraversingCameraSearchSyncLeds.MouseMove += this.pictureBox_TraversingCameraSearchSyncLeds_MouseMove;
@@ -2453,10 +2388,10 @@ namespace TubeForms
             this.textbox_LastTraversingCameraSyncLedsStateNot0,
             this.panel_TraversingCameraSyncLedsSearchStartAndEnd,
             this.nqCheckBox_TraversingCameraSyncLedsCalibrationMode});
-            this.panel_TraversingCameraSearchSyncLeds.Location = new Point(387, 8);
+            this.panel_TraversingCameraSearchSyncLeds.Location = new Point(377, 8);
             this.panel_TraversingCameraSearchSyncLeds.Size = new Size(868, 1001);
             this.label_TraversingCameraImageStabilizationRegistrationYAndQuality.AutoSize = true;
-            this.label_TraversingCameraImageStabilizationRegistrationYAndQuality.Location = new Point(1271, 37);
+            this.label_TraversingCameraImageStabilizationRegistrationYAndQuality.Location = new Point(1261, 37);
             this.label_TraversingCameraImageStabilizationRegistrationYAndQuality.Text = "Traversing camera image stabilization registration y and quality";
             this.textbox_TraversingCameraSyncLedsState.Location = new Point(4, 710);
             this.textbox_TraversingCameraSyncLedsState.Width = 150;
@@ -2515,15 +2450,14 @@ namespace TubeForms
             this.label_TraversingCameraSyncLed3Position.Location = new Point(4, 149);
             this.label_TraversingCameraSyncLed3Position.Text = "Traversing camera sync LED 3 position";
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.Location = new Point(307, 257);
-            this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.Width = 110;
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraTraverseResolution_mm_ValueChanged;
             this.label_TraversingCameraTraverseResolution_mm.AutoSize = true;
             this.label_TraversingCameraTraverseResolution_mm.Location = new Point(10, 260);
             this.label_TraversingCameraTraverseResolution_mm.Text = "Traversing camera traverse resolution (mm)";
-            this.textBox_TraversingCameraImageStabilizationRegistrationY.Location = new Point(1271, 8);
+            this.textBox_TraversingCameraImageStabilizationRegistrationY.Location = new Point(1261, 8);
             this.textBox_TraversingCameraImageStabilizationRegistrationY.Width = 150;
-            this.textBox_TraversingCameraImageStabilizationRegistrationQuality.Location = new Point(1707, 34);
+            this.textBox_TraversingCameraImageStabilizationRegistrationQuality.Location = new Point(1697, 34);
             this.textBox_TraversingCameraImageStabilizationRegistrationQuality.Width = 150;
             this.nqCheckBox_TraversingCameraSoftwareTriggerEnabled.AutoSize = true;
             this.nqCheckBox_TraversingCameraSoftwareTriggerEnabled.Location = new Point(10, 281);
@@ -2563,20 +2497,17 @@ namespace TubeForms
             this.lblHeightCompensationFactor.Location = new Point(546, 284);
             this.lblHeightCompensationFactor.Text = "Height compensation factor";
             this.nqNumericTextBox_HeightCompensationFactor.Location = new Point(731, 281);
-            this.nqNumericTextBox_HeightCompensationFactor.Width = 110;
             this.nqNumericTextBox_HeightCompensationFactor.ValueType = nqValueType.Double;
             this.nqNumericTextBox_HeightCompensationFactor.ValueChanged += this.nqNumericTextBox_HeightCompensationFactor_ValueChanged;
             this.label2.AutoSize = true;
             this.label2.Location = new Point(546, 308);
             this.label2.Text = "Software trigger max FPS";
             this.nqNumericTextBox_SoftwareTriggerMaxFPS.Location = new Point(731, 305);
-            this.nqNumericTextBox_SoftwareTriggerMaxFPS.Width = 110;
             this.nqNumericTextBox_SoftwareTriggerMaxFPS.ValueChanged += this.nqNumericTextBox_SoftwareTriggerMaxFPS_ValueChanged;
             this.label3.AutoSize = true;
             this.label3.Location = new Point(10, 434);
             this.label3.Text = "Traversing camera trigger offset";
             this.nqNumericTextBox_TraversingCameraTriggerOffset.Location = new Point(307, 431);
-            this.nqNumericTextBox_TraversingCameraTriggerOffset.Width = 110;
             this.nqNumericTextBox_TraversingCameraTriggerOffset.ValueChanged += this.nqNumericTextBox_TraversingCameraTriggerOffset_ValueChanged;
             this.butSetTraversingCameraTriggerOffset.Location = new Point(10, 455);
             this.butSetTraversingCameraTriggerOffset.Size = new Size(269, 30);
@@ -2600,13 +2531,12 @@ namespace TubeForms
             this.lblDefectAccumulation.Location = new Point(10, 148);
             this.lblDefectAccumulation.Text = "Defect accumulation";
             this.nqNumericTextBox_DefectAccumulation.Location = new Point(149, 145);
-            this.nqNumericTextBox_DefectAccumulation.Width = 110;
             this.nqNumericTextBox_DefectAccumulation.ValueChanged += this.nqNumericTextBox_DefectAccumulation_ValueChanged;
             this.panel1.Controls.AddRange(new Control[] {
             this.button_LedRight,
             this.button_LedLeft,
             this.textBox_TriggerLine});
-            this.panel1.Location = new Point(1271, 58);
+            this.panel1.Location = new Point(1261, 58);
             this.panel1.Size = new Size(158, 110);
             this.button_LedRight.Location = new Point(4, 8);
             this.button_LedRight.Size = new Size(100, 30);
@@ -2619,10 +2549,8 @@ namespace TubeForms
             this.textBox_TriggerLine.Location = new Point(4, 80);
             this.textBox_TriggerLine.Width = 150;
             this.nqNumericTextBox_TriggerOffset_mm.Location = new Point(4, 8);
-            this.nqNumericTextBox_TriggerOffset_mm.Width = 110;
             this.nqNumericTextBox_TriggerOffset_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_CylinderLength_mm.Location = new Point(4, 34);
-            this.nqNumericTextBox_CylinderLength_mm.Width = 110;
             this.nqNumericTextBox_CylinderLength_mm.ValueType = nqValueType.Double;
             this.btnSendTriggerOffset.Location = new Point(4, 60);
             this.btnSendTriggerOffset.Size = new Size(157, 30);
@@ -2723,9 +2651,9 @@ namespace TubeForms
             this.panel3.Location = new Point(323, 220);
             this.panel3.Size = new Size(621, 206);
             this.tbxTCDebugLog.Location = new Point(97, 8);
-            this.tbxTCDebugLog.Width = 520;
             this.tbxTCDebugLog.Multiline = true;
             this.tbxTCDebugLog.ScrollBars = ScrollBars.Vertical;
+            this.tbxTCDebugLog.Size = new Size(520, 160);
             this.nqCheckBox_TCDebugScroll.AutoSize = true;
             this.nqCheckBox_TCDebugScroll.Location = new Point(4, 172);
             this.nqCheckBox_TCDebugScroll.Text = "TC debug scroll";
@@ -2811,23 +2739,22 @@ namespace TubeForms
             this.nqCheckBox_RecordOptionGoodLedCode.Location = new Point(4, 128);
             this.nqCheckBox_RecordOptionGoodLedCode.Text = "Record option good LED code";
             this.nqCheckBox_RecordOptionGoodLedCode.CheckedChanged += this.nqCheckBox_RecordOptionGoodLedCode_CheckedChanged;
-            this.nqTextButton_TraversingCameraStartPositionCalibration.Location = new Point(1271, 174);
+            this.nqTextButton_TraversingCameraStartPositionCalibration.Location = new Point(1261, 174);
             this.nqTextButton_TraversingCameraStartPositionCalibration.Size = new Size(322, 30);
             this.nqTextButton_TraversingCameraStartPositionCalibration.Text = "Traversing camera start position calibration";
             this.nqTextButton_TraversingCameraStartPositionCalibration.Click += this.nqTextButton_TraversingCameraStartPositionCalibration_Click;
             this.label45.AutoSize = true;
-            this.label45.Location = new Point(1271, 210);
+            this.label45.Location = new Point(1261, 210);
             this.label_TraversingCameraColorSaturation.AutoSize = true;
-            this.label_TraversingCameraColorSaturation.Location = new Point(1271, 233);
+            this.label_TraversingCameraColorSaturation.Location = new Point(1261, 233);
             this.label_TraversingCameraColorSaturation.Text = "Traversing camera color saturation";
             this.label_TraversingCameraReferenceImageUpdateInterval.AutoSize = true;
-            this.label_TraversingCameraReferenceImageUpdateInterval.Location = new Point(1271, 259);
+            this.label_TraversingCameraReferenceImageUpdateInterval.Location = new Point(1261, 259);
             this.label_TraversingCameraReferenceImageUpdateInterval.Text = "Traversing camera reference image update interval";
-            this.nqNumericTextBox_TraversingCameraReferenceImageUpdateInterval.Location = new Point(1707, 256);
-            this.nqNumericTextBox_TraversingCameraReferenceImageUpdateInterval.Width = 110;
+            this.nqNumericTextBox_TraversingCameraReferenceImageUpdateInterval.Location = new Point(1697, 256);
             this.nqNumericTextBox_TraversingCameraReferenceImageUpdateInterval.ValueChanged += this.nqNumericTextBox_TraversingCameraReferenceImageUpdateInterval_ValueChanged;
             this.label_TraversingCameraReferenceImage.AutoSize = true;
-            this.label_TraversingCameraReferenceImage.Location = new Point(1271, 280);
+            this.label_TraversingCameraReferenceImage.Location = new Point(1261, 280);
             this.label_TraversingCameraReferenceImage.Text = "Traversing camera reference image";
             this.label_WebMovementMax.AutoSize = true;
             this.label_WebMovementMax.Location = new Point(546, 329);
@@ -2879,37 +2806,31 @@ namespace TubeForms
             this.labelDistanceMonitoringMaxNumberOfZones.Location = new Point(10, 11);
             this.labelDistanceMonitoringMaxNumberOfZones.Text = "Distance monitoring max number of zones";
             this.nqNumericTextBoxDistanceMonitoringMaxNumberOfZones.Location = new Point(486, 8);
-            this.nqNumericTextBoxDistanceMonitoringMaxNumberOfZones.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringMaxNumberOfZones.ValueChanged += this.nqNumericTextBoxDistanceMonitoringMaxNumberOfZones_ValueChanged;
             this.labelMaximumNumberOfPixelsPerProcessingLine.AutoSize = true;
             this.labelMaximumNumberOfPixelsPerProcessingLine.Location = new Point(10, 32);
             this.labelMaximumNumberOfPixelsPerProcessingLine.Text = "Maximum number of pixels per processing line";
             this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfPixelsPerProcessingLine.Location = new Point(10, 55);
-            this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfPixelsPerProcessingLine.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfPixelsPerProcessingLine.ValueChanged += this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfPixelsPerProcessingLine_ValueChanged;
             this.labelDistanceMonitoringMaximumNumberOfLines.AutoSize = true;
             this.labelDistanceMonitoringMaximumNumberOfLines.Location = new Point(10, 84);
             this.labelDistanceMonitoringMaximumNumberOfLines.Text = "Distance monitoring maximum number of lines";
             this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfLines.Location = new Point(486, 81);
-            this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfLines.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfLines.ValueChanged += this.nqNumericTextBoxDistanceMonitoringMaximumNumberOfLines_ValueChanged;
             this.labelDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.AutoSize = true;
             this.labelDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.Location = new Point(10, 108);
             this.labelDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.Text = "Distance monitoring initial number of processing lines per measurement";
             this.nqNumericTextBoxDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.Location = new Point(486, 105);
-            this.nqNumericTextBoxDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement.ValueChanged += this.nqNumericTextBoxDistanceMonitoringInitialNumberOfProcessingLinesPerMeasurement_ValueChanged;
             this.labelDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.AutoSize = true;
             this.labelDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.Location = new Point(10, 132);
             this.labelDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.Text = "Distance monitoring initial number of pixels per processing line";
             this.nqNumericTextBoxDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.Location = new Point(486, 129);
-            this.nqNumericTextBoxDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringInitialNumberOfPixelsPerProcessingLine.ValueChanged += this.nqNumericTextBoxDistanceMonitoringInitialNumberOfPixelsPerProcessingLine_ValueChanged;
             this.labelDistanceMonitoringMinimumGradientPerEdgePixel.AutoSize = true;
             this.labelDistanceMonitoringMinimumGradientPerEdgePixel.Location = new Point(10, 156);
             this.labelDistanceMonitoringMinimumGradientPerEdgePixel.Text = "Distance monitoring minimum gradient per edge pixel";
             this.nqNumericTextBoxDistanceMonitoringMinimumGradientPerEdgePixel.Location = new Point(486, 153);
-            this.nqNumericTextBoxDistanceMonitoringMinimumGradientPerEdgePixel.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringMinimumGradientPerEdgePixel.ValueChanged += this.nqNumericTextBoxDistanceMonitoringMinimumGradientPerEdgePixel_ValueChanged;
             this.nqComboBoxDistanceMonitoringFilter.Items.AddRange(new object[] {
             "None",
@@ -2926,7 +2847,6 @@ namespace TubeForms
             this.labelDistanceMonitoringProcessingAreaTransparency.Location = new Point(10, 205);
             this.labelDistanceMonitoringProcessingAreaTransparency.Text = "Distance monitoring processing area transparency";
             this.nqNumericTextBoxDistanceMonitoringProcessingAreaTransparency.Location = new Point(486, 202);
-            this.nqNumericTextBoxDistanceMonitoringProcessingAreaTransparency.Width = 110;
             this.nqNumericTextBoxDistanceMonitoringProcessingAreaTransparency.ValueChanged += this.nqNumericTextBoxDistanceMonitoringProcessingAreaTransparency_ValueChanged;
             this.nqComboBoxDistanceMonitoringProcessingAreaColor.Location = new Point(486, 226);
             this.nqComboBoxDistanceMonitoringProcessingAreaColor.Width = 200;
@@ -2937,10 +2857,8 @@ namespace TubeForms
             this.label51.AutoSize = true;
             this.label51.Location = new Point(10, 251);
             this.nqNumericTextBox_Waste_SampleDistance.Location = new Point(255, 135);
-            this.nqNumericTextBox_Waste_SampleDistance.Width = 110;
             this.nqNumericTextBox_Waste_SampleDistance.ValueChanged += this.nqNumericTextBox_Waste_SampleDistance_ValueChanged;
             this.nqNumericTextBox_Waste_ActivationCount.Location = new Point(255, 159);
-            this.nqNumericTextBox_Waste_ActivationCount.Width = 110;
             this.nqNumericTextBox_Waste_ActivationCount.ValueChanged += this.nqNumericTextBox_Waste_ActivationCount_ValueChanged;
             this.label_Waste_SampleDistance.AutoSize = true;
             this.label_Waste_SampleDistance.Location = new Point(10, 138);
@@ -2965,9 +2883,14 @@ namespace TubeForms
             this.nqCheckBoxShowGrayValueProfileInEditor.Text = "Show gray value profile in editor";
             this.nqCheckBoxShowGrayValueProfileInEditor.CheckedChanged += this.nqCheckBoxShowGrayValueProfileInEditor_CheckedChanged;
             this.nqComboBoxDistanceMonitoringProtocolEntryFrequency.Items.AddRange(new object[] {
-            "Every measurement",
-            "Every repeat",
-            "Every meter"});
+            "All measurements",
+            "Half of goods",
+            "Third of goods",
+            "Quarter of goods",
+            "Fifth of goods",
+            "Tenth of goods",
+            "Defects only",
+            "Disabled"});
             this.nqComboBoxDistanceMonitoringProtocolEntryFrequency.DropDownStyle = ComboBoxStyle.DropDownList;
             this.nqComboBoxDistanceMonitoringProtocolEntryFrequency.Location = new Point(314, 128);
             this.nqComboBoxDistanceMonitoringProtocolEntryFrequency.Width = 200;
@@ -3025,7 +2948,6 @@ namespace TubeForms
             this.lblPlacementOffset.Location = new Point(10, 433);
             this.lblPlacementOffset.Text = "Placement offset";
             this.nqNumericTextBox_PlacementOffset.Location = new Point(175, 430);
-            this.nqNumericTextBox_PlacementOffset.Width = 110;
             this.nqNumericTextBox_PlacementOffset.ValueChanged += this.nqNumericTextBox_PlacementOffset_ValueChanged;
             this.label52.AutoSize = true;
             this.label52.Location = new Point(947, 317);
@@ -3065,10 +2987,9 @@ namespace TubeForms
             this.lblHRDefectMinHeightMatrix,
             this.lblHRDefectMinWidthMatrix});
             this.gbxHRDefectSizeMatrix.Location = new Point(10, 8);
-            this.gbxHRDefectSizeMatrix.Size = new Size(342, 131);
+            this.gbxHRDefectSizeMatrix.Size = new Size(332, 131);
             this.gbxHRDefectSizeMatrix.Text = "HR defect size matrix";
             this.nqNumericTextBox_MinimumDensityInPercentMatrix.Location = new Point(261, 145);
-            this.nqNumericTextBox_MinimumDensityInPercentMatrix.Width = 110;
             this.nqNumericTextBox_MinimumDensityInPercentMatrix.ValueChanged += this.nqNumericTextBox_MinimumDensityInPercentMatrix_ValueChanged;
             this.label_MinimumDensityInPercentMatrix.AutoSize = true;
             this.label_MinimumDensityInPercentMatrix.Location = new Point(10, 148);
@@ -3078,16 +2999,13 @@ namespace TubeForms
             this.nqComboBox_HRMatrixInspectionDefect.Width = 200;
             this.nqComboBox_HRMatrixInspectionDefect.SelectedIndexChanged += this.DefectSizeProfileChanged;
             this.nqNumericTextBox_HRDefectSplashLengthMatrix.Location = new Point(222, 49);
-            this.nqNumericTextBox_HRDefectSplashLengthMatrix.Width = 110;
             this.nqNumericTextBox_HRDefectSplashLengthMatrix.ValueChanged += this.nqNumericTextBox_HRDefectSplashLengthMatrix_ValueChanged;
             this.label_HRDefectSplashLengthMatrix.AutoSize = true;
             this.label_HRDefectSplashLengthMatrix.Location = new Point(10, 52);
             this.label_HRDefectSplashLengthMatrix.Text = "HR defect splash length matrix";
             this.nqNumericTextBox_HRDefectMinWidthMatrix.Location = new Point(222, 73);
-            this.nqNumericTextBox_HRDefectMinWidthMatrix.Width = 110;
             this.nqNumericTextBox_HRDefectMinWidthMatrix.ValueChanged += this.nqNumericTextBox_HRDefectMinWidthMatrix_ValueChanged;
             this.nqNumericTextBox_HRDefectMinHeightMatrix.Location = new Point(222, 97);
-            this.nqNumericTextBox_HRDefectMinHeightMatrix.Width = 110;
             this.nqNumericTextBox_HRDefectMinHeightMatrix.ValueChanged += this.nqNumericTextBox_HRDefectMinHeightMatrix_ValueChanged;
             this.lblHRDefectMinHeightMatrix.AutoSize = true;
             this.lblHRDefectMinHeightMatrix.Location = new Point(10, 100);
@@ -3104,10 +3022,9 @@ namespace TubeForms
             this.lblHRDefectMinHeightSecondary,
             this.lblHRDefectMinWidthSecondary});
             this.gbxHRDefectSizeSecondary.Location = new Point(10, 169);
-            this.gbxHRDefectSizeSecondary.Size = new Size(361, 131);
+            this.gbxHRDefectSizeSecondary.Size = new Size(351, 131);
             this.gbxHRDefectSizeSecondary.Text = "HR defect size secondary";
             this.nqNumericTextBox_MinimumDensityInPercentSecondary.Location = new Point(261, 306);
-            this.nqNumericTextBox_MinimumDensityInPercentSecondary.Width = 110;
             this.nqNumericTextBox_MinimumDensityInPercentSecondary.ValueChanged += this.nqNumericTextBox_MinimumDensityInPercentSecondary_ValueChanged;
             this.label_MinimumDensityInPercentSecondary.AutoSize = true;
             this.label_MinimumDensityInPercentSecondary.Location = new Point(10, 309);
@@ -3117,16 +3034,13 @@ namespace TubeForms
             this.nqComboBox_HRSecondaryInspectionDefect.Width = 200;
             this.nqComboBox_HRSecondaryInspectionDefect.SelectedIndexChanged += this.DefectSizeProfileChanged;
             this.nqNumericTextBox_HRDefectSplashLengthSecondary.Location = new Point(241, 49);
-            this.nqNumericTextBox_HRDefectSplashLengthSecondary.Width = 110;
             this.nqNumericTextBox_HRDefectSplashLengthSecondary.ValueChanged += this.nqNumericTextBox_HRDefectSplashLengthSecondary_ValueChanged;
             this.label_HRDefectSplashLengthSecondary.AutoSize = true;
             this.label_HRDefectSplashLengthSecondary.Location = new Point(10, 52);
             this.label_HRDefectSplashLengthSecondary.Text = "HR defect splash length secondary";
             this.nqNumericTextBox_HRDefectMinWidthSecondary.Location = new Point(241, 73);
-            this.nqNumericTextBox_HRDefectMinWidthSecondary.Width = 110;
             this.nqNumericTextBox_HRDefectMinWidthSecondary.ValueChanged += this.nqNumericTextBox_HRDefectMinWidthSecondary_ValueChanged;
             this.nqNumericTextBox_HRDefectMinHeightSecondary.Location = new Point(241, 97);
-            this.nqNumericTextBox_HRDefectMinHeightSecondary.Width = 110;
             this.nqNumericTextBox_HRDefectMinHeightSecondary.ValueChanged += this.nqNumericTextBox_HRDefectMinHeightSecondary_ValueChanged;
             this.lblHRDefectMinHeightSecondary.AutoSize = true;
             this.lblHRDefectMinHeightSecondary.Location = new Point(10, 100);
@@ -3137,11 +3051,10 @@ namespace TubeForms
             this.groupBox_AutoMatrixDetection.Controls.AddRange(new Control[] {
             this.nqCheckBox_AutoMatrixEnabled,
             this.panel_AutoMatrixDetection});
-            this.groupBox_AutoMatrixDetection.Location = new Point(387, 8);
+            this.groupBox_AutoMatrixDetection.Location = new Point(377, 8);
             this.groupBox_AutoMatrixDetection.Size = new Size(446, 324);
             this.groupBox_AutoMatrixDetection.Text = "Auto matrix detection";
             this.nqNumericTextBox_AutoMatrixThreshold.Location = new Point(222, 8);
-            this.nqNumericTextBox_AutoMatrixThreshold.Width = 110;
             this.nqNumericTextBox_AutoMatrixThreshold.ValueChanged += this.nqNumericTextBox_AutoMatrixThreshold_ValueChanged;
             this.label_AutoMatrixThreshold.AutoSize = true;
             this.label_AutoMatrixThreshold.Location = new Point(4, 11);
@@ -3187,7 +3100,7 @@ namespace TubeForms
             this.btnWorkflowDebugRefresh.Text = "Workflow debug refresh";
             this.btnWorkflowDebugRefresh.Click += this.btnWorkflowDebugRefresh_Click;
             this.nqCheckBoxUseGraphicalQueue.AutoSize = true;
-            this.nqCheckBoxUseGraphicalQueue.Location = new Point(507, 176);
+            this.nqCheckBoxUseGraphicalQueue.Location = new Point(497, 176);
             this.nqCheckBoxUseGraphicalQueue.Text = "Use graphical queue";
             this.nqCheckBoxUseGraphicalQueue.CheckedChanged += this.nqCheckBoxUseGraphicalQueue_CheckedChanged;
             this.nqComboBox_AutoMatrixFillingHoleSize.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -3203,7 +3116,6 @@ namespace TubeForms
             this.nqCheckBox_AutoMatrixShrink.Text = "Auto matrix shrink";
             this.nqCheckBox_AutoMatrixShrink.CheckedChanged += this.nqCheckBox_AutoMatrixShrink_CheckedChanged;
             this.nqNumericTextBox_RollMap_MinimumUpdateInterval.Location = new Point(255, 183);
-            this.nqNumericTextBox_RollMap_MinimumUpdateInterval.Width = 110;
             this.nqNumericTextBox_RollMap_MinimumUpdateInterval.ValueChanged += this.nqNumericTextBox_RollMap_MinimumUpdateInterval_ValueChanged;
             this.label_RollMap_MinimumUpdateInterval.AutoSize = true;
             this.label_RollMap_MinimumUpdateInterval.Location = new Point(10, 186);
@@ -3226,7 +3138,7 @@ namespace TubeForms
             this.label_MagicWandExpansionSize,
             this.nqNumericTextBox_MagicWandThreshold,
             this.label_MagicWandThreshold});
-            this.groupBox_MagicWandTool.Location = new Point(387, 338);
+            this.groupBox_MagicWandTool.Location = new Point(377, 338);
             this.groupBox_MagicWandTool.Size = new Size(418, 136);
             this.groupBox_MagicWandTool.Text = "Magic wand tool";
             this.nqComboBox_MagicWandFillingHoleSize.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -3245,7 +3157,7 @@ namespace TubeForms
             this.nqComboBox_MagicWandExpansionSize.Width = 200;
             this.nqComboBox_MagicWandExpansionSize.SelectedIndexChanged += this.nqComboBox_MagicWandDilationSize_SelectedIndexChanged;
             this.nqComboBox1.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.nqComboBox1.Location = new Point(387, 480);
+            this.nqComboBox1.Location = new Point(377, 480);
             this.nqComboBox1.Width = 200;
             this.label_MagicWandExpansionSize.AutoSize = true;
             this.label_MagicWandExpansionSize.Location = new Point(10, 80);
@@ -3257,13 +3169,11 @@ namespace TubeForms
             this.gbxRewinderRollmap.Size = new Size(193, 81);
             this.gbxRewinderRollmap.Text = "Rewinder rollmap";
             this.nqNumericTextBox_RetrospectRatio.Location = new Point(10, 22);
-            this.nqNumericTextBox_RetrospectRatio.Width = 110;
             this.nqNumericTextBox_RetrospectRatio.ValueChanged += this.nqNumericTextBox_RetrospectRatio_ValueChanged;
             this.lblRollMapRetrospectRatio.AutoSize = true;
             this.lblRollMapRetrospectRatio.Location = new Point(10, 48);
             this.lblRollMapRetrospectRatio.Text = "Roll map retrospect ratio";
             this.nqNumericTextBox_MagicWandThreshold.Location = new Point(208, 102);
-            this.nqNumericTextBox_MagicWandThreshold.Width = 110;
             this.nqNumericTextBox_MagicWandThreshold.ValueChanged += this.nqNumeric_MagicWandThreshold_ValueChanged;
             this.label_MagicWandThreshold.AutoSize = true;
             this.label_MagicWandThreshold.Location = new Point(10, 105);
@@ -3298,7 +3208,7 @@ namespace TubeForms
             this.nqComboBox_PlacementDefectMode,
             this.label56,
             this.label57});
-            this.panel_PlacementDefectMode.Location = new Point(507, 206);
+            this.panel_PlacementDefectMode.Location = new Point(497, 206);
             this.panel_PlacementDefectMode.Size = new Size(360, 60);
             this.label57.AutoSize = true;
             this.label57.Location = new Point(4, 33);
@@ -3311,7 +3221,6 @@ namespace TubeForms
             this.elementHost2.Location = new Point(4, 8);
             this.elementHost2.Size = new Size(760, 320);
             this.nqNumericTextBox_BlackLevelOffset.Location = new Point(1079, 409);
-            this.nqNumericTextBox_BlackLevelOffset.Width = 110;
             this.nqNumericTextBox_BlackLevelOffset.ValueType = nqValueType.Double;
             this.nqNumericTextBox_BlackLevelOffset.ValueChanged += this.nqNumericTextBox_BlackLevelOffset_ValueChanged;
             this.label_BlackLevelOffset.AutoSize = true;
@@ -3353,10 +3262,9 @@ namespace TubeForms
             this.nqNumericTextBox_WorkflowToWasteOffset,
             this.labelWorkflowToWasteOffset});
             this.gbxRewinderPlacement_Enhanced.Location = new Point(10, 125);
-            this.gbxRewinderPlacement_Enhanced.Size = new Size(302, 56);
+            this.gbxRewinderPlacement_Enhanced.Size = new Size(292, 56);
             this.gbxRewinderPlacement_Enhanced.Text = "Rewinder placement enhanced";
             this.nqNumericTextBox_WorkflowToWasteOffset.Location = new Point(182, 22);
-            this.nqNumericTextBox_WorkflowToWasteOffset.Width = 110;
             this.nqNumericTextBox_WorkflowToWasteOffset.ValueChanged += this.nqNumericTextBox_CameraToWorkflowWaste_ValueChanged;
             this.labelWorkflowToWasteOffset.AutoSize = true;
             this.labelWorkflowToWasteOffset.Location = new Point(10, 25);
@@ -3411,7 +3319,6 @@ namespace TubeForms
             this.label_EVRegistration.Location = new Point(652, 68);
             this.label_EVRegistration.Text = "EV registration";
             this.nqNumericTextBox_EVRegistrationProportional.Location = new Point(850, 91);
-            this.nqNumericTextBox_EVRegistrationProportional.Width = 110;
             this.nqNumericTextBox_EVRegistrationProportional.ValueType = nqValueType.Double;
             this.nqNumericTextBox_EVRegistrationProportional.ValueChanged += this.nqNumericTextBox_EVRegistrationProportional_ValueChanged;
             this.label60.AutoSize = true;
@@ -3436,7 +3343,6 @@ namespace TubeForms
             this.label_GlobalStripeOffsetTC2.Location = new Point(652, 148);
             this.label_GlobalStripeOffsetTC2.Text = "Global stripe offset TC2";
             this.nqNumericTextBox_GlobalStripeOffsetTC2.Location = new Point(850, 145);
-            this.nqNumericTextBox_GlobalStripeOffsetTC2.Width = 110;
             this.nqNumericTextBox_GlobalStripeOffsetTC2.ValueChanged += this.nqNumericTextBox_GlobalStripeOffsetTC2_ValueChanged;
             this.nqComboBox_ScanModeInspectionTC2.DropDownStyle = ComboBoxStyle.DropDownList;
             this.nqComboBox_ScanModeInspectionTC2.Location = new Point(652, 169);
@@ -3474,11 +3380,10 @@ namespace TubeForms
             this.nqNumericTextBox_AveragingErosion,
             this.nqNumericTextBox_AveragingDilation,
             this.nqCheckBox_AveragingEnabled});
-            this.groupBox1.Location = new Point(849, 8);
-            this.groupBox1.Size = new Size(289, 180);
+            this.groupBox1.Location = new Point(839, 8);
+            this.groupBox1.Size = new Size(279, 180);
             this.groupBox1.Text = "Averaging";
             this.nqNumericTextBox_AveragingRepeatCount.Location = new Point(169, 22);
-            this.nqNumericTextBox_AveragingRepeatCount.Width = 110;
             this.nqNumericTextBox_AveragingRepeatCount.ValueChanged += this.nqNumericTextBox_AveragingRepeatCount_ValueChanged;
             this.label66.AutoSize = true;
             this.label66.Location = new Point(10, 25);
@@ -3495,10 +3400,8 @@ namespace TubeForms
             this.label63a.Location = new Point(10, 119);
             this.label63a.Text = "Averaging dilation";
             this.nqNumericTextBox_AveragingErosion.Location = new Point(169, 92);
-            this.nqNumericTextBox_AveragingErosion.Width = 110;
             this.nqNumericTextBox_AveragingErosion.ValueChanged += this.nqNumericTextBox_AveragingErosion_ValueChanged;
             this.nqNumericTextBox_AveragingDilation.Location = new Point(169, 116);
-            this.nqNumericTextBox_AveragingDilation.Width = 110;
             this.nqNumericTextBox_AveragingDilation.ValueChanged += this.nqNumericTextBox_AveragingDilation_ValueChanged;
             this.groupBoxRollManagement.Controls.AddRange(new Control[] {
             this.nqNumericTextBox_slowDownOvershoot,
@@ -3508,14 +3411,12 @@ namespace TubeForms
             this.label1,
             this.label8,
             this.label7});
-            this.groupBoxRollManagement.Location = new Point(507, 272);
-            this.groupBoxRollManagement.Size = new Size(289, 177);
+            this.groupBoxRollManagement.Location = new Point(497, 272);
+            this.groupBoxRollManagement.Size = new Size(279, 177);
             this.groupBoxRollManagement.Text = "Roll management";
             this.nqNumericTextBox_slowDownOvershoot.Location = new Point(10, 22);
-            this.nqNumericTextBox_slowDownOvershoot.Width = 110;
             this.nqNumericTextBox_slowDownOvershoot.ValueChanged += this.nqNumericTextBox_slowDownOvershoot_ValueChanged;
             this.nqNumericTextBox_slowDownSpeed.Location = new Point(10, 48);
-            this.nqNumericTextBox_slowDownSpeed.Width = 110;
             this.nqNumericTextBox_slowDownSpeed.ValueType = nqValueType.Double;
             this.nqNumericTextBox_slowDownSpeed.ValueChanged += this.nqNumericTextBox_slowDownSpeed_ValueChanged;
             this.nqCheckBox24V8.AutoSize = true;
@@ -3531,7 +3432,7 @@ namespace TubeForms
             this.nqCheckBoxStopForInspection.Text = "Stop for inspection";
             this.nqCheckBoxStopForInspection.CheckedChanged += this.nqCheckBoxStopForInspection_CheckedChanged;
             this.groupBox_WasteConfig.Controls.Add(this.nqCheckBox_mapAll);
-            this.groupBox_WasteConfig.Location = new Point(849, 194);
+            this.groupBox_WasteConfig.Location = new Point(839, 194);
             this.groupBox_WasteConfig.Size = new Size(120, 62);
             this.groupBox_WasteConfig.Text = "Waste config";
             this.nqCheckBox_mapAll.AutoSize = true;
@@ -3543,12 +3444,11 @@ namespace TubeForms
             this.nqNumericTextBox_ColorSaturation,
             this.panel_SaturationUV});
             this.panel_Saturation.Location = new Point(1245, 8);
-            this.panel_Saturation.Size = new Size(258, 125);
+            this.panel_Saturation.Size = new Size(256, 125);
             this.label68.AutoSize = true;
             this.label68.Location = new Point(4, 11);
             this.label68.Text = "Color saturation";
             this.nqNumericTextBox_ColorSaturation.Location = new Point(123, 8);
-            this.nqNumericTextBox_ColorSaturation.Width = 110;
             this.nqNumericTextBox_ColorSaturation.ValueType = nqValueType.Double;
             this.nqNumericTextBox_ColorSaturation.ValueChanged += this.nqNumericTextBox_ColorSaturation_ValueChanged;
             this.panel_SaturationUV.Controls.AddRange(new Control[] {
@@ -3558,7 +3458,7 @@ namespace TubeForms
             this.label4,
             this.label6});
             this.panel_SaturationUV.Location = new Point(4, 32);
-            this.panel_SaturationUV.Size = new Size(250, 83);
+            this.panel_SaturationUV.Size = new Size(248, 83);
             this.nqCheckBox_AveragingEnabled.AutoSize = true;
             this.nqCheckBox_AveragingEnabled.Location = new Point(10, 140);
             this.nqCheckBox_AveragingEnabled.Text = "Averaging enabled";
@@ -3568,13 +3468,12 @@ namespace TubeForms
             this.nqNumericTextBoxWasteDetectionThreshold,
             this.labelWasteDetectionThresholdMeasurement,
             this.labelWasteDetectionThreshold});
-            this.groupBoxWasteDetection.Location = new Point(507, 455);
-            this.groupBoxWasteDetection.Size = new Size(309, 102);
+            this.groupBoxWasteDetection.Location = new Point(497, 455);
+            this.groupBoxWasteDetection.Size = new Size(299, 102);
             this.groupBoxWasteDetection.Text = "Waste detection";
             this.labelWasteDetectionThresholdMeasurementValue.AutoSize = true;
             this.labelWasteDetectionThresholdMeasurementValue.Location = new Point(10, 22);
             this.nqNumericTextBoxWasteDetectionThreshold.Location = new Point(189, 45);
-            this.nqNumericTextBoxWasteDetectionThreshold.Width = 110;
             this.nqNumericTextBoxWasteDetectionThreshold.ValueChanged += this.nqNumericTextBoxWasteDetectionThreshold_ValueChanged;
             this.labelWasteDetectionThresholdMeasurement.AutoSize = true;
             this.labelWasteDetectionThresholdMeasurement.Location = new Point(10, 69);
@@ -3599,10 +3498,9 @@ namespace TubeForms
             this.label69,
             this.nqNumericTextBox_OverloadCheckRate});
             this.groupBox_OverloadHandler.Location = new Point(10, 259);
-            this.groupBox_OverloadHandler.Size = new Size(290, 146);
+            this.groupBox_OverloadHandler.Size = new Size(280, 146);
             this.groupBox_OverloadHandler.Text = "Overload handler";
             this.nqNumericTextBox_OverloadBufferLimit.Location = new Point(156, 8);
-            this.nqNumericTextBox_OverloadBufferLimit.Width = 110;
             this.nqNumericTextBox_OverloadBufferLimit.ValueChanged += this.nqNumericTextBox_OverloadBufferLimit_ValueChanged;
             this.label65.AutoSize = true;
             this.label65.Location = new Point(4, 11);
@@ -3612,14 +3510,13 @@ namespace TubeForms
             this.label65,
             this.label67});
             this.panel_OverloadBufferLimit.Location = new Point(10, 22);
-            this.panel_OverloadBufferLimit.Size = new Size(270, 59);
+            this.panel_OverloadBufferLimit.Size = new Size(260, 59);
             this.label67.AutoSize = true;
             this.label67.Location = new Point(4, 32);
             this.label67.Text = "Overload check rate";
             this.label69.AutoSize = true;
             this.label69.Location = new Point(10, 87);
             this.nqNumericTextBox_OverloadCheckRate.Location = new Point(10, 110);
-            this.nqNumericTextBox_OverloadCheckRate.Width = 110;
             this.nqNumericTextBox_OverloadCheckRate.ValueChanged += this.nqNumericTextBox_OverloadCheckRate_ValueChanged;
             this.nqCheckBox_RecorderStartLiveRecording.AutoSize = true;
             this.nqCheckBox_RecorderStartLiveRecording.Location = new Point(4, 158);
@@ -3629,9 +3526,8 @@ namespace TubeForms
             this.label_RecorderMode.Location = new Point(10, 263);
             this.label_RecorderMode.Text = "Recorder mode";
             this.nqComboBox_RecorderMode.Items.AddRange(new object[] {
-            "Live",
-            "Stripes",
-            "Defects"});
+            "Continuous",
+            "Number of repeats"});
             this.nqComboBox_RecorderMode.DropDownStyle = ComboBoxStyle.DropDownList;
             this.nqComboBox_RecorderMode.Location = new Point(142, 260);
             this.nqComboBox_RecorderMode.Width = 200;
@@ -3714,16 +3610,13 @@ namespace TubeForms
             this.label_AoiStartOffset.Location = new Point(10, 72);
             this.label_AoiStartOffset.Text = "AOI start offset";
             this.nqNumericTextBox_AoiExpansion.Location = new Point(129, 45);
-            this.nqNumericTextBox_AoiExpansion.Width = 110;
             this.nqNumericTextBox_AoiExpansion.ValueChanged += this.nqNumericTextBox_AoiExpansion_ValueChanged;
             this.nqNumericTextBox_AoiStartOffset.Location = new Point(129, 69);
-            this.nqNumericTextBox_AoiStartOffset.Width = 110;
             this.nqNumericTextBox_AoiStartOffset.ValueChanged += this.nqNumericTextBox_AoiStartOffset_ValueChanged;
             this.lblPlacementOffsetDefect.AutoSize = true;
             this.lblPlacementOffsetDefect.Location = new Point(10, 457);
             this.lblPlacementOffsetDefect.Text = "Placement offset defect";
             this.nqNumericTextBox_PlacementOffsetDefect.Location = new Point(175, 454);
-            this.nqNumericTextBox_PlacementOffsetDefect.Width = 110;
             this.nqNumericTextBox_PlacementOffsetDefect.ValueChanged += this.nqNumericTextBox_PlacementOffsetDefect_ValueChanged;
             this.labelDistanceMonitoringIconBasedUpsampleRate.AutoSize = true;
             this.labelDistanceMonitoringIconBasedUpsampleRate.Location = new Point(10, 25);
@@ -3752,20 +3645,18 @@ namespace TubeForms
             this.nqCheckBoxGroupByJobName.Text = "Group by job name";
             this.nqCheckBoxGroupByJobName.CheckedChanged += this.nqCheckBoxGroupByJobName_CheckedChanged;
             this.lblTeachDilation.AutoSize = true;
-            this.lblTeachDilation.Location = new Point(849, 265);
+            this.lblTeachDilation.Location = new Point(839, 265);
             this.lblTeachDilation.Text = "Teach dilation";
-            this.txtTeachDilation.Location = new Point(955, 262);
-            this.txtTeachDilation.Width = 110;
+            this.txtTeachDilation.Location = new Point(945, 262);
             this.txtTeachDilation.ValueChanged += this.txtTeachDilation_ValueChanged;
             this.cbxTeaching.AutoSize = true;
-            this.cbxTeaching.Location = new Point(849, 286);
+            this.cbxTeaching.Location = new Point(839, 286);
             this.cbxTeaching.Text = "Teaching";
             this.cbxTeaching.CheckedChanged += this.cbxTeaching_CheckedChanged;
             this.label71.AutoSize = true;
             this.label71.Location = new Point(10, 288);
             this.label71.Text = "Record num repeats";
             this.nqNumericTextBox_RecordNumRepeats.Location = new Point(142, 285);
-            this.nqNumericTextBox_RecordNumRepeats.Width = 110;
             this.nqNumericTextBox_RecordNumRepeats.ValueChanged += this.nqNumericTextBox_RecordNumRepeats_ValueChanged;
             this.groupBox_IconBasedMeasurement.Controls.AddRange(new Control[] {
             this.labelDistanceMonitoringIconBasedUpsampleRate,
@@ -3784,7 +3675,7 @@ namespace TubeForms
             this.nqNumericTextBox_MediumSizeFactor,
             this.labelMediumSize,
             this.labelLargeSize});
-            this.groupBox_SizeClassification.Location = new Point(849, 316);
+            this.groupBox_SizeClassification.Location = new Point(839, 316);
             this.groupBox_SizeClassification.Size = new Size(260, 160);
             this.groupBox_SizeClassification.Text = "Size classification";
             this.cbxUseAbsoluteSize.AutoSize = true;
@@ -3792,10 +3683,8 @@ namespace TubeForms
             this.cbxUseAbsoluteSize.Text = "Use absolute size";
             this.cbxUseAbsoluteSize.CheckedChanged += this.cbxUseAbsoluteSize_CheckedChanged;
             this.nqNumericTextBox_LargeSizeFactor.Location = new Point(10, 52);
-            this.nqNumericTextBox_LargeSizeFactor.Width = 110;
             this.nqNumericTextBox_LargeSizeFactor.ValueChanged += this.nqNumericTextBox_LargeSizeFactor_ValueChanged;
             this.nqNumericTextBox_MediumSizeFactor.Location = new Point(10, 78);
-            this.nqNumericTextBox_MediumSizeFactor.Width = 110;
             this.nqNumericTextBox_MediumSizeFactor.ValueChanged += this.nqNumericTextBox_MediumSizeFactor_ValueChanged;
             this.labelMediumSize.AutoSize = true;
             this.labelMediumSize.Location = new Point(10, 104);
@@ -3807,49 +3696,47 @@ namespace TubeForms
             this.nqNumericTextBox_MediumSizeFactorCoarse,
             this.label72,
             this.label73});
-            this.groupBox2.Location = new Point(849, 482);
-            this.groupBox2.Size = new Size(309, 135);
+            this.groupBox2.Location = new Point(839, 482);
+            this.groupBox2.Size = new Size(299, 135);
             this.groupBox2.Text = "Size classification (coarse)";
             this.nqCheckBox_UseAbsoluteSizeCoarse.AutoSize = true;
             this.nqCheckBox_UseAbsoluteSizeCoarse.Location = new Point(10, 22);
             this.nqCheckBox_UseAbsoluteSizeCoarse.Text = "Use absolute size coarse";
             this.nqCheckBox_UseAbsoluteSizeCoarse.CheckedChanged += this.cbxUseAbsoluteSize_CheckedChanged;
             this.nqNumericTextBox_LargeSizeFactorCoarse.Location = new Point(10, 52);
-            this.nqNumericTextBox_LargeSizeFactorCoarse.Width = 110;
             this.nqNumericTextBox_MediumSizeFactorCoarse.Location = new Point(189, 78);
-            this.nqNumericTextBox_MediumSizeFactorCoarse.Width = 110;
             this.label72.AutoSize = true;
             this.label72.Location = new Point(10, 81);
             this.label72.Text = "Medium size factor coarse";
             this.label73.AutoSize = true;
             this.label73.Location = new Point(10, 102);
             this.cbxDefectAreas.AutoSize = true;
-            this.cbxDefectAreas.Location = new Point(1174, 8);
+            this.cbxDefectAreas.Location = new Point(1154, 8);
             this.cbxDefectAreas.Text = "Defect areas";
             this.cbxDefectAreas.CheckedChanged += this.cbxDefectAreas_CheckedChanged;
             this.cbxTakeLastReportName.AutoSize = true;
             this.cbxTakeLastReportName.Location = new Point(10, 533);
             this.cbxTakeLastReportName.Text = "Take last report name";
             this.cbxTakeLastReportName.CheckedChanged += this.cbxTakeLastReportName_CheckedChanged;
-            this.txtController.Location = new Point(1174, 38);
+            this.txtController.Location = new Point(1154, 38);
             this.txtController.Width = 320;
             this.txtController.TextChanged += this.txtController_TextChanged;
             this.nqCheckBoxUseSSDX.AutoSize = true;
-            this.nqCheckBoxUseSSDX.Location = new Point(1174, 64);
+            this.nqCheckBoxUseSSDX.Location = new Point(1154, 64);
             this.nqCheckBoxUseSSDX.Text = "Use SSDX";
             this.nqCheckBoxUseSSDX.CheckedChanged += this.nqCheckBoxUseSSDX_CheckedChanged;
             this.labelUseSquares.AutoSize = true;
-            this.labelUseSquares.Location = new Point(1174, 94);
+            this.labelUseSquares.Location = new Point(1154, 94);
             this.labelUseSquares.Text = "Use squares";
             this.nqCheckBoxUseSSDY.AutoSize = true;
-            this.nqCheckBoxUseSSDY.Location = new Point(1174, 117);
+            this.nqCheckBoxUseSSDY.Location = new Point(1154, 117);
             this.nqCheckBoxUseSSDY.Text = "Use SSDY";
             this.nqCheckBoxUseSSDY.CheckedChanged += this.nqCheckBoxUseSSDY_CheckedChanged;
             this.labelUseSSDX.AutoSize = true;
-            this.labelUseSSDX.Location = new Point(1174, 147);
+            this.labelUseSSDX.Location = new Point(1154, 147);
             this.labelUseSSDX.Text = "Use SSDX";
             this.labelUseSSDY.AutoSize = true;
-            this.labelUseSSDY.Location = new Point(1174, 170);
+            this.labelUseSSDY.Location = new Point(1154, 170);
             this.labelUseSSDY.Text = "Use SSDY";
             this.nqCheckBoxCreateInMakeReady.AutoSize = true;
             this.nqCheckBoxCreateInMakeReady.Location = new Point(10, 563);
@@ -3869,11 +3756,11 @@ namespace TubeForms
             this.cbxAskToCreateAndShowPdfReport.Location = new Point(10, 593);
             this.cbxAskToCreateAndShowPdfReport.Text = "Ask to create and show PDF report";
             this.cbxAskToCreateAndShowPdfReport.CheckedChanged += this.cbxAskToCreateAndShowPdfReport_CheckedChanged;
-            this.btnDumpQueues.Location = new Point(507, 563);
+            this.btnDumpQueues.Location = new Point(497, 563);
             this.btnDumpQueues.Size = new Size(104, 30);
             this.btnDumpQueues.Text = "Dump queues";
             this.btnDumpQueues.Click += this.btnDumpQueues_Click;
-            this.btnPharmaSettings.Location = new Point(883, 8);
+            this.btnPharmaSettings.Location = new Point(873, 8);
             this.btnPharmaSettings.Size = new Size(131, 30);
             this.btnPharmaSettings.Text = "Pharma settings";
             this.btnPharmaSettings.Click += this.btnPharmaSettings_Click;
@@ -3888,7 +3775,6 @@ namespace TubeForms
             this.cbxSpliceOnRenameRoll.Visible = false;
             this.cbxSpliceOnRenameRoll.CheckedChanged += this.cbxSpliceOnRenameRoll_CheckedChanged;
             this.txtSynchronizationPosition.Location = new Point(10, 277);
-            this.txtSynchronizationPosition.Width = 110;
             this.txtSynchronizationPosition.ValueChanged += this.txtSynchronizationPosition_ValueChanged;
             this.lblSyncOffset.AutoSize = true;
             this.lblSyncOffset.Location = new Point(10, 303);
@@ -3901,14 +3787,13 @@ namespace TubeForms
             this.lblAutoSaveUnits.Location = new Point(10, 267);
             this.lblAutoSaveUnits.Text = "Auto save units";
             this.txtAutoSaveIntervalMinutes.Location = new Point(10, 290);
-            this.txtAutoSaveIntervalMinutes.Width = 110;
             this.txtAutoSaveIntervalMinutes.ValueType = nqValueType.Double;
             this.txtAutoSaveIntervalMinutes.ValueChanged += this.txtAutoSaveIntervalMinutes_ValueChanged;
             this.cbxAutoSaveRollmap.AutoSize = true;
             this.cbxAutoSaveRollmap.Location = new Point(10, 316);
             this.cbxAutoSaveRollmap.Text = "Auto save rollmap";
             this.cbxAutoSaveRollmap.CheckedChanged += this.cbxAutoSaveRollmap_CheckedChanged;
-            this.btnAdditionalMeasures.Location = new Point(1174, 193);
+            this.btnAdditionalMeasures.Location = new Point(1154, 193);
             this.btnAdditionalMeasures.Size = new Size(157, 30);
             this.btnAdditionalMeasures.Text = "Additional measures";
             this.btnAdditionalMeasures.Click += this.btnAdditionalMeasures_Click;
@@ -3917,16 +3802,15 @@ namespace TubeForms
             this.cbxRollNumber.Text = "Roll number";
             this.cbxRollNumber.CheckedChanged += this.cbxRollNumber_CheckedChanged;
             this.lblBlobFilterThreads.AutoSize = true;
-            this.lblBlobFilterThreads.Location = new Point(1174, 232);
+            this.lblBlobFilterThreads.Location = new Point(1154, 232);
             this.lblBlobFilterThreads.Text = "Blob filter threads";
-            this.txtBlobFilterThreads.Location = new Point(1313, 229);
-            this.txtBlobFilterThreads.Width = 110;
+            this.txtBlobFilterThreads.Location = new Point(1293, 229);
             this.txtBlobFilterThreads.ValueChanged += this.txtBlobFilterThreads_ValueChanged;
             this.cbxCreateAutoWasteSignals.AutoSize = true;
             this.cbxCreateAutoWasteSignals.Location = new Point(10, 326);
             this.cbxCreateAutoWasteSignals.Text = "Create auto waste signals";
             this.cbxCreateAutoWasteSignals.CheckedChanged += this.cbxCreateAutoWasteSignals_CheckedChanged;
-            this.btnSetInspectionActive.Location = new Point(883, 44);
+            this.btnSetInspectionActive.Location = new Point(873, 44);
             this.btnSetInspectionActive.Size = new Size(170, 30);
             this.btnSetInspectionActive.Text = "Set inspection active";
             this.btnSetInspectionActive.Click += this.btnSetInspectionActive_Click;
@@ -3942,10 +3826,9 @@ namespace TubeForms
             this.lblMinSlowDownDistance.Location = new Point(10, 77);
             this.lblMinSlowDownDistance.Text = "Min slow down distance";
             this.txtMinSlowDownDistance.Location = new Point(169, 74);
-            this.txtMinSlowDownDistance.Width = 110;
             this.txtMinSlowDownDistance.ValueChanged += this.txtMinSlowDownDistance_ValueChanged;
             this.cbxShowDefectOnTarget.AutoSize = true;
-            this.cbxShowDefectOnTarget.Location = new Point(883, 80);
+            this.cbxShowDefectOnTarget.Location = new Point(873, 80);
             this.cbxShowDefectOnTarget.Text = "Show defect on target";
             this.cbxShowDefectOnTarget.CheckedChanged += this.cbxShowDefectOnTarget_CheckedChanged;
             this.lblReplacementPDF.AutoSize = true;
@@ -3975,8 +3858,8 @@ namespace TubeForms
             this.lblExtendedSettings.Location = new Point(10, 477);
             this.lblExtendedSettings.Text = "Extended settings";
             this.panelFillLiveColor.Location = new Point(10, 500);
-            this.panelFillLiveColor.Size = new Size(40, 24);
             this.panelFillLiveColor.BorderStyle = BorderStyle.FixedSingle;
+            this.panelFillLiveColor.Size = new Size(40, 24);
             this.panelFillLiveColor.Click += this.panelFillLiveColor_Click;
             this.nqCheckBoxLiveFillColor.AutoSize = true;
             this.nqCheckBoxLiveFillColor.Location = new Point(10, 530);
@@ -3990,7 +3873,6 @@ namespace TubeForms
             this.panelGainVision.Location = new Point(4, 85);
             this.panelGainVision.Size = new Size(248, 82);
             this.numericTextBoxVisionGain.Location = new Point(90, 8);
-            this.numericTextBoxVisionGain.Width = 110;
             this.numericTextBoxVisionGain.ValueType = nqValueType.Double;
             this.numericTextBoxVisionGain.ValueChanged += this.NumericTextBoxVisionGain_ValueChanged;
             this.labelDigitalGain.AutoSize = true;
@@ -4031,33 +3913,31 @@ namespace TubeForms
             this.nqCheckBoxCoarseRegEnableY,
             this.labelCoarseRegEnableX,
             this.labelCoarseRegEnableY});
-            this.groupBoxCoarseRegistrationLimits.Location = new Point(883, 110);
-            this.groupBoxCoarseRegistrationLimits.Size = new Size(276, 232);
+            this.groupBoxCoarseRegistrationLimits.Location = new Point(873, 110);
+            this.groupBoxCoarseRegistrationLimits.Size = new Size(266, 232);
             this.groupBoxCoarseRegistrationLimits.Text = "Coarse registration limits";
             this.labelHistoYLimitBottom.AutoSize = true;
             this.labelHistoYLimitBottom.Location = new Point(10, 25);
             this.labelHistoYLimitBottom.Text = "Histo y limit bottom";
             this.nqNumericTextBoxHistoYLimitBottom.Location = new Point(156, 22);
-            this.nqNumericTextBoxHistoYLimitBottom.Width = 110;
             this.nqNumericTextBoxHistoYLimitBottom.ValueChanged += this.nqNumericTextBoxHistoYLimitBottom_ValueChanged;
             this.labelHistoYLimitTop.AutoSize = true;
             this.labelHistoYLimitTop.Location = new Point(10, 49);
             this.labelHistoYLimitTop.Text = "Histo y limit top";
             this.nqNumericTextBoxHistoYLimitTop.Location = new Point(156, 46);
-            this.nqNumericTextBoxHistoYLimitTop.Width = 110;
             this.nqNumericTextBoxHistoYLimitTop.ValueChanged += this.nqNumericTextBoxHistoYLimitTop_ValueChanged;
             this.chartBrakingCurve.ChartAreas.Add(new System.Windows.Forms.DataVisualization.Charting.ChartArea("ChartArea1"));
             this.chartBrakingCurve.Location = new Point(4, 8);
             this.chartBrakingCurve.Size = new Size(520, 300);
-            this.butShowCalibration.Location = new Point(883, 348);
-            this.butShowCalibration.Size = new Size(120, 90);
+            this.butShowCalibration.Location = new Point(873, 348);
             this.butShowCalibration.BorderStyle = BorderStyle.FixedSingle;
             this.butShowCalibration.Cursor = Cursors.Hand;
+            this.butShowCalibration.Size = new Size(120, 90);
             this.butShowCalibration.Click += this.butShowCalibration_Click;
             this.panelCurve.Controls.AddRange(new Control[] {
             this.chartBrakingCurve,
             this.butCalibrateCurve});
-            this.panelCurve.Location = new Point(1175, 8);
+            this.panelCurve.Location = new Point(1155, 8);
             this.panelCurve.Size = new Size(528, 354);
             this.butCalibrateCurve.Location = new Point(4, 314);
             this.butCalibrateCurve.Size = new Size(131, 30);
@@ -4091,7 +3971,7 @@ namespace TubeForms
             this.btnThreads.Size = new Size(100, 30);
             this.btnThreads.Text = "Threads";
             this.btnThreads.Click += this.btnThreads_Click;
-            this.btnDigitalIOSettings.Location = new Point(1175, 368);
+            this.btnDigitalIOSettings.Location = new Point(1155, 368);
             this.btnDigitalIOSettings.Size = new Size(157, 30);
             this.btnDigitalIOSettings.Text = "Digital IO settings";
             this.btnDigitalIOSettings.Click += this.btnDigitalIOSettings_Click;
@@ -4102,10 +3982,10 @@ namespace TubeForms
             this.label7.AutoSize = true;
             this.label7.Location = new Point(10, 144);
             this.lblRewindHandling.AutoSize = true;
-            this.lblRewindHandling.Location = new Point(1175, 407);
+            this.lblRewindHandling.Location = new Point(1155, 407);
             this.lblRewindHandling.Text = "Rewind handling";
             this.cbxRewindHandling.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.cbxRewindHandling.Location = new Point(1288, 404);
+            this.cbxRewindHandling.Location = new Point(1268, 404);
             this.cbxRewindHandling.Width = 200;
             this.cbxRewindHandling.SelectedIndexChanged += this.cbxRewindHandling_SelectedIndexChanged;
             this.cbAutoWaste.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -4116,7 +3996,7 @@ namespace TubeForms
             this.buttonTextInspectionSettings,
             this.nqComboBoxEnhancedInspection,
             this.labelClearLabelInspection});
-            this.groupBox3.Location = new Point(1174, 253);
+            this.groupBox3.Location = new Point(1154, 253);
             this.groupBox3.Size = new Size(220, 118);
             this.groupBox3.Text = "Enhanced inspection";
             this.nqComboBoxEnhancedInspection.Items.AddRange(new object[] {
@@ -4139,7 +4019,6 @@ namespace TubeForms
             this.cbxSingleLaneProcessing.Text = "Single lane processing";
             this.cbxSingleLaneProcessing.CheckedChanged += this.cbxSingleLaneProcessing_CheckedChanged;
             this.txtAutowasteSkipCount.Location = new Point(255, 373);
-            this.txtAutowasteSkipCount.Width = 110;
             this.txtAutowasteSkipCount.ValueChanged += this.txtAutowasteSkipCount_ValueChanged;
             this.lblAutowasteSkipCount.AutoSize = true;
             this.lblAutowasteSkipCount.Location = new Point(10, 376);
@@ -4167,7 +4046,7 @@ namespace TubeForms
             this.btnVerifyPDFCalibration.Text = "Verify PDF calibration";
             this.btnVerifyPDFCalibration.Click += this.btnVerifyPDFCalibration_Click;
             this.cbxUseInspectionActive.AutoSize = true;
-            this.cbxUseInspectionActive.Location = new Point(1175, 429);
+            this.cbxUseInspectionActive.Location = new Point(1155, 429);
             this.cbxUseInspectionActive.Text = "Use inspection active";
             this.cbxUseInspectionActive.CheckedChanged += this.cbxUseInspectionActive_CheckedChanged;
             this.gbxNetCounterAbsolute.Controls.AddRange(new Control[] {
@@ -4176,7 +4055,7 @@ namespace TubeForms
             this.tbGoodLimitAbsolute,
             this.label10});
             this.gbxNetCounterAbsolute.Location = new Point(10, 8);
-            this.gbxNetCounterAbsolute.Size = new Size(276, 80);
+            this.gbxNetCounterAbsolute.Size = new Size(266, 80);
             this.gbxNetCounterAbsolute.Text = "Net counter absolute";
             this.cbxNetCounterMode.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cbxNetCounterMode.Location = new Point(123, 8);
@@ -4191,30 +4070,26 @@ namespace TubeForms
             this.tbGoodLimitRelative,
             this.label76});
             this.gbxNetCounterRelative.Location = new Point(10, 94);
-            this.gbxNetCounterRelative.Size = new Size(276, 80);
+            this.gbxNetCounterRelative.Size = new Size(266, 80);
             this.gbxNetCounterRelative.Text = "Net counter relative";
             this.tbWasteLimitRelative.Location = new Point(156, 22);
-            this.tbWasteLimitRelative.Width = 110;
             this.tbWasteLimitRelative.ValueType = nqValueType.Double;
             this.tbWasteLimitRelative.ValueChanged += this.tbWasteLimitRelative_ValueChanged;
             this.label75.AutoSize = true;
             this.label75.Location = new Point(10, 25);
             this.label75.Text = "Waste limit relative";
             this.tbGoodLimitRelative.Location = new Point(156, 46);
-            this.tbGoodLimitRelative.Width = 110;
             this.tbGoodLimitRelative.ValueType = nqValueType.Double;
             this.tbGoodLimitRelative.ValueChanged += this.tbGoodLimitRelative_ValueChanged;
             this.label76.AutoSize = true;
             this.label76.Location = new Point(10, 49);
             this.label76.Text = "Good limit relative";
             this.tbWasteLimitAbsolute.Location = new Point(156, 22);
-            this.tbWasteLimitAbsolute.Width = 110;
             this.tbWasteLimitAbsolute.ValueChanged += this.tbWasteLimitAbsolute_ValueChanged;
             this.label74.AutoSize = true;
             this.label74.Location = new Point(10, 25);
             this.label74.Text = "Waste limit absolute";
             this.tbGoodLimitAbsolute.Location = new Point(156, 46);
-            this.tbGoodLimitAbsolute.Width = 110;
             this.tbGoodLimitAbsolute.ValueChanged += this.tbGoodLimitAbsolute_ValueChanged;
             this.label10.AutoSize = true;
             this.label10.Location = new Point(10, 49);
