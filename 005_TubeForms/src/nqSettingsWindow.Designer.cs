@@ -2443,12 +2443,15 @@ namespace TubeForms
             this.label_TraversingCameraSyncLed1Position.AutoSize = true;
             this.label_TraversingCameraSyncLed1Position.Location = new Point(4, 103);
             this.label_TraversingCameraSyncLed1Position.Text = "Traversing camera sync LED 1 position";
+            this.label_TraversingCameraSyncLed1Position.Visible = false;
             this.label_TraversingCameraSyncLed2Position.AutoSize = true;
             this.label_TraversingCameraSyncLed2Position.Location = new Point(4, 126);
             this.label_TraversingCameraSyncLed2Position.Text = "Traversing camera sync LED 2 position";
+            this.label_TraversingCameraSyncLed2Position.Visible = false;
             this.label_TraversingCameraSyncLed3Position.AutoSize = true;
             this.label_TraversingCameraSyncLed3Position.Location = new Point(4, 149);
             this.label_TraversingCameraSyncLed3Position.Text = "Traversing camera sync LED 3 position";
+            this.label_TraversingCameraSyncLed3Position.Visible = false;
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.Location = new Point(307, 257);
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.ValueType = nqValueType.Double;
             this.nqNumericTextBox_TraversingCameraTraverseResolution_mm.ValueChanged += this.nqNumericTextBox_TraversingCameraTraverseResolution_mm_ValueChanged;
