@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AuxiliaryFunctions.IO;
-using AuxiliaryFunctions.Net;
 using Brilato.Core;
 using Brilato.Core.SystemSettings.QLink;
 using NLog;

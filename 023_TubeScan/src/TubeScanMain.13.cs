@@ -9,41 +9,24 @@ using System.Runtime.Remoting;
 using System.Diagnostics.CodeAnalysis;
 
 using Brilato.Core;
-using Brilato.Core.SequentialTasks;
-using Brilato.Core.CameraImages;
-using Brilato.Core.ConfigControls;
-using Brilato.Core.SysProv;
+using static Brilato.Core.SequentialTasks;
 using Brilato.Core.SystemQueues;
 
 using TubeHardware;
 using TubeStorage;
 using TubeSystem;
-using TubeSystem.Alarms;
 using TubeSystem.Objects;
 using TubeUtilities;
 
 using TubeForms;
-using Bridafen.Apitron.PDF.Standard.Transparency;
 
-using TubeWpfControls.DefectQueue;
-using JalbeNix.QLinkEditor;
 using JalbeNix.ServiceRegistry;
-using Brilato.Core.Handlers.ImageHandlers;
-using SkipWorkflowSignalsForRepeatNumberRequest = TubeContracts.Rewinder.SkipWorkflowSignalsForRepeatNumberRequest;
-using ImageExchangeExtensions = Brilato.Core.SysProv.ImageExchangeExtensions;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Utils;
 using TubeWpfControls.Workflow;
-using TubeControls.Utilities;
-using JalbeNix.ThreadMethodInvoker;
-using Brilato.Core.WPFExtensions;
-using AuxiliaryFunctions.Async;
 using AuxiliaryFunctions.Extensions;
-using TubeUtilities.WPFExtensions;
 using System.ComponentModel.Design;
 using System.Windows.Threading;
-using TubeContracts.LicenseControl;
-using TubeRecorder.Workflow;
 
 namespace TubeScan
 {

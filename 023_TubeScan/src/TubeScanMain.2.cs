@@ -4,7 +4,6 @@ using System;
 using System.Timers;
 using System.Linq;
 using System.Drawing;
-using System.Printing;
 using System.Threading;
 using System.Diagnostics;
 using System.Xml.Serialization;
@@ -21,67 +20,42 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.Extensions;
 
-using QLink;
-using QLink.Utilities;
 
-using Core;
 
 using Brilato.Core;
 using Brilato.Core.SystemQueues;
-using Brilato.Core.Production;
-using Brilato.Core.Storage;
-using Brilato.Core.Objects;
-using Brilato.Core.DbConnection;
-using Brilato.Core.DataTransferObjects;
 
 using Native;
-using Vision;
 
-using TubeApi;
 using TubeLog;
 using TubeForms;
-using TubePDF;
 using TubeRecorder;
 
-using TubeTokenTextBoxControl;
 
 using TubeInterop;
 
 using TubeSystem;
 using TubeSystem.Objects;
-using TubeSystem.Exceptions;
 using TubeSystem.Workflow.NetCounters;
 
-using TubeCore;
 
 using TubeUtilities;
 
 using TubeSpeedAlgorithms;
-using TubeSpeedSystemBaseAlgorithms;
-using TubeSpeedSystemAdvancedAlgorithms;
 
 using TubeControls;
 
 using TubeHardware;
 
-using TubeInspection;
 
 using TubeResources;
-using TubeResources.Tube;
-using TubeScan.Resources;
 
-using TubePDFViewer;
 
-using TubeScan.Parties;
 
 using TubeContracts.Inspection;
 using TubeContracts.Inspection.RollCounter;
-using TubeContracts.Inspection.TraversingCamera;
 
-using TubeContracts.Objects;
-using TubeContracts.Objects.Extensions;
 
-using TubeContracts.Objects.TubeOrder;
 
 using TubeContracts.Configuration;
 

@@ -6,21 +6,17 @@ using Brilato.Core;
 using Brilato.Core.Services.QLinkConnect;
 using AuxiliaryFunctions;
 using System.Drawing;
-using Core;
 using AuxiliaryFunctions;
 using TubeSpeedAlgorithms;
 using TubeHardware;
-using Brilato.Core.Film;
 using System.Diagnostics;
 using TubeSystem.Objects.Bookmarks;
 using TubeUtilities;
 using System.Windows.Forms;
 using TubeSystem.Objects.Orders;
 using TubeSystem;
-using TubeTraverse;
 using System.Windows.Threading;
 using Native;
-using AuxiliaryFunctions.Helpers;
 
 namespace TubeScan
 {

@@ -2,7 +2,6 @@ using AuxiliaryFunctions;
 using AuxiliaryFunctions.Extensions;
 using NLog;
 using Brilato.Core;
-using Brilato.Core.Commands;
 using Brilato.Core.DistanceMonitoring;
 using JalbeNix.CameraLogic.CameraControl;
 using JalbeNix.PdfValidation.HorizontalDistortion;

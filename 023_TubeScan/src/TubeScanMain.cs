@@ -10,99 +10,43 @@ using System.Linq;
 
 using TubeContracts;
 using TubeContracts.Configuration;
-using TubeContracts.DefectDataAccess;
-using TubeContracts.RollDataAccess;
 using TubeContracts.Structs;
 
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using JalbeNix.ServiceRegistry.ServiceContracts.LedCalibration;
-using JalbeNix.ServiceRegistry.ServiceContracts.TubeFinalizing;
-using JalbeNix.QLink.Communication;
-using JalbeNix.QLink.Communication.Datagrams;
-using JalbeNix.QLink.DataAccessLayer;
-using JalbeNix.QLink.DataAccessLayer.Filter;
-using JalbeNix.QLink.DataAccessLayer.Group;
-using JalbeNix.QLink.DataAccessLayer.Order;
-using JalbeNix.QLink.Interface.Service;
 using JalbeNix.QLink.UI;
 
 using Brilato.Core;
-using Brilato.Core.ExtensionManager;
 using Brilato.Core.ImageProcessing;
-using Brilato.Core.Misc;
-using Brilato.Core.Proxies.XmlRpc;
 
-using TubeAlgorithms;
-using TubeAlgorithms.TapeCameraSynchronization;
 
 using TubeForms;
-using TubeForms.RollFilterities;
-using TubeSystem.InputHandling;
-using TubeScan.Zooming;
 
-using TubeControls.HistogramCollections;
 
 using TubeSystem;
-using TubeSystem.BookmarkCollections.Bookmarks;
 using TubeSystem.Objects;
-using TubeSystem.ThreadEvents;
-using TubeSystem.WorkflowCollections.Workflows;
 
 using TubeWpfControls;
-using TubeWpfControls.DefectQueue;
-using TubeWpfControls.SimulationTools;
 using TubeWpfControls.Workflow;
 
-using TubeScan.GradingGlassesDisplay;
 
-using TubeOptimize;
 
 using TubeHardware;
-using TubeHardware.cameras;
-using TubeHardware.tapeio;
 
 using TubeRecorder.DefectFile;
-using TubeRecorder.SnapshotFile;
-using TubeRecorder.Services;
 
-using TubePDF;
 
 using TubeUpdate;
 
 using TubeUtilities;
-using TubeUtilities.Temperature;
 
-using TubeWidget;
 
 using Native;
 using JalbeNix.ServiceRegistry;
-using Brilato.Core.Annotations;
-using JalbeNix.QLink.Communication.Datagrams.Answers;
-using JalbeNix.QLink.Communication.DatagramServices;
-using JalbeNix.QLink.Communication.DatagramServices.Answers;
-using JalbeNix.QLink.DataAccessLayer.Tables;
-using JalbeNix.QLink.DataAccessLayer.Tables.Order;
 
-using TubeScan.GradingGlassesDisplay.GradingGlassesSettings;
 using Brilato.Core.SystemSettings;
 using Brilato.Core.SystemSettings.QLink;
-using PdfValidation;
-using TubeSystem.Misc;
 using TubeResources;
-using TubeWpfControls.Workflow.QLinkConfiguration;
-using TubeHardware.tapeio.PackagingSystem;
-using QLink.Communication.DatagramService;
-using TubeContracts.VectorMap;
 using TubeControls;
-using TubeWpfControls.LaneDividers;
-using TubeRecorder.BookmarkFile;
-using TubeSpeedAdvancedAlgorithms;
-using TubeSpeedBaseAlgorithms;
-using TubeSpeedAdvancedAlgorithms.SpeedMeasurementMethods;
-using TubeContracts.Bookmarks;
-using TubeSystem.WorkflowCollections.TubeFinalizing;
-using TubeSystem.Kernel;
-using Brilato.Core.Annotations.Providers;
 using ImageUI;
 
 namespace TubeScan

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Threading;
 using AuxiliaryFunctions;
 using Native;
-using nqEdgeDetect;
 using Brilato.Core;
 using Brilato.Core.ImageProcessing;
 using JalbeNix.CameraLogic.CameraControl;
@@ -17,7 +16,6 @@ using TubeContracts.Hardware;
 using TubeHardware;
 using TubeInterop;
 using TubeSystem;
-using TubeTraverse;
 
 
 namespace TubeScan
