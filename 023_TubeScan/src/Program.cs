@@ -394,6 +394,7 @@ namespace TubeScan
       ((ISettings)new nqSystemSettingDistanceMonitoring()).Register();
       ((ISettings)new QLinkConfiguration()).Register();
       ((ISettings)new InspectionSettings()).Register();
+      ((ISettings)CameraSettings.Instance).Register();
       // The speed logger is registered like the other settings and then initialized, so Initialize
       // runs only when the first registry initialization failed.
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();

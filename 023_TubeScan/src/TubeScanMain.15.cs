@@ -548,14 +548,6 @@ namespace TubeScan
 
         private delegate void DetachBlobFilter(nqBlobFilter aBlobFilter);
 
-        [Flags]
-        private enum InspectionDefectType
-        {
-            NoDefect = 0x00,
-            InspectionDefect = 0x01,
-            MeasurementDefect = 0x02,
-        }
-
         private enum StrobeWindowImageSource
         {
             LiveImage,

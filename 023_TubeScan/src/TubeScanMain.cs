@@ -574,7 +574,6 @@ namespace TubeScan
     private JalbeNix.QLink.UI.QLinkRewinder QLinkRewinder;
     private nqSimulationToolWindow simulationToolWindow;
     private OrderNetCountersWindow orderNetCounterWindow;
-    private QLinkRollInfoInputManager qlinkRollInfoInputWindow;
 
     /// <summary>
     /// Inspection zones prepared for the lanes, with a flag that says whether they are ready.
