@@ -15,5 +15,10 @@ namespace TubeSystem
         /// True while a traversing camera thread runs.
         /// </summary>
         public static volatile bool IsTraverseCameraThreadRunning;
+
+        /// <summary>
+        /// True while the thread that processes the stripes (the inspection) runs.
+        /// </summary>
+        public static volatile bool IsDataProcessingThreadRunning;
     }
 }

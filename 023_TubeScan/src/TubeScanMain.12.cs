@@ -155,7 +155,6 @@ namespace TubeScan
 
             ShowNewReference();
 
-            if (GD.Production != null)
             {
                 GD.Production.UpdateRepeatConfig();
             }
@@ -556,7 +555,6 @@ namespace TubeScan
             m_DefectFileService.Close();
             StopSnapshotRecordingThread();
 
-            if (GD.Statistic != null)
             {
                 GD.Statistic.ResetCurrentLastProcessedLinesCounters();
             }

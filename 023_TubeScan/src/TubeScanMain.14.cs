@@ -844,7 +844,6 @@ namespace TubeScan
 					}
 					RunCompleteAutoMatrixDetection();
 					RefreshLaneDividers(true, false, false);
-					if (GD.Production != null)
 					{
 						GD.Production.UpdateRepeatConfig(true);
 					}

@@ -161,6 +161,121 @@ namespace Brilato.Core
             {
                 LoadJobEvent?.Invoke(directory, jobName);
             }
+            /// <summary>
+            /// Events of the traversing camera: Brilato.Core.SystemProvider.Instance.TraversingCamera.
+            /// </summary>
+            public static TraversingCameraEvents TraversingCamera => Brilato.Core.SystemProvider.Instance.TraversingCamera;
+
+            /// <summary>
+            /// Asks the main window to take a new reference image, or a new reference image
+            /// sequence of the traversing camera, or to drop that sequence.
+            /// </summary>
+            public static event Action GrabNewReferenceImageEvent;
+            public static event Action GrabNewReferenceImageSequenceEvent;
+            public static event Action DiscardReferenceImageSequenceEvent;
+
+            public static void RaiseDiscardReferenceImageSequenceEvent()
+            {
+                DiscardReferenceImageSequenceEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Asks the main window to show the settings anew in the settings window.
+            /// </summary>
+            public static event Action UpdateSettingsWindowEvent;
+
+            /// <summary>
+            /// Raised with a web viewing setting that changed, and whether its left-right mirror
+            /// changed.
+            /// </summary>
+            public static event Action<nqWebViewingSetting, bool> ChangeWebViewingSetting;
+
+            /// <summary>
+            /// Raised when the information shown (camera and system state) is to be updated.
+            /// </summary>
+            public static event Action UpdateInfosEvent;
+
+            public static void RaiseUpdateInfosEvent()
+            {
+                UpdateInfosEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised when the rotation of the stripe camera images changed.
+            /// </summary>
+            public static event Action StripeCameraImageRotationChangedEvent;
+
+            public static void RaiseStripeCameraImageRotationChangedEvent()
+            {
+                StripeCameraImageRotationChangedEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised when the repeat length changed.
+            /// </summary>
+            public static event Action RepeatLengthChangedEvent;
+
+            public static void RaiseRepeatLengthChangedEvent()
+            {
+                RepeatLengthChangedEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised before a dialog is shown and after it closed (with its name).
+            /// </summary>
+            public static event Action BeforeDialogShownEvent;
+            public static event Action<string> AfterDialogClosedEvent;
+
+            public static void RaiseBeforeDialogShownEvent()
+            {
+                BeforeDialogShownEvent?.Invoke();
+            }
+
+            public static void RaiseAfterDialogClosedEventEvent(string dialogName)
+            {
+                AfterDialogClosedEvent?.Invoke(dialogName);
+            }
+
+            /// <summary>
+            /// Raised when the strobe window has shown its new image.
+            /// </summary>
+            public static event Action StrobeWindowUpdateCompletedEvent;
+
+            public static void RaiseStrobeWindowUpdateCompletedEvent()
+            {
+                StrobeWindowUpdateCompletedEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised with whether the system is ready for inspection (a valid reference, the
+            /// controls enabled).
+            /// </summary>
+            public static event Action<bool> ReadyForInspectionEvent;
+
+            public static void RaiseReadyForInspectionEvent(bool ready)
+            {
+                ReadyForInspectionEvent?.Invoke(ready);
+            }
+
+            /// <summary>
+            /// Raised when a new job has loaded, with whether the live view is to start again.
+            /// </summary>
+            public static event Action<bool> LoadNewJobFinished;
+
+            public static void RaiseLoadNewJobFinishedEvent(bool doRestartLiveView)
+            {
+                LoadNewJobFinished?.Invoke(doRestartLiveView);
+            }
+
+            /// <summary>
+            /// Raised to ask for the production to start (true) or stop (false).
+            /// </summary>
+            public static event Action<bool> RequestProductionStateChangeEvent;
+
+            public static void RaiseRequestProductionStateChangeEvent(bool inProduction)
+            {
+                RequestProductionStateChangeEvent?.Invoke(inProduction);
+            }
         }
     }
 }

@@ -64,7 +64,11 @@ namespace Brilato.Core
         public int SimulationXOffset
         {
             get { return GD.Production.SimulationXOffset; }
-            set { GD.Production.SimulationXOffset = value; }
+            set
+            {
+                GD.Production.SimulationXOffset = value;
+                RaiseSetSimulationXOffset(value);
+            }
         }
 
         /// <summary>

@@ -85,5 +85,59 @@ namespace Brilato.Core
         {
             MachineStoppedStateChanged?.Invoke(machineStopped);
         }
+        /// <summary>
+        /// Handler of a defect found: camera position, queue position, the previous and the
+        /// current data line with their registration, the registration quality, the repeat and
+        /// whether the defect may be skipped.
+        /// </summary>
+        public delegate void ErrorDetectedHandler(long aCurrentCameraPosition, long aPosIndex, long aDataLinePrev, int aRegXPrev, long aDataLine, int aRegX, int aRegY, double aRegQuality, int repeatID, bool isSkippable);
+
+        /// <summary>
+        /// Called by the inspection for every defect found (the main window queues it).
+        /// </summary>
+        public static ErrorDetectedHandler EvtErrorDetected;
+
+        /// <summary>
+        /// Raised with the job's name (null: none) when another job is loaded, and whether it is
+        /// modified.
+        /// </summary>
+        public static event Action<string, bool> CurrentlyLoadedJobNameChangedEvent;
+
+        /// <summary>
+        /// Raised when GD.Production.ReplaceLiveViewByReferenceImage changes.
+        /// </summary>
+        public static event Action ReplaceLiveViewByReferenceImageChanged;
+
+        /// <summary>
+        /// Raised with the new sideways offset of the simulated images (see SimulationXOffset)
+        /// and with the number of missed triggers taken as an emergency error (debug).
+        /// </summary>
+        public static event Action<int> EvtSetSimulationXOffset;
+        public static event Action<int> EvtSetMissedTriggerAsEmergencyError;
+
+        /// <summary>
+        /// Raised when GD.Production.InspectionHasRunOnLastRepeat changes, with the repeat.
+        /// </summary>
+        public static event Action<bool, ulong> InspectionHasRunOnLastRepeatChanged;
+
+        internal static void RaiseCurrentlyLoadedJobNameChanged(string jobName, bool modified)
+        {
+            CurrentlyLoadedJobNameChangedEvent?.Invoke(jobName, modified);
+        }
+
+        internal static void RaiseReplaceLiveViewByReferenceImageChanged()
+        {
+            ReplaceLiveViewByReferenceImageChanged?.Invoke();
+        }
+
+        internal static void RaiseSetSimulationXOffset(int simulationXOffset)
+        {
+            EvtSetSimulationXOffset?.Invoke(simulationXOffset);
+        }
+
+        internal static void RaiseInspectionHasRunOnLastRepeatChanged(bool inspectionHasRun, ulong repeatNumber)
+        {
+            InspectionHasRunOnLastRepeatChanged?.Invoke(inspectionHasRun, repeatNumber);
+        }
     }
 }

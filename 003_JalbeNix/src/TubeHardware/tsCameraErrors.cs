@@ -28,6 +28,17 @@ namespace TubeHardware
         public long TIMING_Errors;
 
         public readonly tsCaptureStatusErrors IS_CAP_STATUS_Errors = new tsCaptureStatusErrors();
+
+        /// <summary>
+        /// The return codes other than IS_CAPTURE_STATUS, together.
+        /// </summary>
+        public long OtherErrors => IS_TIMED_OUT_Errors + IS_INVALID_PARAMETER_Errors + IS_INVALID_MEMORY_POINTER_Errors + IS_NO_SUCCESS_Errors
+            + IS_IO_REQUEST_FAILED_Errors + IS_CANT_COMMUNICATE_WITH_DRIVER_Errors + UNKNOWN_Errors + TIMING_Errors;
+
+        /// <summary>
+        /// True once any error has been counted.
+        /// </summary>
+        public bool ErrorOccured => OtherErrors + IS_CAP_STATUS_Errors.Total > 0;
     }
 
     /// <summary>

@@ -18,7 +18,14 @@ namespace TubeSystem.Objects.Bookmarks
         [Description("Teached")]
         Teached,
         [Description("Camera error")]
-        CameraError
+        CameraError,
+        [Description("Reference changed")]
+        ChangedTake,
+
+        // The names the main window uses for the kinds above.
+        Stop = MachineStop,
+        Reference = ReferenceImage,
+        LEARNED_DEFECT = Teached
     }
 
     /// <summary>
