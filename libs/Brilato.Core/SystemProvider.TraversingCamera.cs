@@ -13,7 +13,7 @@ namespace Brilato.Core
     /// <summary>
     /// Events of the traversing (EagleView) camera that the windows follow.
     /// </summary>
-    public class TraversingCameraEvents
+    public partial class TraversingCameraEvents
     {
         /// <summary>
         /// Raised when the traversing camera has read the code of its sync LEDs: the absolute

@@ -3154,6 +3154,11 @@ namespace TubeHardware
             doEventUpdateInfos();
         }
 
+        public void InitializeIlluminationOnFpga()
+        {
+            InitializeIlluminationOnFpga(IlluminationSettings.StrobeCameraSettings, IlluminationSettings.EagleViewCameraSettings, IsHardwareFullResolutionMode);
+        }
+
         public void InitializeIlluminationOnFpga(IIlluminationSettings illuminationSettingsDS, IIlluminationSettings illuminationSettingsEV, bool isHardwareFullResolutionMode)
         {
             AssignIlluminationSettings(illuminationSettingsDS, illuminationSettingsEV, isHardwareFullResolutionMode);

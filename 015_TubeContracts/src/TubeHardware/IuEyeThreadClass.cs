@@ -6,6 +6,11 @@ namespace TubeHardware
     public interface IuEyeThreadClass
     {
         /// <summary>
+        /// Sends the illumination settings the thread holds to the FPGA again.
+        /// </summary>
+        void InitializeIlluminationOnFpga();
+
+        /// <summary>
         /// True while the stripe camera thread captures.
         /// </summary>
         bool IsSCRunning { get; }

@@ -83,6 +83,14 @@ namespace Brilato.Core.Inspection
         /// </summary>
         private bool IsRegistered => ReferenceEquals(ServiceExtensions.Services[ServiceType.ZoneMapService], this);
 
+        /// <summary>
+        /// Writes the zone map into the job folder directory.
+        /// </summary>
+        public void Save(string directory, string jobName)
+        {
+            OnSaveJob(directory, jobName);
+        }
+
         private void OnSaveJob(string directory, string jobName)
         {
             if (!IsRegistered)

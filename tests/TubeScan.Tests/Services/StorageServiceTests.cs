@@ -26,6 +26,7 @@ namespace TubeScan.Tests.Services
 
         private class IdleCameraThread : IuEyeThreadClass
         {
+            public void InitializeIlluminationOnFpga() { }
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
             public InqEye TraversingCamera => null;

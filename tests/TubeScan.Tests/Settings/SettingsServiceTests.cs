@@ -34,6 +34,7 @@ namespace TubeScan.Tests.Settings
         /// </summary>
         private class IdleCameraThread : IuEyeThreadClass
         {
+            public void InitializeIlluminationOnFpga() { }
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
             public InqEye TraversingCamera => null;

@@ -69,6 +69,7 @@ namespace TubeScan.Tests.TubeForms
 
         private class IdleCameraThread : IuEyeThreadClass
         {
+            public void InitializeIlluminationOnFpga() { }
             public bool IsSCRunning => false;
             public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
             public InqEye TraversingCamera => null;
