@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.CommandLineParser;
 using AuxiliaryFunctions.Xml;
-using Ghostscript.NET.Processor;
 using Brilato.Core;
 using Brilato.Core.Services;
 using Brilato.Core.Services.Lanes;
@@ -24,7 +23,6 @@ using Brilato.Core.SystemSettings.QLink;
 using Brilato.Licensing;
 using Brilato.Pdf;
 using JalbeNix.CameraLogic;
-using JalbeNix.Core;
 using JalbeNix.PdfReport.Service;
 using JalbeNix.PdfReport.Settings;
 using JalbeNix.PdfValidation.HorizontalDistortion;
@@ -32,7 +30,6 @@ using JalbeNix.PdfValidation.Validation;
 using JalbeNix.RollCounter;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using JalbeNix.Signaling.SystemSettings;
 using JalbeNix.TelnetCommandServer;
 using JalbeNix.Vision.Services;
 using TubeContracts.Enums;
@@ -397,6 +394,7 @@ namespace TubeScan
       ((ISettings)new nqSystemSettingDistanceMonitoring()).Register();
       ((ISettings)new QLinkConfiguration()).Register();
       ((ISettings)new InspectionSettings()).Register();
+      ((ISettings)CameraSettings.Instance).Register();
       // The speed logger is registered like the other settings and then initialized, so Initialize
       // runs only when the first registry initialization failed.
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();

@@ -14,123 +14,36 @@ using System.Windows.Interop;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Windows.Forms;
-using ApplicationInitialization;
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.Extensions;
-using CameraControl;
-using Core;
-using ImageProcessing;
 using ImageUI;
-using ImageUI.Filters;
 using NLog;
 using Brilato.Core;
-using Brilato.Core.CodeTimings;
 using Brilato.Core.DistanceMonitoring;
 using JalbeNix.QLink;
 using JalbeNix.QLink.Resources;
-using Brilato.Core.RollProductionState;
-using Brilato.Core.SequentialTasks;
-using Brilato.Core.Services.InkAssessment;
-using Brilato.Core.Services.MediaOperation;
-using Brilato.Core.Services.Presentation;
+using static Brilato.Core.SequentialTasks;
 using Brilato.Core.Services.QLinkConnect;
-using JalbeNix.PDF;
-using JalbeNix.RollProduction;
-using JalbeNix.RollProduction.Defect;
-using JalbeNix.RollProduction.InspectionZone;
-using JalbeNix.RollProduction.LightFailure;
-using JalbeNix.RollProduction.Strobe;
-using JalbeNix.RollProduction.Validation;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using JalbeNix.ServiceRegistry.ServicesSettings;
-using JalbeNix.StateManager.Core;
-using JalbeNix.TubeBase;
-using JalbeNix.TubeBase.Calibration;
-using JalbeNix.TubeBase.ColorBarDefectList;
-using JalbeNix.TubeBase.GraphicalDefectQueue.ColorCodes;
-using JalbeNix.TubeBase.InspectionOverlayBitmap;
-using JalbeNix.TubeBase.ProductionStateCore;
-using JalbeNix.TubeBase.ProductionStateCore.States;
-using JalbeNix.TubeBase.UIControls;
-using QLink.Services.Workflow;
-using RemoteCore.Services;
-using RemoteCore.Services.PrintEngine;
-using Telerik.Pdf.Undocumented;
 using TubeContracts.Inspection;
-using TubeContracts.Inspection.GraphicalDefects;
 using TubeContracts.Rollmap;
-using TubeContracts.Workflow.NetCounters;
-using Signaling;
-using Telerik.Pdf.Undocumented;
 using TubeContracts.Inspection;
-using TubeContracts.Inspection.GraphicalDefects;
-using TubeContracts.Performance;
 using TubeControls;
 using TubeContracts.Rollmap;
-using TubeContracts.Shapes;
-using TubeContracts.Traversing;
-using TubeContracts.Workflow.NetCounters;
 using TubeForms;
-using TubeForms.DefectBookmark;
-using TubePDF.PdfDataStore;
-using TubePDF.PdfMarkers;
 using TubeRecorder;
 using TubeResources;
-using TubeScan.Configuration;
-using TubeSystem.Core;
 using TubeSystem.StateManager.Production;
 using TubeSystem.Workflow;
 using TubeWpfControls;
-using TubeWpfControls.ColorBarDefectList;
-using TubeWpfControls.Profile;
 using TubeWpfControls.RollMap;
-using TubeWpfControls.TCLive;
-using QLinkEditor;
 using NLog.Config;
 using TubeContracts;
-using TubeContracts.Traversing.Commands;
-using TubeScan.Core;
-using System.ServiceModel;
 using TubeHardware;
-using RemoteCore.Services.Service;
-using PdfReport.Model.MediaOperations;
-using PdfReport.Model.QualityControlReport;
-using AuxiliaryFunctions.Optional;
-using TubeContracts.Traversing.Commands.TraverseReports;
-using RemoteCore.Services.Service.RemoteCommands;
-using ImageUI.Persistence;
 using TubeUtilities;
-using Ghostscript.NET.Viewer;
-using TubeScan.Inspection;
 using TubeUpdate;
-using TelnetCommandServer;
-using TelnetCommandServer.Binding;
-using TubeContracts.Traversing.StatusExecution;
-using TubeScan.Services;
-using JalbeNix.RollProduction.BookmarkList;
-using TubeContracts.Inspection.EventScaller;
-using R = TubeResources.Images_Tube.Images_Scanner_GUI;
-using TubeScan.Simulation;
-using static TubeScan.TcSimulationWrapper;
-using Brilato.Core.Entry.UseCases;
-using Brilato.Core.EntityStates;
-using Brilato.Core.Entry.Models.TubeScanMain;
-using JalbeNix.RollProduction.ReportCommands;
-using TubeContracts.RollMapMarker;
-using TubeWpfControls.RollMap.RollmapMarkers;
-using JalbeNix.RollProduction.StripeMarker;
-using PdfReport.Model.Reports.AutoReferences;
-using TubeWpfControls.RollMap.StripeMarkers;
-using JalbeNix.RollProduction.StripeMarker.Entities;
-using PdfReport.Builder.AutoReferences.StripeMarker;
-using PdfReport.Presenter.ProcessingImages;
-using Ghostscript.NET;
-using Brilato.Core.Profile;
 using System.Runtime.CompilerServices;
-using Brilato.Core.Entry.UseCases.ImageLegends;
-using PdfReport.Model.AutoReferences.Exceptions;
-using Brilato.Core.Entry.UseCases.QualityReportProcessing;
 namespace TubeScan
 {
     public partial class TubeScanMain : Form, nqIHardwareInfo
@@ -242,7 +155,6 @@ namespace TubeScan
 
             ShowNewReference();
 
-            if (GD.Production != null)
             {
                 GD.Production.UpdateRepeatConfig();
             }
@@ -643,7 +555,6 @@ namespace TubeScan
             m_DefectFileService.Close();
             StopSnapshotRecordingThread();
 
-            if (GD.Statistic != null)
             {
                 GD.Statistic.ResetCurrentLastProcessedLinesCounters();
             }

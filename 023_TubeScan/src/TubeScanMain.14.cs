@@ -1,34 +1,11 @@
 using AuxiliaryFunctions;
 using AuxiliaryFunctions.Extensions;
 using CameraLogic;
-using Core;
-using Core.Annotations;
-using Core.GD;
-using Core.GD.MetricConverter;
-using Core.GD.Shapes;
-using Core.GD.ZoneProcessing;
-using ImageUI.Core;
-using ImageUI.Core.Shapes;
-using MessagingProtocol.EventStreamInfos;
 using NLog;
-using N4System.Diagnostics;
-using NNFiberLib;
 using Brilato;
 using Brilato.Core;
-using Brilato.Core.Files;
-using Brilato.Core.GD;
-using Brilato.Core.GD.MetricConverter;
-using Brilato.Core.GD.NIRStatistics;
-using Brilato.Core.GD.SaveZonesHelpers;
-using Brilato.Core.GD.Shapes;
-using Brilato.Core.Log;
-using Brilato.Core.Machine;
+using static Brilato.Core.GD;
 using JalbeNix.ServiceRegistry.ServiceContracts;
-using PdfReport;
-using QLink.Event;
-using QLink.Tracer;
-using QueryServerAPI;
-using QueryServerContract;
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -38,41 +15,20 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.ServiceModel;
-using System.ServiceModel.Security;
 using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using TubeApplicationWPF;
-using TubeAreaLib;
-using TubeAreaLib.Analysis;
 using TubeControls;
 using TubeForms;
-using TubeForms.TubeSpeedSettings;
 using TubeHardware;
 using TubeInterop;
 using TubeLog;
-using TubeLogic;
-using TubePDF;
 using TubeRecorder;
 using TubeResources;
-using TubeScan.Properties;
-using TubeSpeedAdvancedAlgorithms;
 using TubeStorage;
 using TubeSystem;
-using TubeTraverse;
 using TubeUtilities;
 using TubeWpfControls;
-using TubeWpfControls.ZoneProcessingProbabilisticDebugTool;
-using TubeWpfWindows;
-using TubeWpfWindows.EventWindows;
-using Vision;
-using Vision.LaneDetection;
-using Vision.UnitCaps;
-using Vision.ZoneProcessing;
-using ZoneProcessingContract;
-using MetricConverter = TubeSpeedAdvancedAlgorithms.MetricConverter;
-using Zone = Core.GD.Shapes.Zone;
 
 namespace TubeScan
 {
@@ -888,7 +844,6 @@ namespace TubeScan
 					}
 					RunCompleteAutoMatrixDetection();
 					RefreshLaneDividers(true, false, false);
-					if (GD.Production != null)
 					{
 						GD.Production.UpdateRepeatConfig(true);
 					}
