@@ -61,6 +61,7 @@ namespace TubeForms
             button_Cancel.Text = "X";
             button_Cancel.DialogResult = DialogResult.Cancel;
             CancelButton = button_Cancel;
+            button_Cancel.Click += (s, e) => Cancel?.Invoke(Owner, this);
 
             Controls.AddRange(new Control[] { listBox_Operators, button_NewOperator, button_OK, button_Cancel });
         }
@@ -103,6 +104,7 @@ namespace TubeForms
             {
                 settings.RecentOperators = MoveToFront(settings.RecentOperators, SelectedOperator);
             }
+            OK?.Invoke(Owner as nqCreateReportWindow, this);
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -116,5 +118,15 @@ namespace TubeForms
             var others = (operators ?? Enumerable.Empty<string>()).Where(o => o != chosen).Distinct();
             return new ObservableCollection<string>(new[] { chosen }.Concat(others).Take(MaximumRecentOperators));
         }
+    
+        /// <summary>
+        /// Raised with the owner (the report window) and this window when an operator is chosen.
+        /// </summary>
+        public event Action<nqCreateReportWindow, Form> OK;
+
+        /// <summary>
+        /// Raised with the owner and this window when the choice is cancelled.
+        /// </summary>
+        public event Action<Form, Form> Cancel;
     }
 }

@@ -774,7 +774,7 @@ namespace TubeScan
                 DefectPresentersRegistrarInstance.Presenter = null;
                 BookmarksPresentersRegistrarInstance.UnregisterPresenter(dynamicRollMapWindow);
 
-                dynamicRollMapWindow.CloseAction = TubeWpfControls.CloseAction.DoClose;
+                dynamicRollMapWindow.CloseAction = TubeWpfControls.CloseAction.Close;
                 dynamicRollMapWindow.Close();
 
                 // Pumps messages until the closing handler clears the reference; it waits without

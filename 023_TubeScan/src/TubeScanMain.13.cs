@@ -24,6 +24,8 @@ using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Utils;
 using TubeWpfControls.Workflow;
+using TubeWpfControls.DefectQueue;
+using TubeControls.Utilities;
 using AuxiliaryFunctions.Extensions;
 using System.ComponentModel.Design;
 using System.Windows.Threading;

@@ -50,6 +50,7 @@ using TubeSystem;
 using TubeSystem.Workflow;
 using TubeUtilities;
 using TubeWpfControls.Utilities;
+using AuxiliaryFunctions.UI;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Signaling.Interface;

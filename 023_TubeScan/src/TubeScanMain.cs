@@ -26,6 +26,8 @@ using TubeSystem;
 using TubeSystem.Objects;
 
 using TubeWpfControls;
+using TubeWpfControls.DefectQueue;
+using TubeWpfControls.SimulationTools;
 using TubeWpfControls.Workflow;
 
 
