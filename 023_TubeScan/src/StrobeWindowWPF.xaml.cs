@@ -20,7 +20,6 @@ using TubeWpfControls;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
-using JalbeNix.Core;
 using System.ComponentModel;
 using JalbeNix.Utils;
 using ImageUI.WpfControls;

@@ -17,6 +17,7 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Inspection;
 using TubeContracts.Inspection.RollCounter;
 using TubeContracts.Structs;
+using TubeScan.Properties;
 using TubeHardware;
 using TubeSystem;
 using TubeSystem.Objects;

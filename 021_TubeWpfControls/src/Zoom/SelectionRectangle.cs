@@ -1,7 +1,9 @@
+using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 
-namespace TubeWpfControls.Zoom
+namespace TubeWpfControls
 {
     /// <summary>
     /// A rectangle laid over an image, e.g. over a waste lane. Place it on a Canvas with
@@ -43,6 +45,13 @@ namespace TubeWpfControls.Zoom
             {
                 case SelectionSymbol.AutoWasteScale:
                     drawingContext.DrawRectangle(s_AutoWasteFill, s_AutoWastePen, area);
+                    break;
+                case SelectionSymbol.Exclamationmark:
+                    drawingContext.DrawRectangle(null, s_AutoWastePen, area);
+                    var mark = new FormattedText("!", CultureInfo.InvariantCulture, FlowDirection.LeftToRight,
+                        new Typeface("Arial"), Math.Max(1, Math.Min(area.Width, area.Height) / 2), s_AutoWastePen.Brush,
+                        VisualTreeHelper.GetDpi(this).PixelsPerDip);
+                    drawingContext.DrawText(mark, new Point((area.Width - mark.Width) / 2, (area.Height - mark.Height) / 2));
                     break;
             }
         }

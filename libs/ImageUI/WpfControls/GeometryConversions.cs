@@ -120,5 +120,13 @@ namespace ImageUI.WpfControls
         {
             return rect.Width <= 0 || rect.Height <= 0;
         }
+
+        /// <summary>
+        /// True when the rectangle can be drawn: not empty and with a width and height above zero.
+        /// </summary>
+        public static bool IsValid(this System.Windows.Rect rect)
+        {
+            return !rect.IsEmpty && rect.Width > 0 && rect.Height > 0;
+        }
     }
 }
