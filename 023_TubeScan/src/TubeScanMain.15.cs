@@ -550,6 +550,7 @@ namespace TubeScan
 
         private enum StrobeWindowImageSource
         {
+            Invalid,
             LiveImage,
             DefectQueue,
             RollmapDefect,
@@ -583,7 +584,8 @@ namespace TubeScan
         {
             ShowDifferenceCount = 0,
             ShowNetCounter,
-            Nothing
+            Nothing,
+            NotShown
         }
 
         /// <summary>

@@ -354,6 +354,7 @@ namespace TubeScan
             // ReInitFromDirectory also cleans up the roll map. Everything after this line depends
             // on that reload.
             GD.ReInitFromDirectory(dir, oldBaseName, false, true, this.pictureBox_ReferenceImage.Width,false);
+            GD.SystemProvider.RaiseLoadJobEvent(dir, oldBaseName);
 
             GD.Production.NumberOfRepeatsSinceLastProgramReset = 0;
             GD.Production.ReferenceRepeat.Reset();

@@ -130,7 +130,7 @@ namespace TubeScan
 				{
 					// Inspection is deactivated before the lane count or lane array changes, and
 					// the repeat counter is reset afterwards.
-					DeactivateInspection(updateGui: false, doReinitializeStripeAlgorithms: false);
+					DeactivateInspection(false, false);
 					if (num7 != m_RollSettings.NumberOfLanes)
 					{
 						m_RollSettings.NumberOfLanes = num7;
@@ -139,8 +139,8 @@ namespace TubeScan
 					{
 						GD.Settings.Lanes = array2;
 					}
-					RefreshLaneDividers(refreshLineEdits: true, doReinitializeStripeAlgorithms: false, onViewChange: false);
-					RepeatCountResetEventHandler(sendEvent: false, updateMiniview: false);
+					RefreshLaneDividers(true, false, false);
+					RepeatCountResetEventHandler(false, false);
 				}
 			}
 			// Exact double comparison, so any difference in the requested height reapplies it.
@@ -462,7 +462,7 @@ namespace TubeScan
 				throw new Exception(UserMessages.NO_VALID_LICENSE_FOUND);
 			}
 			LicenseConfigurations();
-			RefreshLaneDividers(refreshLineEdits: true, doReinitializeStripeAlgorithms: false, onViewChange: false);
+			RefreshLaneDividers(true, false, false);
 			measurementResultsWindow?.Dispose();
 			measurementResultsWindow = new nqMeasurementResults(271, nqPresentation.MinimizedWindowIconTop, 64);
 			// The speed strobe option is considered only for traversing camera software versions
