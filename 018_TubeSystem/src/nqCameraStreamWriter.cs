@@ -66,14 +66,6 @@ namespace TubeSystem.CameraLiveStream
             return this.isRecordingOn;
         }
 
-        /// <summary>
-        /// Starts recording with the options set (options).
-        /// </summary>
-        public bool Start(int aStripeWidthPerCamera, int aNumberOfStripeCamerasExpected, string fullPath, nqLineNumberDraw aLineNumberDraw, nqSyncLedStateDraw aSyncLedStateDraw)
-        {
-            return Start(aStripeWidthPerCamera, aNumberOfStripeCamerasExpected, fullPath, this.options, aLineNumberDraw, aSyncLedStateDraw);
-        }
-
         public bool Stop()
         {
             if (isRecordingOn)

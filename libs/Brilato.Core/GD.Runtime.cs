@@ -14,7 +14,7 @@ namespace Brilato.Core
         /// <summary>
         /// Writes the raw camera stream to simulation files while recording is on.
         /// </summary>
-        public static nqCameraStreamWriter CameraStreamWriter { get; } = new nqCameraStreamWriter();
+        public static TubeSystem.CameraLiveStream.CameraStreamWriter CameraStreamWriter => TubeSystem.CameraLiveStream.CameraStreamWriter.Instance;
 
         /// <summary>
         /// Makes the given camera thread object the program's (GD.Vision).

@@ -109,11 +109,9 @@ namespace Brilato.Core
         public static event Action ReplaceLiveViewByReferenceImageChanged;
 
         /// <summary>
-        /// Raised with the new sideways offset of the simulated images (see SimulationXOffset)
-        /// and with the number of missed triggers taken as an emergency error (debug).
+        /// Raised with the new sideways offset of the simulated images (see SimulationXOffset).
         /// </summary>
         public static event Action<int> EvtSetSimulationXOffset;
-        public static event Action<int> EvtSetMissedTriggerAsEmergencyError;
 
         /// <summary>
         /// Raised when GD.Production.InspectionHasRunOnLastRepeat changes, with the repeat.
