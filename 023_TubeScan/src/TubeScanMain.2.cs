@@ -138,7 +138,7 @@ namespace TubeScan
         /// The exclusion size is fixed at 2 x 2. The splash width comes from SplashLengthX and the
         /// splash height from SplashLength.
         /// </summary>
-        private static void FillBlobFilterData(nqBlobFilter blobFilter, IHRDefectInspectionRecipe zoneSettings, nqHRDefectInspectionSetting commonSettings)
+        private static void FillBlobFilterData(nqBlobFilter blobFilter, IHRDefectInspectionRecipe zoneSettings, HRDefectInspectionSettings commonSettings)
         {
             int minResultingWidth = zoneSettings.MinWidth;
             int minResultingHeight = zoneSettings.MinHeight;

@@ -129,7 +129,20 @@ namespace Brilato.Core
                 BoundaryDetectionEnabled = source.BoundaryDetectionEnabled;
                 ContourProcessing = source.ContourProcessing;
                 ZoneType = source.ZoneType;
+                DisableLabelTopCorrectionAfterLaneBoundaryChanged = source.DisableLabelTopCorrectionAfterLaneBoundaryChanged;
+                LabelTopCorrectionOnEachUnchangedNewReferenceImage = source.LabelTopCorrectionOnEachUnchangedNewReferenceImage;
             }
         }
+
+        /// <summary>
+        /// True: moving a lane boundary asks for no label top correction.
+        /// </summary>
+        public bool DisableLabelTopCorrectionAfterLaneBoundaryChanged { get; set; }
+
+        /// <summary>
+        /// True: the label top is corrected on every new reference image, also when nothing else
+        /// changed.
+        /// </summary>
+        public bool LabelTopCorrectionOnEachUnchangedNewReferenceImage { get; set; }
     }
 }

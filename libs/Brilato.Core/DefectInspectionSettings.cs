@@ -160,6 +160,18 @@ namespace Brilato.Core
     {
         public override SettingsType[] Type => new[] { SettingsType.HRDefectInspection };
         public override string Name => "HRDefectInspection";
+
+        private bool m_CoupledFiltering;
+
+        /// <summary>
+        /// True: a blob is a defect only when it is both wide and high enough (for every zone);
+        /// false: when it is either.
+        /// </summary>
+        public bool CoupledFiltering
+        {
+            get { return m_CoupledFiltering; }
+            set { SetValue(ref m_CoupledFiltering, value); }
+        }
     }
 
     /// <summary>

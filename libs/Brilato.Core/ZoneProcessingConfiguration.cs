@@ -6,6 +6,24 @@ namespace Brilato.Core
     public class ZoneProcessingConfiguration
     {
         public MagicWandToolSettings MagicWandToolSettings { get; set; } = new MagicWandToolSettings();
+
+        /// <summary>
+        /// The automatic matrix detection (the registered AutoMatrixDetectionSettings).
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public AutoMatrixDetectionSettings AutoMatrixDetectionSettings =>
+            JalbeNix.ServiceRegistry.ServiceExtensions.Settings?[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.AutoMatrix] as AutoMatrixDetectionSettings ?? new AutoMatrixDetectionSettings();
+
+        /// <summary>
+        /// True: the secondary and matrix zones get inspection zones of their own.
+        /// </summary>
+        public bool MultipleZoneProcessingEnabled { get; set; }
+
+        /// <summary>
+        /// True: the blobs of a defect chosen on the roll map are shown in the colours of their
+        /// zones.
+        /// </summary>
+        public bool ShowBlobsInZoneColorsAfterSelectionOfRollmapDefect { get; set; }
     }
 
     /// <summary>

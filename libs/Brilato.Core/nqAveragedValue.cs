@@ -41,8 +41,25 @@ namespace Brilato.Core
             lock (m_Lock)
             {
                 m_Values.Enqueue(value);
+                m_LastAcceptedValue = value;
                 while (m_Values.Count > m_Window)
                     m_Values.Dequeue();
+            }
+        }
+
+        private double m_LastAcceptedValue;
+
+        /// <summary>
+        /// The latest measurement taken into the average; 0 before the first.
+        /// </summary>
+        public double LastAcceptedValue
+        {
+            get
+            {
+                lock (m_Lock)
+                {
+                    return m_LastAcceptedValue;
+                }
             }
         }
     }

@@ -18,5 +18,14 @@ namespace Brilato.Core
         /// </summary>
         public static Rectangle SecondaryMonitorRectangle =>
             (Screen.AllScreens.FirstOrDefault(s => !s.Primary) ?? Screen.PrimaryScreen).Bounds;
+
+        public static Rectangle PrimaryMonitorRectangle => nqConst.PrimaryMonitorRectangle;
+
+        /// <summary>
+        /// Top of the icons of minimized windows in the main window, and the offset of the lane
+        /// buttons from the left of their panel, in screen pixels.
+        /// </summary>
+        public const int MinimizedWindowIconTop = 4;
+        public const int LaneButtonLeftOffset = 0;
     }
 }

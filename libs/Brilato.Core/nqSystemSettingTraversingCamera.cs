@@ -62,11 +62,16 @@ namespace Brilato.Core
         /// <summary>
         /// The stepper motor that moves the traversing camera across the web.
         /// </summary>
-        public class nqStepperMotor
+        public class nqStepperMotor : TubeContracts.Configuration.IStepperMotorConfiguration
         {
             public double LengthOfTraverse_mm { get; set; } = 1000;
             public double TraverseResolution_mm { get; set; } = 0.1;
             public short MaxPositionX { get; set; } = 10000;
+
+            /// <summary>
+            /// Steps the motor keeps away from each limit switch.
+            /// </summary>
+            public int SafetyDistanceFromLimitsInSteps { get; set; }
         }
 
         /// <summary>
@@ -108,8 +113,10 @@ namespace Brilato.Core
             /// <summary>
             /// Size of the traversing camera's image in pixels, as its initialisation found it.
             /// </summary>
-            public int ImageWidth { get; set; }
-            public int ImageHeight { get; set; }
+            [System.Xml.Serialization.XmlIgnore]
+            public int ImageWidth;
+            [System.Xml.Serialization.XmlIgnore]
+            public int ImageHeight;
 
             /// <summary>
             /// Millimetres of web one pixel of the image covers.
@@ -149,6 +156,93 @@ namespace Brilato.Core
                 /// Part of the vertical registration offset that is corrected in one image (0 to 1).
                 /// </summary>
                 public double VerticalRegistrationOffsetProportionalPart { get; set; } = 1.0;
+
+                /// <summary>
+                /// True: the columns of the registration are found anew on each reference image
+                /// (FirstDynamicColumn), by averaging or else from the edges within the skip
+                /// margins; false: the fixed FirstColumn is used.
+                /// </summary>
+                public bool AllowDynamicCalculationOfYRegistrationZone { get; set; }
+                public bool DynamicXOffsetCalculationMethodAveragingEnabled { get; set; }
+
+                /// <summary>
+                /// The averaging grid's element in pixels, whether it may move the found area
+                /// across, and how much of its quality (percent) that may cost.
+                /// </summary>
+                public int AveragingGridElementWidth { get; set; } = 16;
+                public int AveragingGridElementHeight { get; set; } = 16;
+                public bool AveragingOptimizeXPosition { get; set; }
+                public double AveragingOptimizeXPositionMaximumAllowedQualityLossPercentage { get; set; } = 10.0;
+
+                /// <summary>
+                /// Least similarity (0 to 1) of a live image to the reference at which it is
+                /// averaged and registered.
+                /// </summary>
+                public double AveragingSimilarityThreshold { get; set; } = 0.8;
+
+                /// <summary>
+                /// Least quality (0 to 1) of a registration, and how many poorer ones in a row make
+                /// a new reference image be taken.
+                /// </summary>
+                public double MinRegistrationQuality { get; set; } = 0.5;
+                public int NumberOfRegistrationQualityFailsBeforeTakingANewReferenceImage { get; set; } = 10;
+
+                /// <summary>
+                /// The columns of the image the registration averages (the first and how many):
+                /// the dynamic first column while it is found anew, else the fixed one.
+                /// </summary>
+                public int FirstColumn
+                {
+                    get { return AllowDynamicCalculationOfYRegistrationZone ? FirstDynamicColumn : m_FirstColumn; }
+                    set { m_FirstColumn = value; }
+                }
+
+                private int m_FirstColumn;
+
+                [System.Xml.Serialization.XmlIgnore]
+                public int FirstDynamicColumn { get; set; }
+
+                public int NumberOfColumns { get; set; } = 64;
+
+                /// <summary>
+                /// Lines of the reference pattern and of the window it is searched in, and the
+                /// grey value above which a partial line average counts.
+                /// </summary>
+                public int ReferencePatternHeight { get; set; } = 32;
+                public int SearchWindowHeight { get; set; } = 128;
+                public int PartialLineAverageThreshold { get; set; }
+
+                /// <summary>
+                /// The area of the image the registration uses, in pixels.
+                /// </summary>
+                [System.Xml.Serialization.XmlIgnore]
+                public System.Drawing.Rectangle RegistrationArea =>
+                    new System.Drawing.Rectangle(FirstColumn, SkipMargin.Top, NumberOfColumns, SearchWindowHeight);
+
+                public nqSkipMargin SkipMargin { get; set; } = new nqSkipMargin();
+
+                public nqSearchAreaParameters SearchAreaParameters { get; set; } = new nqSearchAreaParameters();
+            }
+
+            /// <summary>
+            /// Pixels at each side of the image that the registration leaves out.
+            /// </summary>
+            public class nqSkipMargin
+            {
+                public int Left { get; set; }
+                public int Top { get; set; }
+                public int Right { get; set; }
+                public int Bottom { get; set; }
+            }
+
+            /// <summary>
+            /// How far the registration searches left and right of the middle of the image, in
+            /// pixels.
+            /// </summary>
+            public class nqSearchAreaParameters
+            {
+                public int LeftFromMidpointPx { get; set; } = 100;
+                public int RightFromMidpointPx { get; set; } = 100;
             }
         }
     }

@@ -1,7 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using Brilato.Core.SystemSettings;
 using Brilato.Core.SystemSettings.QLink;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Enums;
 
 namespace Brilato.Core
@@ -105,5 +109,124 @@ namespace Brilato.Core
                 return s_QLinkRewinderConfiguration;
             }
         }
+
+        /// <summary>
+        /// The cameras of the machine (hardware settings): whether a traversing camera is there,
+        /// the resolution of its sync LEDs' code and of its encoder, in millimetres.
+        /// </summary>
+        [XmlIgnore]
+        public bool TraversingCameraExpected => Hardware.TraversingCameraExpected;
+        [XmlIgnore]
+        public double TraversingCameraSyncLedsResolution_mm => Hardware.TraversingCameraSyncLedsResolution_mm;
+        [XmlIgnore]
+        public double TraversingCamera_EncoderResolution_mm => Hardware.TraversingCamera_EncoderResolution_mm;
+
+        /// <summary>
+        /// What the controller board is (hardware settings), e.g. whether it has the 5M570 FPGA.
+        /// </summary>
+        [XmlIgnore]
+        public HardwareSettings HardwareDefinition => Hardware;
+
+        /// <summary>
+        /// Master gain (percent) and gain boost of each stripe camera (IDSCameraSettings).
+        /// </summary>
+        [XmlIgnore]
+        public int[] CameraMasterGains => Registered<IDSCameraSettings>(SettingsType.IDSCamera).GetMasterGains();
+        [XmlIgnore]
+        public bool[] CameraGainBoosts => Registered<IDSCameraSettings>(SettingsType.IDSCamera).GetGainBoosts();
+
+        /// <summary>
+        /// When the camera buffers count as overloaded (the inspection settings).
+        /// </summary>
+        [XmlIgnore]
+        public JalbeNix.Vision.Contracts.IOverloadHandlerSettings CameraBufferOverloadHandlerSettings => Registered<InspectionSettings>(SettingsType.Inspection);
+
+        /// <summary>
+        /// The strobe mode of the stripe cameras (StrobeIlluminationSettings); Default while none
+        /// is set.
+        /// </summary>
+        [XmlIgnore]
+        public nqStrobeMode StrobeMode => (nqStrobeMode)Registered<InspectionConfig.StrobeIlluminationSettings>(SettingsType.StrobeIllumination).StrobeMode;
+
+        /// <summary>
+        /// Where and how the snapshots are recorded.
+        /// </summary>
+        [XmlIgnore]
+        public SnapshotRecordingSettings SnapshotRecordingConfiguration => Registered<SnapshotRecordingSettings>(SettingsType.SnapshotRecording);
+
+        /// <summary>
+        /// Register address of the I2C bus on the stripe camera.
+        /// </summary>
+        public int I2CRegisterAddress { get; set; }
+
+        /// <summary>
+        /// True: the stripes go to the inspection through the lockless ring buffer of the camera
+        /// thread (GD.Vision.StripeData); false: as tasks of their own.
+        /// </summary>
+        public bool LocklessRingBuffer { get; set; }
+
+        /// <summary>
+        /// Seconds after which the window of a repeat counter overflow resets the counter itself.
+        /// </summary>
+        public int MaximumNumberOfRepeatsOverflowAutoreset_sec { get; set; } = 60;
+
+        /// <summary>
+        /// The operators who logged in last, the latest first.
+        /// </summary>
+        public List<string> RecentOperators { get; set; } = new List<string>();
+
+        /// <summary>
+        /// Repeats the reference image holds one under the another; at least one.
+        /// </summary>
+        public int RepeatsInReferenceImage
+        {
+            get { return m_RepeatsInReferenceImage; }
+            set { m_RepeatsInReferenceImage = Math.Max(1, value); }
+        }
+
+        private int m_RepeatsInReferenceImage = 1;
+
+        [XmlIgnore]
+        public int RepeatsInReferenceImageMinus1 => RepeatsInReferenceImage - 1;
+
+        /// <summary>
+        /// UTC ticks of the clock when the settings were saved; a start with the clock more than a
+        /// day behind is refused.
+        /// </summary>
+        public long SaveTicks { get; set; }
+
+        /// <summary>
+        /// Arguments of the "shutdown" command that turns the computer off when the program ends
+        /// that way.
+        /// </summary>
+        public string ShutDownCommandString { get; set; } = "-s -t 0";
+
+        /// <summary>
+        /// Programs the program starts.
+        /// </summary>
+        public nqApplicationPaths ApplicationPaths { get; set; } = new nqApplicationPaths();
+
+        public class nqApplicationPaths
+        {
+            /// <summary>
+            /// The program that is told of each waste notification; empty for none.
+            /// </summary>
+            public string AutoWasteNotifier { get; set; } = string.Empty;
+        }
+
+        /// <summary>
+        /// Drops the operators read from an older file that are empty or repeated.
+        /// </summary>
+        public void RemoveObsoleteSettings()
+        {
+            RecentOperators = (RecentOperators ?? new List<string>()).Where(o => !string.IsNullOrWhiteSpace(o)).Distinct().ToList();
+        }
+
+        private static HardwareSettings Hardware => Registered<HardwareSettings>(SettingsType.Hardware);
+
+        /// <summary>
+        /// The settings registered under the type, or their defaults while none are registered.
+        /// </summary>
+        private static T Registered<T>(SettingsType type) where T : class, new() => ServiceExtensions.Settings?[type] as T ?? new T();
     }
 }

@@ -92,7 +92,13 @@ namespace Brilato.Core.SystemSettings
                 HasMainUVLight = source.HasMainUVLight;
                 HasMainBackLight = source.HasMainBackLight;
                 HasMainBackLight2 = source.HasMainBackLight2;
+                HasFpgaType5M570 = source.HasFpgaType5M570;
             }
         }
+
+        /// <summary>
+        /// True: the controller board has the 5M570 FPGA (its I2C instructions differ).
+        /// </summary>
+        public bool HasFpgaType5M570 { get; set; }
     }
 }
