@@ -179,6 +179,18 @@ namespace Brilato.Core
         {
             NotifyPropertyChange(nameof(Entries));
         }
+
+        private bool m_CoupledFiltering;
+
+        /// <summary>
+        /// True: a blob is a defect only when it is both wide and high enough (for every zone);
+        /// false: when it is either.
+        /// </summary>
+        public bool CoupledFiltering
+        {
+            get { return m_CoupledFiltering; }
+            set { SetValue(ref m_CoupledFiltering, value); }
+        }
     }
 
     /// <summary>
