@@ -40,6 +40,8 @@ using TubeSystem.Workflow;
 using TubeSystem.Workflow.Archiving;
 using TubeUpdate;
 using TubeWpfControls.MVVM;
+using Ghostscript.NET.Processor;
+using System.Linq;
 
 namespace TubeScan
 {
@@ -395,6 +397,8 @@ namespace TubeScan
       ((ISettings)new QLinkConfiguration()).Register();
       ((ISettings)new InspectionSettings()).Register();
       ((ISettings)CameraSettings.Instance).Register();
+      ((ISettings)new FlashOffDetectionSettings()).Register();
+      ((ISettings)new UserIOSettings()).Register();
       // The speed logger is registered like the other settings and then initialized, so Initialize
       // runs only when the first registry initialization failed.
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();

@@ -39,6 +39,8 @@ using TubeSystem.StateManager.Production;
 using TubeUpdate;
 using TubeUtilities;
 using TubeWpfControls.Utilities;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using Hardware = TubeContracts.Hardware;
 
 #endregion
 

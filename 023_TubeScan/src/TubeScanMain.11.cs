@@ -32,6 +32,7 @@ using TubeSystem;
 using TubeSystem.Objects;
 using TubeSystem.Workflow;
 using TubeWpfControls;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan
 {

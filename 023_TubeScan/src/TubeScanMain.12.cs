@@ -44,6 +44,7 @@ using TubeHardware;
 using TubeUtilities;
 using TubeUpdate;
 using System.Runtime.CompilerServices;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 namespace TubeScan
 {
     public partial class TubeScanMain : Form, nqIHardwareInfo

@@ -29,6 +29,7 @@ using TubeStorage;
 using TubeSystem;
 using TubeUtilities;
 using TubeWpfControls;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan
 {

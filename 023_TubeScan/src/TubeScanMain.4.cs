@@ -28,6 +28,7 @@ using TubeForms;
 using TubeContracts;
 using TubeContracts.Configuration;
 using TubeContracts.Hardware;
+using TubeLog;
 // ReSharper disable LocalizableElement
 // ReSharper disable CompareOfFloatsByEqualityOperator
 // ReSharper disable UnusedParameter.Local
@@ -69,7 +70,7 @@ namespace TubeScan
 
             // The cast result is used without a null check; the settings service must provide IO
             // control settings here.
-            var ioControlSettings = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.SettingsService] as ISettingsService)[TubeContracts.Configuration.SettingsType.IOControlSettings] as IIOControlSettings;
+            var ioControlSettings = (JalbeNix.ServiceRegistry.ServiceExtensions.Services[JalbeNix.ServiceRegistry.ServiceType.SettingsService] as ISettingsService)[SettingsType.IOControlSettings] as IIOControlSettings;
 
             if (ioControlSettings.InspectionActiveControlEnabled)
             {

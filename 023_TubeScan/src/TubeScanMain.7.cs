@@ -23,6 +23,7 @@ using TubeResources;
 using TubeSystem;
 using TubeSystem.Objects.Bookmarks;
 using TubeSystem.StateManager.Production;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan
 {

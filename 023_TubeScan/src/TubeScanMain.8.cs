@@ -17,6 +17,8 @@ using TubeHardware;
 using TubeSystem;
 using TubeSystem.Workflow;
 using TubeSystem.Workflow.NetCounters;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
+using TubeLog;
 
 namespace TubeScan
 {    

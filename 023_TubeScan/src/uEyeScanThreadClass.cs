@@ -16,6 +16,7 @@ using TubeContracts.Hardware;
 using TubeHardware;
 using TubeInterop;
 using TubeSystem;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 
 namespace TubeScan

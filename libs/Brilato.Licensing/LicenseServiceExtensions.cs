@@ -12,7 +12,15 @@ namespace Brilato.Licensing
         /// </summary>
         public static bool IsDynamicRollmapEnabled(this ILicenseService me)
         {
-            return me.IsLicenseFeatureEnabled(Licenses.DynamicRollMap);
+            return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsDynamicRollmapEnabled(me);
+        }
+
+        /// <summary>
+        /// True when the distance monitoring of marks on the web is licensed.
+        /// </summary>
+        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
+        {
+            return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsDistanceMonitoringEnabled(me);
         }
 
         /// <summary>

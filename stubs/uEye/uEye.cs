@@ -75,6 +75,15 @@ public partial class uEye
         });
     }
 
+    /// <summary>
+    /// Version of the uEye API (ueye_api.dll): major in bits 24 to 31, minor in bits 16 to 23, build
+    /// in bits 0 to 15. The simulated driver is 4.90.0.
+    /// </summary>
+    public static int GetDLLVersion()
+    {
+        return (4 << 24) | (90 << 16);
+    }
+
     public int GetCameraInfo(ref CAMINFO info)
     {
         if (m_Camera == null)

@@ -12,7 +12,7 @@ namespace TubeHardware
     /// </summary>
     public class nqEyeI2C : II2C, II2CGeneric, IIOControl, IService
     {
-        private const byte IOExpanderAddress = 0x40;
+        private static byte IOExpanderAddress => (byte)I2C.RegisterAddressForI2COnStripeCamera;
         private const byte TraversingIOExpanderAddress = 0x42;
 
         // Registers of the IO expander; the output image goes without a register.

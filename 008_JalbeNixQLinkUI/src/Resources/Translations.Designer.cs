@@ -108,5 +108,50 @@ namespace JalbeNix.QLink.Resources
         ///   Looks up a localized string similar to The roll list is being updated; try again in a moment..
         /// </summary>
         public static string WAITING_FOR_ROLL_LIST => Translations.ResourceManager.GetString("WAITING_FOR_ROLL_LIST", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Net length.
+        /// </summary>
+        public static string LENGTH_NET => Translations.ResourceManager.GetString("LENGTH_NET", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Net labels.
+        /// </summary>
+        public static string LABELS_NET => Translations.ResourceManager.GetString("LABELS_NET", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Net repeats.
+        /// </summary>
+        public static string REPEATS_NET => Translations.ResourceManager.GetString("REPEATS_NET", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reset the production data and the defect settings of roll {0}?.
+        /// </summary>
+        public static string WARNING_ROLL_RESET_CONFIRMATION => Translations.ResourceManager.GetString("WARNING_ROLL_RESET_CONFIRMATION", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to QLink is not ready yet..
+        /// </summary>
+        public static string QLINK_NOT_READY => Translations.ResourceManager.GetString("QLINK_NOT_READY", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to This system has no QLink licence: the production state cannot be changed..
+        /// </summary>
+        public static string WARNING_NO_QLINK_LICENSE => Translations.ResourceManager.GetString("WARNING_NO_QLINK_LICENSE", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to No order is loaded: production cannot start. Enter the roll information first..
+        /// </summary>
+        public static string NO_ORDER_NO_PRODUCTION => Translations.ResourceManager.GetString("NO_ORDER_NO_PRODUCTION", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to QLink is offline: production cannot start and is not recorded..
+        /// </summary>
+        public static string QLINK_OFFLINE_PRODUCTION_ON => Translations.ResourceManager.GetString("QLINK_OFFLINE_PRODUCTION_ON", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Switch production off and go back to make ready?.
+        /// </summary>
+        public static string WARNING_PRODUCTION_STATE_OFF => Translations.ResourceManager.GetString("WARNING_PRODUCTION_STATE_OFF", Translations.resourceCulture);
     }
 }

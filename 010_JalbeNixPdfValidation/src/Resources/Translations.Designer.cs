@@ -108,5 +108,10 @@ namespace JalbeNix.PdfValidation.Resources
         ///   Looks up a localized string similar to These PDFs could not be loaded and are left out: {0}.
         /// </summary>
         public static string VALIDATION_WITH_BAD_PDF => Translations.ResourceManager.GetString("VALIDATION_WITH_BAD_PDF", Translations.resourceCulture);
+
+        /// <summary>
+        ///   Looks up a localized string similar to Validate the reference against the PDF before the inspection is switched on..
+        /// </summary>
+        public static string VALIDATE_FIRST => Translations.ResourceManager.GetString("VALIDATE_FIRST", Translations.resourceCulture);
     }
 }

@@ -88,6 +88,7 @@ namespace JalbeNix.ServiceRegistry.ServiceContracts
         Signaling = 66,
         inspectionRewind = 67,
         WebUser = 68,
+        MultiMonitorSupport = 69,
 
         // Other names the callers use for the features above.
         BrilatoCoarse = CoarseInspection,

@@ -25,7 +25,15 @@ namespace TubeSystem.Workflow
         public RollUserList(IRollTicket roll)
         {
             m_Directory = roll.AbsoluteDirectory;
+            RollUniqueID = roll.RollUniqueID;
         }
+
+        /// <summary>
+        /// How long the calls without a timeout wait for the list.
+        /// </summary>
+        public const int DefaultTimeoutMs = 1000;
+
+        public string RollUniqueID { get; }
 
         private string FilePath => m_Directory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + FileExtension;
 
@@ -92,13 +100,22 @@ namespace TubeSystem.Workflow
         /// <summary>
         /// Removes user; false only when the list could not be reached within timeoutMs.
         /// </summary>
-        public bool Unregister(string user, int timeoutMs)
+        public bool Unregister(string user, int timeoutMs = DefaultTimeoutMs)
         {
             return Change(timeoutMs, users =>
             {
                 users.Remove(user);
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Registers user as a reader of the roll beside its other users; false only when the
+        /// list could not be reached within timeoutMs.
+        /// </summary>
+        public bool RegisterReader(string user, int timeoutMs = DefaultTimeoutMs)
+        {
+            return TryRegisterRollUser(user, WorkflowEditorMode.Viewer, TimeSpan.FromMilliseconds(timeoutMs));
         }
 
         /// <summary>

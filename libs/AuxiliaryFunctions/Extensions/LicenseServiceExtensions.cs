@@ -14,5 +14,29 @@ namespace AuxiliaryFunctions.Extensions
         {
             return me.IsLicenseFeatureEnabled(Licenses.QLinkRewinder);
         }
+
+        /// <summary>
+        /// True when the distance monitoring of marks on the web is licensed.
+        /// </summary>
+        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.DistanceMonitoring);
+        }
+
+        /// <summary>
+        /// True when the dynamic roll map (drawn while the web passes) is licensed.
+        /// </summary>
+        public static bool IsDynamicRollmapEnabled(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.DynamicRollMap);
+        }
+
+        /// <summary>
+        /// True when windows on a second monitor (the strobe window) are licensed.
+        /// </summary>
+        public static bool IsMultiMonitorSupportEnabled(this ILicenseService me)
+        {
+            return me.IsLicenseFeatureEnabled(Licenses.MultiMonitorSupport);
+        }
     }
 }

@@ -8,7 +8,8 @@ using Microsoft.Win32.SafeHandles;
 namespace AuxiliaryFunctions.IO
 {
     /// <summary>
-    /// NTFS junctions (mount points) and symbolic links of folders.
+    /// NTFS junctions (mount points) and symbolic links of folders. Where there are no junctions
+    /// (Mono on Linux) a junction is a symbolic link.
     /// </summary>
     public static class JunctionPoint
     {
@@ -127,6 +128,105 @@ namespace AuxiliaryFunctions.IO
 
             return name;
         }
+
+        /// <summary>
+        /// Whether path is a junction (elsewhere: a symbolic link) to a folder.
+        /// </summary>
+        public static bool Exists(string path)
+        {
+            try
+            {
+                return File.GetAttributes(path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)).HasFlag(FileAttributes.ReparsePoint)
+                    && GetTarget(path) != path;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Removes the junction path, not the folder it points to; nothing when path does not
+        /// exist. Throws IOException when path is no junction.
+        /// </summary>
+        public static void Delete(string path)
+        {
+            if (!Exists(path))
+            {
+                if (Directory.Exists(path) || File.Exists(path))
+                    throw new IOException("Path is not a junction point: " + path);
+                return;
+            }
+            // Removing the link removes only the link (a junction is an empty folder to Windows).
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Directory.Delete(path, false);
+            else if (unlink(path.TrimEnd(Path.DirectorySeparatorChar)) != 0)
+                throw new IOException("Couldn't remove the link " + path, new Win32Exception(Marshal.GetLastWin32Error()));
+        }
+
+        /// <summary>
+        /// Makes junctionPoint a junction to the existing folder targetDir; on other systems a
+        /// symbolic link. An existing junction or empty folder at junctionPoint is replaced only
+        /// when overwrite is set, else IOException.
+        /// </summary>
+        public static void Create(string junctionPoint, string targetDir, bool overwrite)
+        {
+            targetDir = Path.GetFullPath(targetDir);
+            if (!Directory.Exists(targetDir))
+                throw new IOException("Target path does not exist or is not a directory: " + targetDir);
+            if (Exists(junctionPoint) || Directory.Exists(junctionPoint))
+            {
+                if (!overwrite)
+                    throw new IOException("Directory already exists and overwrite parameter is false: " + junctionPoint);
+                if (Exists(junctionPoint))
+                    Delete(junctionPoint);
+                else
+                    Directory.Delete(junctionPoint, false);
+            }
+
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                if (symlink(targetDir, junctionPoint.TrimEnd(Path.DirectorySeparatorChar)) != 0)
+                    throw new IOException("Couldn't create the link " + junctionPoint, new Win32Exception(Marshal.GetLastWin32Error()));
+                return;
+            }
+
+            Directory.CreateDirectory(junctionPoint);
+            // REPARSE_DATA_BUFFER of a mount point: tag, data length, reserved, the substitute name
+            // "\??\target" and an empty print name, both null terminated.
+            var name = Encoding.Unicode.GetBytes(NonInterpretedPrefix + targetDir);
+            var buffer = new byte[8 + 8 + name.Length + 4];
+            BitConverter.GetBytes(IO_REPARSE_TAG_MOUNT_POINT).CopyTo(buffer, 0);
+            BitConverter.GetBytes((ushort)(8 + name.Length + 4)).CopyTo(buffer, 4);
+            BitConverter.GetBytes((ushort)name.Length).CopyTo(buffer, 10);
+            BitConverter.GetBytes((ushort)(name.Length + 2)).CopyTo(buffer, 12);
+            name.CopyTo(buffer, 16);
+            using (var handle = CreateFileW(junctionPoint, GENERIC_WRITE, FILE_SHARE_ALL, IntPtr.Zero, OPEN_EXISTING,
+                       FILE_FLAG_BACKUP_SEMANTICS | FILE_FLAG_OPEN_REPARSE_POINT, IntPtr.Zero))
+            {
+                int returned;
+                if (handle.IsInvalid || !DeviceIoControl(handle, FSCTL_SET_REPARSE_POINT, buffer, buffer.Length, null, 0, out returned, IntPtr.Zero))
+                {
+                    var error = new Win32Exception(Marshal.GetLastWin32Error());
+                    handle.Dispose();
+                    Directory.Delete(junctionPoint, false);
+                    throw new IOException("Unable to create junction point " + junctionPoint, error);
+                }
+            }
+        }
+
+        private const uint GENERIC_WRITE = 0x40000000;
+        private const uint FSCTL_SET_REPARSE_POINT = 0x000900A4;
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool DeviceIoControl(SafeFileHandle device, uint ioControlCode, byte[] inBuffer, int inBufferSize,
+            byte[] outBuffer, int outBufferSize, out int bytesReturned, IntPtr overlapped);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int symlink(string target, string linkPath);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int unlink(string path);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern SafeFileHandle CreateFileW(string name, uint access, uint share, IntPtr security, uint creation, uint flags, IntPtr template);

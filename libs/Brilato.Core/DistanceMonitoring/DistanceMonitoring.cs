@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry;
@@ -166,6 +167,7 @@ namespace Brilato.Core.DistanceMonitoring
                 }
                 results[i] = result;
             }
+            WriteCsv(results);
             return results;
         }
 
@@ -186,6 +188,75 @@ namespace Brilato.Core.DistanceMonitoring
             {
                 DefectHistory.PushRange(newest.Take(count).Reverse().ToArray());
             }
+        }
+
+        private string m_CsvFile;
+
+        /// <summary>
+        /// True when there are zones whose results the measurement results window can show.
+        /// </summary>
+        public bool HasVisibleContent => Zones.Count > 0;
+
+        /// <summary>
+        /// Starts measuring for a new inspection: the failures of the last one are dropped.
+        /// </summary>
+        public void Start()
+        {
+            DefectHistory.Clear();
+            log.Info("Distance monitoring started with {0} zones", Zones.Count);
+        }
+
+        /// <summary>
+        /// Starts a new results file in the reports folder (DistanceMonitoring_yyyyMMdd_HHmmss.csv,
+        /// one line a zone and repeat); the results of DoMeasure are appended to it.
+        /// </summary>
+        public void ResetCsvFile()
+        {
+            string file = Path.Combine(TubeSystem.nqDirectory.pathReports, $"DistanceMonitoring_{DateTime.Now:yyyyMMdd_HHmmss}.csv");
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "Zone;Distance;Measured;Difference;Time ms" + Environment.NewLine);
+                m_CsvFile = file;
+            }
+            catch (Exception ex)
+            {
+                log.Warn(ex, "Couldn't create the distance monitoring file {0}", file);
+                m_CsvFile = null;
+            }
+        }
+
+        private void WriteCsv(IMeasurementResult[] results)
+        {
+            string file = m_CsvFile;
+            if (file == null)
+            {
+                return;
+            }
+            try
+            {
+                File.AppendAllLines(file, results.Select(r => r.CsvString));
+            }
+            catch (IOException ex)
+            {
+                log.Warn(ex, "Couldn't write to {0}", file);
+            }
+        }
+
+        /// <summary>
+        /// Measures the zones again after a failure: in the previous repeat's image at its X
+        /// registration, and a zone that fails there once more in the live image. True when every
+        /// zone passes in one of the two; false when a zone fails in both or there are no zones.
+        /// </summary>
+        public bool ReMeasure(ExclusiveNativeBuffer previousImage, ExclusiveNativeBuffer liveImage, int registrationXPrev, int registrationX, int registrationY)
+        {
+            IReadOnlyList<DistanceMonitoringZone> zones = Zones;
+            if (zones.Count == 0)
+            {
+                return false;
+            }
+            return zones.All(zone => !zone.Measure(previousImage, registrationXPrev, registrationY).Failed
+                                     || (liveImage != null && !zone.Measure(liveImage, registrationX, registrationY).Failed));
         }
     }
 }

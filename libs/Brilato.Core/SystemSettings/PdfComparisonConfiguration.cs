@@ -74,6 +74,26 @@ namespace Brilato.Core.SystemSettings
         }
 
         /// <summary>
+        /// True when the reference is to be compared against its PDF before the inspection starts:
+        /// the comparison is possible and opens automatically or is required.
+        /// </summary>
+        public bool ShowInspectionWindow()
+        {
+            return IsEnabled() && (OpenComparisonAutomatically || !InspectionWithoutComparison);
+        }
+
+        /// <summary>
+        /// True when the inspection may start: it may without a comparison, no comparison is
+        /// possible, or the reference has been compared (the validation service holds its
+        /// validated view).
+        /// </summary>
+        public bool IsInspectionAllowed()
+        {
+            var validationService = ServiceExtensions.Services[ServiceType.ReferenceValidation] as IReferenceValidationService;
+            return InspectionWithoutComparison || !IsEnabled() || validationService?.ValidatedView != null;
+        }
+
+        /// <summary>
         /// Copies the values of another PdfComparisonConfiguration; anything else is ignored.
         /// </summary>
         public void Assign(object other)

@@ -14,6 +14,12 @@ namespace TubeSystem.Workflow.NetCounters
     /// </summary>
     public class WebNetCountersSupport : IBinaryAccess
     {
+        /// <summary>
+        /// The counters the workflow editor last sent to this program; the main window reads them
+        /// from here.
+        /// </summary>
+        public static WebNetCountersSupport CommunicationInstance { get; } = new WebNetCountersSupport();
+
         public uint ActiveLanesState { get; set; }
         public bool HasLaneInformations { get; set; }
 
