@@ -9,6 +9,7 @@ using System.Drawing;
 using AuxiliaryFunctions;
 using TubeSpeedAlgorithms;
 using TubeHardware;
+using Brilato.Core.Film;
 using System.Diagnostics;
 using TubeSystem.Objects.Bookmarks;
 using TubeUtilities;

@@ -39,13 +39,5 @@ namespace Brilato.Licensing
         {
             return me.IsLicenseFeatureEnabled(Licenses.QLinkPress) || me.IsLicenseFeatureEnabled(Licenses.QLinkArchiver);
         }
-
-        /// <summary>
-        /// True when the distance monitoring is licensed.
-        /// </summary>
-        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
-        {
-            return me.IsLicenseFeatureEnabled(Licenses.DistanceMonitoring);
-        }
     }
 }

@@ -21,5 +21,28 @@ namespace TubeSystem.Workflow.NetCounters
         /// The counters of the rolls produced for the order, one entry per roll.
         /// </summary>
         IEnumerable<OrderRollCounter> RollCounters { get; }
+
+        /// <summary>
+        /// True for the stand-in order that is current while no order is chosen.
+        /// </summary>
+        bool IsNoOrder { get; }
+
+        List<OrderPosition> OrderPositions { get; }
+
+        /// <summary>
+        /// Net labels of all rolls of the order.
+        /// </summary>
+        long TotalNettoLabels { get; }
+
+        /// <summary>
+        /// Net repeats of all rolls of the order.
+        /// </summary>
+        int TotalNettoRepeats { get; }
+
+        /// <summary>
+        /// Takes the counts of the roll in production on the current position from the roll
+        /// counter service.
+        /// </summary>
+        void UpdateRollCounters(int laneCount, bool countNotInspectedAsDefect);
     }
 }

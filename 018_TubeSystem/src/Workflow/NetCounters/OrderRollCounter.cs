@@ -1,3 +1,9 @@
+using System.Linq;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
+using TubeContracts.Enums;
+
 namespace TubeSystem.Workflow.NetCounters
 {
     /// <summary>
@@ -5,14 +11,52 @@ namespace TubeSystem.Workflow.NetCounters
     /// </summary>
     public class OrderRollCounter
     {
-        public OrderRollCounter(string description)
+        public OrderRollCounter(int rollNumber, string rollID, bool countNotInspectedAsDefect)
         {
-            Description = description ?? string.Empty;
+            RollNumber = rollNumber;
+            RollID = rollID ?? string.Empty;
+            CountNotInspectedAsDefect = countNotInspectedAsDefect;
         }
+
+        public int RollNumber { get; }
+        public string RollID { get; }
+
+        /// <summary>
+        /// Repeats and labels not inspected count as defective (not net).
+        /// </summary>
+        public bool CountNotInspectedAsDefect { get; private set; }
+
+        public long InspectionTotalRepeatCounter { get; private set; }
+        public long NettoRepeatCounter { get; private set; }
+        public long NettoLabelCounter { get; private set; }
 
         /// <summary>
         /// The roll and its counts in one line of text.
         /// </summary>
-        public string Description { get; }
+        public string Description
+        {
+            get { return string.Format("{0} ({1}): {2} / {3} repeats, {4} labels", RollID, RollNumber, NettoRepeatCounter, InspectionTotalRepeatCounter, NettoLabelCounter); }
+        }
+
+        /// <summary>
+        /// Takes the counts of the roll counter service's current roll: all repeats, the good
+        /// ones at the counter filter of the roll counter settings, and the good labels (images)
+        /// of the lanes 0 to laneCount - 1. Without the service the counts stay.
+        /// </summary>
+        public void Update(int laneCount, bool countNotInspectedAsDefect)
+        {
+            var counter = ServiceExtensions.Services[ServiceType.RollCounterRead] as IRollCounterReadService;
+            if (counter == null)
+                return;
+
+            var settings = ServiceExtensions.Settings?[SettingsType.RollCounter] as IRollCounterSettings;
+            LaneDefectSize filter = settings?.TubeScanCounterFilter ?? default(LaneDefectSize);
+            int repeats = counter.GetRepeatCount();
+
+            CountNotInspectedAsDefect = countNotInspectedAsDefect;
+            InspectionTotalRepeatCounter = repeats;
+            NettoRepeatCounter = counter.GetGoodRepeatCount(countNotInspectedAsDefect, filter, repeats);
+            NettoLabelCounter = Enumerable.Range(0, laneCount).Sum(lane => (long)counter.GetGoodImageCountOfLane(lane, countNotInspectedAsDefect, filter, repeats));
+        }
     }
 }

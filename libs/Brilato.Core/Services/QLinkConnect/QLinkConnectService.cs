@@ -119,9 +119,12 @@ namespace Brilato.Core.Services.QLinkConnect
             lock (m_Lock)
             {
                 Order order = GetOrder(request.OrderID);
-                var position = new OrderPosition(order.Positions.Count + 1, articleID, request.Article.ArticleDescription);
-                order.Positions.Add(position);
-                if (order.CurrentPosition == null)
+                var position = new OrderPosition(order.OrderPositions.Count + 1, articleID, request.Article.ArticleDescription)
+                {
+                    DieCut = request.Article.PdfDiecut, PdfReference = request.Article.PdfReferences
+                };
+                order.OrderPositions.Add(position);
+                if (order.OrderPositions.Count == 1)
                 {
                     order.CurrentPosition = position;
                 }
@@ -203,7 +206,7 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 Order order = GetOrder(request.OrderID);
                 OrderPosition position = GetPosition(order, request.Pos, request.ArticleID);
-                if (order.Positions.SelectMany(p => m_Positions[p].Rolls).Any(r => r.RollID == rollID))
+                if (order.OrderPositions.SelectMany(p => m_Positions[p].Rolls).Any(r => r.RollID == rollID))
                 {
                     throw new QLinkConnectException($"Roll {rollID} exists already in order {order.OrderID}.");
                 }
@@ -334,8 +337,8 @@ namespace Brilato.Core.Services.QLinkConnect
         /// </summary>
         private static OrderPosition GetPosition(Order order, int pos, string articleID)
         {
-            OrderPosition position = pos >= 0 ? order.Positions.FirstOrDefault(p => p.Index == pos)
-                : !string.IsNullOrWhiteSpace(articleID) ? order.Positions.FirstOrDefault(p => p.ArticleID == articleID)
+            OrderPosition position = pos >= 0 ? order.OrderPositions.FirstOrDefault(p => p.Index == pos)
+                : !string.IsNullOrWhiteSpace(articleID) ? order.OrderPositions.FirstOrDefault(p => p.ArticleID == articleID)
                 : order.CurrentPosition;
             if (position == null)
             {
@@ -386,7 +389,7 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 OrderID = order.OrderID,
                 OrderDescription = order.OrderDescription,
-                Positions = order.Positions.Select(p => new ConnectPosition
+                Positions = order.OrderPositions.Select(p => new ConnectPosition
                 {
                     Pos = p.Index,
                     Article = m_Positions[p].Article,
