@@ -33,6 +33,7 @@ using TubeSystem.Objects;
 using TubeSystem.Workflow;
 using TubeWpfControls;
 using TubeWpfControls.SimulationTools;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan
 {

@@ -12,7 +12,15 @@ namespace Brilato.Licensing
         /// </summary>
         public static bool IsDynamicRollmapEnabled(this ILicenseService me)
         {
-            return me.IsLicenseFeatureEnabled(Licenses.DynamicRollMap);
+            return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsDynamicRollmapEnabled(me);
+        }
+
+        /// <summary>
+        /// True when the distance monitoring of marks on the web is licensed.
+        /// </summary>
+        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
+        {
+            return AuxiliaryFunctions.Extensions.LicenseServiceExtensions.IsDistanceMonitoringEnabled(me);
         }
 
         /// <summary>
@@ -30,14 +38,6 @@ namespace Brilato.Licensing
         public static bool IsQLinkPressOrArchiver(this ILicenseService me)
         {
             return me.IsLicenseFeatureEnabled(Licenses.QLinkPress) || me.IsLicenseFeatureEnabled(Licenses.QLinkArchiver);
-        }
-
-        /// <summary>
-        /// True when the distance monitoring is licensed.
-        /// </summary>
-        public static bool IsDistanceMonitoringEnabled(this ILicenseService me)
-        {
-            return me.IsLicenseFeatureEnabled(Licenses.DistanceMonitoring);
         }
     }
 }
