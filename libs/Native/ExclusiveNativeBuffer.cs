@@ -144,7 +144,7 @@ namespace Native
         /// <summary>
         /// Buffer row that holds row 0 of the image.
         /// </summary>
-        public long TopLine { get; }
+        public long TopLine { get; protected set; }
 
         public bool IsCircular { get; }
 
@@ -500,6 +500,65 @@ namespace Native
             {
                 Buffer.MemoryCopy(aSource.ToPointer(), aDestination.ToPointer(), aLength, aLength);
             }
+        }
+
+        /// <summary>
+        /// Copies the pixels and the columns and rows in use of aSource into aDestination, a
+        /// buffer of the same size (e.g. a copy of the reference that a worker thread may read
+        /// while the original changes).
+        /// </summary>
+        public static void CloneData(ExclusiveNativeBuffer aSource, ExclusiveNativeBuffer aDestination)
+        {
+            if (aSource.Width != aDestination.Width || aSource.Height != aDestination.Height)
+            {
+                throw new ArgumentException($"Buffer {aSource} cannot be copied into {aDestination} of another size.");
+            }
+
+            aSource.Lock();
+            aDestination.Lock();
+            try
+            {
+                CopyMemory(aSource.MemoryPtr, aDestination.MemoryPtr, aSource.sizeInBytes);
+                aDestination.ColumnsInUse = aSource.ColumnsInUse;
+                aDestination.RowsInUse = aSource.RowsInUse;
+            }
+            finally
+            {
+                aDestination.Unlock();
+                aSource.Unlock();
+            }
+        }
+
+        /// <summary>
+        /// Buffer row aOffset rows after buffer row aTopLine; on a ring it wraps round Height.
+        /// </summary>
+        public long ApplyOffset(long aTopLine, long aOffset)
+        {
+            return IsCircular ? Wrap(aTopLine + aOffset, Height) : aTopLine + aOffset;
+        }
+
+        /// <summary>
+        /// Rows from buffer row aFrom to buffer row aTo; on a ring the shorter way round, so it may
+        /// be negative (aTo before aFrom).
+        /// </summary>
+        public long GetLinesDiff(long aTo, long aFrom)
+        {
+            long diff = aTo - aFrom;
+            if (!IsCircular)
+            {
+                return diff;
+            }
+
+            diff = Wrap(diff, Height);
+            return diff > Height / 2 ? diff - Height : diff;
+        }
+
+        /// <summary>
+        /// Rows going forward round the ring from buffer row aFrom to buffer row aTo (0 to Height - 1).
+        /// </summary>
+        public long GetCircularLinesDiff(long aTo, long aFrom)
+        {
+            return Wrap(aTo - aFrom, Height);
         }
     }
 }

@@ -11,5 +11,14 @@ namespace Native
             : base(aSource, aTopLine, aRows)
         {
         }
+
+        /// <summary>
+        /// Moves the view aLines rows down the source (up when negative), e.g. by the Y
+        /// registration of a repeat; on a ring it wraps round.
+        /// </summary>
+        public void Shift(long aLines)
+        {
+            TopLine = ApplyOffset(TopLine, aLines);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using System.Drawing;
 using Native;
@@ -98,6 +99,28 @@ namespace TubeSpeedAlgorithms
 
         public int MinAreaHeight { get; set; }
 
+        /// <summary>
+        /// Blobs no wider than MinBlobExclusionWidth and no higher than MinBlobExclusionHeight
+        /// are noise and dropped before any other check.
+        /// </summary>
+        public int MinBlobExclusionWidth { get; set; }
+
+        public int MinBlobExclusionHeight { get; set; }
+
+        /// <summary>
+        /// A splash (a blob at least MinBlobSplashWidth wide and MinBlobSplashHeight high that
+        /// fills MinAreaDensityInPercent of its box) is kept even when it is below the minimum
+        /// blob size.
+        /// </summary>
+        public int MinBlobSplashWidth { get; set; }
+
+        public int MinBlobSplashHeight { get; set; }
+
+        /// <summary>
+        /// Stopwatch ticks of the steps of the last Process.
+        /// </summary>
+        public nqBlobFilterTiming Timing { get; } = new nqBlobFilterTiming();
+
         public int MinAreaDensityInPercent { get; set; }
 
         public bool HasDefects => blobs.Count > 0;
@@ -136,6 +159,7 @@ namespace TubeSpeedAlgorithms
             }
 
             CheckNotDisposed();
+            long start = Stopwatch.GetTimestamp();
             var width = Math.Min(aFeatureMap.ColumnsInUse, maxWidth);
             var height = Math.Min(aFeatureMap.RowsInUse, maxHeight);
 
@@ -189,8 +213,10 @@ namespace TubeSpeedAlgorithms
                 }
             }
 
+            long mapped = Stopwatch.GetTimestamp();
             var blobOfRoot = new Dictionary<int, Blob>();
             var found = new List<Blob>();
+            long reset = Stopwatch.GetTimestamp();
             for (var i = 0; i < runs.Count; i++)
             {
                 var root = Find(parent, i);
@@ -210,8 +236,18 @@ namespace TubeSpeedAlgorithms
                 blob.Bottom = Math.Max(blob.Bottom, run.Row);
             }
 
+            long collected = Stopwatch.GetTimestamp();
             // Runs were found row by row, so each blob's runs are already in raster order.
             blobs = found.FindAll(Passes);
+            long end = Stopwatch.GetTimestamp();
+            Timing.Ticks_ProcessImage_BuildObjectsMap = mapped - start;
+            Timing.Ticks_ProcessImage_ResetObjectsInfo = reset - mapped;
+            Timing.Ticks_ProcessImage_CollectObjectsInfo = collected - reset;
+            Timing.Ticks_ProcessImage_ProcessBlobs = end - collected;
+            Timing.Ticks_ProcessImage_Sort = 0;
+            Timing.Ticks_ProcessImage_Total = end - start;
+            Timing.Ticks_ProcessFilter_PostProcess = end - collected;
+            Timing.Ticks_ProcessFilter_Total = end - start;
 
             log.Trace("{0} of {1} blobs kept in {2} x {3} pixels", blobs.Count, found.Count, width, height);
             return blobs.Count;
@@ -376,6 +412,17 @@ namespace TubeSpeedAlgorithms
 
         private bool Passes(Blob blob)
         {
+            if (blob.Width <= MinBlobExclusionWidth && blob.Height <= MinBlobExclusionHeight)
+            {
+                return false;
+            }
+
+            if (MinBlobSplashWidth > 0 && MinBlobSplashHeight > 0 && blob.Width >= MinBlobSplashWidth && blob.Height >= MinBlobSplashHeight
+                && blob.PixelCount * 100L >= (long) blob.Width * blob.Height * MinAreaDensityInPercent)
+            {
+                return true;
+            }
+
             if (blob.PixelCount < minBlobPixels)
             {
                 return false;
@@ -446,5 +493,22 @@ namespace TubeSpeedAlgorithms
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Stopwatch ticks of the steps of nqBlobFilter.Process: the whole filter and its post
+    /// processing (the blob checks); the image part: finding the pixel runs, setting up the blob
+    /// lists, gathering the runs into blobs, checking the blobs and sorting them (not done).
+    /// </summary>
+    public class nqBlobFilterTiming
+    {
+        public long Ticks_ProcessFilter_Total;
+        public long Ticks_ProcessFilter_PostProcess;
+        public long Ticks_ProcessImage_Total;
+        public long Ticks_ProcessImage_BuildObjectsMap;
+        public long Ticks_ProcessImage_ResetObjectsInfo;
+        public long Ticks_ProcessImage_CollectObjectsInfo;
+        public long Ticks_ProcessImage_ProcessBlobs;
+        public long Ticks_ProcessImage_Sort;
     }
 }

@@ -30,5 +30,10 @@ namespace TubeHardware
         /// Runs the camera threads at the priority given; false when it could not be set.
         /// </summary>
         bool SetThreadPriority(System.Threading.ThreadPriority newPrio);
+
+        /// <summary>
+        /// The stripes of the cameras, one entry per trigger, when the ring buffer is lockless.
+        /// </summary>
+        AuxiliaryFunctions.LocklessRingBuffer<Brilato.Core.CamerasStripeData> StripeData { get; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using NLog;
+using TubeSystem.Objects;
 
 namespace Brilato.Core.SystemQueues
 {
@@ -9,6 +10,8 @@ namespace Brilato.Core.SystemQueues
     /// priority TPriority (the signal queues use the camera line of the signal);
     /// EvtReachedSignal tells the listeners, with the camera position and the entry's position,
     /// that processing the queue has reached an entry. All members may be used from any thread.
+    /// The members that work with positions (ClearOldEntries, OrderedInsertWithTolerance, Process,
+    /// SkipWorkflowSignal) need entries that are nqISignalQueueEntry.
     /// </summary>
     public class nqRingBufferWithPriority<T, TPriority> where T : struct
     {
@@ -103,6 +106,140 @@ namespace Brilato.Core.SystemQueues
                 }
                 return dropped;
             }
+        }
+
+        /// <summary>
+        /// How long an output signal lasts, in ms (the alarm signal duration).
+        /// </summary>
+        public int SignalDurationTime_ms { get; set; }
+
+        /// <summary>
+        /// The web at the queue's output is waste: signals that filter waste are not queued.
+        /// </summary>
+        public bool InWaste { get; set; }
+
+        private int m_SignalStripesLeft;
+
+        /// <summary>
+        /// Drops the entries due before camera line position.
+        /// </summary>
+        public int ClearOldEntries(long position)
+        {
+            return RemoveWhere(entry => Signal(entry).Position < position);
+        }
+
+        /// <summary>
+        /// Puts the entry among the others by its position: after the last entry that is due no
+        /// later than epsilon lines after it, so entries closer than epsilon keep the order they
+        /// came in. A full ring drops its oldest entry for it.
+        /// </summary>
+        public void OrderedInsertWithTolerance(ref T entry, long epsilon)
+        {
+            long position = Signal(entry).Position;
+            lock (m_Lock)
+            {
+                if (m_Count == m_Entries.Length)
+                {
+                    log.Warn("Queue of {0} entries is full; the oldest entry is dropped", m_Entries.Length);
+                    m_First = (m_First + 1) % m_Entries.Length;
+                    m_Count--;
+                }
+
+                int index = m_Count;
+                while (index > 0 && Signal(m_Entries[(m_First + index - 1) % m_Entries.Length]).Position > position + epsilon)
+                {
+                    m_Entries[(m_First + index) % m_Entries.Length] = m_Entries[(m_First + index - 1) % m_Entries.Length];
+                    index--;
+                }
+                m_Entries[(m_First + index) % m_Entries.Length] = entry;
+                m_Count++;
+            }
+        }
+
+        /// <summary>
+        /// Works the queue off at camera line cameraPosition (called once per stripe): the entries
+        /// due finalStopDelay lines before it are taken out, EvtReachedSignal is raised for each,
+        /// and the output signal is kept on for signalDuration_stripes stripes from the last of
+        /// them. isSetSignal: with machineStopDelay of 0 or more, whether an entry lies within
+        /// machineStopDelay lines of its due line (the machine is to stop), else whether the signal
+        /// is on. Gives true when the signal was switched on or off.
+        /// </summary>
+        public bool Process(out bool isSetSignal, long cameraPosition, int signalDuration_stripes, long machineStopDelay, long finalStopDelay)
+        {
+            var reached = new System.Collections.Generic.List<T>();
+            bool wasOn;
+            bool stop = false;
+            lock (m_Lock)
+            {
+                wasOn = m_SignalStripesLeft > 0;
+                if (wasOn)
+                {
+                    m_SignalStripesLeft--;
+                }
+                while (m_Count > 0 && Signal(m_Entries[m_First]).Position + finalStopDelay <= cameraPosition)
+                {
+                    reached.Add(m_Entries[m_First]);
+                    m_First = (m_First + 1) % m_Entries.Length;
+                    m_Count--;
+                }
+                if (reached.Count > 0)
+                {
+                    m_SignalStripesLeft = Math.Max(1, signalDuration_stripes);
+                }
+                if (machineStopDelay >= 0 && m_Count > 0)
+                {
+                    stop = Signal(m_Entries[m_First]).Position + machineStopDelay <= cameraPosition;
+                }
+            }
+
+            foreach (T entry in reached)
+            {
+                EvtReachedSignal?.Invoke(entry, cameraPosition, Signal(entry).Position);
+            }
+
+            bool isOn = m_SignalStripesLeft > 0;
+            isSetSignal = machineStopDelay >= 0 ? stop : isOn;
+            return isOn != wasOn;
+        }
+
+        /// <summary>
+        /// Takes the skippable signals of the defect's repeat (its position, counted in repeats)
+        /// and lanes out; true when there was one.
+        /// </summary>
+        public bool SkipWorkflowSignal(SelectedDefect defect)
+        {
+            int repeat = (int)defect.DefectPosition;
+            uint lanes = defect.LaneError.LaneMask;
+            return RemoveWhere(entry =>
+            {
+                nqISignalQueueEntry signal = Signal(entry);
+                return signal.IsSkipable && signal.RepeatID == repeat && (signal.LaneMask & lanes) != 0;
+            }) > 0;
+        }
+
+        private int RemoveWhere(Predicate<T> condition)
+        {
+            lock (m_Lock)
+            {
+                int kept = 0;
+                for (int i = 0; i < m_Count; i++)
+                {
+                    T entry = m_Entries[(m_First + i) % m_Entries.Length];
+                    if (!condition(entry))
+                    {
+                        m_Entries[(m_First + kept) % m_Entries.Length] = entry;
+                        kept++;
+                    }
+                }
+                int removed = m_Count - kept;
+                m_Count = kept;
+                return removed;
+            }
+        }
+
+        private static nqISignalQueueEntry Signal(T entry)
+        {
+            return (nqISignalQueueEntry)entry;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Brilato.Core.SystemQueues
     /// One output signal waiting in a signal queue: where on the web (in camera lines) it is due,
     /// which lanes it concerns, of which kind it is and for which repeat it was raised.
     /// </summary>
-    public struct nqSignalEntry
+    public struct nqSignalEntry : nqISignalQueueEntry
     {
         /// <summary>
         /// Camera line at which the signal is due.
@@ -34,5 +34,10 @@ namespace Brilato.Core.SystemQueues
         /// The signal was moved by the waste mode (a waste rewinder is running).
         /// </summary>
         public bool WasteModeShift;
+
+        long nqISignalQueueEntry.Position => SignalPosition;
+        int nqISignalQueueEntry.RepeatID => RepeatID;
+        uint nqISignalQueueEntry.LaneMask => LaneMask;
+        bool nqISignalQueueEntry.IsSkipable => IsSkipable;
     }
 }

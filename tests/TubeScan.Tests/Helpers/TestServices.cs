@@ -31,6 +31,7 @@ namespace TubeScan.Tests.Helpers
         public bool HasSetting(SettingsType type) => this[type] != null;
         public void Add(ISettings setting) { m_Settings.Add(setting); RegisteredEvent(setting); }
         public void Remove(ISettings setting) { m_Settings.Remove(setting); UnregisteredEvent(setting); }
+        public void Invalidate(StoreIn scope) { }
     }
 
     /// <summary>

@@ -31,6 +31,7 @@ namespace TubeScan.Tests.Services
             public InqEye TraversingCamera => null;
             public bool CameraInitializedOK => false;
             public bool SetThreadPriority(System.Threading.ThreadPriority newPrio) => false;
+            public AuxiliaryFunctions.LocklessRingBuffer<Brilato.Core.CamerasStripeData> StripeData => null;
         }
 
         public StorageServiceTests()
