@@ -110,5 +110,59 @@ namespace TubeInterop
                 }
             }
         }
+
+        /// <summary>
+        /// LEDs of the simulated cylinder code: square spots of LedSize pixels, one per code bit,
+        /// drawn over the whole height of a stripe.
+        /// </summary>
+        public const int LedSize = 6;
+
+        public const int LedCodeBits = 8;
+
+        private const int LedOn = unchecked((int) 0xFFFFFFFF);
+        private const int LedOff = unchecked((int) 0xFF000000);
+
+        /// <summary>
+        /// Draws code as LedCodeBits LEDs into a stripe width by height pixels: bit i (lowest
+        /// first) at column x + i * distance (distance may be negative, drawing leftwards), white
+        /// when set, black when not. LEDs left or right of the image are skipped.
+        /// </summary>
+        public static void DrawLEDCode(IntPtr image, int width, int height, int x, int distance, int code)
+        {
+            for (var bit = 0; bit < LedCodeBits; bit++)
+            {
+                DrawLed(image, width, height, x + bit * distance, ((code >> bit) & 1) != 0);
+            }
+        }
+
+        /// <summary>
+        /// Draws the four LEDs used to locate the LEDs in calibration: LED i at column
+        /// x + i * distance, white when its flag is set, black when not.
+        /// </summary>
+        public static void Draw4LEDOnOff(IntPtr image, int width, int height, int x, int distance, bool led1, bool led2, bool led3, bool led4)
+        {
+            var leds = new[] { led1, led2, led3, led4 };
+            for (var i = 0; i < leds.Length; i++)
+            {
+                DrawLed(image, width, height, x + i * distance, leds[i]);
+            }
+        }
+
+        private static unsafe void DrawLed(IntPtr image, int width, int height, int x, bool on)
+        {
+            if (image == IntPtr.Zero)
+            {
+                return;
+            }
+
+            var pixels = (int*) image.ToPointer();
+            for (var row = 0; row < height; row++)
+            {
+                for (var column = Math.Max(0, x); column < Math.Min(width, x + LedSize); column++)
+                {
+                    pixels[(long) row * width + column] = on ? LedOn : LedOff;
+                }
+            }
+        }
     }
 }
