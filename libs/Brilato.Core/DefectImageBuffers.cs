@@ -18,6 +18,16 @@ namespace Brilato.Core
             ReferenceImage.ColumnsInUse = DefectImage.ColumnsInUse = DefectMaskImage.ColumnsInUse = 0;
         }
 
+        /// <summary>
+        /// Buffers that exist already (the program's roll map buffers).
+        /// </summary>
+        public DefectImageBuffers(ExclusiveNativeBuffer defectMaskImage, ExclusiveNativeBuffer defectImage, ExclusiveNativeBuffer referenceImage)
+        {
+            DefectMaskImage = defectMaskImage;
+            DefectImage = defectImage;
+            ReferenceImage = referenceImage;
+        }
+
         public ExclusiveNativeBuffer ReferenceImage { get; private set; }
         public ExclusiveNativeBuffer DefectImage { get; private set; }
         public ExclusiveNativeBuffer DefectMaskImage { get; private set; }

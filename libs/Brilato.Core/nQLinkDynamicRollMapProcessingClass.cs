@@ -20,6 +20,7 @@ namespace Brilato.Core
         private static Logger log = LogManager.GetCurrentClassLogger();
 
         private readonly DefectImageBuffers m_Buffers;
+        private readonly BlockingCollection<SequentialTask> m_Tasks;
         private readonly object m_Lock = new object();
         private readonly BlockingCollection<Action> m_Requests = new BlockingCollection<Action>();
         private readonly Thread m_Worker;
@@ -27,8 +28,17 @@ namespace Brilato.Core
         private nqDefectFile m_DefectFile;
 
         public nQLinkDynamicRollMapProcessingClass(DefectImageBuffers imageBuffers, RollTicket ticket, nqDefectFile defectFile)
+            : this(imageBuffers, ticket, defectFile, SequentialTasks.ConcurrentTasksQLink)
+        {
+        }
+
+        /// <summary>
+        /// Asks the viewing thread that works off tasks to show the images.
+        /// </summary>
+        protected nQLinkDynamicRollMapProcessingClass(DefectImageBuffers imageBuffers, RollTicket ticket, nqDefectFile defectFile, BlockingCollection<SequentialTask> tasks)
         {
             m_Buffers = imageBuffers;
+            m_Tasks = tasks;
             m_Ticket = ticket;
             m_DefectFile = defectFile;
             m_Worker = new Thread(Work)
@@ -77,6 +87,15 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// Runs request on the reading thread after the requests before it.
+        /// </summary>
+        protected void Request(Action request)
+        {
+            if (!m_Requests.IsAddingCompleted)
+                m_Requests.Add(request);
+        }
+
+        /// <summary>
         /// Stops the reading thread after the request it works on.
         /// </summary>
         public void Dispose()
@@ -84,12 +103,6 @@ namespace Brilato.Core
             m_Requests.CompleteAdding();
             if (Thread.CurrentThread != m_Worker && !m_Worker.Join(5000))
                 log.Warn("Roll map processing thread did not stop within 5 s");
-        }
-
-        private void Request(Action request)
-        {
-            if (!m_Requests.IsAddingCompleted)
-                m_Requests.Add(request);
         }
 
         private void Work()
@@ -129,7 +142,7 @@ namespace Brilato.Core
             Fill(m_Buffers.ReferenceImage, b => file.CurrentEntry.AsReferenceImageToBuffer(b));
             Fill(m_Buffers.DefectImage, b => b.ColumnsInUse = 0);
             Fill(m_Buffers.DefectMaskImage, b => b.ColumnsInUse = 0);
-            SequentialTasks.ConcurrentTasksQLink.Add(new ShowDefectImageTask(ticket, 0));
+            m_Tasks.Add(new ShowDefectImageTask(ticket, 0) { DefectImages = m_Buffers, RegQuality = 1 });
         }
 
         private void LoadDefect(int entry, uint wasteMask)
@@ -154,7 +167,15 @@ namespace Brilato.Core
             Fill(m_Buffers.ReferenceImage, b => data.AsReferenceImageToBuffer(b));
             Fill(m_Buffers.DefectImage, b => data.AsDefectImageToBuffer(b));
             Fill(m_Buffers.DefectMaskImage, b => data.AsDefectMaskToBgraBuffer(b));
-            SequentialTasks.ConcurrentTasksQLink.Add(new ShowDefectImageTask(ticket, wasteMask));
+            m_Tasks.Add(new ShowDefectImageTask(ticket, wasteMask) { DefectImages = m_Buffers, RegQuality = data.RegQuality });
+            OnDefectLoaded(data);
+        }
+
+        /// <summary>
+        /// Called on the reading thread when the images of a defect entry are in the buffers.
+        /// </summary>
+        protected virtual void OnDefectLoaded(DefectFileEntryData data)
+        {
         }
 
         private static void Fill(Native.ExclusiveNativeBuffer buffer, Action<Native.ExclusiveNativeBuffer> fill)

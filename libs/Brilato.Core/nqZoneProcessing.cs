@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Brilato.Core.ImageProcessing;
 using Brilato.Core.Inspection;
 using ImageUI;
@@ -818,6 +819,173 @@ namespace Brilato.Core
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// What an automatic matrix detection is to do.
+        /// </summary>
+        public class AutoMatrixDetectionAsyncTaskArguments
+        {
+            public bool DoLabelTopCorrection { get; set; }
+            public bool DoLaneDetection { get; set; }
+        }
+
+        /// <summary>
+        /// What an automatic matrix detection found; a null flag means that part was not asked
+        /// for. LabelTopPosition is the first row of the repeat with a label, LaneDividerPositions
+        /// the columns between the labels (the middle of each gap).
+        /// </summary>
+        public class AutoMatrixDetectionAsyncTaskResult
+        {
+            public bool? LabelTopCorrectionSucceeded { get; set; }
+            public int LabelTopPosition { get; set; }
+            public bool? LaneDetectionSucceeded { get; set; }
+            public List<int> LaneDividerPositions { get; set; } = new List<int>();
+        }
+
+        private int m_DetectionsRunning;
+
+        /// <summary>
+        /// Zone processing is in use: the automatic matrix detection settings are on.
+        /// </summary>
+        public bool Enabled => AutoMatrixSettings?.Enabled ?? false;
+
+        /// <summary>
+        /// The detection runs on every new reference: it is enabled with label top correction or
+        /// lane detection.
+        /// </summary>
+        public bool AutoMatrixDetectionEnabled => Enabled && (AutoMatrixSettings.LabelTopCorrectionEnabled || AutoMatrixSettings.LaneDetectionEnabled);
+
+        /// <summary>
+        /// True while a detection runs (on another thread); false when none does, and result is
+        /// then null, since Run gives its result to its caller.
+        /// </summary>
+        public bool CheckIfAutoMatrixDetectionIsPending(ref AutoMatrixDetectionAsyncTaskResult result)
+        {
+            if (Volatile.Read(ref m_DetectionsRunning) > 0)
+            {
+                return true;
+            }
+            result = null;
+            return false;
+        }
+
+        /// <summary>
+        /// Finds the labels on the whole repeat of the current reference and from them the label
+        /// top and the lane dividers, as asked; null when nothing was asked or there is no
+        /// reference.
+        /// </summary>
+        public AutoMatrixDetectionAsyncTaskResult RunAutoMatrixDetection(AutoMatrixDetectionAsyncTaskArguments arguments)
+        {
+            if (!arguments.DoLabelTopCorrection && !arguments.DoLaneDetection)
+            {
+                return null;
+            }
+
+            Interlocked.Increment(ref m_DetectionsRunning);
+            try
+            {
+                ReInitialize();
+                if (m_Gray == null)
+                {
+                    return null;
+                }
+
+                ExtractLabels(new Rectangle(0, 0, m_ColumnsInUse, m_Height), false, true);
+                var result = new AutoMatrixDetectionAsyncTaskResult();
+                var labelRows = Enumerable.Range(0, m_Height).Where(y => Enumerable.Range(0, m_ColumnsInUse).Any(x => IsLabel(x, y))).ToList();
+                if (arguments.DoLabelTopCorrection)
+                {
+                    result.LabelTopCorrectionSucceeded = labelRows.Count > 0;
+                    result.LabelTopPosition = labelRows.Count > 0 ? labelRows[0] : 0;
+                }
+                if (arguments.DoLaneDetection)
+                {
+                    var labelColumns = Enumerable.Range(0, m_ColumnsInUse).Select(x => labelRows.Any(y => IsLabel(x, y))).ToArray();
+                    int lastLabelColumn = -1;
+                    for (int x = 0; x < labelColumns.Length; x++)
+                    {
+                        if (!labelColumns[x])
+                        {
+                            continue;
+                        }
+                        if (lastLabelColumn >= 0 && x - lastLabelColumn > 1)
+                        {
+                            result.LaneDividerPositions.Add((lastLabelColumn + x) / 2);
+                        }
+                        lastLabelColumn = x;
+                    }
+                    result.LaneDetectionSucceeded = lastLabelColumn >= 0;
+                }
+                log.Info("Automatic matrix detection: {0} labels, label top {1}, {2} lane dividers", LabelCount, result.LabelTopPosition, result.LaneDividerPositions.Count);
+                return result;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref m_DetectionsRunning);
+            }
+        }
+
+        /// <summary>
+        /// Takes the whole repeat of the current reference as the single repeat anew.
+        /// </summary>
+        public void ReInitialize()
+        {
+            ExclusiveNativeBuffer reference = (ServiceExtensions.Services[ServiceType.ReferenceImageService] as IReferenceImageService)?.ReferenceImage;
+            UpdateSingleRepeat(reference == null ? Rectangle.Empty : new Rectangle(0, 0, reference.Width, reference.RowsInUse));
+        }
+
+        /// <summary>
+        /// Empties the job's zone map (all white).
+        /// </summary>
+        public void DiscardZonePixelMap()
+        {
+            ExclusiveNativeBuffer map = (ServiceExtensions.Services[ServiceType.ZoneMapService] as ZoneMapService)?.ZonePixelMap;
+            if (map == null)
+            {
+                return;
+            }
+            using (var white = new Bitmap(map.Width, map.Height))
+            {
+                using (Graphics g = Graphics.FromImage(white))
+                {
+                    g.Clear(Color.White);
+                }
+                (ServiceExtensions.Services[ServiceType.ZoneMapService] as ZoneMapService).SetZonePixelMap(white);
+            }
+        }
+
+        /// <summary>
+        /// Forgets the single repeat, the labels, the magic wand and the selection.
+        /// </summary>
+        public void ClearPixelMapMemoryData()
+        {
+            SingleRepeatImage?.Dispose();
+            SingleRepeatImage = null;
+            m_Repeat = null;
+            m_Gray = null;
+            m_Width = m_Height = m_ColumnsInUse = 0;
+            ResetAutoMatrixData();
+            ClearMagicWandBuffer();
+            ClearLabelBitmap();
+        }
+
+        /// <summary>
+        /// Loads the zone map of the job folder directory (ZonePixelMap.png), if it has one.
+        /// </summary>
+        public void ZonePixelMapFromFile(string directory)
+        {
+            string file = Path.Combine(directory, ZoneMapService.FileName);
+            var service = ServiceExtensions.Services[ServiceType.ZoneMapService] as ZoneMapService;
+            if (service == null || !File.Exists(file))
+            {
+                log.Info("No zone map in {0}", directory);
+                return;
+            }
+            using (var bitmap = new Bitmap(file))
+            {
+                service.SetZonePixelMap(bitmap);
             }
         }
     }

@@ -137,6 +137,10 @@ namespace TubeHardware
                 log.Warn("Camera {0}: writing to bus device 0x{1:X2} failed in attempt {2} (return code {3}).", this, s32DeviceAddr, attempt, result);
             }
 
+            if (result != Native.IS_SUCCESS)
+            {
+                I2CErrors.Count();
+            }
             return result;
         }
     }

@@ -74,6 +74,11 @@ namespace TubeHardware
     public interface InqEye
     {
         /// <summary>
+        /// Writes over the camera's serial bus that failed after all attempts.
+        /// </summary>
+        nqI2CErrorCounter I2CErrors { get; }
+
+        /// <summary>
         /// Serial bus access through the camera.
         /// </summary>
         II2C I2C { 
@@ -237,5 +242,20 @@ namespace TubeHardware
         /// </summary>
         int WriteOverSerialBus(SerialPortType aUsedPort, byte s32DeviceAddr, int s32RegisterAddr, bool bEnablePolling, byte[] pData, int s32Length = 0, bool disableRewrite = false
         );        
+    }
+
+    /// <summary>
+    /// A count of bus errors since the program started; any thread may count.
+    /// </summary>
+    public class nqI2CErrorCounter
+    {
+        private long m_Errors;
+
+        public long Errors => System.Threading.Interlocked.Read(ref m_Errors);
+
+        public void Count()
+        {
+            System.Threading.Interlocked.Increment(ref m_Errors);
+        }
     }
 }
