@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Threading;
 using AuxiliaryFunctions;
 using Native;
+using nqEdgeDetect;
 using Brilato.Core;
 using Brilato.Core.ImageProcessing;
 using JalbeNix.CameraLogic.CameraControl;

@@ -1,0 +1,56 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using Native;
+using TubeRecorder.DefectFile;
+using Image = Brilato.Core.ImageProcessing.Image;
+
+namespace Brilato.Core
+{
+    /// <summary>
+    /// Teaching a defect: its live pixels become part of the reference (GD.Memory.mReference), so
+    /// the inspection takes them as good from now on, and of the reference as shown.
+    /// </summary>
+    public static class DefectTeaching
+    {
+        public static void Teach(DefectFileEntryData entry, Image shownReference)
+        {
+            ExclusiveNativeBuffer reference = GD.Memory.mReference;
+            if (entry.IsReference || entry.BlobsData == null || reference == null)
+            {
+                return;
+            }
+
+            reference.Lock();
+            try
+            {
+                for (uint i = 0; i < entry.NumberOfStoredBlobs; i++)
+                {
+                    entry.GotoAndReadBlobHeader(i);
+                    var blob = entry.CurrentBlob;
+                    reference.ReconstructBgrDefectStream(blob.VisualDataStream, blob.Left, blob.Top, blob.Width, blob.Height, blob.NumberOfRleBlocks, entry.RegX, entry.RegY);
+                }
+
+                if (shownReference != null && !shownReference.IsGray)
+                {
+                    var rows = new Rectangle(0, 0, shownReference.Width, shownReference.Height);
+                    BitmapData data = shownReference.Lock();
+                    try
+                    {
+                        if (data.PixelFormat == PixelFormat.Format32bppArgb || data.PixelFormat == PixelFormat.Format32bppRgb)
+                        {
+                            reference.GetRectangle(rows, data.Scan0);
+                        }
+                    }
+                    finally
+                    {
+                        shownReference.Unlock(data);
+                    }
+                }
+            }
+            finally
+            {
+                reference.Unlock();
+            }
+        }
+    }
+}
