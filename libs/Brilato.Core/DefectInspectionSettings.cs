@@ -156,7 +156,7 @@ namespace Brilato.Core
     /// Defect sizes of the primary zone of the high resolution inspection, kept with the job.
     /// </summary>
     [StoreIn(StoreIn.Job)]
-    public class HRDefectInspectionSettings : DefectInspectionSettings
+    public class HRDefectInspectionSettings : DefectInspectionSettings, nqHRDefectInspectionSetting
     {
         public override SettingsType[] Type => new[] { SettingsType.HRDefectInspection };
         public override string Name => "HRDefectInspection";

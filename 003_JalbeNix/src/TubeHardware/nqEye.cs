@@ -153,21 +153,6 @@ namespace TubeHardware
 
         public nqI2CErrorCounter I2CErrors { get; } = new nqI2CErrorCounter();
 
-        /// <summary>
-        /// Cameras found: those the uEye driver lists, or without real cameras the number expected
-        /// (the simulated ones).
-        /// </summary>
-        public static int GetNumberOfCameras(bool realCameras, int expected)
-        {
-            if (!realCameras)
-            {
-                return expected;
-            }
-            var list = new global::uEye.UEYE_CAMERA_LIST();
-            global::uEye.GetCameraList(ref list);
-            return (int)list.dwCount;
-        }
-
         II2C InqEye.I2C => i2c;
 
         public bool AllowConfigureGPIOforI2C { get; set; }

@@ -3,20 +3,6 @@ using System;
 namespace TubeHardware
 {
     /// <summary>
-    /// Makes the data processing thread, which works off the inspection's task queue.
-    /// </summary>
-    public sealed class nqDataProcessingThreadFactory : nqThreadFactory
-    {
-        public static nqDataProcessingThreadFactory Instance { get; } = new nqDataProcessingThreadFactory();
-
-        private nqDataProcessingThreadFactory()
-        {
-        }
-
-        protected override string ThreadName => "DataProcessingThread";
-    }
-
-    /// <summary>
     /// Makes the threads that reset the system when a job loads; each runs its continuation when
     /// the reset is done (on the same thread, with the creating thread's context).
     /// </summary>
