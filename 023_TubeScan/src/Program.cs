@@ -358,6 +358,15 @@ namespace TubeScan
       new MVVMService();
       new PdfReportService();
       new DefectFileService();
+      // Services of the program's own work that nothing else starts.
+      new JobService();
+      new QLinkProductionService();
+      new Brilato.Core.Inspection.ZoneMapService();
+      new ReferenceImageProvider();
+      new GlowManagerService();
+      new EnhancedZoneInspectionService();
+      new ApplicationService();
+      new InspectionService();
 
       // Initialize is called once more after RegisterSettings; if the first call succeeds the
       // settings are never registered here. A failure on the second call is only logged and
@@ -399,6 +408,23 @@ namespace TubeScan
       ((ISettings)CameraSettings.Instance).Register();
       ((ISettings)new FlashOffDetectionSettings()).Register();
       ((ISettings)new UserIOSettings()).Register();
+      // The settings the windows and the inspection look up that nothing else registers.
+      foreach (ISettings settings in new ISettings[]
+      {
+        new ScanModeInspectionSettings(), new ImageAcquisitionSettings(), new RegistrationSettings(), new StripeCameraSettings(),
+        new IDSCameraSettings(), new ZoneSettings(), new UISettings(), new CylindersSettings(), new SharpenVisualSettings(),
+        new AutoMatrixMagicWandToolSettings(), new ClearLabelInspectionSettings(), new TextInspectionSettings(),
+        new TextureInspectionSettings(), new HRDefectInspectionSettings(), new HRDefectInspectionMatrixSettings(),
+        new HRDefectInspectionSecondarySettings(), new HRDefectInspectionClearLabelSettings(), new LRDefectInspectionSettings(),
+        new HRColorInspectionSettings(), new LRColorInspectionSettings(), new HRLightInspectionSettings(), new LRLightInspectionSettings(),
+        new EagleViewCameraImageSettings(), new EagleViewStepperMotorSettings(), new EagleViewSyncLedsSettings(),
+        new EagleViewUserInterfaceSettings(), new EagleViewViewWindowSettings(), new SnapshotRecordingSettings(),
+        new Brilato.Core.InspectionConfig.StrobeIlluminationSettings(), new Brilato.Core.DistanceMonitoring.MeasurementSettings(),
+        new BrakingCurveSettings(), new DefectQueueSettings(), new ExtensionSettings(), new HotFolderExtensionSettings(), new WebViewingSettings()
+      })
+      {
+        settings.Register();
+      }
       // The speed logger is registered like the other settings and then initialized, so Initialize
       // runs only when the first registry initialization failed.
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();

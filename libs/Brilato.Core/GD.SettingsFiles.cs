@@ -54,6 +54,8 @@ namespace Brilato.Core
             Directory.CreateDirectory(directory);
             if (jobName == nqDirectory.noJob_subdir)
             {
+                // The time of the save: a start with the clock more than a day behind it is refused.
+                SystemSettings.SaveTicks = DateTime.UtcNow.Ticks;
                 WriteSettingsFile(SystemSettings, directory, nqFile.DefinitionSystemSettingsFileName, "SystemSettings");
             }
             WriteSettingsFile(Settings, directory, nqFile.DefinitionUserSettingsFileName, "UserSettings");

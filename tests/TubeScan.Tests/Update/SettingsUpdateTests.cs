@@ -126,6 +126,18 @@ namespace TubeScan.Tests.Update
         }
 
         [Fact]
+        public void SavingTheMachineSettingsStampsTheTimeTheStartsClockCheckReads()
+        {
+            long before = DateTime.UtcNow.Ticks;
+            GD.SaveAllSettings(Config, nqDirectory.noJob_subdir);
+            ResetGD();
+
+            GD.ReInitFromDirectory(Config, nqDirectory.noJob_subdir, true, false, 0, false);
+
+            Assert.InRange(GD.SystemSettings.SaveTicks, before, DateTime.UtcNow.Ticks);
+        }
+
+        [Fact]
         public void TheDialogsLoadTheirResourcesAndLayOut()
         {
             WriteOldConfiguration();
