@@ -35,6 +35,7 @@ using TubeSystem.Objects;
 using TubeSystem.Objects.Bookmarks;
 using TubeSystem.Objects.Orders;
 using TubeSystem.Workflow;
+using TubeTraverse;
 using TubeUtilities;
 using TubeWpfControls;
 using TubeWpfControls.RollMap;

@@ -17,6 +17,7 @@ using TubeContracts.Hardware;
 using TubeHardware;
 using TubeInterop;
 using TubeSystem;
+using TubeTraverse;
 using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 
@@ -1235,7 +1236,7 @@ namespace TubeScan
     private void ProcessSingleStripeOnEagleView(IntPtr[] lastStripes, long[] topLines)
     {
       int fourBytesPerRgbaPixel = GD.Settings.StripeWidthPerCamera * 4;
-      int offsetOneStripeSource = GD.Production.NumberOfLinesToSkipFromTopDuringCopyStripe * fourBytesPerRgbaPixel;
+      int offsetOneStripeSource = GD.Production.NumberOfLinesToSkipFromTopDuringCopyStripe[0] * fourBytesPerRgbaPixel;
 
       IntPtr oneStripeSource = lastStripes[0] + offsetOneStripeSource;
 

@@ -5,7 +5,7 @@ namespace Brilato.Core
     /// </summary>
     public class ReferenceRepeatNumbers
     {
-        public long RepeatNumberOfReferenceImageSinceLastProgramReset { get; set; }
+        public int RepeatNumberOfReferenceImageSinceLastProgramReset { get; set; }
         public long LineNumberOfReferenceImage { get; set; }
         public long RepeatNumberOfReferenceImage { get; set; }
     }
@@ -30,7 +30,7 @@ namespace Brilato.Core
         {
             m_Shadow = new ReferenceRepeatNumbers
             {
-                RepeatNumberOfReferenceImageSinceLastProgramReset = GD.Production.NumberOfRepeatsSinceLastProgramReset,
+                RepeatNumberOfReferenceImageSinceLastProgramReset = (int)GD.Production.NumberOfRepeatsSinceLastProgramReset,
                 LineNumberOfReferenceImage = GD.Statistic.ProcessedLines,
                 RepeatNumberOfReferenceImage = GD.Production.CurrentProcessedRepeatInfo.Get().repeatToInspect
             };

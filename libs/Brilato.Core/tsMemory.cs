@@ -181,6 +181,11 @@ namespace Brilato.Core
         public ExclusiveNativeBuffer[] TraversingCameraImages { get; } = new ExclusiveNativeBuffer[0];
         public ReaderWriterLockSlim[] TraversingCameraImageReaderWriterLockSlims { get; } = new ReaderWriterLockSlim[0];
         public ExclusiveNativeBuffer TraversingCameraReferenceImage { get; }
+
+        /// <summary>
+        /// Held while the traversing camera's reference image is written or read.
+        /// </summary>
+        public object TraversingCameraReferenceImageLock { get; } = new object();
         public ExclusiveNativeBuffer TraversingCameraMasterStripeSyncLedsOnImage { get; }
         public ExclusiveNativeBuffer TraversingCameraMasterStripeSyncLedsOffImage { get; }
 
@@ -195,39 +200,6 @@ namespace Brilato.Core
                 buffer?.Dispose();
             foreach (ReaderWriterLockSlim l in TraversingCameraImageReaderWriterLockSlims)
                 l.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// One image as separate channel buffers: red, green, blue and gray (Green and mGray are
-    /// the green and gray channels of the defect result's views).
-    /// </summary>
-    public class nqRGBBuffers : IDisposable
-    {
-        public nqRGBBuffers(int width, int height)
-        {
-            R = new ExclusiveNativeBuffer(0, width, height, false);
-            G = new ExclusiveNativeBuffer(0, width, height, false);
-            B = new ExclusiveNativeBuffer(0, width, height, false);
-            Gray = new ExclusiveNativeBuffer(0, width, height, false);
-            Green = new ExclusiveNativeBuffer(0, width, height, false);
-            mGray = new ExclusiveNativeBuffer(0, width, height, false);
-        }
-
-        public ExclusiveNativeBuffer R { get; }
-        public ExclusiveNativeBuffer G { get; }
-        public ExclusiveNativeBuffer B { get; }
-        public ExclusiveNativeBuffer Gray { get; }
-        public ExclusiveNativeBuffer Green { get; }
-        public ExclusiveNativeBuffer mGray { get; }
-
-        public int RowsInUse => R.RowsInUse;
-        public int ColumnsInUse => R.ColumnsInUse;
-
-        public void Dispose()
-        {
-            foreach (ExclusiveNativeBuffer b in new[] { R, G, B, Gray, Green, mGray })
-                b.Dispose();
         }
     }
 }

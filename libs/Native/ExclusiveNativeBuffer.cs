@@ -13,7 +13,7 @@ namespace Native
     /// and rows past the last buffer row continue at row 0. The buffer frees its memory on
     /// Dispose; a snapshot only views the memory of the buffer it was taken from.
     /// </summary>
-    public class ExclusiveNativeBuffer : IDisposable
+    public partial class ExclusiveNativeBuffer : IDisposable
     {
         private const int PixelSize = 4;
 
@@ -144,7 +144,7 @@ namespace Native
         /// <summary>
         /// Buffer row that holds row 0 of the image.
         /// </summary>
-        public long TopLine { get; protected set; }
+        public long TopLine { get; set; }
 
         public bool IsCircular { get; }
 
