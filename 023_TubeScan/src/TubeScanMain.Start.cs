@@ -71,6 +71,7 @@ namespace TubeScan
 
             GenerateLaneSizeButtons();
             GenerateDefectCountButtons();
+            InitializeInspection();
         }
 
         #region nqIHardwareInfo: what the IO controller last set for the traversing camera

@@ -16,6 +16,7 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.QLink.UI;
 
 using Brilato.Core;
+using Brilato.Core.ExtensionManager;
 using Brilato.Core.ImageProcessing;
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Native;
 using TubeContracts.Structs;
+using TubeSpeedAlgorithms;
 
 namespace Brilato.Core
 {
@@ -45,9 +46,9 @@ namespace Brilato.Core
         public int Tolerance { get; set; } = 16;
 
         /// <summary>
-        /// Stopwatch ticks of the steps of the min/max template creation.
+        /// Stopwatch ticks of the steps of the min/max comparison of an inspection pass.
         /// </summary>
-        public struct TimeProfileCreateMinMax
+        public class TimeProfileCreateMinMax
         {
             public long TicksSum;
             public long TicksBlur;
@@ -58,14 +59,14 @@ namespace Brilato.Core
 
             public void Reset()
             {
-                this = default(TimeProfileCreateMinMax);
+                TicksSum = TicksBlur = TicksSplit = TicksMinMax = TicksErode = TicksDilate = 0;
             }
         }
 
         /// <summary>
-        /// Stopwatch ticks of the steps of the defect detection.
+        /// Stopwatch ticks of the steps of the defect detection that follows the comparison.
         /// </summary>
-        public struct TimeProfileDefectDetect
+        public class TimeProfileDefectDetect
         {
             public long TicksSum;
             public long TicksComparision;
@@ -76,7 +77,7 @@ namespace Brilato.Core
 
             public void Reset()
             {
-                this = default(TimeProfileDefectDetect);
+                TicksSum = TicksComparision = TicksLaneMask = TicksMorphology = TicksBlobFilter = TicksErrorAssign = 0;
             }
         }
 
@@ -126,6 +127,146 @@ namespace Brilato.Core
                 result.NewInspectionZonesReady = true;
                 result.NewInspectionZonesLanes = lanes;
             }
+        }
+
+        /// <summary>
+        /// Compares the live image with the min/max images of the fine inspection (colour pixels
+        /// as CreateMinMax makes them); see Compare.
+        /// </summary>
+        public static int DetectDefects(ExclusiveNativeBuffer live, int regX, ExclusiveNativeBuffer min, ExclusiveNativeBuffer max, ExclusiveNativeBuffer zones,
+            ExclusiveNativeBuffer featureMap, ExclusiveNativeBuffer overlay, LANEstruc[] lanes, int imagesPerLane, int[,] results)
+        {
+            return Compare(live, regX, new[] { min, min, min }, new[] { max, max, max }, 1, zones, featureMap, overlay, lanes, imagesPerLane, results);
+        }
+
+        /// <summary>
+        /// Compares the live image with min/max images kept as one buffer per channel (the coarse
+        /// inspection's nqRGBBuffers: the channel's value in the first byte of a pixel); see Compare.
+        /// </summary>
+        public static int DetectDefectsInChannels(ExclusiveNativeBuffer live, int regX, nqRGBBuffers min, nqRGBBuffers max, ExclusiveNativeBuffer zones,
+            ExclusiveNativeBuffer featureMap, ExclusiveNativeBuffer overlay, LANEstruc[] lanes, int imagesPerLane, int[,] results)
+        {
+            return Compare(live, regX, new[] { min.B, min.G, min.R }, new[] { max.B, max.G, max.R }, 0, zones, featureMap, overlay, lanes, imagesPerLane, results);
+        }
+
+        /// <summary>
+        /// A pixel x, y of the reference (the live pixel x + regX, y; the live image is already
+        /// shifted by the Y registration) is inspected where the zone pixel is not 0 in its colour
+        /// bytes, and is a defect where a colour lies outside its min/max band. A defect pixel is
+        /// set to 0xFF in the feature map byte of its zone (blue: lane area, green: secondary zone,
+        /// red: matrix zone), red in the overlay, and counted in results[image, lane + 1] (column
+        /// 0 is the axis) of the enabled lane holding column x, the image being the row's share
+        /// of imagesPerLane. Returns the number of defect pixels.
+        /// </summary>
+        private static unsafe int Compare(ExclusiveNativeBuffer live, int regX, ExclusiveNativeBuffer[] min, ExclusiveNativeBuffer[] max, int channelStep, ExclusiveNativeBuffer zones,
+            ExclusiveNativeBuffer featureMap, ExclusiveNativeBuffer overlay, LANEstruc[] lanes, int imagesPerLane, int[,] results)
+        {
+            int width = zones.ColumnsInUse;
+            int height = Math.Min(zones.RowsInUse, live.RowsInUse);
+            featureMap.ColumnsInUse = overlay.ColumnsInUse = width;
+            featureMap.RowsInUse = overlay.RowsInUse = zones.RowsInUse;
+            featureMap.Clear();
+            overlay.Clear();
+            Array.Clear(results, 0, results.Length);
+
+            var laneOfColumn = new int[width];
+            for (int x = 0; x < width; x++)
+            {
+                laneOfColumn[x] = -1;
+            }
+            for (int lane = 0; lanes != null && lane < lanes.Length && lane + 1 < results.GetLength(1); lane++)
+            {
+                if (lanes[lane].enabled)
+                {
+                    for (int x = Math.Max(0, lanes[lane].left_pos); x < Math.Min(width, lanes[lane].left_pos + lanes[lane].width); x++)
+                    {
+                        laneOfColumn[x] = lane;
+                    }
+                }
+            }
+
+            int defects = 0;
+            live.Lock();
+            try
+            {
+                byte* liveStart = (byte*)live.MemoryPtr.ToPointer();
+                for (int y = 0; y < height; y++)
+                {
+                    byte* liveRow = liveStart + live.ApplyOffset(live.TopLine, y) * live.Stride;
+                    byte* zoneRow = Row(zones, y);
+                    byte* mapRow = Row(featureMap, y);
+                    byte* overlayRow = Row(overlay, y);
+                    int image = Math.Min(imagesPerLane - 1, y * imagesPerLane / Math.Max(1, zones.RowsInUse));
+                    for (int x = Math.Max(0, -regX); x < width && x + regX < live.Width; x++)
+                    {
+                        byte* zone = zoneRow + x * 4;
+                        if ((zone[0] | zone[1] | zone[2]) == 0)
+                        {
+                            continue;
+                        }
+                        byte* pixel = liveRow + (x + regX) * 4;
+                        bool defect = false;
+                        for (int c = 0; c < 3 && !defect; c++)
+                        {
+                            byte lo = Row(min[c], y)[x * 4 + c * channelStep];
+                            byte hi = Row(max[c], y)[x * 4 + c * channelStep];
+                            defect = pixel[c] < lo || pixel[c] > hi;
+                        }
+                        if (!defect)
+                        {
+                            continue;
+                        }
+                        defects++;
+                        int kind = zone[0] == ZoneSecondary || zone[0] == ZoneMatrix ? zone[0] : ZoneLane;
+                        mapRow[x * 4 + kind - 1] = 0xFF;
+                        mapRow[x * 4 + 3] = 0xFF;
+                        overlayRow[x * 4 + 2] = overlayRow[x * 4 + 3] = 0xFF;
+                        if (laneOfColumn[x] >= 0 && image >= 0 && image < results.GetLength(0))
+                        {
+                            results[image, laneOfColumn[x] + 1]++;
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                live.Unlock();
+            }
+            return defects;
+        }
+
+        /// <summary>
+        /// Counts the pixels of the blobs the filters kept into results[image, lane + 1]: a blob
+        /// belongs to the enabled lane that holds its middle column and to the image of its middle
+        /// row (rows: the inspected rows of a repeat). Returns the number of blobs.
+        /// </summary>
+        public static int AssignBlobs(nqBlobFilter[] blobFilters, LANEstruc[] lanes, int imagesPerLane, int rows, int[,] results)
+        {
+            Array.Clear(results, 0, results.Length);
+            int blobs = 0;
+            foreach (nqBlobFilter filter in blobFilters)
+            {
+                for (int blob = 1; blob <= filter.GetBlobCount(); blob++, blobs++)
+                {
+                    filter.GetBlobsBounds(blob, out int left, out int top, out int right, out int bottom);
+                    int x = (left + right) / 2;
+                    int image = Math.Min(imagesPerLane - 1, (top + bottom) / 2 * imagesPerLane / Math.Max(1, rows));
+                    for (int lane = 0; lanes != null && lane < lanes.Length && lane + 1 < results.GetLength(1); lane++)
+                    {
+                        if (lanes[lane].enabled && x >= lanes[lane].left_pos && x < lanes[lane].left_pos + lanes[lane].width && image >= 0 && image < results.GetLength(0))
+                        {
+                            results[image, lane + 1] += filter.GetBlobsPixelCount(blob);
+                            break;
+                        }
+                    }
+                }
+            }
+            return blobs;
+        }
+
+        private static unsafe byte* Row(ExclusiveNativeBuffer buffer, int y)
+        {
+            return (byte*)buffer.MemoryPtr.ToPointer() + buffer.ApplyOffset(buffer.TopLine, y) * buffer.Stride;
         }
 
         private unsafe void CreateMinMax(ExclusiveNativeBuffer reference, ExclusiveNativeBuffer min, ExclusiveNativeBuffer max)

@@ -88,6 +88,23 @@ namespace Brilato.Core
             Morph(source, target, true);
         }
 
+        /// <summary>
+        /// The same on the red, green and blue buffers of a channel image, each on its own.
+        /// </summary>
+        public static void ErodeRawRGBChannels(nqRGBBuffers source, nqRGBBuffers target)
+        {
+            Morph(source.R, target.R, false);
+            Morph(source.G, target.G, false);
+            Morph(source.B, target.B, false);
+        }
+
+        public static void DilateRawRGBChannels(nqRGBBuffers source, nqRGBBuffers target)
+        {
+            Morph(source.R, target.R, true);
+            Morph(source.G, target.G, true);
+            Morph(source.B, target.B, true);
+        }
+
         private static unsafe void Morph(ExclusiveNativeBuffer source, ExclusiveNativeBuffer target, bool dilate)
         {
             int width = source.ColumnsInUse;

@@ -136,6 +136,8 @@ namespace Brilato.Core
         /// The min/max images of the reference, their shadows and the images they are made from;
         /// ToggleMinMaxBuffer puts the shadows in use.
         /// </summary>
+        public nqRGBBuffers MinRefGrRGB => m_MinRefGrRGB[m_MinMaxIndex];
+        public nqRGBBuffers MaxRefGrRGB => m_MaxRefGrRGB[m_MinMaxIndex];
         public nqRGBBuffers MinRefGrRGBShadow => m_MinRefGrRGB[1 - m_MinMaxIndex];
         public nqRGBBuffers MaxRefGrRGBShadow => m_MaxRefGrRGB[1 - m_MinMaxIndex];
         public nqRGBBuffers mMinRefGrRGBTmp { get; }
@@ -200,7 +202,9 @@ namespace Brilato.Core
 
     /// <summary>
     /// One image as separate channel buffers: red, green, blue and gray (Green and mGray are
-    /// the green and gray channels of the defect result's views).
+    /// the green and gray channels of the defect result's views). A channel buffer holds its
+    /// value in the first byte of a pixel. The fine inspection keeps its colour min/max images
+    /// (B, G, R in one pixel) in the Gray buffer of the min/max images.
     /// </summary>
     public class nqRGBBuffers : IDisposable
     {

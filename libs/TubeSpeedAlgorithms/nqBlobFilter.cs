@@ -151,7 +151,16 @@ namespace TubeSpeedAlgorithms
         /// Finds the blobs of the used part of aFeatureMap, replacing earlier results: a pixel is
         /// a defect pixel when its blue, green or red byte is not zero. Returns the blobs kept.
         /// </summary>
-        public unsafe int Process(ExclusiveNativeBuffer aFeatureMap)
+        public int Process(ExclusiveNativeBuffer aFeatureMap)
+        {
+            return Process(aFeatureMap, 0x00FFFFFF);
+        }
+
+        /// <summary>
+        /// As Process, a pixel being a defect pixel when one of the bits of aPixelMask is set in it
+        /// (e.g. 0x000000FF: the blue byte only).
+        /// </summary>
+        public unsafe int Process(ExclusiveNativeBuffer aFeatureMap, uint aPixelMask)
         {
             if (aFeatureMap == null)
             {
@@ -181,14 +190,14 @@ namespace TubeSpeedAlgorithms
                     var x = 0;
                     while (x < width)
                     {
-                        if ((row[x] & 0x00FFFFFF) == 0)
+                        if ((row[x] & aPixelMask) == 0)
                         {
                             x++;
                             continue;
                         }
 
                         var x0 = x;
-                        while (x < width && (row[x] & 0x00FFFFFF) != 0)
+                        while (x < width && (row[x] & aPixelMask) != 0)
                         {
                             x++;
                         }

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Brilato.Core;
 using Brilato.Core.SystemQueues;
 using Native;
+using TubeSpeedAlgorithms;
 using TubeContracts.Structs;
 using Xunit;
 
@@ -77,6 +79,40 @@ namespace TubeScan.Tests.Core
                 }
                 creator.Reset(false);
                 Assert.False(creator.Ready);
+            }
+        }
+
+        [Fact]
+        public void FineDefectsCountOnlyAsBlobsTheFilterOfTheirZoneKeepsInTheLaneOfTheBlob()
+        {
+            const int w = 10, h = 8;
+            using (var live = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var min = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var max = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var zones = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var map = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var overlay = new ExclusiveNativeBuffer(0, w, h, false))
+            {
+                for (int i = 0; i < w * h; i++)
+                {
+                    int x = i % w, y = i / w;
+                    bool defect = (x == 1 && y == 1) || (x >= 6 && x <= 8 && y >= 4 && y <= 6);
+                    Marshal.WriteInt32(live.MemoryPtr, i * 4, defect ? 0x00FFFFFF : 0x00808080);
+                    Marshal.WriteInt32(min.MemoryPtr, i * 4, 0x00404040);
+                    Marshal.WriteInt32(max.MemoryPtr, i * 4, 0x00C0C0C0);
+                    Marshal.WriteInt32(zones.MemoryPtr, i * 4, nqFineInspection.ZoneLane);
+                }
+                var lanes = new[] { new LANEstruc { left_pos = 0, width = 5, enabled = true }, new LANEstruc { left_pos = 5, width = 5, enabled = true } };
+                var results = new int[2, 3];
+                var lane = new nqBlobFilter(w, h, 1) { MinBlobWidth = 3, MinBlobHeight = 3, MinBlobExclusionWidth = 2, MinBlobExclusionHeight = 2 };
+                var secondary = new nqBlobFilter(w, h, 1);
+
+                Assert.Equal(10, nqFineInspection.DetectDefects(live, 0, min, max, zones, map, overlay, lanes, 2, results));
+                Assert.Equal(1, lane.Process(map, 0x000000FF));
+                Assert.Equal(0, secondary.Process(map, 0x0000FF00));
+                Assert.Equal(1, nqFineInspection.AssignBlobs(new[] { lane, secondary }, lanes, 2, h, results));
+                Assert.Equal(9, results[1, 2]);
+                Assert.Equal(9, results.Cast<int>().Sum());
             }
         }
     }
