@@ -335,6 +335,9 @@ namespace TubeScan
                     // worker threads write into the shadow copies, so inspection keeps using the
                     // old zones until this toggle.
                     GD.Memory.ToggleInspectionZonesBuffer();
+                    // The inspection's feature map takes the size of the zones now in use.
+                    GD.Memory.FeatureMapByte.ColumnsInUse = GD.Memory.InspectionZones.ColumnsInUse;
+                    GD.Memory.FeatureMapByte.RowsInUse = GD.Memory.InspectionZones.RowsInUse;
                     NewInspectionZonesReady = true;
                     NewInspectionZonesLanes = m_minMaxGenerationResult.NewInspectionZonesLanes; // SCANQ-2481 Lane structure should be renewed with the inspection zones
                 }
