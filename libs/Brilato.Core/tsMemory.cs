@@ -136,6 +136,8 @@ namespace Brilato.Core
         /// The min/max images of the reference, their shadows and the images they are made from;
         /// ToggleMinMaxBuffer puts the shadows in use.
         /// </summary>
+        public nqRGBBuffers MinRefGrRGB => m_MinRefGrRGB[m_MinMaxIndex];
+        public nqRGBBuffers MaxRefGrRGB => m_MaxRefGrRGB[m_MinMaxIndex];
         public nqRGBBuffers MinRefGrRGBShadow => m_MinRefGrRGB[1 - m_MinMaxIndex];
         public nqRGBBuffers MaxRefGrRGBShadow => m_MaxRefGrRGB[1 - m_MinMaxIndex];
         public nqRGBBuffers mMinRefGrRGBTmp { get; }

@@ -7,7 +7,9 @@ namespace Brilato.Core
 {
     /// <summary>
     /// One image as separate channel buffers: red, green, blue and gray (Green and mGray are
-    /// the green and gray channels of the defect result's views).
+    /// the green and gray channels of the defect result's views). A channel buffer holds its
+    /// value in the first byte of a pixel. The fine inspection keeps its colour min/max images
+    /// (B, G, R in one pixel) in the Gray buffer of the min/max images.
     /// </summary>
     public class nqRGBBuffers : IDisposable
     {
