@@ -155,19 +155,23 @@ namespace TubeForms
         #region Event Handling
 
         /// <summary>
-        /// The zoom panel is disabled while the action runs so the zoom buttons and drag cannot
-        /// fire again mid-update. With the suppress flag set, the panel state is left untouched.
+        /// The zoom panel is disabled and the live view draws no new images while the action runs,
+        /// so the zoom buttons and drag cannot fire again mid-update; afterwards the live view lays
+        /// out the new zoom. With the suppress flag set, neither happens.
         /// </summary>
         private void ProcessAndUpdateStrobeWindow(Action action, bool suppressStrobeWindowUpdateRequest = false)
         {
             if (!suppressStrobeWindowUpdateRequest)
             {
                 panel_StrobeWindowZoomControls.Enabled = false;
+                GD.SystemProvider.RaiseStrobeWindowChangeSuppressShowImageBufferStateEvent(true);
             }
             action();
 
             if (!suppressStrobeWindowUpdateRequest)
             {
+                GD.SystemProvider.RaiseStrobeWindowChangeSuppressShowImageBufferStateEvent(false);
+                GD.SystemProvider.RaiseStrobeWindowZoomChangedEvent();
                 panel_StrobeWindowZoomControls.Enabled = true;
             }
         }

@@ -2,27 +2,23 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using Brilato.Core;
 using ImageUI.WpfControls;
 using Native;
 
 namespace TubeScan
 {
     /// <summary>
-    /// Shows the image of the selected defect beside the reference at the same place. The two
-    /// buffers are the ones the defect is loaded into; ShowDefectImage shows what they hold.
+    /// Shows the defect image of the coarse inspection beside the reference at the same place;
+    /// ShowDefectImage shows what their buffers (GD.Memory) hold.
     /// </summary>
     public class DefectWindowWPF : Window
     {
-        private readonly ExclusiveNativeBuffer defectBuffer;
-        private readonly ExclusiveNativeBuffer referenceBuffer;
-
         public Image DefectImage { get; } = new Image { Stretch = Stretch.Uniform };
         public Image ReferenceImage { get; } = new Image { Stretch = Stretch.Uniform };
 
-        public DefectWindowWPF(ExclusiveNativeBuffer defectBuffer, ExclusiveNativeBuffer referenceBuffer)
+        public DefectWindowWPF()
         {
-            this.defectBuffer = defectBuffer;
-            this.referenceBuffer = referenceBuffer;
             Title = "Defect";
             Width = 800;
             Height = 400;
@@ -34,8 +30,8 @@ namespace TubeScan
 
         public void ShowDefectImage()
         {
-            DefectImage.Source = ToImage(defectBuffer);
-            ReferenceImage.Source = ToImage(referenceBuffer);
+            DefectImage.Source = ToImage(GD.Memory.mDefectResultZoom);
+            ReferenceImage.Source = ToImage(GD.Memory.mReference);
         }
 
         public void ClearDefectImage()

@@ -8,18 +8,22 @@ namespace TubeScan
 {
     /// <summary>
     /// Shows the reference image around a lane divider enlarged, when the divider's button was
-    /// clicked and not dragged.
+    /// clicked and not dragged. Dragging the shown part's frame moves the divider by as much; the
+    /// new position goes to the callback.
     /// </summary>
     class LaneZoomTool
     {
         private ILaneZoomToolConfiguration settings;
         private ZoomToolWindow laneZoomWindow = new ZoomToolWindow();
         private System.Drawing.Point buttonMouseDownLocation;
+        private int shownLaneIndex;
+        private double shownPosition, shownLeft;
 
-        public LaneZoomTool(ILaneZoomToolConfiguration settings)
+        public LaneZoomTool(ILaneZoomToolConfiguration settings, Action<int, double> laneSeparatorPositionChangedAction)
         {
             this.settings = settings;
             laneZoomWindow.Width = laneZoomWindow.Height = settings.WindowSize;
+            laneZoomWindow.RegistrationZonePositionChangedAction = frame => laneSeparatorPositionChangedAction(shownLaneIndex, shownPosition + frame.X - shownLeft);
         }
 
         public void StoreButtonMouseDownInfo(System.Windows.Forms.Button button)
@@ -33,8 +37,8 @@ namespace TubeScan
         }
 
         /// <summary>
-        /// Cuts InitialZoomSizeInPixel of the image around the divider (kept inside left..right
-        /// and the image) and shows it over the button that was clicked.
+        /// Shows InitialZoomSizeInPixel of the image around the divider (kept inside left..right
+        /// and the image), framed, over the button that was clicked.
         /// </summary>
         public void Show(Bitmap image, int laneIndex, double accuratePosition, double left, double right, int triggerX, int top)
         {
@@ -47,10 +51,11 @@ namespace TubeScan
             int x = (int)Math.Max(Math.Max(0, left), Math.Min(accuratePosition - size / 2.0, maxRight - size));
             x = Math.Max(0, Math.Min(x, image.Width - size));
             int height = Math.Min(size, image.Height);
-            using (Bitmap part = image.Clone(new Rectangle(x, 0, size, height), image.PixelFormat))
-            {
-                laneZoomWindow.Source = part.ToBitmapSource();
-            }
+            laneZoomWindow.Source = image.ToBitmapSource();
+            shownLaneIndex = laneIndex;
+            shownPosition = accuratePosition;
+            shownLeft = x;
+            laneZoomWindow.UpdateRegistrationZone(new Rect(x, 0, size, height));
             laneZoomWindow.Title = "Lane " + laneIndex;
             laneZoomWindow.Left = triggerX - laneZoomWindow.Width / 2;
             laneZoomWindow.Top = top;

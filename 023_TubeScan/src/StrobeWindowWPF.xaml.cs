@@ -111,8 +111,8 @@ namespace TubeScan
             logo.UriSource = new Uri(@"pack://application:,,,/ImageUI;Component/Resources/brilato logo background.png");
             logo.EndInit();
 
-            DPI_X = GD.SystemParametersDpiX;
-            DPI_Y = GD.SystemParametersDpiY;
+            DPI_X = JalbeNix.QLink.UI.DefectImageViewController.SystemParametersDpiX;
+            DPI_Y = JalbeNix.QLink.UI.DefectImageViewController.SystemParametersDpiY;
 
             // DPI_X and DPI_Y are readonly, so they are read before InitializeComponent and are
             // used for every bitmap created later.

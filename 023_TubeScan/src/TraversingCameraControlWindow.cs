@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Brilato.Core;
 using TubeHardware;
 
 namespace TubeScan
@@ -10,7 +11,7 @@ namespace TubeScan
     /// </summary>
     public class TraversingCameraControlWindow : Form
     {
-        private readonly uEyeThreadClass cameraThread;
+        private static uEyeThreadClass cameraThread => GD.Vision as uEyeThreadClass;
         private readonly Label imageLabel = new Label { Location = new Point(12, 12), AutoSize = true };
         private readonly Label calibrationLabel = new Label { Location = new Point(12, 40), AutoSize = true };
         private bool forceUpdate;
@@ -21,9 +22,8 @@ namespace TubeScan
         /// </summary>
         public bool InternalHideTCLiveWindow { get; set; }
 
-        public TraversingCameraControlWindow(uEyeThreadClass cameraThread)
+        public TraversingCameraControlWindow()
         {
-            this.cameraThread = cameraThread;
             Text = "Traversing camera";
             ClientSize = new Size(400, 80);
             Controls.Add(imageLabel);

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Brilato.Core;
 using TubeHardware;
 
 namespace TubeScan
@@ -10,12 +11,11 @@ namespace TubeScan
     /// </summary>
     public class TraversingCameraWindowWPF : Window
     {
-        private readonly uEyeThreadClass cameraThread;
+        private static uEyeThreadClass cameraThread => GD.Vision as uEyeThreadClass;
         private readonly TextBlock status = new TextBlock { Margin = new Thickness(8) };
 
-        public TraversingCameraWindowWPF(uEyeThreadClass cameraThread)
+        public TraversingCameraWindowWPF()
         {
-            this.cameraThread = cameraThread;
             Title = "Traversing camera";
             Width = 400;
             SizeToContent = SizeToContent.Height;

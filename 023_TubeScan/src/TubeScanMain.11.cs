@@ -955,7 +955,7 @@ namespace TubeScan
             }
         }
 
-        private void SetSyncCorrection(bool enableSyncCorrection, bool enableButton)
+        private void SetSyncCorrection(bool enableSyncCorrection, bool enableButton = true)
         {
             // This can be called off the UI thread. Invoke blocks until the button and flag are
             // updated.

@@ -800,7 +800,7 @@ namespace TubeScan
 
                 for (int i = 0; i < results.Length; ++i)
                 {
-                    measurementResultsWindow.SetOfflineResultEntry(i, results[i].type, results[i].defectValue, eventStorageIndex);
+                    measurementResultsWindow.SetOfflineResultEntry(i, results[i].reticleId, results[i].measuredDistance, eventStorageIndex);
                 }
 
                 // Offline mode keeps the chosen historic results from being overwritten by live

@@ -2,6 +2,7 @@ using AuxiliaryFunctions;
 using AuxiliaryFunctions.Extensions;
 using NLog;
 using Brilato.Core;
+using TubeForms.Commands;
 using Brilato.Core.DistanceMonitoring;
 using JalbeNix.CameraLogic.CameraControl;
 using JalbeNix.PdfValidation.HorizontalDistortion;
@@ -410,7 +411,7 @@ namespace TubeScan
 				throw new Exception(UserMessages.THE_SYSTEM_TIME_IS_INVALID);
 			}
 			I2C.RegisterAddressForI2COnStripeCamera = GD.SystemSettings.I2CRegisterAddress;
-			int num = ((!VISION) ? nqEye.GetNumberOfCameras(!CommandLineParser.UseSimArg.UseSimulation, GD.Settings.GetFullNumberOfCamerasExpected()) : CameraService.GetAttachedDevices(dontDescribeHubs: false).Count());
+			int num = ((!VISION) ? nqEye.GetNumberOfCameras(!CommandLineParser.UseSimArg.UseSimulation, GD.Settings.GetFullNumberOfCamerasExpected()) : CameraService.GetAttachedDevices(false).Count());
 			// A camera count that differs from the configured count aborts start-up.
 			if (num != GD.Settings.GetFullNumberOfCamerasExpected())
 			{
@@ -418,8 +419,8 @@ namespace TubeScan
 			}
 			// Expert strobe mode passes a different sync mode value to the cameras.
 			uint strobeSyncMode = ((GD.SystemSettings.StrobeMode == nqStrobeMode.Expert) ? 64u : 2u);
-			nqEyeColorConverter stripeColorConverterMode = GD.SystemSettings.BayerFilter.ColorConversionMode;
-			nqEyeColorConverter trvColorConverterMode = GD.SystemSettings.TraversingCameraConfiguration.CameraImage.BayerFilter.ColorConversionMode;
+			nqEyeColorConverter stripeColorConverterMode = ((CameraLogic.nqBayerFilter)GD.SystemSettings.BayerFilter).ColorConversionMode;
+			nqEyeColorConverter trvColorConverterMode = ((CameraLogic.nqBayerFilter)GD.SystemSettings.TraversingCameraConfiguration.CameraImage.BayerFilter).ColorConversionMode;
 			uint traversingCameraSwVersion = 0u;
 			Dictionary<byte, SerialPortType> dictionary = new Dictionary<byte, SerialPortType>();
 			dictionary.Add(100, SerialPortType.USB);

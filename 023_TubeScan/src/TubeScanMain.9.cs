@@ -170,17 +170,17 @@ namespace TubeScan
 				// writing the defect file.
 				var defectFile_ProductionProperties_LaneDefectProperties = new LaneDefectSizeClassification();
 				var inspectionDefectType = ProcessStripedBitmapRingBufferSnapshot(
-					repeatIndex: rc,
-					EnqueueRepeatNumber: GD.Statistic.ProcessedLines,
-					pStrip: image,
-					aOffsetToMatrixBuff: indexOfCurrentRepeatInLiveView,
-					aImageButtonCount: GD.Production.NumberOfRepeatsToShowInLiveView,
-					blobFilters: aBlobFilters,
-					lfStripeCorrectionAreaStart: stripeCorrectionAreaStart,
-					lfStripeCorrectionAreaEnd: stripeCorrectionAreaEnd,
-					isYCorrectionNeeded: out inspectionHasJustRun,
-					captureBlobPixelData: true,
-					defectFile_ProductionProperties_LaneDefectProperties: defectFile_ProductionProperties_LaneDefectProperties);
+					rc,
+					GD.Statistic.ProcessedLines,
+					image,
+					indexOfCurrentRepeatInLiveView,
+					GD.Production.NumberOfRepeatsToShowInLiveView,
+					aBlobFilters,
+					stripeCorrectionAreaStart,
+					stripeCorrectionAreaEnd,
+					out inspectionHasJustRun,
+					true,
+					defectFile_ProductionProperties_LaneDefectProperties);
 
 				#region On the fly logging functionbility to the defect file
 				// Defect-file logging needs the dynamic roll map and an open defect file.

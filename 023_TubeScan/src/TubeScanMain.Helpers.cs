@@ -61,7 +61,6 @@ namespace TubeScan
         private void CalculateReferenceImageScaling()
         {
             GD.Settings.UserControlWindowScaleWidth = (float)pictureBox_ReferenceImage.Width / (float)GD.Settings.StripeWidthTotalNumberOfUsedPixels;
-            GD.Settings.UserControlWindowScaleHeight = GD.Settings.UserControlWindowScaleWidth;
         }
 
         /// <summary>
@@ -99,7 +98,7 @@ namespace TubeScan
         /// <summary>
         /// The first repeat in maskedReferenceImage (window pixels).
         /// </summary>
-        private Rectangle GetSingleRepeatRectangleFromReferenceImage()
+        internal Rectangle GetSingleRepeatRectangleFromReferenceImage()
         {
             int repeatHeight = (int)Math.Round(GD.Memory.mReference.RowsInUse * GD.Settings.UserControlWindowScaleHeight);
             return new Rectangle(0, 0, maskedReferenceImage.Width, Math.Max(1, Math.Min(repeatHeight, maskedReferenceImage.Height)));

@@ -27,7 +27,7 @@ namespace TubeScan
     /// The main window's start and end: the constructor, the lifecycle handlers the Designer wires,
     /// the service hosts for the workflow editor and the remote requests.
     /// </summary>
-    public partial class TubeScanMain : Form, nqIHardwareInfo
+    public partial class TubeScanMain : Form, nqIHardwareInfo, TubeForms.ITSDebug
     {
         public TubeScanMain()
         {
@@ -66,8 +66,8 @@ namespace TubeScan
             traversingCameraControlWindow = new TraversingCameraControlWindow();
             laneZoomTool = new LaneZoomTool(ServiceExtensions.Settings[SettingsType.LaneZoomTool] as ILaneZoomToolConfiguration, OnLaneSeparatorPositionChangedByZoomWindow);
             registrationZoneZoomTool = new RegistrationZoneZoomTool(ServiceExtensions.Settings[SettingsType.RegistrationZoomTool] as IRegistrationZoneZoomToolConfiguration, OnRegistrationZoneLocationChangedByZoomWindow);
-            stripeCameraErrors = new nqCameraErrorsForm();
-            traversingCameraErrors = new nqCameraErrorsForm();
+            stripeCameraErrors = new nqCameraErrorsForm("Stripe camera errors", () => mEyeThreadClassObject?.CameraErrors.StripeCameras);
+            traversingCameraErrors = new nqCameraErrorsForm("Traversing camera errors", () => mEyeThreadClassObject?.CameraErrors.TraversingCamera);
 
             GenerateLaneSizeButtons();
             GenerateDefectCountButtons();
@@ -237,6 +237,12 @@ namespace TubeScan
             }
             dataServiceHost = fileServiceHost = configServiceHost = jobServiceHost = workflowServiceHost = null;
         }
+        #endregion
+
+        #region TubeForms.ITSDebug: the settings window's debug keys and buttons
+        void TubeForms.ITSDebug.SaveDebugImages(int count) => Debug_EmergencySaveImages(count);
+
+        void TubeForms.ITSDebug.GenerateDebugDefects(int count) => Debug_EmergencyGenerateDefects(count);
         #endregion
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -6,15 +7,15 @@ using TubeHardware;
 namespace TubeScan
 {
     /// <summary>
-    /// Lists the error counters of one camera group (stripe cameras or traversing camera), read
-    /// anew each time the window is shown.
+    /// Lists the error counters of one camera group (stripe cameras or traversing camera) of the
+    /// running camera thread, read anew each time the window is shown.
     /// </summary>
     public class nqCameraErrorsForm : Form
     {
-        private readonly tsCameraErrorCounters counters;
+        private readonly Func<tsCameraErrorCounters> counters;
         private readonly ListBox list = new ListBox { Dock = DockStyle.Fill };
 
-        public nqCameraErrorsForm(string title, tsCameraErrorCounters counters)
+        public nqCameraErrorsForm(string title, Func<tsCameraErrorCounters> counters)
         {
             this.counters = counters;
             Text = title;
@@ -28,8 +29,13 @@ namespace TubeScan
         public void RefreshCounters()
         {
             list.Items.Clear();
-            Add(counters, string.Empty);
-            Add(counters.IS_CAP_STATUS_Errors, "IS_CAP_STATUS: ");
+            tsCameraErrorCounters current = counters();
+            if (current == null)
+            {
+                return;
+            }
+            Add(current, string.Empty);
+            Add(current.IS_CAP_STATUS_Errors, "IS_CAP_STATUS: ");
         }
 
         private void Add(object source, string prefix)

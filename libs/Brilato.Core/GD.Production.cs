@@ -129,7 +129,7 @@ namespace Brilato.Core
                     if (value == s_ReferenceImagePresent)
                         return;
                     s_ReferenceImagePresent = value;
-                    tsProductionData.RaiseReferenceImagePresentChanged(value);
+                    tsProductionData.RaiseReferenceImagePresentChanged();
                 }
             }
 

@@ -276,6 +276,28 @@ namespace Brilato.Core
             {
                 RequestProductionStateChangeEvent?.Invoke(inProduction);
             }
+
+            /// <summary>
+            /// Raised when the live view's zoom changed, so the live view lays its images out
+            /// anew.
+            /// </summary>
+            public static event StrobeWindowZoomChangedEventHandler StrobeWindowZoomChangedEvent;
+
+            public static void RaiseStrobeWindowZoomChangedEvent()
+            {
+                StrobeWindowZoomChangedEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised with true while the live view is to draw no new images (e.g. while its zoom
+            /// is being changed), and with false when it is to draw them again.
+            /// </summary>
+            public static event StrobeWindowChangeSuppressShowImageBufferStateEventHandler StrobeWindowChangeSuppressShowImageBufferStateEvent;
+
+            public static void RaiseStrobeWindowChangeSuppressShowImageBufferStateEvent(bool doSuppress)
+            {
+                StrobeWindowChangeSuppressShowImageBufferStateEvent?.Invoke(doSuppress);
+            }
         }
     }
 }

@@ -49,6 +49,14 @@ namespace Brilato.Core
         }
 
         /// <summary>
+        /// Strength of the sharpening at the chosen level (0 is none), and its radius in image
+        /// pixels.
+        /// </summary>
+        public double Amount => m_SelectedSettingsKey == Strong ? 2.0 : m_SelectedSettingsKey == Weak ? 1.0 : 0.0;
+
+        public double Width => 1.0;
+
+        /// <summary>
         /// The keys of the levels with the names to show.
         /// </summary>
         public IEnumerable<KeyValuePair<string, string>> GetLocalizedKeyNamesRange()

@@ -29,14 +29,15 @@ namespace Brilato.Core
 
         /// <summary>
         /// Raised when the operator sets the trigger offset in millimetres from the debug page:
-        /// the offset, the distance between images (mm), the traversing camera's encoder
-        /// resolution (mm) and the static stripe correction factor.
+        /// the offset, the distance between images (mm), whether the camera runs in hardware full
+        /// resolution mode (GD.Settings), the traversing camera's encoder resolution (mm) and the
+        /// static stripe correction factor.
         /// </summary>
-        public event Action<double, double, double, double> SetTriggerOffsetInMm;
+        public event Action<double, double, bool, double, double> SetTriggerOffsetInMm;
 
         public void RaiseSetTriggerOffsetInMmEvent(double triggerOffset_mm, double distanceBetweenImages_mm, double encoderResolution_mm, double staticStripeCorrectionFactor)
         {
-            SetTriggerOffsetInMm?.Invoke(triggerOffset_mm, distanceBetweenImages_mm, encoderResolution_mm, staticStripeCorrectionFactor);
+            SetTriggerOffsetInMm?.Invoke(triggerOffset_mm, distanceBetweenImages_mm, GD.Settings.TraversingCamera_IsHardwareFullResolutionMode, encoderResolution_mm, staticStripeCorrectionFactor);
         }
     }
 }

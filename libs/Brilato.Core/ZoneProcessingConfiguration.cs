@@ -24,6 +24,21 @@ namespace Brilato.Core
         /// zones.
         /// </summary>
         public bool ShowBlobsInZoneColorsAfterSelectionOfRollmapDefect { get; set; }
+
+        /// <summary>
+        /// The colours of the secondary and the matrix zones (the registered
+        /// ZoneProcessingSettings) as WPF colours.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public System.Windows.Media.Color SecondaryZoneColorWpf => ToWpf(ZoneSettings.SecondaryZoneColor);
+
+        [System.Xml.Serialization.XmlIgnore]
+        public System.Windows.Media.Color MatrixColorWpf => ToWpf(ZoneSettings.MatrixColor);
+
+        private static System.Windows.Media.Color ToWpf(System.Drawing.Color color) => System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
+
+        private static ZoneProcessingSettings ZoneSettings =>
+            JalbeNix.ServiceRegistry.ServiceExtensions.Settings?[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.ZoneProcessing] as ZoneProcessingSettings ?? new ZoneProcessingSettings();
     }
 
     /// <summary>

@@ -37,5 +37,10 @@ namespace Brilato.Core
         /// Name of the capture group that holds the article ID in a parsed roll input.
         /// </summary>
         public const string KeyName_ArticleID = "ArticleID";
+
+        /// <summary>
+        /// How often the live view checks whether the marked defect is to blink on or off.
+        /// </summary>
+        public static readonly TimeSpan StrobeWindowDefectImageBlinkingDispatcherTimerInterval = TimeSpan.FromMilliseconds(50);
     }
 }

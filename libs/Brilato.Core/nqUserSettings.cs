@@ -602,5 +602,26 @@ namespace Brilato.Core
         /// The settings registered under the type, or their defaults while none are registered.
         /// </summary>
         private static T Registered<T>(SettingsType type) where T : class, new() => ServiceExtensions.Settings?[type] as T ?? new T();
+
+        /// <summary>
+        /// The live view's defect view settings: how long a found defect stays marked (ms) and
+        /// whether the live image stands still meanwhile.
+        /// </summary>
+        public long DefectsAfterGlowTime => Registered<nqSystemSettingsDefectViewEnhancement>(SettingsType.DefectViewEnhancement).DefectsAfterGlowTime;
+
+        public bool FreezeLiveViewDuringDefectsAfterGlowTime => Registered<nqSystemSettingsDefectViewEnhancement>(SettingsType.DefectViewEnhancement).FreezeLiveViewDuringDefectsAfterGlowTime;
+
+        /// <summary>
+        /// The sharpening of the live view at the chosen level.
+        /// </summary>
+        public SharpenVisualSettings SharpenVisualSetting => Registered<SharpenVisualSettings>(SettingsType.SharpenVisual);
+
+        /// <summary>
+        /// While a defect is marked, its overlay is shown so many milliseconds, then hidden so
+        /// many.
+        /// </summary>
+        public int DefectBlinkingOnTime { get; set; } = 500;
+
+        public int DefectBlinkingOffTime { get; set; } = 250;
     }
 }

@@ -71,14 +71,14 @@ namespace Brilato.Core
         public static event Action<bool, ulong, double> ReferenceImageChanged;
 
         /// <summary>
-        /// Raised with true when the job gets a reference image and false when it is dropped (see
+        /// Raised when the job gets a reference image and when it is dropped (see
         /// GD.Production.ReferenceImagePresent).
         /// </summary>
-        public static event Action<bool> ReferenceImagePresentChanged;
+        public static event Action ReferenceImagePresentChanged;
 
-        internal static void RaiseReferenceImagePresentChanged(bool present)
+        internal static void RaiseReferenceImagePresentChanged()
         {
-            ReferenceImagePresentChanged?.Invoke(present);
+            ReferenceImagePresentChanged?.Invoke();
         }
 
         internal static void RaiseMachineStoppedStateChanged(bool machineStopped)

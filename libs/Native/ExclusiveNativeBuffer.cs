@@ -560,5 +560,35 @@ namespace Native
         {
             return Wrap(aTo - aFrom, Height);
         }
+
+        /// <summary>
+        /// Copies a bitmap, converted to 32-bit ARGB, into the image from row aFirstRow on (counted
+        /// from TopLine; negative for rows kept before it, e.g. the lines above a reference
+        /// repeat); bitmap rows that fall outside the buffer are left out. The columns in use
+        /// become the part that fits; the caller sets the rows in use.
+        /// </summary>
+        public void FromBitmap(Bitmap aBitmap, int aFirstRow)
+        {
+            CheckNotDisposed();
+            var width = Math.Min(aBitmap.Width, Width);
+            var data = aBitmap.LockBits(new Rectangle(0, 0, width, aBitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            try
+            {
+                for (var row = 0; row < aBitmap.Height; row++)
+                {
+                    long bufferRow = TopLine + aFirstRow + row;
+                    if (IsCircular || (bufferRow >= 0 && bufferRow < Height))
+                    {
+                        CopyMemory(new IntPtr(data.Scan0.ToInt64() + (long) row * data.Stride), RowPointer(aFirstRow + row), width * PixelSize);
+                    }
+                }
+            }
+            finally
+            {
+                aBitmap.UnlockBits(data);
+            }
+
+            ColumnsInUse = width;
+        }
     }
 }

@@ -77,6 +77,55 @@ namespace TubeUtilities
             }
         }
 
+        /// <summary>
+        /// Writes width by height pixels of the buffer from column left and row top into the
+        /// (Bgr32) bitmap, from its row registrationY on; rows that fall outside the bitmap are
+        /// left out. The caller holds the buffer's lock.
+        /// </summary>
+        public static void WritePixels4Bpp(this ExclusiveNativeBuffer buffer, ref nqDynamicWriteableBitmap bitmap, int left, int top, int width, int height, int registrationY)
+        {
+            WritePixels(buffer, bitmap, left, top, width, height, registrationY, false);
+        }
+
+        /// <summary>
+        /// Like WritePixels4Bpp into an 8-bit (Indexed8) bitmap: of each pixel the blue byte, the
+        /// palette index of a defect mask.
+        /// </summary>
+        public static void WritePixels1Bpp(this ExclusiveNativeBuffer buffer, ref nqDynamicWriteableBitmap bitmap, int left, int top, int width, int height, int registrationY)
+        {
+            WritePixels(buffer, bitmap, left, top, width, height, registrationY, true);
+        }
+
+        private static unsafe void WritePixels(ExclusiveNativeBuffer buffer, nqDynamicWriteableBitmap bitmap, int left, int top, int width, int height, int registrationY, bool blueOnly)
+        {
+            WriteableBitmap target = bitmap.Bitmap;
+            width = Math.Min(width, target.PixelWidth);
+            target.Lock();
+            try
+            {
+                for (int y = 0; y < height; y++)
+                {
+                    int row = y + registrationY;
+                    if (row < 0 || row >= target.PixelHeight)
+                        continue;
+                    byte* source = (byte*)RowAddress(buffer, top + y) + left * buffer.BytesPerPixel;
+                    byte* destination = (byte*)target.BackBuffer + (long)row * target.BackBufferStride;
+                    if (!blueOnly)
+                    {
+                        Buffer.MemoryCopy(source, destination, target.BackBufferStride, width * buffer.BytesPerPixel);
+                        continue;
+                    }
+                    for (int x = 0; x < width; x++)
+                        destination[x] = source[x * buffer.BytesPerPixel];
+                }
+                target.AddDirtyRect(new Int32Rect(0, 0, target.PixelWidth, target.PixelHeight));
+            }
+            finally
+            {
+                target.Unlock();
+            }
+        }
+
         private static void Prepare(ref nqDynamicWriteableBitmap bitmap, int width, int height, int dpiX, int dpiY, PixelFormat format, BitmapPalette palette)
         {
             if (bitmap == null || !bitmap.Fits(width, height, format, palette))

@@ -30,5 +30,12 @@ namespace TubeSystem.Objects
         public int Lane => LaneError.Lane;
 
         public bool Accepted => LaneError.Accepted;
+
+        /// <summary>
+        /// Where the defect and its event are stored in the defect file; -1 for none.
+        /// </summary>
+        public int DefectStorageIndex => LaneError.DefectStorageIndex;
+
+        public int EventStorageIndex => LaneError.EventStorageIndex;
     }
 }

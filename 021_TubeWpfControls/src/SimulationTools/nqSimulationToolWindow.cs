@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -30,7 +29,11 @@ namespace TubeWpfControls.SimulationTools
         public event GetStatisticParamsEventHandler EvtGetStatisticParams;
         public event Func<long> EvtGetCameraToTargetLines;
         public event Func<long> EvtGetCameraToWasteLines;
-        public event Func<System.Drawing.Bitmap> EvtGetBitmap;
+        /// <summary>
+        /// One repeat of the simulation file from the given line on; a negative line counts from
+        /// the file's end.
+        /// </summary>
+        public event Func<long, BitmapSource> EvtGetBitmap;
 
         public nqSimulationToolWindow()
         {
@@ -75,22 +78,18 @@ namespace TubeWpfControls.SimulationTools
                 EvtGetCameraToWasteLines != null ? EvtGetCameraToWasteLines() : 0);
         }
 
+        /// <summary>
+        /// Shows the repeat at the target: the camera's accumulated line less the camera to target
+        /// distance.
+        /// </summary>
         private void ShowBitmap()
         {
-            System.Drawing.Bitmap bitmap = EvtGetBitmap?.Invoke();
-            if (bitmap == null)
+            long line = (EvtGetAccumulatedCameraLine != null ? EvtGetAccumulatedCameraLine() : 0) - (EvtGetCameraToTargetLines != null ? EvtGetCameraToTargetLines() : 0);
+            BitmapSource bitmap = EvtGetBitmap?.Invoke(line);
+            if (bitmap != null)
             {
-                return;
+                m_Image.Source = bitmap;
             }
-            var stream = new MemoryStream();
-            bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-            stream.Position = 0;
-            var image = new BitmapImage();
-            image.BeginInit();
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.StreamSource = stream;
-            image.EndInit();
-            m_Image.Source = image;
         }
     }
 }

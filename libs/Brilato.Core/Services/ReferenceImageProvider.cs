@@ -74,7 +74,7 @@ namespace Brilato.Core.Services
             GD.SystemProvider.RaiseRefreshReferenceImageEvent();
         }
 
-        private void OnReferenceImagePresentChanged(bool present)
+        private void OnReferenceImagePresentChanged()
         {
             ReferenceImagePresentChanged();
         }

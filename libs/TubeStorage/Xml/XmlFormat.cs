@@ -228,13 +228,15 @@ namespace TubeStorage.Xml
                 }
                 foreach (PropertyInfo property in level.GetProperties(Declared))
                 {
-                    if (property.GetIndexParameters().Length > 0 || names.Contains(property.Name))
-                    {
-                        continue;
-                    }
+                    // XmlIgnore is checked first: the signature of an ignored property is not
+                    // read, so it may name a type that does not load here (WPF under Mono).
                     if (property.IsDefined(typeof(XmlIgnoreAttribute), true))
                     {
                         names.Add(property.Name);
+                        continue;
+                    }
+                    if (property.GetIndexParameters().Length > 0 || names.Contains(property.Name))
+                    {
                         continue;
                     }
                     MethodInfo getter = property.GetGetMethod(true);

@@ -3,7 +3,8 @@ using TubeContracts.Enums;
 namespace TubeContracts.Inspection.RollCounter
 {
     /// <summary>
-    /// Counts for the roll; most methods take repeatCount to limit the range of repeats counted.
+    /// Counts for the roll; most methods take repeatCount to limit the range of repeats counted
+    /// (a negative one, the default where there is one, counts them all).
     /// </summary>
     public interface IRollCounterRead : IRollCounterObjectQueries
     {
@@ -27,18 +28,18 @@ namespace TubeContracts.Inspection.RollCounter
         /// Repeats counted as defective at the given size, optionally counting uninspected repeats
         /// as defective.
         /// </summary>
-        int GetDefectiveRepeatCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
+        int GetDefectiveRepeatCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
         int GetDefectiveLabelCount(bool defectForNotInspected, LaneDefectSize size, int repeatCount);
         /// <summary>
         /// Counterpart of GetDefectiveRepeatCount using the same inspection and size options.
         /// </summary>
-        int GetGoodRepeatCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
+        int GetGoodRepeatCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
 
         /// <summary>
         /// Good images under the same inspection and size options as the defective counts.
         /// </summary>
-        int GetGoodImageCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
-        int GetGoodImageCountOfLane(int lane, bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
+        int GetGoodImageCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
+        int GetGoodImageCountOfLane(int lane, bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
         int GetNotInspectedLabelCount(int repeatCount);
         int GetNotInspectedRepeatCount(int repeatCount);
         int GetNotInspectedImageCount(int repeatCount);
@@ -54,12 +55,12 @@ namespace TubeContracts.Inspection.RollCounter
         int GetRepeatCount();
         int GetImageCountOfLane(int repeatCount);
         int GetImageCount(int repeatCount);
-        int GetDefectiveImageCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
+        int GetDefectiveImageCount(bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
         /// <summary>
         /// Counts only defects of exactly this size, with no inspection option.
         /// </summary>
         int GetDefectiveImageCountOfSize(LaneDefectSize size, int repeatCount);
-        int GetDefectiveImageCountOfLane(int lane, bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount);
+        int GetDefectiveImageCountOfLane(int lane, bool inspectionOffAsDefect, LaneDefectSize filter, int repeatCount = -1);
         /// <summary>
         /// Defective images of one lane at the given size.
         /// </summary>
