@@ -130,14 +130,7 @@ namespace Brilato.Core
         public void UpdateSingleRepeat(Rectangle selection)
         {
             ExclusiveNativeBuffer reference = (ServiceExtensions.Services[ServiceType.ReferenceImageService] as IReferenceImageService)?.ReferenceImage;
-            SingleRepeatImage?.Dispose();
-            SingleRepeatImage = null;
-            m_Repeat = null;
-            m_Gray = null;
-            m_Width = m_Height = m_ColumnsInUse = 0;
-            ResetAutoMatrixData();
-            ClearMagicWandBuffer();
-            ClearLabelBitmap();
+            ClearPixelMapMemoryData();
             if (reference == null || selection.Width <= 0 || selection.Height <= 0)
             {
                 return;
