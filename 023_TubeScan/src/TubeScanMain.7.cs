@@ -291,6 +291,22 @@ namespace TubeScan
 			DebugOutput.tbxBestMatch.AppendText(string.Format("Activate emergency image save for {0} errors.\r\n", count));
 		}
 
+		/// <summary>
+		/// With a traversing camera, its sync LEDs are calibrated once at start (an off and an on
+		/// image of the master camera's stripe); the calibration window shows them until the camera
+		/// thread reports the calibration complete.
+		/// </summary>
+		private void StartLedStartupCalibration()
+		{
+			if (GD.SystemSettings.TraversingCameraExpected || CommandLineParser.Arguments.Instance["TcGuiSimulation"].IsSet)
+			{
+				GD.SystemProvider.TraversingCamera.SyncLedsCalibrationCompleteEvent += TraversingCamera_SyncLedsCalibrationCompleteEvent;
+				LedStartupCalibrationWindow = new nqLedStartupCalibrationWindow();
+				LedStartupCalibrationWindow.Show(this);
+				mEyeThreadClassObject.StartLedSynchronistaionCalibration();
+			}
+		}
+
 		private void TraversingCamera_SyncLedsCalibrationCompleteEvent()
 		{
 			if (InvokeRequired)
@@ -490,6 +506,7 @@ namespace TubeScan
 			// follow according to production flags. Data processing is skipped in capture-only
 			// mode.
 			StartCameraThreadClassObject(mEyeThreadClassObject);
+			StartLedStartupCalibration();
 			if (GD.Production.RunDynamicRollMap)
 			{
 				CreateAndStartDynamicRollMapProcessingThread();

@@ -68,6 +68,7 @@ namespace TubeScan
             registrationZoneZoomTool = new RegistrationZoneZoomTool(ServiceExtensions.Settings[SettingsType.RegistrationZoomTool] as IRegistrationZoneZoomToolConfiguration, OnRegistrationZoneLocationChangedByZoomWindow);
             stripeCameraErrors = new nqCameraErrorsForm("Stripe camera errors", () => mEyeThreadClassObject?.CameraErrors.StripeCameras);
             traversingCameraErrors = new nqCameraErrorsForm("Traversing camera errors", () => mEyeThreadClassObject?.CameraErrors.TraversingCamera);
+            performanceCounterCpuUsage = new PerformanceCounter("Processor", "% Processor Time", "_Total");
 
             GenerateLaneSizeButtons();
             GenerateDefectCountButtons();

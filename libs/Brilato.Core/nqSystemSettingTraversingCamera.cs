@@ -62,7 +62,7 @@ namespace Brilato.Core
         /// <summary>
         /// The stepper motor that moves the traversing camera across the web.
         /// </summary>
-        public class nqStepperMotor : TubeContracts.Configuration.IStepperMotorConfiguration
+        public class nqStepperMotor : TubeContracts.Configuration.IStepperMotorConfiguration, TubeHardware.StepperMotor.Parameters.nqIStepperMotorParameters
         {
             public double LengthOfTraverse_mm { get; set; } = 1000;
             public double TraverseResolution_mm { get; set; } = 0.1;
@@ -72,6 +72,42 @@ namespace Brilato.Core
             /// Steps the motor keeps away from each limit switch.
             /// </summary>
             public int SafetyDistanceFromLimitsInSteps { get; set; }
+
+            /// <summary>
+            /// What the camera thread sends to the motor's driver when it initialises it: the
+            /// drive (motor parameters) and the stall detection, each per direction.
+            /// </summary>
+            public nqMotorParameters MotorParameters { get; set; } = new nqMotorParameters();
+            public nqStallParameters StallParameters { get; set; } = new nqStallParameters();
+
+            TubeHardware.StepperMotor.Parameters.nqIMotorParameters TubeHardware.StepperMotor.Parameters.nqIStepperMotorParameters.MotorParameters => MotorParameters;
+            TubeHardware.StepperMotor.Parameters.nqIStallParameters TubeHardware.StepperMotor.Parameters.nqIStepperMotorParameters.StallParameters => StallParameters;
+
+            public class nqMotorParameters : TubeHardware.StepperMotor.Parameters.nqIMotorParameters
+            {
+                public int Ihold_Forward { get; set; }
+                public int Ihold_Reverse { get; set; }
+                public int Irun_Forward { get; set; }
+                public int Irun_Reverse { get; set; }
+                public int Vmax_Forward { get; set; }
+                public int Vmax_Reverse { get; set; }
+                public int Vmin_Forward { get; set; }
+                public int Vmin_Reverse { get; set; }
+                public int Acc_Forward { get; set; }
+                public int Acc_Reverse { get; set; }
+                public int AccShape_Forward { get; set; }
+                public int AccShape_Reverse { get; set; }
+            }
+
+            public class nqStallParameters : nqMotorParameters, TubeHardware.StepperMotor.Parameters.nqIStallParameters
+            {
+                public int AbsThr_Forward { get; set; }
+                public int AbsThr_Reverse { get; set; }
+                public int DelThr_Forward { get; set; }
+                public int DelThr_Reverse { get; set; }
+                public int FS2StallEN_Forward { get; set; }
+                public int FS2StallEN_Reverse { get; set; }
+            }
         }
 
         /// <summary>
