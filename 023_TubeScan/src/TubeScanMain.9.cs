@@ -397,6 +397,7 @@ namespace TubeScan
 					{
 						GD.TCProduction.CurrentTriggerAbsolutePosition_lines = localLongPositionOfCaptureImage;
 						GD.TCProduction.TriggerPosition_lines = intPosOfCaptureImage;
+						GD.SystemProvider.TraversingCamera.RaiseNewLedCode(localLongPositionOfCaptureImage, intPosOfCaptureImage, GD.TCProduction.RepeatCounterTotalOfSequenceStart, m_RollCounter.RepeatCount);
 					}
 
 				} // end read traversing camera available
