@@ -43,6 +43,8 @@ using TubeWpfControls.MVVM;
 using Ghostscript.NET.Processor;
 using System.Linq;
 
+[assembly: InternalsVisibleTo("TubeScan.Tests")]
+
 namespace TubeScan
 {
   static class Program

@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Brilato.Core;
+using Brilato.Core.Services;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Enums;
+using TubeScan.Tests.Helpers;
+using TubeSystem;
+using Xunit;
+using TS = global::TubeScan;
+
+namespace TubeScan.Tests.TubeScan
+{
+    /// <summary>
+    /// Program's start helpers as Main calls them, on a configuration folder of their own.
+    /// </summary>
+    [Collection("nqDirectory")]
+    public class ProgramStartTests : IDisposable
+    {
+        private readonly TempFolder m_Folder = new TempFolder();
+
+        public ProgramStartTests()
+        {
+            nqDirectory.BasePath = m_Folder.Path;
+            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
+            ServiceExtensions.Services.Uninitialize();
+        }
+
+        public void Dispose()
+        {
+            ServiceExtensions.Services.Uninitialize();
+            nqDirectory.BasePath = null;
+            m_Folder.Dispose();
+        }
+
+        /// <summary>
+        /// Program's private static start helpers (typeof of another 023 class: Program's own
+        /// static fields are not needed to find it).
+        /// </summary>
+        private static object CallProgram(string method)
+        {
+            Type program = typeof(TS.RollmapTrackBuilder).Assembly.GetType("TubeScan.Program");
+            try
+            {
+                return program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        [Theory]
+        [InlineData("<SystemSettings><CurrentLanguage value=\"1\" /></SystemSettings>", Language.nqEnglish)]
+        [InlineData("<SystemSettings><CurrentLanguage value=\"nqPolish\" /></SystemSettings>", Language.nqPolish)]
+        [InlineData("<SystemSettings><CurrentLanguage value=\"Klingon\" /></SystemSettings>", Language.German)]
+        [InlineData("<SystemSettings />", Language.German)]
+        [InlineData(null, Language.German)]
+        public void TheLanguageIsReadAsNumberOrNameAndFallsBackToGerman(string systemSettings, Language expected)
+        {
+            if (systemSettings != null)
+            {
+                File.WriteAllText(Path.Combine(nqDirectory.pathRenlatixConfig, nqFile.DefinitionSystemSettingsFileName), systemSettings);
+            }
+
+            Assert.Equal(expected, (Language)CallProgram("GetLanguage"));
+        }
+
+        [Fact]
+        public void TheStartRegistersEachSettingUnderItsOwnTypes()
+        {
+            new StorageService();
+            new SettingsService();
+            Assert.True(ServiceExtensions.Services.Initialize());
+
+            CallProgram("RegisterSettings");
+
+            Assert.IsType<TS.CameraSettings>(ServiceExtensions.Settings[SettingsType.CameraSettings]);
+            Assert.IsType<ClearLabelInspectionSettings>(ServiceExtensions.Settings[SettingsType.ClearLabelInspection]);
+            var clashes = ServiceExtensions.Settings.RegisteredSettings.SelectMany(s => s.Type.Distinct())
+                .GroupBy(type => type).Where(g => g.Count() > 1).Select(g => g.Key);
+            Assert.Empty(clashes);
+        }
+    }
+}
