@@ -31,7 +31,7 @@ namespace TubeScan
             var infos = new BlobInfoExtractor(rollTicket);
             foreach (nqBlobFilter filter in blobFilters)
             {
-                for (int blob = 0; blob < filter.GetBlobCount(); blob++)
+                for (int blob = 1; blob <= filter.GetBlobCount(); blob++)
                 {
                     filter.GetBlobsBounds(blob, out int left, out int top, out int right, out int bottom);
                     infos.m_Boxes.Add(Rectangle.FromLTRB(left - regX, top, right - regX + 1, bottom + 1));

@@ -87,6 +87,30 @@ namespace TubeScan.Tests.TubeScan
         }
 
         [Fact]
+        public void BlobBoxesAreMovedBackByTheRegistrationAndTheirUnionIsTheBoxOfAll()
+        {
+            var filter = new nqBlobFilter(32, 16, 1);
+            using (var featureMap = new ExclusiveNativeBuffer(0, 32, 16, false))
+            {
+                foreach (var (x, y) in new[] { (4, 2), (5, 2), (5, 3), (20, 10) })
+                {
+                    System.Runtime.InteropServices.Marshal.WriteInt32(featureMap.MemoryPtr, y * featureMap.Stride + x * featureMap.BytesPerPixel, 0xFF);
+                }
+                filter.Process(featureMap);
+            }
+
+            var infos = TS.BlobInfoExtractor.ReadBlobInfos(new[] { filter }, 3, null);
+
+            var box = System.Drawing.Rectangle.Empty;
+            Assert.True(infos.GetDefectBox(-1, ref box));
+            Assert.Equal(System.Drawing.Rectangle.FromLTRB(1, 2, 18, 11), box);
+            Assert.True(infos.GetDefectBox(0, ref box));
+            Assert.Equal(System.Drawing.Rectangle.FromLTRB(1, 2, 3, 4), box);
+            Assert.False(infos.GetDefectBox(2, ref box));
+            Assert.Equal(System.Drawing.Rectangle.FromLTRB(1, 2, 3, 4), box);
+        }
+
+        [Fact]
         public void AZoomedStrobePartTakesTheScreensShapeInsideTheImageAndIsDrawnCentred()
         {
             var zoom = new ZoomConfig();

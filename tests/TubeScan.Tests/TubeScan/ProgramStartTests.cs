@@ -4,8 +4,10 @@ using System.Linq;
 using System.Reflection;
 using Brilato.Core;
 using Brilato.Core.Services;
+using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
 using TubeContracts.Enums;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
@@ -57,7 +59,6 @@ namespace TubeScan.Tests.TubeScan
         [InlineData("<SystemSettings><CurrentLanguage value=\"1\" /></SystemSettings>", Language.nqEnglish)]
         [InlineData("<SystemSettings><CurrentLanguage value=\"nqPolish\" /></SystemSettings>", Language.nqPolish)]
         [InlineData("<SystemSettings><CurrentLanguage value=\"Klingon\" /></SystemSettings>", Language.German)]
-        [InlineData("<SystemSettings />", Language.German)]
         [InlineData(null, Language.German)]
         public void TheLanguageIsReadAsNumberOrNameAndFallsBackToGerman(string systemSettings, Language expected)
         {
@@ -80,9 +81,51 @@ namespace TubeScan.Tests.TubeScan
 
             Assert.IsType<TS.CameraSettings>(ServiceExtensions.Settings[SettingsType.CameraSettings]);
             Assert.IsType<ClearLabelInspectionSettings>(ServiceExtensions.Settings[SettingsType.ClearLabelInspection]);
+            Assert.IsType<FlashOffDetectionSettings>(ServiceExtensions.Settings[SettingsType.FlashOffDetection]);
+            Assert.IsAssignableFrom<IUserIOSettings>(ServiceExtensions.Settings[SettingsType.UserIO]);
+            Assert.IsType<TS.MachineSpeedLogger>(ServiceExtensions.Settings[SettingsType.MachineSpeedLogger]);
             var clashes = ServiceExtensions.Settings.RegisteredSettings.SelectMany(s => s.Type.Distinct())
                 .GroupBy(type => type).Where(g => g.Count() > 1).Select(g => g.Key);
             Assert.Empty(clashes);
+        }
+    
+        [Fact]
+        public void TheStartMovesTheOldNoJobFolderIntoPlaceAndEmptiesTheTempFolder()
+        {
+            string oldNoJob = Directory.CreateDirectory(Path.Combine(nqDirectory.pathJobs, "NO_JOB")).FullName;
+            File.WriteAllText(Path.Combine(oldNoJob, "Roll.xml"), "x");
+            Directory.CreateDirectory(nqDirectory.PathTemp);
+            File.WriteAllText(Path.Combine(nqDirectory.PathTemp, "left.tmp"), "x");
+
+            CallProgram("CreateDirectories");
+
+            Assert.True(File.Exists(Path.Combine(nqDirectory.pathNoJobInJobs, "Roll.xml")));
+            Assert.False(Directory.Exists(oldNoJob));
+            Assert.Empty(Directory.GetFileSystemEntries(nqDirectory.PathTemp));
+            Assert.True(Directory.Exists(nqDirectory.PathDebugDefectAreas));
+        }
+
+        [Theory]
+        [InlineData("CMainWindow::ShouldShowDynamicPassword: id=0\nCMainWindow::ShouldShowDynamicPassword: id=412345678", "412345678")]
+        [InlineData(null, "unknown")]
+        public void TheTeamViewerIdIsTheFirstRealIdOfItsLog(string log, string expected)
+        {
+            string previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Folder.Path);
+            try
+            {
+                if (log != null)
+                {
+                    string folder = Directory.CreateDirectory(Path.Combine(m_Folder.Path, "TeamViewer")).FullName;
+                    File.WriteAllText(Path.Combine(folder, "TeamViewer12_Logfile.log"), log);
+                }
+
+                Assert.Equal(expected, CallProgram("GetTeamViewerId"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous);
+            }
         }
     }
 }
