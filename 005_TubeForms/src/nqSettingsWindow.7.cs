@@ -302,6 +302,8 @@ namespace TubeForms
 
         private void nqCheckBox_HasAlt1WebViewing_CheckedChanged(object sender, EventArgs e)
         {
+            string selectedKey = WebViewingSettings.SelectedSettingsKey;
+            bool mirrorLeftRight = WebViewingSettings.MirrorLeftRight;
             WebViewingSettings.AllowAlt1WebViewing = nqCheckBox_HasAlt1WebViewing.Checked;
             SetEnabledAlt1(WebViewingSettings.AllowAlt1WebViewing);
             // When alternative viewing is disabled while it is active, selection falls back to the
@@ -309,6 +311,11 @@ namespace TubeForms
             if (!WebViewingSettings.AllowAlt1WebViewing && WebViewingSettings.SelectedSettingsKey != "NORMAL")
             {
                 WebViewingSettings.SelectedSettingsKey = "NORMAL";
+            }
+            // The way in use changed: the main window sets the cameras and the IO to it.
+            if (WebViewingSettings.SelectedSettingsKey != selectedKey)
+            {
+                GD.SystemProvider.RaiseChangeWebViewingSetting((nqWebViewingSetting)WebViewingSettings.GetSettings(WebViewingSettings.SelectedSettingsKey), mirrorLeftRight != WebViewingSettings.MirrorLeftRight);
             }
         }
         /// <summary>

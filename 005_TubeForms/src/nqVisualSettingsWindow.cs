@@ -157,7 +157,8 @@ namespace TubeForms
         /// <summary>
         /// The zoom panel is disabled and the live view draws no new images while the action runs,
         /// so the zoom buttons and drag cannot fire again mid-update; afterwards the live view lays
-        /// out the new zoom. With the suppress flag set, neither happens.
+        /// out the new zoom and shows its last image again. With the suppress flag set, neither
+        /// happens.
         /// </summary>
         private void ProcessAndUpdateStrobeWindow(Action action, bool suppressStrobeWindowUpdateRequest = false)
         {
@@ -172,6 +173,7 @@ namespace TubeForms
             {
                 GD.SystemProvider.RaiseStrobeWindowChangeSuppressShowImageBufferStateEvent(false);
                 GD.SystemProvider.RaiseStrobeWindowZoomChangedEvent();
+                GD.SystemProvider.RaiseRequestStrobeWindowUpdateEvent();
                 panel_StrobeWindowZoomControls.Enabled = true;
             }
         }

@@ -501,6 +501,7 @@ namespace TubeScan
             this.butSimulationDebugView.Click += new System.EventHandler(this.butSimulationDebugView_Click);
             this.butSimulationDebugView.Paint += new System.Windows.Forms.PaintEventHandler(this.butSimulationDebugView_Paint);
             this.butSimulationDebugView.MouseEnter += new System.EventHandler(this.butSimulationDebugView_MouseEnter);
+            this.butSimulationDebugView.MouseHover += new System.EventHandler(this.butSimulationDebugView_MouseHover);
             this.butSimulationDebugView.MouseLeave += new System.EventHandler(this.butSimulationDebugView_MouseLeave);
             // 
             // pictureBox_ReferenceImage

@@ -196,18 +196,20 @@ namespace TubeScan
             float scaleY = GD.Settings.UserControlWindowScaleHeight;
             foreach (MeasurementData zone in zones)
             {
-                RectangleF text = RectangleF.Empty;
                 foreach (ReticleData reticle in zone.Reticles)
                 {
                     Rectangle area = reticle.ProcessingArea;
-                    var scaled = new RectangleF(area.X * scaleX, area.Y * scaleY + verticalZoneShift, area.Width * scaleX, area.Height * scaleY);
-                    graphics.DrawRectangle(penMeasurementZone, scaled.X, scaled.Y, scaled.Width, scaled.Height);
-                    text = text.IsEmpty ? scaled : RectangleF.Union(text, scaled);
+                    graphics.DrawRectangle(penMeasurementZone, area.X * scaleX, area.Y * scaleY + verticalZoneShift, area.Width * scaleX, area.Height * scaleY);
                 }
                 string result = zone.GetResult(out bool previousFailed);
-                if (!text.IsEmpty && !string.IsNullOrEmpty(result))
+                if (zone.Reticles.Count > 0 && !string.IsNullOrEmpty(result))
                 {
-                    graphics.DrawString(result, fontMeasurementZone, zone.Failed ? Brushes.Red : penMeasurementZone.Brush, text.Right + 2, text.Top);
+                    // The label sits between the zone's reticles, joined to them by a line; the
+                    // zones of a multi zone (ParentId above 0) label from their shared reticle.
+                    Rectangle label = zone.ParentId > 0
+                        ? GetMultiZoneLabelRectangle(zones, zone, graphics, verticalZoneShift)
+                        : GetMeasurementLabelRectangle(zone, graphics, verticalZoneShift);
+                    graphics.DrawString(result, fontMeasurementZone, zone.Failed ? Brushes.Red : penMeasurementZone.Brush, label.Location);
                 }
             }
         }

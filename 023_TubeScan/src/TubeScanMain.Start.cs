@@ -20,6 +20,7 @@ using TubeHardware;
 using TubeResources;
 using TubeLog;
 using TubeSystem;
+using TubeSystem.StateManager.Production;
 
 namespace TubeScan
 {
@@ -102,9 +103,12 @@ namespace TubeScan
             SetPrimaryMonitorFormSize(this);
             GD.ReInitFromDirectory(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir, true, true, pictureBox_ReferenceImage.Width, false);
             GD.SystemProvider.RaiseLoadJobEvent(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
+            // The order storage is woken up now, so it is up when the first order is read.
+            QLinkManager.Instance.StartQLinkNAS();
             AttachToEvents();
             AttachServiceUIHandler();
             AttachRemoteHandlers();
+            AttachStateHandlers();
             try
             {
                 InitializeAfterGDLoad();
@@ -184,6 +188,36 @@ namespace TubeScan
         }
 
         /// <summary>
+        /// The production, machine, settings and window changes the main window follows: its
+        /// controls, queues, zones and live view are brought up to date.
+        /// </summary>
+        private void AttachStateHandlers()
+        {
+            GD.Production.State.StateChanged += (Action<IProductionState>)(Invoker<IProductionState>)new Action<IProductionState>(ProductionStateManager_StateChanged);
+            tsProductionData.MachineStoppedStateChanged += (Action<bool>)(Invoker<bool>)new Action<bool>(Production_MachineStoppedStateChanged);
+            GD.SystemProvider.RequestProductionStateChangeEvent += (Action<bool>)(Invoker<bool>)new Action<bool>(OnProductionStateChangeRequest);
+            GD.SystemProvider.RepeatLengthChangedEvent += (Action)(Invoker)new Action(OnRepeatLengthChanged);
+            GD.SystemProvider.TargetPositionChanged += (Action)(Invoker)new Action(OnTargetPositionChanged);
+            GD.SystemProvider.ShowDefectQueueChanged += (Action)(Invoker)new Action(SystemProvider_ShowDefectQueueChanged);
+            GD.SystemProvider.LoadNewJobFinished += (Action<bool>)(Invoker<bool>)new Action<bool>(SystemProvider_LoadNewJobFinished);
+            GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
+            // The zone and mask editors ask for new min/max images when they close: the mask changed.
+            GD.SystemProvider.InvalidateMinMaxImagesEvent += OnMaskChanged;
+            SystemProvider.Instance.MeasurementZoneSettingsChangedEvent += (Action)(Invoker)new Action(SystemProvider_MeasurementZoneSettingsChangedEvent);
+            m_RollSettings.PropertyChanged += ((Invoker<object, PropertyChangedEventArgs>)new Action<object, PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
+            if (traversingCameraControlWindow != null)
+            {
+                traversingCameraControlWindow.VisibleChanged += (sender, e) =>
+                {
+                    if (!((Form)sender).Visible)
+                    {
+                        AfterTraversingCameraControlWindowHide();
+                    }
+                };
+            }
+        }
+
+        /// <summary>
         /// Opens the five hosts the workflow editor's online mode reads (WcfServiceEndpoints: one
         /// port or pipe per contract, the workflow host also serving the roll ticket changes).
         /// </summary>
@@ -194,6 +228,7 @@ namespace TubeScan
             data.ReadAllMachineCounters += DefectsData_ReadAllMachineCounters;
             var config = new WcfConfigService();
             config.GetStaticSizesEvt += ConfigServer_GetStaticSizesEvt;
+            config.GetLaneInfoEvt += ConfigServer_GetLaneInfoEvt;
             var job = new WcfJobService();
             job.GetAllJobDataEvt += JobServer_GetAllJobDataEvt;
             var workflow = new WcfWorkflowService(currentRollTicket);

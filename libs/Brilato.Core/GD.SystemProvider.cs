@@ -268,13 +268,14 @@ namespace Brilato.Core
             }
 
             /// <summary>
-            /// Raised to ask for the production to start (true) or stop (false).
+            /// Raised to ask for the production state to move on (on to off or off to on), with
+            /// whether a stop is to be confirmed by the user first.
             /// </summary>
             public static event Action<bool> RequestProductionStateChangeEvent;
 
-            public static void RaiseRequestProductionStateChangeEvent(bool inProduction)
+            public static void RaiseRequestProductionStateChangeEvent(bool confirmationRequired)
             {
-                RequestProductionStateChangeEvent?.Invoke(inProduction);
+                RequestProductionStateChangeEvent?.Invoke(confirmationRequired);
             }
 
             /// <summary>
@@ -297,6 +298,32 @@ namespace Brilato.Core
             public static void RaiseStrobeWindowChangeSuppressShowImageBufferStateEvent(bool doSuppress)
             {
                 StrobeWindowChangeSuppressShowImageBufferStateEvent?.Invoke(doSuppress);
+            }
+
+            /// <summary>
+            /// Raised when the live view is to show its last image again (e.g. after the visual
+            /// settings changed), from whichever source it came.
+            /// </summary>
+            public static event Action RequestStrobeWindowUpdateEvent;
+
+            public static void RaiseRequestStrobeWindowUpdateEvent()
+            {
+                RequestStrobeWindowUpdateEvent?.Invoke();
+            }
+
+            /// <summary>
+            /// Raised when the defect queue was switched on or off (GD.Production.AllowDefectQueue).
+            /// </summary>
+            public static event Action ShowDefectQueueChanged;
+
+            public static void RaiseShowDefectQueueChanged()
+            {
+                ShowDefectQueueChanged?.Invoke();
+            }
+
+            public static void RaiseChangeWebViewingSetting(nqWebViewingSetting webViewingSetting, bool leftRightMirrorIsChanged)
+            {
+                ChangeWebViewingSetting?.Invoke(webViewingSetting, leftRightMirrorIsChanged);
             }
         }
     }

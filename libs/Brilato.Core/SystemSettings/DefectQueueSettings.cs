@@ -20,10 +20,21 @@ namespace Brilato.Core.SystemSettings
 
         public string Name => "DefectQueue";
 
+        /// <summary>
+        /// Whether the defect queue is shown (GD.Production.AllowDefectQueue); a change is
+        /// announced through GD.SystemProvider.ShowDefectQueueChanged.
+        /// </summary>
         public bool Show
         {
             get { return m_Show; }
-            set { SetValue(ref m_Show, value); }
+            set
+            {
+                if (SetValue(ref m_Show, value))
+                {
+                    GD.Production.AllowDefectQueue = value;
+                    GD.SystemProvider.RaiseShowDefectQueueChanged();
+                }
+            }
         }
 
         public UsedDefectQueue UsedQueue

@@ -26,6 +26,7 @@ namespace TubeScan.Tests.Services
 
         public void Dispose()
         {
+            Brilato.Core.GD.Production.OrderManagement.Reset();
             ServiceExtensions.Services.Uninitialize();
         }
 
@@ -58,6 +59,9 @@ namespace TubeScan.Tests.Services
             Assert.Equal(1, m_Connect.Splice(new SpliceRequest { ArticleID = "B" }).RollCount);
 
             Assert.Equal(new[] { "template TplA", "repeat 300 2 200 5 2", "splice", "repeat 300 2 200 5 2", "splice" }, requests);
+            // The press's order is the production's order, so the roll ticket and the PDF review read it.
+            var production = Brilato.Core.GD.Production.OrderManagement.Current;
+            Assert.Equal(("O1", "B"), (production.OrderID, production.CurrentPosition.ArticleID));
             ConnectOrder order = m_Connect.GetCurrentOrder().Order;
             Assert.Equal("O1", order.OrderID);
             Assert.Equal(new[] { ConnectRollState.Finished, ConnectRollState.Finished }, order.Positions[0].Rolls.Select(r => r.State).ToArray());

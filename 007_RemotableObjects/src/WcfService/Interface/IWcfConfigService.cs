@@ -15,5 +15,12 @@ namespace RemotableObjects.WcfService.Interface
         /// </summary>
         [OperationContract]
         Stream GetStaticSizes();
+
+        /// <summary>
+        /// uint32 lanes in use, int32 count of all lanes, per lane int32 left, int32 width, bool
+        /// enabled, then uint32 11.
+        /// </summary>
+        [OperationContract]
+        Stream GetLaneInfo();
     }
 }

@@ -52,6 +52,20 @@ namespace TubeSystem.Workflow.NetCounters
         }
 
         /// <summary>
+        /// Makes an order kept elsewhere (the press's, QLink connect) the current one as it is,
+        /// with its own positions.
+        /// </summary>
+        public void Change(Order order)
+        {
+            if (ReferenceEquals(Current, order))
+                return;
+
+            log.Info("Order changed from '{0}' to '{1}'", Current?.OrderID, order.OrderID);
+            Current = order;
+            OrderChanged?.Invoke(Current);
+        }
+
+        /// <summary>
         /// No order is current any more; the next roll gets no given roll ID.
         /// </summary>
         public void Reset()

@@ -17,8 +17,8 @@ namespace Brilato.Core.Services.QLinkConnect
     /// the rolls made on each position; the roll of the position in production is the last one
     /// in production. Requests the inspection must carry out (splice, system states, loading a
     /// roll or a template, a new repeat layout) are raised as events of the notification side;
-    /// the inspection's notifications go out through InspectionEvent. The orders live as long as
-    /// the program. A request that can't be served throws a QLinkConnectException.
+    /// the inspection's notifications go out through InspectionEvent. The order in production is
+    /// the production's current order as well. The orders live as long as the program. A request that can't be served throws a QLinkConnectException.
     /// </summary>
     public class QLinkConnectService : IQLinkConnectService, IQLinkConnectNotificationService, IInitializableService
     {
@@ -348,7 +348,8 @@ namespace Brilato.Core.Services.QLinkConnect
         }
 
         /// <summary>
-        /// Puts the position in production; the roll in production on the position before is
+        /// Puts the position in production, its order being the production's current order
+        /// (GD.Production.OrderManagement); the roll in production on the position before is
         /// finished. The article of a position that was not in production before is returned, for
         /// the inspection to load.
         /// </summary>
@@ -356,6 +357,7 @@ namespace Brilato.Core.Services.QLinkConnect
         {
             m_CurrentOrder = order;
             order.CurrentPosition = position;
+            GD.Production.OrderManagement.Change(order);
             if (ReferenceEquals(m_ProductionPosition, position))
             {
                 return null;
