@@ -464,6 +464,7 @@ namespace TubeScan
 				throw new Exception(UserMessages.NO_VALID_LICENSE_FOUND);
 			}
 			LicenseConfigurations();
+			SetRunFlags();
 			RefreshLaneDividers(true, false, false);
 			measurementResultsWindow?.Dispose();
 			measurementResultsWindow = new nqMeasurementResults(271, nqPresentation.MinimizedWindowIconTop, 64);

@@ -201,8 +201,14 @@ namespace TubeScan
             GD.SystemProvider.ShowDefectQueueChanged += (Action)(Invoker)new Action(SystemProvider_ShowDefectQueueChanged);
             GD.SystemProvider.LoadNewJobFinished += (Action<bool>)(Invoker<bool>)new Action<bool>(SystemProvider_LoadNewJobFinished);
             GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
-            // The zone and mask editors ask for new min/max images when they close: the mask changed.
-            GD.SystemProvider.InvalidateMinMaxImagesEvent += OnMaskChanged;
+            // The zone, mask and settings windows ask for new min/max images when they close:
+            // both they and the inspection zones (the mask) are made anew.
+            GD.SystemProvider.InvalidateMinMaxImagesEvent += () =>
+            {
+                generateMinMaxImages = true;
+                OnMaskChanged();
+            };
+            SystemProvider.Instance.InspectionMethodChangedEvent += (Action)(Invoker)new Action(SetRunFlags);
             SystemProvider.Instance.MeasurementZoneSettingsChangedEvent += (Action)(Invoker)new Action(SystemProvider_MeasurementZoneSettingsChangedEvent);
             m_RollSettings.PropertyChanged += ((Invoker<object, PropertyChangedEventArgs>)new Action<object, PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
             if (traversingCameraControlWindow != null)
@@ -215,6 +221,21 @@ namespace TubeScan
                     }
                 };
             }
+        }
+
+        /// <summary>
+        /// What runs (GD.Production.Run*): each part its licence allows and the job or the
+        /// program's arguments switch on. Set at each start and job load, and when the inspection
+        /// method changes.
+        /// </summary>
+        private void SetRunFlags()
+        {
+            GD.Production.RunCoarseInspection = s_licenseService.IsLicenseFeatureEnabled(Licenses.CoarseInspection) && GD.Settings.UseCoarseInspection;
+            GD.Production.RunFineInspection = s_licenseService.IsLicenseFeatureEnabled(Licenses.FineInspectionAndMaskEditor) && GD.Settings.UseFineInspection;
+            GD.Production.RunDynamicRollMap = s_licenseService.IsLicenseFeatureEnabled(Licenses.DynamicRollMap) && ((IRollMapSettings)m_RollMapSettings).UseDynamicRollMap;
+            GD.Production.RunSnapshotRecording = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording) && AuxiliaryFunctions.CommandLineParser.Arguments.Instance["SnapShotRecordingEnabled"].IsSet;
+            GD.Production.RunDefectQueue = s_licenseService.IsLicenseFeatureEnabled(Licenses.DefectQueue);
+            GD.Production.ShowGraphicalPlacementQueue = GD.Production.AllowDefectQueue && GD.SystemSettings.DefectQueueConfiguration.UsePlacementQueue;
         }
 
         /// <summary>
