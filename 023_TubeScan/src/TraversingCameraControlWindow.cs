@@ -61,6 +61,20 @@ namespace TubeScan
             }
         }
 
+        /// <summary>
+        /// The user's close only hides the window, so the main window can show it again
+        /// (TubeScanMain.AfterTraversingCameraControlWindowHide follows the hide).
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
+            base.OnFormClosing(e);
+        }
+
         private void OnNewImage(int newTraversingCameraImageIndex, int registrationY)
         {
             if (InternalHideTCLiveWindow && !forceUpdate)
