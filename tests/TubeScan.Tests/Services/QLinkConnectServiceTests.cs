@@ -26,6 +26,7 @@ namespace TubeScan.Tests.Services
 
         public void Dispose()
         {
+            Brilato.Core.GD.Production.OrderManagement.OnTemplateChanged(null);
             Brilato.Core.GD.Production.OrderManagement.Reset();
             ServiceExtensions.Services.Uninitialize();
         }
@@ -59,9 +60,6 @@ namespace TubeScan.Tests.Services
             Assert.Equal(1, m_Connect.Splice(new SpliceRequest { ArticleID = "B" }).RollCount);
 
             Assert.Equal(new[] { "template TplA", "repeat 300 2 200 5 2", "splice", "repeat 300 2 200 5 2", "splice" }, requests);
-            // The press's order is the production's order, so the roll ticket and the PDF review read it.
-            var production = Brilato.Core.GD.Production.OrderManagement.Current;
-            Assert.Equal(("O1", "B"), (production.OrderID, production.CurrentPosition.ArticleID));
             ConnectOrder order = m_Connect.GetCurrentOrder().Order;
             Assert.Equal("O1", order.OrderID);
             Assert.Equal(new[] { ConnectRollState.Finished, ConnectRollState.Finished }, order.Positions[0].Rolls.Select(r => r.State).ToArray());
@@ -72,6 +70,31 @@ namespace TubeScan.Tests.Services
             Assert.Throws<QLinkConnectException>(() => m_Connect.NameRoll(new NameRollRequest { OrderID = "O1", Pos = 1, RollID = "R1" }));
             Assert.Throws<QLinkConnectException>(() => m_Connect.GetOrder(new GetOrderRequest { OrderID = "O2" }));
             Assert.Throws<QLinkConnectException>(() => m_Connect.Splice(new SpliceRequest { OrderID = "O1", Pos = 3 }));
+        }
+
+        /// <summary>
+        /// The press's order is the production's order (the roll ticket and the PDF review read
+        /// it); a job loaded outside production becomes a position of it, which a splice moves to
+        /// without asking the inspection to load anything.
+        /// </summary>
+        [Fact]
+        public void PressOrderIsTheProductionOrderAndTakesTheLoadedJob()
+        {
+            var requests = new List<string>();
+            m_Inspection.RepeatConfigurationChangeRequest += (height, images, width, offset, lanes) => requests.Add("repeat");
+            m_Connect.AddOrder(new AddOrderRequest { OrderID = "O1" });
+            m_Connect.AddOrderPosition(new AddOrderPositionRequest { OrderID = "O1", Article = Article("A", null) });
+            m_Connect.NameRoll(new NameRollRequest { OrderID = "O1", RollID = "R1" });
+
+            var production = Brilato.Core.GD.Production.OrderManagement;
+            Assert.Equal(("O1", "A"), (production.Current.OrderID, production.Current.CurrentPosition.ArticleID));
+            production.OnTemplateChanged("Job X");
+            Assert.Equal(1, m_Connect.Splice(new SpliceRequest { OrderID = "O1" }).RollCount);
+
+            Assert.Equal(new[] { "repeat" }, requests);
+            ConnectPosition added = m_Connect.GetCurrentOrder().Order.Positions[1];
+            Assert.Equal((2, null), (added.Pos, added.Article));
+            Assert.Equal(ConnectRollState.Finished, m_Connect.GetCurrentOrder().Order.Positions[0].Rolls.Single().State);
         }
 
         /// <summary>

@@ -146,7 +146,7 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 Order order = GetOrder(request?.OrderID);
                 OrderPosition position = GetPosition(order, request.Pos, request.ArticleID);
-                List<ConnectRollBase> rolls = m_Positions[position].Rolls;
+                List<ConnectRollBase> rolls = Data(position).Rolls;
                 ConnectRollBase running = rolls.LastOrDefault();
                 if (running != null && running.State == ConnectRollState.InProduction)
                 {
@@ -206,12 +206,12 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 Order order = GetOrder(request.OrderID);
                 OrderPosition position = GetPosition(order, request.Pos, request.ArticleID);
-                if (order.OrderPositions.SelectMany(p => m_Positions[p].Rolls).Any(r => r.RollID == rollID))
+                if (order.OrderPositions.SelectMany(p => Data(p).Rolls).Any(r => r.RollID == rollID))
                 {
                     throw new QLinkConnectException($"Roll {rollID} exists already in order {order.OrderID}.");
                 }
 
-                List<ConnectRollBase> rolls = m_Positions[position].Rolls;
+                List<ConnectRollBase> rolls = Data(position).Rolls;
                 ConnectRollBase roll = rolls.LastOrDefault();
                 if (roll == null || roll.State != ConnectRollState.InProduction)
                 {
@@ -363,13 +363,13 @@ namespace Brilato.Core.Services.QLinkConnect
                 return null;
             }
 
-            ConnectRollBase running = m_ProductionPosition == null ? null : m_Positions[m_ProductionPosition].Rolls.LastOrDefault();
+            ConnectRollBase running = m_ProductionPosition == null ? null : Data(m_ProductionPosition).Rolls.LastOrDefault();
             if (running != null && running.State == ConnectRollState.InProduction)
             {
                 running.State = ConnectRollState.Finished;
             }
             m_ProductionPosition = position;
-            return m_Positions[position].Article;
+            return Data(position).Article;
         }
 
         private void RequestArticle(ConnectArticleBase article)
@@ -385,6 +385,21 @@ namespace Brilato.Core.Services.QLinkConnect
             RepeatConfigurationChangeRequest(article.RepeatHeight, article.ImagesPerLane, article.RepeatWidth, article.LaneOffset, article.Lanes);
         }
 
+        /// <summary>
+        /// The article and rolls of a position. A position the production added to the order
+        /// (the job loaded outside production, OrderManagement.OnTemplateChanged) has no article
+        /// of the press: its job is loaded already, so nothing is requested for it.
+        /// </summary>
+        private PositionData Data(OrderPosition position)
+        {
+            if (!m_Positions.TryGetValue(position, out PositionData data))
+            {
+                data = new PositionData();
+                m_Positions[position] = data;
+            }
+            return data;
+        }
+
         private ConnectOrder ToConnectOrder(Order order)
         {
             return new ConnectOrder
@@ -394,8 +409,8 @@ namespace Brilato.Core.Services.QLinkConnect
                 Positions = order.OrderPositions.Select(p => new ConnectPosition
                 {
                     Pos = p.Index,
-                    Article = m_Positions[p].Article,
-                    Rolls = m_Positions[p].Rolls.ToArray()
+                    Article = Data(p).Article,
+                    Rolls = Data(p).Rolls.ToArray()
                 }).ToArray()
             };
         }
