@@ -510,6 +510,16 @@ namespace TubeScan.Tests.TubeForms
 
                 Assert.True(counter.CountGood);
                 Assert.Equal(RewindHandling.RewindIn, io.RewindHandling);
+
+                // Showing the defect queue allows it in production and tells the main window.
+                var shown = new List<bool>();
+                Action announce = () => shown.Add(GD.Production.AllowDefectQueue);
+                GD.SystemProvider.ShowDefectQueueChanged += announce;
+                var showQueue = WindowDriver.Control<nqCheckBox>(window, "nqCheckBox_ShowDefectQueue");
+                showQueue.Checked = true;
+                showQueue.Checked = false;
+                GD.SystemProvider.ShowDefectQueueChanged -= announce;
+                Assert.Equal(new[] { true, false }, shown);
             }
         }
 
