@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Windows.Forms;
+using AuxiliaryFunctions.Extensions;
 using Brilato.Core;
 using Brilato.Core.SystemSettings;
 using Brilato.Core.SystemSettings.QLink;
@@ -103,8 +104,6 @@ namespace TubeScan
             SetPrimaryMonitorFormSize(this);
             GD.ReInitFromDirectory(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir, true, true, pictureBox_ReferenceImage.Width, false);
             GD.SystemProvider.RaiseLoadJobEvent(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
-            // The order storage is woken up now, so it is up when the first order is read.
-            QLinkManager.Instance.StartQLinkNAS();
             AttachToEvents();
             AttachServiceUIHandler();
             AttachRemoteHandlers();
@@ -122,6 +121,8 @@ namespace TubeScan
                 BeginInvoke(new Action(Close));
                 return;
             }
+            // The order storage is woken up (it is shut down at exit, exitWindow_CloseProgram).
+            QLinkManager.Instance.StartQLinkNAS();
             OpenServiceHosts();
         }
 
@@ -208,7 +209,7 @@ namespace TubeScan
                 generateMinMaxImages = true;
                 OnMaskChanged();
             };
-            SystemProvider.Instance.InspectionMethodChangedEvent += (Action)(Invoker)new Action(SetRunFlags);
+            SystemProvider.Instance.InspectionMethodChangedEvent += (Action)(Invoker)new Action(SetInspectionRunFlags);
             SystemProvider.Instance.MeasurementZoneSettingsChangedEvent += (Action)(Invoker)new Action(SystemProvider_MeasurementZoneSettingsChangedEvent);
             m_RollSettings.PropertyChanged += ((Invoker<object, PropertyChangedEventArgs>)new Action<object, PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
             if (traversingCameraControlWindow != null)
@@ -224,18 +225,26 @@ namespace TubeScan
         }
 
         /// <summary>
-        /// What runs (GD.Production.Run*): each part its licence allows and the job or the
-        /// program's arguments switch on. Set at each start and job load, and when the inspection
-        /// method changes.
+        /// What runs (GD.Production.Run*): as the job's settings say (the inspection settings
+        /// window and the defect count window set them), each extra part only with its licence.
+        /// Set at each start and job load; the inspection methods also when they change.
         /// </summary>
         private void SetRunFlags()
         {
-            GD.Production.RunCoarseInspection = s_licenseService.IsLicenseFeatureEnabled(Licenses.CoarseInspection) && GD.Settings.UseCoarseInspection;
-            GD.Production.RunFineInspection = s_licenseService.IsLicenseFeatureEnabled(Licenses.FineInspectionAndMaskEditor) && GD.Settings.UseFineInspection;
-            GD.Production.RunDynamicRollMap = s_licenseService.IsLicenseFeatureEnabled(Licenses.DynamicRollMap) && ((IRollMapSettings)m_RollMapSettings).UseDynamicRollMap;
-            GD.Production.RunSnapshotRecording = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording) && AuxiliaryFunctions.CommandLineParser.Arguments.Instance["SnapShotRecordingEnabled"].IsSet;
+            SetInspectionRunFlags();
+            GD.Production.RunDynamicRollMap = s_licenseService.IsDynamicRollmapEnabled() && ((IRollMapSettings)m_RollMapSettings).UseDynamicRollMap;
+            GD.Production.RunSnapshotRecording = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording) && (ServiceExtensions.Settings[SettingsType.SnapshotRecording] as SnapshotRecordingSettings).SnapshotRecordingActivated;
             GD.Production.RunDefectQueue = s_licenseService.IsLicenseFeatureEnabled(Licenses.DefectQueue);
             GD.Production.ShowGraphicalPlacementQueue = GD.Production.AllowDefectQueue && GD.SystemSettings.DefectQueueConfiguration.UsePlacementQueue;
+        }
+
+        /// <summary>
+        /// The inspection settings window offers only the licensed methods.
+        /// </summary>
+        private void SetInspectionRunFlags()
+        {
+            GD.Production.RunCoarseInspection = GD.Settings.UseCoarseInspection;
+            GD.Production.RunFineInspection = GD.Settings.UseFineInspection;
         }
 
         /// <summary>
