@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceModel;
 using System.Windows.Forms;
+using AuxiliaryFunctions.Extensions;
 using Brilato.Core;
 using Brilato.Core.SystemSettings;
 using Brilato.Core.SystemSettings.QLink;
@@ -20,6 +21,7 @@ using TubeHardware;
 using TubeResources;
 using TubeLog;
 using TubeSystem;
+using TubeSystem.StateManager.Production;
 
 namespace TubeScan
 {
@@ -106,6 +108,7 @@ namespace TubeScan
             AttachToEvents();
             AttachServiceUIHandler();
             AttachRemoteHandlers();
+            AttachStateHandlers();
             try
             {
                 InitializeAfterGDLoad();
@@ -119,6 +122,8 @@ namespace TubeScan
                 BeginInvoke(new Action(Close));
                 return;
             }
+            // The order storage is woken up (it is shut down at exit, exitWindow_CloseProgram).
+            QLinkManager.Instance.StartQLinkNAS();
             OpenServiceHosts();
         }
 
@@ -185,6 +190,65 @@ namespace TubeScan
         }
 
         /// <summary>
+        /// The production, machine, settings and window changes the main window follows: its
+        /// controls, queues, zones and live view are brought up to date.
+        /// </summary>
+        private void AttachStateHandlers()
+        {
+            GD.Production.State.StateChanged += (Action<IProductionState>)(Invoker<IProductionState>)new Action<IProductionState>(ProductionStateManager_StateChanged);
+            tsProductionData.MachineStoppedStateChanged += (Action<bool>)(Invoker<bool>)new Action<bool>(Production_MachineStoppedStateChanged);
+            GD.SystemProvider.RequestProductionStateChangeEvent += (Action<bool>)(Invoker<bool>)new Action<bool>(OnProductionStateChangeRequest);
+            GD.SystemProvider.RepeatLengthChangedEvent += (Action)(Invoker)new Action(OnRepeatLengthChanged);
+            GD.SystemProvider.TargetPositionChanged += (Action)(Invoker)new Action(OnTargetPositionChanged);
+            GD.SystemProvider.ShowDefectQueueChanged += (Action)(Invoker)new Action(SystemProvider_ShowDefectQueueChanged);
+            GD.SystemProvider.LoadNewJobFinished += (Action<bool>)(Invoker<bool>)new Action<bool>(SystemProvider_LoadNewJobFinished);
+            GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
+            // The zone, mask and settings windows ask for new min/max images when they close:
+            // both they and the inspection zones (the mask) are made anew.
+            GD.SystemProvider.InvalidateMinMaxImagesEvent += () =>
+            {
+                generateMinMaxImages = true;
+                OnMaskChanged();
+            };
+            SystemProvider.Instance.InspectionMethodChangedEvent += (Action)(Invoker)new Action(SetInspectionRunFlags);
+            SystemProvider.Instance.MeasurementZoneSettingsChangedEvent += (Action)(Invoker)new Action(SystemProvider_MeasurementZoneSettingsChangedEvent);
+            m_RollSettings.PropertyChanged += ((Invoker<object, PropertyChangedEventArgs>)new Action<object, PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
+            if (traversingCameraControlWindow != null)
+            {
+                traversingCameraControlWindow.VisibleChanged += (sender, e) =>
+                {
+                    if (!((Form)sender).Visible)
+                    {
+                        AfterTraversingCameraControlWindowHide();
+                    }
+                };
+            }
+        }
+
+        /// <summary>
+        /// What runs (GD.Production.Run*): as the job's settings say (the inspection settings
+        /// window and the defect count window set them), each extra part only with its licence.
+        /// Set at each start and job load; the inspection methods also when they change.
+        /// </summary>
+        private void SetRunFlags()
+        {
+            SetInspectionRunFlags();
+            GD.Production.RunDynamicRollMap = s_licenseService.IsDynamicRollmapEnabled() && ((IRollMapSettings)m_RollMapSettings).UseDynamicRollMap;
+            GD.Production.RunSnapshotRecording = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording) && (ServiceExtensions.Settings[SettingsType.SnapshotRecording] as SnapshotRecordingSettings).SnapshotRecordingActivated;
+            GD.Production.RunDefectQueue = s_licenseService.IsLicenseFeatureEnabled(Licenses.DefectQueue);
+            GD.Production.ShowGraphicalPlacementQueue = GD.Production.AllowDefectQueue && GD.SystemSettings.DefectQueueConfiguration.UsePlacementQueue;
+        }
+
+        /// <summary>
+        /// The inspection settings window offers only the licensed methods.
+        /// </summary>
+        private void SetInspectionRunFlags()
+        {
+            GD.Production.RunCoarseInspection = GD.Settings.UseCoarseInspection;
+            GD.Production.RunFineInspection = GD.Settings.UseFineInspection;
+        }
+
+        /// <summary>
         /// Opens the five hosts the workflow editor's online mode reads (WcfServiceEndpoints: one
         /// port or pipe per contract, the workflow host also serving the roll ticket changes).
         /// </summary>
@@ -195,6 +259,7 @@ namespace TubeScan
             data.ReadAllMachineCounters += DefectsData_ReadAllMachineCounters;
             var config = new WcfConfigService();
             config.GetStaticSizesEvt += ConfigServer_GetStaticSizesEvt;
+            config.GetLaneInfoEvt += ConfigServer_GetLaneInfoEvt;
             var job = new WcfJobService();
             job.GetAllJobDataEvt += JobServer_GetAllJobDataEvt;
             var workflow = new WcfWorkflowService(currentRollTicket);

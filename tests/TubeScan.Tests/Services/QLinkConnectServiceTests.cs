@@ -26,6 +26,8 @@ namespace TubeScan.Tests.Services
 
         public void Dispose()
         {
+            Brilato.Core.GD.Production.OrderManagement.OnTemplateChanged(null);
+            Brilato.Core.GD.Production.OrderManagement.Reset();
             ServiceExtensions.Services.Uninitialize();
         }
 
@@ -68,6 +70,31 @@ namespace TubeScan.Tests.Services
             Assert.Throws<QLinkConnectException>(() => m_Connect.NameRoll(new NameRollRequest { OrderID = "O1", Pos = 1, RollID = "R1" }));
             Assert.Throws<QLinkConnectException>(() => m_Connect.GetOrder(new GetOrderRequest { OrderID = "O2" }));
             Assert.Throws<QLinkConnectException>(() => m_Connect.Splice(new SpliceRequest { OrderID = "O1", Pos = 3 }));
+        }
+
+        /// <summary>
+        /// The press's order is the production's order (the roll ticket and the PDF review read
+        /// it); a job loaded outside production becomes a position of it, which a splice moves to
+        /// without asking the inspection to load anything.
+        /// </summary>
+        [Fact]
+        public void PressOrderIsTheProductionOrderAndTakesTheLoadedJob()
+        {
+            var requests = new List<string>();
+            m_Inspection.RepeatConfigurationChangeRequest += (height, images, width, offset, lanes) => requests.Add("repeat");
+            m_Connect.AddOrder(new AddOrderRequest { OrderID = "O1" });
+            m_Connect.AddOrderPosition(new AddOrderPositionRequest { OrderID = "O1", Article = Article("A", null) });
+            m_Connect.NameRoll(new NameRollRequest { OrderID = "O1", RollID = "R1" });
+
+            var production = Brilato.Core.GD.Production.OrderManagement;
+            Assert.Equal(("O1", "A"), (production.Current.OrderID, production.Current.CurrentPosition.ArticleID));
+            production.OnTemplateChanged("Job X");
+            Assert.Equal(1, m_Connect.Splice(new SpliceRequest { OrderID = "O1" }).RollCount);
+
+            Assert.Equal(new[] { "repeat" }, requests);
+            ConnectPosition added = m_Connect.GetCurrentOrder().Order.Positions[1];
+            Assert.Equal((2, null), (added.Pos, added.Article));
+            Assert.Equal(ConnectRollState.Finished, m_Connect.GetCurrentOrder().Order.Positions[0].Rolls.Single().State);
         }
 
         /// <summary>

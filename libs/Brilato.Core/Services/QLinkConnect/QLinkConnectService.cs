@@ -17,8 +17,8 @@ namespace Brilato.Core.Services.QLinkConnect
     /// the rolls made on each position; the roll of the position in production is the last one
     /// in production. Requests the inspection must carry out (splice, system states, loading a
     /// roll or a template, a new repeat layout) are raised as events of the notification side;
-    /// the inspection's notifications go out through InspectionEvent. The orders live as long as
-    /// the program. A request that can't be served throws a QLinkConnectException.
+    /// the inspection's notifications go out through InspectionEvent. The order in production is
+    /// the production's current order as well. The orders live as long as the program. A request that can't be served throws a QLinkConnectException.
     /// </summary>
     public class QLinkConnectService : IQLinkConnectService, IQLinkConnectNotificationService, IInitializableService
     {
@@ -146,7 +146,7 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 Order order = GetOrder(request?.OrderID);
                 OrderPosition position = GetPosition(order, request.Pos, request.ArticleID);
-                List<ConnectRollBase> rolls = m_Positions[position].Rolls;
+                List<ConnectRollBase> rolls = Data(position).Rolls;
                 ConnectRollBase running = rolls.LastOrDefault();
                 if (running != null && running.State == ConnectRollState.InProduction)
                 {
@@ -206,12 +206,12 @@ namespace Brilato.Core.Services.QLinkConnect
             {
                 Order order = GetOrder(request.OrderID);
                 OrderPosition position = GetPosition(order, request.Pos, request.ArticleID);
-                if (order.OrderPositions.SelectMany(p => m_Positions[p].Rolls).Any(r => r.RollID == rollID))
+                if (order.OrderPositions.SelectMany(p => Data(p).Rolls).Any(r => r.RollID == rollID))
                 {
                     throw new QLinkConnectException($"Roll {rollID} exists already in order {order.OrderID}.");
                 }
 
-                List<ConnectRollBase> rolls = m_Positions[position].Rolls;
+                List<ConnectRollBase> rolls = Data(position).Rolls;
                 ConnectRollBase roll = rolls.LastOrDefault();
                 if (roll == null || roll.State != ConnectRollState.InProduction)
                 {
@@ -348,7 +348,8 @@ namespace Brilato.Core.Services.QLinkConnect
         }
 
         /// <summary>
-        /// Puts the position in production; the roll in production on the position before is
+        /// Puts the position in production, its order being the production's current order
+        /// (GD.Production.OrderManagement); the roll in production on the position before is
         /// finished. The article of a position that was not in production before is returned, for
         /// the inspection to load.
         /// </summary>
@@ -356,18 +357,19 @@ namespace Brilato.Core.Services.QLinkConnect
         {
             m_CurrentOrder = order;
             order.CurrentPosition = position;
+            GD.Production.OrderManagement.Change(order);
             if (ReferenceEquals(m_ProductionPosition, position))
             {
                 return null;
             }
 
-            ConnectRollBase running = m_ProductionPosition == null ? null : m_Positions[m_ProductionPosition].Rolls.LastOrDefault();
+            ConnectRollBase running = m_ProductionPosition == null ? null : Data(m_ProductionPosition).Rolls.LastOrDefault();
             if (running != null && running.State == ConnectRollState.InProduction)
             {
                 running.State = ConnectRollState.Finished;
             }
             m_ProductionPosition = position;
-            return m_Positions[position].Article;
+            return Data(position).Article;
         }
 
         private void RequestArticle(ConnectArticleBase article)
@@ -383,6 +385,21 @@ namespace Brilato.Core.Services.QLinkConnect
             RepeatConfigurationChangeRequest(article.RepeatHeight, article.ImagesPerLane, article.RepeatWidth, article.LaneOffset, article.Lanes);
         }
 
+        /// <summary>
+        /// The article and rolls of a position. A position the production added to the order
+        /// (the job loaded outside production, OrderManagement.OnTemplateChanged) has no article
+        /// of the press: its job is loaded already, so nothing is requested for it.
+        /// </summary>
+        private PositionData Data(OrderPosition position)
+        {
+            if (!m_Positions.TryGetValue(position, out PositionData data))
+            {
+                data = new PositionData();
+                m_Positions[position] = data;
+            }
+            return data;
+        }
+
         private ConnectOrder ToConnectOrder(Order order)
         {
             return new ConnectOrder
@@ -392,8 +409,8 @@ namespace Brilato.Core.Services.QLinkConnect
                 Positions = order.OrderPositions.Select(p => new ConnectPosition
                 {
                     Pos = p.Index,
-                    Article = m_Positions[p].Article,
-                    Rolls = m_Positions[p].Rolls.ToArray()
+                    Article = Data(p).Article,
+                    Rolls = Data(p).Rolls.ToArray()
                 }).ToArray()
             };
         }
