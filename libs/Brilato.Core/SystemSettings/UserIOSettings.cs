@@ -10,23 +10,28 @@ namespace Brilato.Core.SystemSettings
     [StoreIn(StoreIn.System)]
     public class UserIOSettings : ObservableSettings, ISettings, IUserIOSettings
     {
-        private bool m_Metric = true;
-
         public SettingsType[] Type => new[] { SettingsType.UserIO };
 
         public Settingsgroup Settingsgroup => Settingsgroup.UserInterface;
 
         public string Name => "UserIO";
 
+        /// <summary>
+        /// The system settings' units (GD.SystemSettings.bMetric, which the main window toggles).
+        /// </summary>
         public bool Metric
         {
-            get { return m_Metric; }
-            set { SetValue(ref m_Metric, value); }
+            get { return GD.SystemSettings.bMetric; }
+            set
+            {
+                if (value != GD.SystemSettings.bMetric)
+                {
+                    GD.SystemSettings.bMetric = value;
+                    NotifyPropertyChange();
+                }
+            }
         }
 
-        /// <summary>
-        /// Copies the values of another IUserIOSettings; anything else is ignored.
-        /// </summary>
         /// <summary>
         /// The system settings' language (GD.SystemSettings.CurrentLanguage).
         /// </summary>
@@ -43,6 +48,9 @@ namespace Brilato.Core.SystemSettings
             }
         }
 
+        /// <summary>
+        /// Copies the values of another IUserIOSettings; anything else is ignored.
+        /// </summary>
         public void Assign(object other)
         {
             if (other is IUserIOSettings source)
