@@ -122,8 +122,10 @@ namespace TubeScan
                 BeginInvoke(new Action(Close));
                 return;
             }
-            // The order storage is woken up (it is shut down at exit, exitWindow_CloseProgram).
+            // The order storage is woken up (it is shut down at exit, exitWindow_CloseProgram); its
+            // addresses, which the settings window shows, are read in the background.
             QLinkManager.Instance.StartQLinkNAS();
+            System.Threading.Tasks.Task.Run(() => QLinkManager.Instance.ReadAddressInfo());
             OpenServiceHosts();
         }
 
