@@ -25,19 +25,20 @@ namespace Brilato.Core
         public string Name => "IDSCamera";
 
         /// <summary>
-        /// The master gains by camera; a copy, long enough for every camera set so far.
+        /// The master gains by camera, long enough for every camera set so far; the stored array,
+        /// so that swapping two cameras (CameraIDsSwappedEvent) swaps their gains.
         /// </summary>
         public int[] GetMasterGains()
         {
-            return (int[])m_MasterGains.Clone();
+            return m_MasterGains;
         }
 
         /// <summary>
-        /// The gain boosts by camera; a copy, long enough for every camera set so far.
+        /// The gain boosts by camera, long enough for every camera set so far; the stored array.
         /// </summary>
         public bool[] GetGainBoosts()
         {
-            return (bool[])m_GainBoosts.Clone();
+            return m_GainBoosts;
         }
 
         public void SetMasterGain(int camera, int gain)
@@ -64,8 +65,8 @@ namespace Brilato.Core
         {
             if (other is IDSCameraSettings source)
             {
-                m_MasterGains = source.GetMasterGains();
-                m_GainBoosts = source.GetGainBoosts();
+                m_MasterGains = (int[])source.GetMasterGains().Clone();
+                m_GainBoosts = (bool[])source.GetGainBoosts().Clone();
                 NotifyPropertyChange("MasterGains");
                 NotifyPropertyChange("GainBoosts");
             }
