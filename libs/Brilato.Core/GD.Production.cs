@@ -1,3 +1,4 @@
+using System.Linq;
 using Brilato.Core.SystemQueues;
 using TubeSystem;
 using TubeSystem.Workflow.DirectoryQueues;
@@ -505,10 +506,21 @@ namespace Brilato.Core
             }
 
             /// <summary>
-            /// Gives the roll in production the repeat configuration of the settings.
+            /// Gives the roll in production the repeat configuration of the settings: the repeat
+            /// height, the image width and the web between the lane boundaries in millimetres, and
+            /// the lanes that have a width (GD.Settings.Lanes, window pixels, in millimetres of the
+            /// image) with the images per lane.
             /// </summary>
             public static void UpdateRepeatConfig(bool settingsChanged = false)
             {
+                nqUserSettings settings = GD.Settings;
+                double resolution = settings.CameraResolution_mm;
+                double mmPerWindowPixel = resolution / settings.UserControlWindowScaleWidth;
+                LaneSize[] lanes = settings.Lanes.Where(l => l.width > 0)
+                    .Select(l => new LaneSize(l.left_pos * mmPerWindowPixel, l.width * mmPerWindowPixel)).ToArray();
+                int imagesPerLane = (JalbeNix.ServiceRegistry.ServiceExtensions.Settings?[JalbeNix.ServiceRegistry.ServiceContracts.SettingsType.Roll] as TubeContracts.Configuration.IRollSettings)?.ImagesPerLane ?? 1;
+                CurrentRollTicket.RepeatConfig = new RepeatConfig(settings.PhysicalRepeatHeight_mm, settings.StripeWidthTotal * resolution, resolution, lanes.Length,
+                    imagesPerLane, settings.RotateLiveImage, (settings.RightLaneBoundary - settings.LeftLaneBoundary) * mmPerWindowPixel, lanes);
             }
 
             private static ProductionState StartState()

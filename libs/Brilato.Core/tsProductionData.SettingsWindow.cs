@@ -17,14 +17,12 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Raised when the repeat configuration (the stripe paddings and the repeat taken from
-        /// them) is to be worked out anew; true when settings changed.
+        /// The repeat configuration (the stripe paddings and the repeat taken from them) is
+        /// worked out anew for the roll in production; true when settings changed.
         /// </summary>
-        public static event Action<bool> EvtUpdateRepeatConfig;
-
         public void UpdateRepeatConfig(bool settingsChanged)
         {
-            EvtUpdateRepeatConfig?.Invoke(settingsChanged);
+            GD.Production.UpdateRepeatConfig(settingsChanged);
         }
 
         /// <summary>

@@ -27,6 +27,36 @@ namespace TubeScan.Tests.Settings
         }
 
         [Fact]
+        public void TheRollInProductionTakesTheRepeatAndTheLanesOfTheSettings()
+        {
+            nqUserSettings saved = GD.Settings;
+            try
+            {
+                var lanes = new LANEstruc[21];
+                lanes[0] = new LANEstruc { left_pos = 10, width = 40, enabled = true };
+                lanes[1] = new LANEstruc { left_pos = 50, width = 40, enabled = true };
+                for (int i = 2; i < lanes.Length; i++)
+                {
+                    lanes[i].left_pos = 90;
+                }
+                GD.Settings = new nqUserSettings { PhysicalRepeatHeight_mm = 300, UserControlWindowScaleWidth = 0.5f, Lanes = lanes };
+
+                GD.Production.UpdateRepeatConfig();
+
+                var config = GD.Production.CurrentRollTicket.RepeatConfig;
+                double mmPerWindowPixel = GD.Settings.CameraResolution_mm / 0.5;
+                Assert.Equal(300, config.RepeatHeight);
+                Assert.Equal(2, config.LaneCount);
+                Assert.Equal(50 * mmPerWindowPixel, config.Lanes[1].Left, 6);
+                Assert.Equal(80 * mmPerWindowPixel, config.WebWidth, 6);
+            }
+            finally
+            {
+                GD.Settings = saved;
+            }
+        }
+
+        [Fact]
         public void RefreshingTheCameraSequenceReversesTheStripeCamerasAndTellsEachSwap()
         {
             var hardware = new HardwareSettings { NumberOfStripeCamerasExpected = 3, CameraSerialNumbers = new[] { "A", "B", "C" } };
