@@ -173,14 +173,33 @@ namespace TubeScan.Tests.Vision
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (var process = Process.Start(start))
             {
-                var output = process.StandardOutput.ReadToEndAsync();
+                var output = new System.Text.StringBuilder();
+                var measured = new TaskCompletionSource<bool>();
+                process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (output)
+                    {
+                        output.AppendLine(e.Data);
+                    }
+                    if (e.Data != null && e.Data.Contains("fps="))
+                    {
+                        measured.TrySetResult(true);
+                    }
+                };
+                process.BeginOutputReadLine();
                 process.StandardInput.WriteLine("100");
                 process.StandardInput.Flush();
-                await Task.Delay(2000);
+                // The first measurement ends the acquisition (a slow machine takes longer for it).
+                await Task.WhenAny(measured.Task, Task.Delay(60000));
                 process.StandardInput.WriteLine();
                 process.StandardInput.Close();
                 Assert.True(process.WaitForExit(60000), "The test console did not end.");
-                var text = await output;
+                process.WaitForExit();
+                string text;
+                lock (output)
+                {
+                    text = output.ToString();
+                }
                 Assert.Contains("Please enter desired number of lines per stripe", text);
                 Assert.Contains(" IO 0: \t Type: Output \t Current state: ON", text);
                 Assert.Contains("fps=", text);
