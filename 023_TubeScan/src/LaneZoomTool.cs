@@ -17,13 +17,13 @@ namespace TubeScan
         private ZoomToolWindow laneZoomWindow = new ZoomToolWindow();
         private System.Drawing.Point buttonMouseDownLocation;
         private int shownLaneIndex;
-        private double shownPosition, shownLeft;
+        private double shownPosition, shownLeft, scale = 1;
 
         public LaneZoomTool(ILaneZoomToolConfiguration settings, Action<int, double> laneSeparatorPositionChangedAction)
         {
             this.settings = settings;
             laneZoomWindow.Width = laneZoomWindow.Height = settings.WindowSize;
-            laneZoomWindow.RegistrationZonePositionChangedAction = frame => laneSeparatorPositionChangedAction(shownLaneIndex, shownPosition + frame.X - shownLeft);
+            laneZoomWindow.RegistrationZonePositionChangedAction = frame => laneSeparatorPositionChangedAction(shownLaneIndex, (shownPosition + frame.X - shownLeft) / scale);
         }
 
         public void StoreButtonMouseDownInfo(System.Windows.Forms.Button button)
@@ -38,7 +38,8 @@ namespace TubeScan
 
         /// <summary>
         /// Shows InitialZoomSizeInPixel of the image around the divider (kept inside left..right
-        /// and the image), framed, over the button that was clicked.
+        /// and the image), framed, over the button that was clicked. The image is at the window's
+        /// scale; the positions are in reference image pixels.
         /// </summary>
         public void Show(Bitmap image, int laneIndex, double accuratePosition, double left, double right, int triggerX, int top)
         {
@@ -46,6 +47,8 @@ namespace TubeScan
             {
                 return;
             }
+            scale = Brilato.Core.GD.Settings.UserControlWindowScaleWidth;
+            accuratePosition *= scale; left *= scale; right *= scale;
             int size = Math.Min(settings.InitialZoomSizeInPixel, image.Width);
             double maxRight = right > left ? Math.Min(right, image.Width) : image.Width;
             int x = (int)Math.Max(Math.Max(0, left), Math.Min(accuratePosition - size / 2.0, maxRight - size));

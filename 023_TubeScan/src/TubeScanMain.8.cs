@@ -325,7 +325,11 @@ namespace TubeScan
 
             GD.SystemSettings.CameraMasterGains.SwapElements(cameraID1, cameraID2);
             GD.SystemSettings.CameraGainBoosts.SwapElements(cameraID1, cameraID2);
-            GD.Settings.StripeOffsets.SwapElements(cameraID1, cameraID2);
+            // The stripe offsets are stored in the scan mode in use (GD.Settings.StripeOffsets is a copy).
+            int[] stripeOffsets = GD.Settings.StripeOffsets;
+            var scanMode = (ScanModeInspectionSettings)ServiceExtensions.Settings[SettingsType.ScanModeInspection];
+            scanMode.SetStripeOffset(cameraID1, stripeOffsets[cameraID2]);
+            scanMode.SetStripeOffset(cameraID2, stripeOffsets[cameraID1]);
             GD.Memory.WhiteBalanceBuffer.SwapElements(cameraID1, cameraID2);
             GD.Memory.WhiteBalanceShadowBuffer.SwapElements(cameraID1, cameraID2);
             GD.Production.UseWhiteBalanceShadowBuffer.SwapElements(cameraID1, cameraID2);

@@ -325,13 +325,19 @@ namespace TubeScan
 
         /// <summary>
         /// A click on the registration zone zooms the reference around it, unless a rectangular
-        /// zone selection is under way.
+        /// zone selection is under way. The zoom shows the reference from the repeat's top, where
+        /// the zone's Y (and the moved zone's, OnRegistrationZoneLocationChangedByZoomWindow) starts.
         /// </summary>
         private void panel_RegistrationSampleZone_MouseClick(object sender, MouseEventArgs e)
         {
             if (prohibitRegistrationZoneZoomWindow || referenceImageSingleRepeat == null)
                 return;
-            registrationZoneZoomTool.Show(GD.Memory.mReference.ToBitmap());
+            int yTopInRepeat = GD.Settings.RotateLiveImage ? GD.Settings.CameraRepeatHeightCorrected_lines - GD.Production.CameraRepeatY : GD.Production.CameraRepeatY;
+            using (Bitmap reference = GD.Memory.mReference.ToBitmap())
+            {
+                yTopInRepeat = Math.Max(0, Math.Min(yTopInRepeat, reference.Height - 1));
+                registrationZoneZoomTool.Show(reference.Clone(new Rectangle(0, yTopInRepeat, reference.Width, reference.Height - yTopInRepeat), reference.PixelFormat));
+            }
         }
         #endregion
     }

@@ -205,6 +205,8 @@ namespace TubeScan
             GD.SystemProvider.ShowDefectQueueChanged += (Action)(Invoker)new Action(SystemProvider_ShowDefectQueueChanged);
             GD.SystemProvider.LoadNewJobFinished += (Action<bool>)(Invoker<bool>)new Action<bool>(SystemProvider_LoadNewJobFinished);
             GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
+            GD.SystemProvider.BeforeDialogShownEvent += SystemProvider_BeforeDialogShownEvent;
+            GD.SystemProvider.AfterDialogClosedEvent += SystemProvider_AfterDialogClosedEvent;
             // The zone, mask and settings windows ask for new min/max images when they close:
             // both they and the inspection zones (the mask) are made anew.
             GD.SystemProvider.InvalidateMinMaxImagesEvent += () =>
@@ -222,6 +224,11 @@ namespace TubeScan
                     if (!((Form)sender).Visible)
                     {
                         AfterTraversingCameraControlWindowHide();
+                    }
+                    else
+                    {
+                        // Its live window comes with it (and goes with it without a second monitor).
+                        traversingCameraWindowWPF?.Show();
                     }
                 };
             }

@@ -30,20 +30,14 @@ namespace Brilato.Core
                     reference.ReconstructBgrDefectStream(blob.VisualDataStream, blob.Left, blob.Top, blob.Width, blob.Height, blob.NumberOfRleBlocks, entry.RegX, entry.RegY);
                 }
 
-                if (shownReference != null && !shownReference.IsGray)
+                if (shownReference != null)
                 {
-                    var rows = new Rectangle(0, 0, shownReference.Width, shownReference.Height);
-                    BitmapData data = shownReference.Lock();
-                    try
+                    // The reference is shown at the window's scale (as the main window draws it).
+                    using (Bitmap full = reference.ToBitmap())
+                    using (Graphics graphics = Graphics.FromImage(shownReference.Bitmap))
                     {
-                        if (data.PixelFormat == PixelFormat.Format32bppArgb || data.PixelFormat == PixelFormat.Format32bppRgb)
-                        {
-                            reference.GetRectangle(rows, data.Scan0);
-                        }
-                    }
-                    finally
-                    {
-                        shownReference.Unlock(data);
+                        graphics.DrawImage(full, new Rectangle(0, 0, shownReference.Width, shownReference.Height),
+                            new Rectangle(0, 0, System.Math.Min(full.Width, GD.Settings.StripeWidthTotalNumberOfUsedPixels), full.Height), GraphicsUnit.Pixel);
                     }
                 }
             }

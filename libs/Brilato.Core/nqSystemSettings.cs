@@ -171,9 +171,17 @@ namespace Brilato.Core
         public int MaximumNumberOfRepeatsOverflowAutoreset_sec { get; set; } = 60;
 
         /// <summary>
-        /// The operators who logged in last, the latest first.
+        /// The operators who logged in last, the latest first: those of the PDF report settings,
+        /// which the operator windows keep.
         /// </summary>
-        public List<string> RecentOperators { get; set; } = new List<string>();
+        [XmlIgnore]
+        public List<string> RecentOperators
+        {
+            get { return PdfReport?.RecentOperators?.ToList() ?? new List<string>(); }
+            set { if (PdfReport != null) PdfReport.RecentOperators = new System.Collections.ObjectModel.ObservableCollection<string>(value); }
+        }
+
+        private static TubeContracts.Configuration.IPdfReportSettings PdfReport => ServiceExtensions.Settings?[SettingsType.PdfReport] as TubeContracts.Configuration.IPdfReportSettings;
 
         /// <summary>
         /// Repeats the reference image holds one under the another; at least one.

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace TubeHardware
 {
@@ -18,9 +19,11 @@ namespace TubeHardware
 
         public nqThread CreateThread(Action<int> body, Action<int> continuation)
         {
+            SynchronizationContext context = SynchronizationContext.Current;
             return CreateThread(id =>
             {
                 body(id);
+                SynchronizationContext.SetSynchronizationContext(context);
                 continuation(id);
             });
         }

@@ -29,10 +29,10 @@ namespace Brilato.Core.SystemSettings
         public int WindowSize { get; set; } = 300;
 
         /// <summary>
-        /// The registration zone of the loaded job in image pixels; set when the zone is.
+        /// The registration zone of the loaded job (64 x 64) in image pixels from the repeat's top.
         /// </summary>
         [XmlIgnore]
-        public Rect RegistrationZoneInImagePixel { get; set; }
+        public Rect RegistrationZoneInImagePixel => new Rect(GD.Settings.RegistrationSampleZoneX, GD.Settings.RegistrationSampleZoneY, 64, 64);
 
         /// <summary>
         /// Copies the stored values of another RegistrationZoneZoomToolConfiguration; anything
