@@ -291,7 +291,8 @@ namespace TubeScan
         private bool butLiveViewBlinkingTimerOn;
 
         /// <summary>
-        /// Switches the workflow counter button between the net and the difference count.
+        /// Switches the workflow counter button between the net and the difference count, and
+        /// shows the order's net counter window (made by InitializeAfterGDLoad under QLinkInterfaceV3).
         /// </summary>
         private void button_WorkflowLabels_Click(object sender, EventArgs e)
         {
@@ -304,6 +305,7 @@ namespace TubeScan
             button_WorkflowLabels.FlatAppearance.BorderColor = appearance.BorderColor;
             button_WorkflowLabels.FlatAppearance.BorderSize = appearance.BorderSize;
             SetWorkflowCounterText();
+            orderNetCounterWindow?.Show();
         }
 
         private void label_StripeCamerasErrors_Click(object sender, EventArgs e)

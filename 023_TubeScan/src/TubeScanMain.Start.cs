@@ -205,6 +205,9 @@ namespace TubeScan
             GD.SystemProvider.ShowDefectQueueChanged += (Action)(Invoker)new Action(SystemProvider_ShowDefectQueueChanged);
             GD.SystemProvider.LoadNewJobFinished += (Action<bool>)(Invoker<bool>)new Action<bool>(SystemProvider_LoadNewJobFinished);
             GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
+            // The emergency shortcuts (Ctrl+Shift+A/S/G, CheckKey) ask through GD.Debug.
+            GD.Debug.EmergencySaveImagesEvent += Debug_EmergencySaveImages;
+            GD.Debug.EmergencyGenerateDefectsEvent += Debug_EmergencyGenerateDefects;
             // The zone, mask and settings windows ask for new min/max images when they close:
             // both they and the inspection zones (the mask) are made anew.
             GD.SystemProvider.InvalidateMinMaxImagesEvent += () =>
