@@ -207,6 +207,9 @@ namespace TubeScan
             GD.SystemProvider.RequestStrobeWindowUpdateEvent += (Action)(Invoker)new Action(SystemProvider_RequestStrobeWindowUpdateEvent);
             GD.SystemProvider.BeforeDialogShownEvent += SystemProvider_BeforeDialogShownEvent;
             GD.SystemProvider.AfterDialogClosedEvent += SystemProvider_AfterDialogClosedEvent;
+            // The emergency shortcuts (Ctrl+Shift+A/S/G, CheckKey) ask through GD.Debug.
+            GD.Debug.EmergencySaveImagesEvent += Debug_EmergencySaveImages;
+            GD.Debug.EmergencyGenerateDefectsEvent += Debug_EmergencyGenerateDefects;
             // The zone, mask and settings windows ask for new min/max images when they close:
             // both they and the inspection zones (the mask) are made anew.
             GD.SystemProvider.InvalidateMinMaxImagesEvent += () =>
