@@ -289,16 +289,6 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Tells those who show the LEDs that their locations or brightness limits were changed
-        /// through the arrays.
-        /// </summary>
-        public void NotifyLedsChanged()
-        {
-            LedsLocationsChanged();
-            BrightnessThresholdChanged();
-        }
-
-        /// <summary>
         /// Holds nothing of its own to copy.
         /// </summary>
         public void Assign(object other)
