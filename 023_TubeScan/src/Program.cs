@@ -360,6 +360,8 @@ namespace TubeScan
       new MVVMService();
       new PdfReportService();
       new DefectFileService();
+      // Registered now (the PDF validation looks for it); it listens only with /CommandPort:<n>.
+      new CommandServer();
       // Services of the program's own work that nothing else starts.
       new JobService();
       new QLinkProductionService();

@@ -431,7 +431,7 @@ namespace TubeScan
 			// A camera count that differs from the configured count aborts start-up.
 			if (num != GD.Settings.GetFullNumberOfCamerasExpected())
 			{
-				throw new Exception(string.Format(UserMessages.WRONG_NUMBER_OF_CAMERAS, GD.Settings.GetFullNumberOfCamerasExpected(), num));
+				throw new Exception(string.Format(UserMessages.WRONG_NUMBER_OF_CAMERAS, num, GD.Settings.GetFullNumberOfCamerasExpected()));
 			}
 			// Expert strobe mode passes a different sync mode value to the cameras.
 			uint strobeSyncMode = ((GD.SystemSettings.StrobeMode == nqStrobeMode.Expert) ? 64u : 2u);

@@ -14,7 +14,8 @@ namespace JalbeNix.TelnetCommandServer
     /// <summary>
     /// Telnet-style command server: a client sends one command per line ("name arg1 arg2") and
     /// gets the command's answer back as a line. The program registers the commands; "help" lists
-    /// them and "exit" ends the connection. While it runs, the server is in the registry.
+    /// them and "exit" ends the connection. The server is in the registry from its construction
+    /// (the start's service setup) until Stop; it listens only after Start.
     /// </summary>
     public class CommandServer : IService
     {
@@ -22,33 +23,36 @@ namespace JalbeNix.TelnetCommandServer
         private static readonly Dictionary<string, Func<string[], string>> s_Commands = new Dictionary<string, Func<string[], string>>(StringComparer.OrdinalIgnoreCase);
         private static CommandServer s_Instance;
 
-        private readonly TcpListener m_Listener;
-        private readonly Thread m_Thread;
+        private TcpListener m_Listener;
+        private Thread m_Thread;
 
         public ServiceType ServiceType => ServiceType.CommandServer;
 
         /// <summary>
-        /// Port the running server listens on (the one chosen by the system when started with 0).
+        /// Port the running server listens on (the one chosen by the system when started with 0);
+        /// 0 while it does not listen.
         /// </summary>
-        public static int Port => ((IPEndPoint)s_Instance?.m_Listener.LocalEndpoint)?.Port ?? 0;
+        public static int Port => ((IPEndPoint)s_Instance?.m_Listener?.LocalEndpoint)?.Port ?? 0;
 
-        private CommandServer(IPAddress address, int port)
+        public CommandServer()
         {
-            m_Listener = new TcpListener(address, port);
-            m_Listener.Start();
-            m_Thread = new Thread(Accept) { IsBackground = true, Name = "CommandServer" };
-            m_Thread.Start();
+            s_Instance = this;
             this.Register();
         }
 
         /// <summary>
-        /// Starts listening on address and port; a server already running keeps running.
+        /// Starts listening on address and port (registering the server if nothing did); a server
+        /// already listening keeps running.
         /// </summary>
         public static void Start(IPAddress address, int port)
         {
-            if (s_Instance == null)
+            var instance = s_Instance ?? new CommandServer();
+            if (instance.m_Listener == null)
             {
-                s_Instance = new CommandServer(address, port);
+                instance.m_Listener = new TcpListener(address, port);
+                instance.m_Listener.Start();
+                instance.m_Thread = new Thread(instance.Accept) { IsBackground = true, Name = "CommandServer" };
+                instance.m_Thread.Start();
                 log.Info("Command server listens on {0}:{1}", address, Port);
             }
         }
@@ -60,8 +64,8 @@ namespace JalbeNix.TelnetCommandServer
             if (instance != null)
             {
                 instance.Unregister();
-                instance.m_Listener.Stop();
-                instance.m_Thread.Join();
+                instance.m_Listener?.Stop();
+                instance.m_Thread?.Join();
             }
         }
 

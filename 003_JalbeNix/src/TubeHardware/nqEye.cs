@@ -113,9 +113,9 @@ namespace TubeHardware
         }
 
         /// <summary>
-        /// A simulated camera that delivers a frame every simulationDelay_ms: from the files of
-        /// streamPattern (string.Format with the frame number) when there are any, a generated
-        /// web otherwise. The sensor is stripeWidth wide (the simulation default when 0) and the
+        /// A simulated camera that delivers a frame every simulationDelay_ms: a stripe camera the
+        /// next rows of the recorded stream file streamPattern (/usesim) when there is one, a
+        /// generated web otherwise. The sensor is stripeWidth wide (the simulation default when 0) and the
         /// AOI starts at stripeHeight lines; the buffer counts are used when image memory is set
         /// up without a count.
         /// </summary>
@@ -127,7 +127,7 @@ namespace TubeHardware
                 : stripeWidth > 0 ? stripeWidth : nqHardwareConst.StripeWidthPerCameraForSimulationMode;
             int height = traversing ? nqHardwareConst.TraversingCameraImageHeightForSimulationMode : nqHardwareConst.CameraSensorHeightOfStripeCamerasForSimulationMode;
             string model = traversing ? nqHardwareConst.TraversingCameraModelForSimulationMode : nqHardwareConst.StripeCameraModelForSimulationMode;
-            var simulator = new nqEyeSimulator(width, height, simulationDelay_ms, streamPattern);
+            var simulator = new nqEyeSimulator(width, height, simulationDelay_ms, traversing ? null : streamPattern);
             var eye = new nqEye(null, simulator, mode, cameraID, hShift, vShift, aoiExtensionBottom, SerialPortType.sptI2C, $"SIM{cameraID:D7}", model,
                 traversing ? numberOfTraversingCameraBuffers : numberOfStripeBuffers);
             if (!traversing && stripeHeight > 0 && stripeHeight <= height)

@@ -1,4 +1,6 @@
+using Brilato.Core.Illumination;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Enums;
 using TubeContracts.Hardware;
 
@@ -10,7 +12,7 @@ namespace TubeHardware
     /// an image of the outputs and writes it to the IO expander: the stripe height byte, four
     /// bytes of IOPins bits, the light flags of the 5M240 FPGA and its flash duration index.
     /// </summary>
-    public class nqEyeI2C : II2C, II2CGeneric, IIOControl, IService
+    public class nqEyeI2C : II2C, II2CGeneric, IIOControlService, IService
     {
         private static byte IOExpanderAddress => (byte)I2C.RegisterAddressForI2COnStripeCamera;
         private const byte TraversingIOExpanderAddress = 0x42;
@@ -292,6 +294,36 @@ namespace TubeHardware
         {
             SendIOExpanderOfCamera4InstructionWithClockSignal(nqHardwareConst.InstructionFlag_SpecialModes, specialModes);
         }
+
+        #endregion
+
+        #region IIOControlService
+
+        public IIlluminationTimingLimits TimingsCalculator => IlluminationTimingsCalculator.Instance;
+
+        /// <summary>
+        /// A rate switches the encoder trigger off (GlobalTriggerDisable) for the cameras'
+        /// software trigger, 0 switches it on again.
+        /// </summary>
+        public double SetSoftwareTrigger(double framesPerSecond)
+        {
+            Pin(IOPins.GlobalTriggerDisable, framesPerSecond > 0, true);
+            return framesPerSecond;
+        }
+
+        /// <summary>
+        /// The height goes in one byte, so the one the controller uses is returned.
+        /// </summary>
+        public int SetStripeHeight(int stripeHeightInEncoderPulses)
+        {
+            lock (sync)
+            {
+                SendPhysicalStripeHeight(stripeHeightInEncoderPulses);
+                return payload[HeightByte] + 2;
+            }
+        }
+
+        public void SetEncoderDirection(bool forward) => SelectEncoderDirection(!forward);
 
         #endregion
 

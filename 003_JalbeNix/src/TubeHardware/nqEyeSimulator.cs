@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -12,14 +11,12 @@ namespace TubeHardware
 {
     /// <summary>
     /// The device behind a simulated camera (nqEye.CreateSimulatedCamera): it delivers a frame
-    /// every frame delay into the image memories of its sequence, from the files of the input
-    /// stream pattern or, without them, a generated web. Missed triggers and a sideways shift of
+    /// every frame delay into the image memories of its sequence, from the recorded stream file
+    /// (/usesim) or, without it, a generated web. Missed triggers and a sideways shift of
     /// the web can be simulated; its I2C bus keeps the values written.
     /// </summary>
     public class nqEyeSimulator
     {
-        private const int CachedStreamImages = 32;
-
         private readonly object sync = new object();
         private readonly Stopwatch clock = Stopwatch.StartNew();
         private readonly Dictionary<int, Memory> memories = new Dictionary<int, Memory>();
@@ -27,7 +24,6 @@ namespace TubeHardware
         private readonly Queue<double> triggers = new Queue<double>();
         private readonly uint[] captureStatus = new uint[256];
         private readonly Dictionary<(int, int), byte[]> i2cBus = new Dictionary<(int, int), byte[]>();
-        private readonly Dictionary<long, StreamImage> streamImages = new Dictionary<long, StreamImage>();
         private readonly double period_us;
         private readonly string streamPattern;
         private int nextMemoryId = 1;
@@ -51,7 +47,7 @@ namespace TubeHardware
         private class StreamImage
         {
             public int Width, Height;
-            public byte[] Bgr;
+            public byte[] Pixels;
         }
 
         internal nqEyeSimulator(int sensorWidth, int sensorHeight, int frameDelay_ms, string streamPattern)
@@ -414,6 +410,9 @@ namespace TubeHardware
             }
         }
 
+        /// <summary>
+        /// The recorded rows go as they are: the recording camera mirrored them already.
+        /// </summary>
         private unsafe void CopyStreamImage(Memory memory, StreamImage image)
         {
             int bytesPerPixel = memory.Bits / 8;
@@ -422,73 +421,46 @@ namespace TubeHardware
             byte* start = (byte*)memory.Pointer.ToPointer();
             for (int row = 0; row < rows; row++)
             {
-                int sourceRow = MirrorUpDown ? image.Height - 1 - row : row;
                 byte* pixel = start + (long)row * memory.Width * bytesPerPixel;
                 for (int column = 0; column < columns; column++)
                 {
-                    int sourceColumn = MirrorLeftRight ? image.Width - 1 - column : column;
-                    int source = (sourceRow * image.Width + sourceColumn) * 3;
-                    WritePixel(pixel, bytesPerPixel, image.Bgr[source], image.Bgr[source + 1], image.Bgr[source + 2]);
+                    int source = (row * image.Width + column) * 4;
+                    WritePixel(pixel, bytesPerPixel, image.Pixels[source], image.Pixels[source + 1], image.Pixels[source + 2]);
                     pixel += bytesPerPixel;
                 }
             }
         }
 
         /// <summary>
-        /// The image of the stream for the frame: file string.Format(pattern, frame), the files
-        /// repeating from the first one when they run out; null without a stream.
+        /// The frame's rows of the recorded stream (the raw file of nqCameraStreamWriter: rows of
+        /// SensorWidth pixels of 4 bytes): the AOI height of rows after those of the frames before,
+        /// from the start of the file again when it runs out; null without a stream.
         /// </summary>
         private StreamImage StreamImageOf(long frame)
         {
-            if (string.IsNullOrWhiteSpace(streamPattern))
+            if (string.IsNullOrWhiteSpace(streamPattern) || !File.Exists(streamPattern))
             {
                 return null;
             }
 
-            string file = string.Format(streamPattern, frame);
-            if (!File.Exists(file))
+            int rowBytes = SensorWidth * 4;
+            var image = new StreamImage { Width = SensorWidth, Height = Aoi.Height, Pixels = new byte[rowBytes * Aoi.Height] };
+            using (var stream = new FileStream(streamPattern, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                file = string.Format(streamPattern, 0);
-                if (!File.Exists(file))
+                long fileRows = stream.Length / rowBytes;
+                if (fileRows == 0)
                 {
-                    file = string.Format(streamPattern, 1);
-                    if (!File.Exists(file))
-                    {
-                        return null;
-                    }
+                    return null;
+                }
+
+                for (int row = 0; row < image.Height; row++)
+                {
+                    stream.Position = (Math.Max(0, frame - 1) * image.Height + row) % fileRows * rowBytes;
+                    stream.Read(image.Pixels, row * rowBytes, rowBytes);
                 }
             }
 
-            long key = file.GetHashCode();
-            if (streamImages.TryGetValue(key, out var cached))
-            {
-                return cached;
-            }
-
-            if (streamImages.Count >= CachedStreamImages)
-            {
-                streamImages.Clear();
-            }
-
-            using (var bitmap = new Bitmap(file))
-            {
-                var data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
-                try
-                {
-                    var image = new StreamImage { Width = bitmap.Width, Height = bitmap.Height, Bgr = new byte[bitmap.Width * bitmap.Height * 3] };
-                    for (int row = 0; row < bitmap.Height; row++)
-                    {
-                        Marshal.Copy(new IntPtr(data.Scan0.ToInt64() + (long)row * data.Stride), image.Bgr, row * bitmap.Width * 3, bitmap.Width * 3);
-                    }
-
-                    streamImages[key] = image;
-                    return image;
-                }
-                finally
-                {
-                    bitmap.UnlockBits(data);
-                }
-            }
+            return image;
         }
 
         internal int UnlockSeqBuf(IntPtr pointer)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using JalbeNix.CameraLogic;
 using JalbeNix.CameraLogic.CameraControl;
 using JalbeNix.CameraLogic.I2c;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using JalbeNix.Vision.Contracts;
 using JalbeNix.Vision.Enums;
 using JalbeNix.Vision.Services;
@@ -18,6 +20,7 @@ using TubeContracts.Hardware;
 using TubeHardware;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
+using TubeSystem.CameraLiveStream;
 using Xunit;
 
 namespace TubeScan.Tests.CameraLogic
@@ -164,14 +167,16 @@ namespace TubeScan.Tests.CameraLogic
                 Assert.Equal(new Rectangle(0, (sensorHeight - 100) / 2 + 20, width, 100), aoi);
                 Assert.Equal(10, thread.GetBlackLevelOffset(0));
 
-                // The IO expander (0x40) holds the stripe height (40 - 2), the outputs, the light
-                // flags (UV: 0x02) and the flash index; register 1 the encoder offset.
-                var io = (IIOControl)ServiceExtensions.Services[ServiceType.IOController];
+                // The IO expander (0x40) holds the stripe height (as the settings window sets it:
+                // 50 - 2), the outputs, the light flags (UV: 0x02) and the flash index; register 1
+                // the encoder offset.
+                var io = ServiceExtensions.Services[ServiceType.IOController] as IIOControlService;
                 Assert.Same(master.I2C, io);
+                Assert.Equal(50, io.SetStripeHeight(50));
                 io.SetIO(IOPins.Defect | IOPins.LineDistanceCorrection, true);
                 var outputs = new byte[7];
                 Assert.Equal(0, master.ReadI2C(0x40, -1, ref outputs));
-                Assert.Equal(new byte[] { 38, 0x01, 0x01, 0, 0, 0x02, 0 }, outputs);
+                Assert.Equal(new byte[] { 48, 0x01, 0x01, 0, 0, 0x02, 0 }, outputs);
                 var offset = new byte[2];
                 master.ReadI2C(0x40, 0x01, ref offset);
                 Assert.Equal(new byte[] { 0, 3 }, offset);
@@ -182,6 +187,47 @@ namespace TubeScan.Tests.CameraLogic
             }
 
             Assert.False(thread.MasterCamera.IsOpen());
+        }
+
+        /// <summary>
+        /// /usesim: a simulated stripe camera replays the raw file the stream writer records
+        /// (/createsim), a stripe height of rows a frame, from the start again after the last.
+        /// </summary>
+        [Fact]
+        public void ASimulatedStripeCameraReplaysTheRecordedStreamInOrderAndWrapped()
+        {
+            const int width = 8, height = 2;
+            var writer = new CameraStreamWriter();
+            writer.Start(width, 1, folder.Path, null, null);
+            for (int stripe = 0; stripe < 3; stripe++)
+            {
+                // Every byte of row y of the recording is y + 1.
+                var bytes = Enumerable.Range(0, width * height * 4).Select(i => (byte)(stripe * height + i / (width * 4) + 1)).ToArray();
+                var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+                writer.Record(new[] { handle.AddrOfPinnedObject() }, height, new[] { 0 }, stripe * height, 0, false);
+                handle.Free();
+            }
+            writer.Stop();
+
+            var camera = nqEye.CreateSimulatedCamera(nqEye.CameraModes.StripeCamera, 1, 0, 0, 0, 1, 2, 2, height, width,
+                Path.Combine(folder.Path, string.Format(nqFile.OutputSimulationStreamFileNamePattern, 0)));
+            camera.SetColorMode(uEye.IS_CM_BGRA8_PACKED);
+            camera.InitializeImageMemory(2, width, height);
+            camera.InitImageQueue(0);
+            camera.CaptureVideo(0);
+            var rows = new List<byte>();
+            for (int frame = 0; frame < 4; frame++)
+            {
+                IntPtr pointer = IntPtr.Zero;
+                int id = 0;
+                Assert.Equal(0, camera.WaitForNextImage(1000, ref pointer, ref id));
+                rows.Add(Marshal.ReadByte(pointer));
+                rows.Add(Marshal.ReadByte(pointer, width * 4));
+                camera.UnlockSeqBuf(id, pointer);
+            }
+            camera.ExitCamera();
+
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 1, 2 }, rows);
         }
 
         /// <summary>

@@ -75,14 +75,21 @@ namespace TubeScan.Tests.StartUp
             Assert.Equal(LicenseType.Disabled, license.GetLicenseType(Licenses.FastCut));
         }
 
+        /// <summary>
+        /// The start's service setup registers the server, which listens only once started (with
+        /// /CommandPort:n).
+        /// </summary>
         [Fact]
-        public void CommandSentOverLoopbackRunsAndAnswers()
+        public void TheRegisteredCommandServerListensOnceStartedAndAnswersOverLoopback()
         {
             CommandServer.Register("add", args => args.Select(int.Parse).Sum().ToString());
-            CommandServer.Start(IPAddress.Loopback, 0);
+            new CommandServer();
             try
             {
+                Assert.True(ServiceExtensions.Services.Initialize());
                 Assert.NotNull(ServiceExtensions.Services[ServiceType.CommandServer]);
+                Assert.Equal(0, CommandServer.Port);
+                CommandServer.Start(IPAddress.Loopback, 0);
                 using (var client = new TcpClient())
                 {
                     client.Connect(IPAddress.Loopback, CommandServer.Port);
