@@ -74,11 +74,11 @@ namespace TubeScan
         #region Singleton Management
 
         /// <summary>
-        /// Each registrar is created on first access and reused after that, so every caller works
-        /// with the same instance.
+        /// Each registrar is DefectsData's shared one, the one the defect file service's data tells,
+        /// taken on first access and reused after that, so every caller works with the same instance.
         /// </summary>
-        public static nqDefectPresentersRegistrar  DefectPresentersRegistrarInstance { get { return mDefectPresentersRegistrarInstance ?? (mDefectPresentersRegistrarInstance = new nqDefectPresentersRegistrar()); } }
-        protected static nqBookmarksPresentersRegistrar  BookmarksPresentersRegistrarInstance { get { return mBookmarksPresentersRegistrarInstance ?? (mBookmarksPresentersRegistrarInstance = new nqBookmarksPresentersRegistrar()); } }
+        public static nqDefectPresentersRegistrar  DefectPresentersRegistrarInstance { get { return mDefectPresentersRegistrarInstance ?? (mDefectPresentersRegistrarInstance = DefectsData.DefectPresentersRegistrarInstance); } }
+        protected static nqBookmarksPresentersRegistrar  BookmarksPresentersRegistrarInstance { get { return mBookmarksPresentersRegistrarInstance ?? (mBookmarksPresentersRegistrarInstance = DefectsData.BookmarksPresentersRegistrarInstance); } }
         #endregion
 
         #region premium properties

@@ -37,7 +37,14 @@ namespace TubeSystem.Objects
         private NotifyAction m_LiveUpdateAction;
         private int m_LiveUpdatePending;
 
-        public DefectsData() : this(null, null)
+        /// <summary>
+        /// Registrars of the live roll map, told by the data made without arguments (the defect
+        /// file service's); TubeScan registers its roll map window in them.
+        /// </summary>
+        public static nqDefectPresentersRegistrar DefectPresentersRegistrarInstance { get; } = new nqDefectPresentersRegistrar();
+        public static nqBookmarksPresentersRegistrar BookmarksPresentersRegistrarInstance { get; } = new nqBookmarksPresentersRegistrar();
+
+        public DefectsData() : this(DefectPresentersRegistrarInstance, BookmarksPresentersRegistrarInstance)
         {
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -10,9 +11,12 @@ using TubeExplorer;
 using TubeRecorder;
 using TubeRecorder.DefectFile;
 using TubeScan.Tests.Helpers;
+using TubeContracts.Rollmap;
 using TubeSpeedAlgorithms;
 using TubeSystem;
+using TubeSystem.Objects;
 using TubeSystem.Objects.Orders;
+using TubeWpfControls;
 using Xunit;
 
 namespace TubeScan.Tests.TubeRecorder
@@ -91,6 +95,40 @@ namespace TubeScan.Tests.TubeRecorder
             }
             Assert.True(File.Exists(Path.Combine(m_Folder.Path, "rollmap.tdi")));
             Assert.Equal(0, new FileInfo(Path.Combine(m_Folder.Path, "rollmap.tbp")).Length);
+        }
+
+        private class RollMap : nqIDefectsPresenter, IDefectBookmarksPresenter
+        {
+            public readonly List<object> Told = new List<object>();
+
+            public void NotifyUpdate(DefectsData aDefectsData, NotifyAction aNotifyAction) { lock (Told) Told.Add(aDefectsData); }
+
+            public void NotifyUpdate(bool aReverseDirection, IDefectBookmarksData defectBookmarksData) { lock (Told) Told.Add(defectBookmarksData); }
+        }
+
+        [Fact]
+        public void RecordedDefectsAndBookmarksReachThePresentersTubeScanRegisters()
+        {
+            var rollMap = new RollMap();
+            // As TubeScan's main window registers its roll map window (TubeScanMain.2.cs).
+            DefectsData.DefectPresentersRegistrarInstance.Presenter = rollMap;
+            DefectsData.BookmarksPresentersRegistrarInstance.RegisterPresenter(rollMap);
+            try
+            {
+                var service = new DefectFileService();
+                ServiceExtensions.Services.Initialize();
+                service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
+                Record(service);
+                service.Close();
+
+                Assert.Contains(service.DefectsData, rollMap.Told);
+                Assert.Contains(service.DefectsData.Bookmarks, rollMap.Told);
+            }
+            finally
+            {
+                DefectsData.DefectPresentersRegistrarInstance.Presenter = null;
+                DefectsData.BookmarksPresentersRegistrarInstance.UnregisterPresenter(rollMap);
+            }
         }
 
         [Fact]
