@@ -155,8 +155,7 @@ namespace TubeForms
             {
                 ClearDefectAndRewinderControlQueuesEvent(this, null);
             }
-            // Only the displayed list and counter are reset here. The queue itself is expected to
-            // be cleared by handlers of the event.
+            ClearErrorQueue();
             listBox_DefectQueue.Items.Clear();
             button_NumberOfDefects.Text = "0";
         }

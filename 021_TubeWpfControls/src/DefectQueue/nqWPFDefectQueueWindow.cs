@@ -49,7 +49,7 @@ namespace TubeWpfControls.DefectQueue
             Height = 200;
 
             var clear = new Button { Content = "Clear", Margin = new Thickness(2) };
-            clear.Click += (s, e) => ClearDefectAndRewinderControlQueuesEvent?.Invoke(this, EventArgs.Empty);
+            clear.Click += (s, e) => { m_ErrorQueue.Clear(); ClearDefectAndRewinderControlQueuesEvent?.Invoke(this, EventArgs.Empty); };
             var bar = new StackPanel { Orientation = Orientation.Horizontal };
             bar.Children.Add(clear);
             bar.Children.Add(m_Count);

@@ -572,6 +572,8 @@ namespace TubeScan.Tests.TubeForms
                 Assert.True(cleared);
                 Assert.Empty(list.Items);
                 Assert.Equal("0", count.Text);
+                window.ShowQueue(1000);
+                Assert.Empty(list.Items);
             }
             finally
             {
