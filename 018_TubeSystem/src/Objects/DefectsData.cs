@@ -147,13 +147,15 @@ namespace TubeSystem.Objects
 
         /// <summary>
         /// Takes the waste zones and disabled lanes from the roll's workflow file; false when there
-        /// is none or it cannot be read.
+        /// is none (no waste zones, all lanes on) or it cannot be read.
         /// </summary>
         public bool LoadWorkflow(RollTicket roll)
         {
             var fileName = Path.Combine(roll.AbsoluteDirectory, WorkflowFileName);
             if (!File.Exists(fileName))
             {
+                Workflow.SetUserWasteZones(new System.Collections.Generic.List<nqUserWasteZone>());
+                Workflow.EnableAllLanes();
                 return false;
             }
             try

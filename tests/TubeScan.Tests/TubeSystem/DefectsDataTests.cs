@@ -152,5 +152,22 @@ namespace TubeScan.Tests.TubeSystem
             Assert.Equal(5, loaded.Workflow.UserWasteZoneCollection.Single().Stop);
             Assert.True(loaded.Workflow.UserLaneState[3].HasFlag(nqLaneState.lsUserDisabled));
         }
+
+        [Fact]
+        public void ARollWithoutAWorkflowFileStartsWithNoWasteZonesAndAllLanesOn()
+        {
+            // As the editor loads offline rolls in turn into its one defect data.
+            var data = new DefectsData();
+            data.Workflow.AddUserWasteZone(2, 5);
+            data.Workflow.DisableLanes(new[] { 3 });
+            var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, nqDirectory.PathOrders);
+            Directory.CreateDirectory(roll.AbsoluteDirectory);
+
+            data.Clear();
+            Assert.False(data.LoadWorkflow(roll));
+
+            Assert.Empty(data.Workflow.UserWasteZoneCollection);
+            Assert.False(data.Workflow.UserLaneState[3].HasFlag(nqLaneState.lsUserDisabled));
+        }
     }
 }
