@@ -174,7 +174,7 @@ namespace JalbeNix.PdfValidation.PdfHandling
                     document.Position = 0;
                     using (var rasterizer = new Rasterizer.Document(document, null))
                     {
-                        rendered = rasterizer.Pages[page].Render(new Resolution(transformationSettings.DpiX, transformationSettings.DpiY), new RenderingSettings());
+                        rendered = rasterizer.Pages[page].Render(new Resolution(transformationSettings.DpiX, transformationSettings.DpiY), new RenderingSettings { BackgroundColor = (uint)m_BackgroundColor.ToArgb() });
                     }
                 }
 

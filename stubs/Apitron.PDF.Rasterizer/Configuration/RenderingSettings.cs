@@ -29,5 +29,11 @@ namespace Apitron.PDF.Rasterizer.Configuration
         public RenderMode RenderMode { get; set; }
 
         public ScaleMode ScaleMode { get; set; }
+
+        /// <summary>
+        /// The paper's colour (ARGB): the stand-in renders on white paper, or on none when the
+        /// colour is transparent (alpha 0), so only what the page paints is there.
+        /// </summary>
+        public uint BackgroundColor { get; set; } = 0xFFFFFFFF;
     }
 }

@@ -59,6 +59,36 @@ namespace TubeScan.Tests.PdfValidation
         }
 
         [Fact]
+        public void ADieCutLaysOnlyItsOutlineOverThePage()
+        {
+            var overlay = new LocationSettings(25.4 / 72, 0, false, 1, 1, 0);
+            var pdf = new PdfSharp.Pdf.PdfDocument();
+            var page = pdf.AddPage();
+            page.Width = XUnit.FromPoint(144);
+            page.Height = XUnit.FromPoint(72);
+            using (XGraphics graphics = XGraphics.FromPdfPage(page))
+            {
+                graphics.DrawRectangle(new XPen(XColors.Blue, 4), 10, 10, 124, 52);
+            }
+            var dieCutFile = new MemoryStream();
+            pdf.Save(dieCutFile, false);
+            dieCutFile.Position = 0;
+            using (var document = new PdfDocument(TwoPagePdf(), "job.pdf", overlay.TransformationSettings))
+            using (var dieCut = new PdfDocument(dieCutFile, "diecut.pdf", overlay.TransformationSettings))
+            {
+                // As the validation window loads a die cut.
+                dieCut.BackgroundColor = Color.Transparent;
+                document.SetDieCut(dieCut);
+
+                Bitmap image = document.Pages[0].CroppedImage;
+                Assert.True(image.GetPixel(36, 36).GetBrightness() < 0.2);
+                Assert.True(image.GetPixel(120, 36).GetBrightness() > 0.8);
+                Color outline = image.GetPixel(134, 36);
+                Assert.True(outline.B > 200 && outline.R < 50, outline.ToString());
+            }
+        }
+
+        [Fact]
         public void EachCopyOfAnEnabledPageIsPlacedRightOfTheOthers()
         {
             var overlay = new LocationSettings(25.4 / 72, 0, false, 1, 1, 0);
