@@ -99,8 +99,10 @@ namespace TubeScan.Tests.TubeSystem
             Assert.False(ticket.IsValid);
         }
 
-        [Fact]
-        public void ArchiverDeletesFinishedRollsWhenTheirTimeHasComeAndLeavesTheOthers()
+        /// <summary>
+        /// The archiver with the services it needs, set to delete finished rolls at once.
+        /// </summary>
+        private static TicketArchiver DeletingArchiver()
         {
             new MemorySettingsService();
             new LicenseService();
@@ -110,15 +112,36 @@ namespace TubeScan.Tests.TubeSystem
             var settings = (ArchivingSettings)ServiceExtensions.Settings[SettingsType.Archive];
             settings[RollState.Finished].Mode = ArchivingMode.Delete;
             settings[RollState.Finished].ArchiveAfterSeconds = 0;
+            return archiver;
+        }
 
+        private static RollTicket FinishedRoll(out FileInfo finishedItem)
+        {
             var finishedQueue = Path.Combine(nqDirectory.PathOrders, nqDirectory.PathTicketQueueFinished);
             var finished = CreateRoll(nqDirectory.PathOrders, finishedQueue);
             finished.ChangeState(RollState.Finished);
             Directory.CreateDirectory(finished.AbsoluteDirectory);
             File.WriteAllText(Path.Combine(finished.AbsoluteDirectory, "rollmap.tdf"), "data");
             Directory.CreateDirectory(finishedQueue);
-            var finishedItem = finished.GetCorrectedItemFile(finishedQueue);
+            finishedItem = finished.GetCorrectedItemFile(finishedQueue);
             finished.WriteToDirectory(finishedItem, false);
+            return finished;
+        }
+
+        private static void WaitWhileExists(FileInfo file)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (File.Exists(file.FullName) && DateTime.Now < end)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void ArchiverDeletesFinishedRollsWhenTheirTimeHasComeAndLeavesTheOthers()
+        {
+            var archiver = DeletingArchiver();
+            var finished = FinishedRoll(out FileInfo finishedItem);
 
             var pendingQueue = Path.Combine(nqDirectory.PathOrders, nqDirectory.PathTicketQueuePending);
             var pending = CreateRoll(nqDirectory.PathOrders, pendingQueue);
@@ -129,16 +152,31 @@ namespace TubeScan.Tests.TubeSystem
             pending.WriteToDirectory(pendingItem, false);
 
             archiver.Start();
-            var end = DateTime.Now.AddSeconds(20);
-            while (File.Exists(finishedItem.FullName) && DateTime.Now < end)
-            {
-                System.Threading.Thread.Sleep(50);
-            }
+            WaitWhileExists(finishedItem);
             archiver.Stop();
 
             Assert.False(File.Exists(finishedItem.FullName));
             Assert.False(Directory.Exists(finished.AbsoluteDirectory));
             Assert.True(File.Exists(pendingItem.FullName));
+        }
+
+        [Fact]
+        public void ArchiverStopsAndStartedAgainRunsAnotherPass()
+        {
+            var archiver = DeletingArchiver();
+            archiver.Start();
+            // The first pass finds no ticket; the loop then waits for the next.
+            System.Threading.Thread.Sleep(500);
+            Assert.True(archiver.IsRunning);
+            archiver.Stop();
+            Assert.False(archiver.IsRunning);
+
+            FinishedRoll(out FileInfo finishedItem);
+            archiver.Start();
+            WaitWhileExists(finishedItem);
+            archiver.Stop();
+
+            Assert.False(File.Exists(finishedItem.FullName));
         }
 
         [Fact]

@@ -120,10 +120,9 @@ namespace TubeSystem.Workflow.Archiving
         }
 
         /// <summary>
-        /// The async void loop runs on the dedicated thread only up to the first await; after that
-        /// it continues on thread-pool threads.
+        /// The loop runs on the dedicated thread until Stop cancels it.
         /// </summary>
-        private async void Execute()
+        private void Execute()
         {
             while (!m_cancelToken.IsCancellationRequested)
             {
@@ -133,7 +132,7 @@ namespace TubeSystem.Workflow.Archiving
                 {
                     // Cancellation throws here, which ends the wait early; the loop condition then
                     // stops the loop.
-                    await Task.Delay(TimeSpan.FromSeconds(ArchivingPauseTimeSeconds), m_cancelToken);
+                    Task.Delay(TimeSpan.FromSeconds(ArchivingPauseTimeSeconds), m_cancelToken).Wait();
                 }
                 catch (Exception)
                 { }
