@@ -37,7 +37,14 @@ namespace TubeSystem.Objects
         private NotifyAction m_LiveUpdateAction;
         private int m_LiveUpdatePending;
 
-        public DefectsData() : this(null, null)
+        /// <summary>
+        /// Registrars of the live roll map, told by the data made without arguments (the defect
+        /// file service's); TubeScan registers its roll map window in them.
+        /// </summary>
+        public static nqDefectPresentersRegistrar DefectPresentersRegistrarInstance { get; } = new nqDefectPresentersRegistrar();
+        public static nqBookmarksPresentersRegistrar BookmarksPresentersRegistrarInstance { get; } = new nqBookmarksPresentersRegistrar();
+
+        public DefectsData() : this(DefectPresentersRegistrarInstance, BookmarksPresentersRegistrarInstance)
         {
         }
 
@@ -140,13 +147,15 @@ namespace TubeSystem.Objects
 
         /// <summary>
         /// Takes the waste zones and disabled lanes from the roll's workflow file; false when there
-        /// is none or it cannot be read.
+        /// is none (no waste zones, all lanes on) or it cannot be read.
         /// </summary>
         public bool LoadWorkflow(RollTicket roll)
         {
             var fileName = Path.Combine(roll.AbsoluteDirectory, WorkflowFileName);
             if (!File.Exists(fileName))
             {
+                Workflow.SetUserWasteZones(new System.Collections.Generic.List<nqUserWasteZone>());
+                Workflow.EnableAllLanes();
                 return false;
             }
             try
