@@ -94,7 +94,7 @@ namespace Brilato.Core.Services
             {
                 string jobName = CurrentJobName;
                 string directory = Path.Combine(nqDirectory.pathJobs, jobName);
-                Directory.CreateDirectory(directory);
+                GD.SaveAllSettings(directory, jobName);
                 GD.SystemProvider.RaiseSaveJobEvent(directory, jobName);
             }
             else

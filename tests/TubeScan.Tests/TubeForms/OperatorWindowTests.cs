@@ -131,6 +131,42 @@ namespace TubeScan.Tests.TubeForms
         }
 
         [Fact]
+        public void AJobSavedUnderANewNameLoadsBackWithItsSettings()
+        {
+            new ReferenceImageProvider();
+            new JobService();
+            nqUserSettings previous = GD.Settings;
+            GD.Production.ReferenceImagePresent = true;
+            GD.Settings = new nqUserSettings { PhysicalRepeatHeight_mm = 640.5 };
+            WindowHelper.ShowModalFormHandler = keyboard => { keyboard.Text = "Gamma"; return DialogResult.OK; };
+            // As the main window loads the job the list names (TubeScanMain._OnLoadNewJob).
+            Action load = () => GD.ReInitFromDirectory(Path.Combine(nqDirectory.pathJobs, GD.Production.CurrentlyLoadedJobName), GD.Production.CurrentlyLoadedJobName, false, true, 0, false);
+            GD.SystemProvider.LoadNewJob += load;
+            try
+            {
+                using (var window = new nqJobManagementWindow(false))
+                {
+                    window.Show();
+                    WindowDriver.Handler(window, "button_Save_Click");
+                    GD.Settings = new nqUserSettings();
+                    window.Show();
+                    WindowDriver.Control<nqCustomListBox>(window, "touchScrollListBox_Jobs").SelectedItem = "Gamma";
+                    WindowDriver.Handler(window, "button_Load_Click");
+                }
+
+                Assert.Equal(640.5, GD.Settings.PhysicalRepeatHeight_mm);
+            }
+            finally
+            {
+                GD.SystemProvider.LoadNewJob -= load;
+                WindowHelper.ShowModalFormHandler = null;
+                GD.Production.ReferenceImagePresent = false;
+                GD.Production.CurrentlyLoadedJobName = null;
+                GD.Settings = previous;
+            }
+        }
+
+        [Fact]
         public void ReportListShowsTheReportsOfAllFoldersAndTheFilterKeepsThoseWithTheText()
         {
             Directory.CreateDirectory(Path.Combine(Directories.PathReports, "2024"));
