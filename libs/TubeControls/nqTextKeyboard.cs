@@ -56,7 +56,7 @@ namespace TubeControls
             int last = Rows.Length;
             AddKey(keys, "Shift", 0, last, 2, font);
             AddKey(keys, "Space", 2, last, 3, font);
-            AddKey(keys, "C", 5, last, 1, font);
+            AddKey(keys, "Clear", 5, last, 1, font);
             AddKey(keys, "Cancel", 6, last, 2, font);
             AddKey(keys, "OK", 8, last, 2, font);
 
@@ -154,7 +154,7 @@ namespace TubeControls
                 case "Shift":
                     m_Shift = !m_Shift;
                     break;
-                case "C":
+                case "Clear":
                     m_Display.Text = string.Empty;
                     break;
                 case "Space":

@@ -38,11 +38,24 @@ namespace TubeScan.Tests.Controls
                 var seen = new List<string>();
                 keyboard.TextChanged += (s, e) => seen.Add(keyboard.Text);
 
-                PressKey(keyboard, "C");
+                PressKey(keyboard, "Clear");
                 PressKey(keyboard, "Shift");
                 PressKey(keyboard, "X");
 
                 Assert.Equal(new[] { "", "X" }, seen);
+            }
+        }
+
+        [Fact]
+        public void TheLetterCIsTypedLikeAnyOther()
+        {
+            using (var keyboard = new nqTextKeyboard())
+            {
+                keyboard.Show();
+                foreach (string key in new[] { "Shift", "C", "A", "R", "L", "A" })
+                    PressKey(keyboard, key);
+
+                Assert.Equal("Carla", keyboard.Text);
             }
         }
 
