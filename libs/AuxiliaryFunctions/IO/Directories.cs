@@ -52,7 +52,7 @@ namespace AuxiliaryFunctions.IO
         /// The folders of the saved jobs; none while the jobs folder is missing.
         /// </summary>
         public static IEnumerable<string> JobDirectories =>
-            Directory.Exists(PathJobs) ? Directory.GetDirectories(PathJobs) : Enumerable.Empty<string>();
+            Directory.Exists(PathJobs) ? Directory.GetDirectories(PathJobs).Where(d => Path.GetFileName(d) != "NoJob") : Enumerable.Empty<string>();
 
         /// <summary>
         /// Makes a new folder below parent named prefix plus the current time in format (e.g.

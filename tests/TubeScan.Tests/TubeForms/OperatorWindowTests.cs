@@ -114,6 +114,8 @@ namespace TubeScan.Tests.TubeForms
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Alpha"));
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Beta"));
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Alpine"));
+            // The start makes the folder of the settings without a job (023 Program).
+            Directory.CreateDirectory(nqDirectory.pathNoJobInJobs);
             using (var window = new nqJobManagementWindow(false))
             {
                 window.Show();
