@@ -243,6 +243,9 @@ namespace TubeScan.Tests.TubeForms
 
                 Field<Button>(window, "button_Zoom1").PerformClick();
                 Assert.Null(glow.ManualZoom);
+                // The window lives as long as the program; disposed here, it first lets go of the
+                // reference image service (later tests set the reference image), as on FormClosed.
+                WindowDriver.Handler(window, "nqVisualSettingsWindow_FormClosed", new FormClosedEventArgs(CloseReason.None));
             }
         }
     }
