@@ -114,6 +114,8 @@ namespace TubeScan.Tests.TubeForms
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Alpha"));
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Beta"));
             Directory.CreateDirectory(Path.Combine(Directories.PathJobs, "Alpine"));
+            // The start makes the folder of the settings without a job (023 Program).
+            Directory.CreateDirectory(nqDirectory.pathNoJobInJobs);
             using (var window = new nqJobManagementWindow(false))
             {
                 window.Show();
@@ -127,6 +129,42 @@ namespace TubeScan.Tests.TubeForms
                 Assert.Equal(new[] { UserMessages.DEFAULT_JOB, "Alpha", "Alpine" }, jobs.Items.Cast<string>());
                 Assert.Equal("2", WindowDriver.Control<Label>(window, "label_NumberOfItems").Text);
                 Assert.Equal(UserMessages.DEFAULT_JOB, jobs.SelectedItem);
+            }
+        }
+
+        [Fact]
+        public void AJobSavedUnderANewNameLoadsBackWithItsSettings()
+        {
+            new ReferenceImageProvider();
+            new JobService();
+            nqUserSettings previous = GD.Settings;
+            GD.Production.ReferenceImagePresent = true;
+            GD.Settings = new nqUserSettings { PhysicalRepeatHeight_mm = 640.5 };
+            WindowHelper.ShowModalFormHandler = keyboard => { keyboard.Text = "Gamma"; return DialogResult.OK; };
+            // As the main window loads the job the list names (TubeScanMain._OnLoadNewJob).
+            Action load = () => GD.ReInitFromDirectory(Path.Combine(nqDirectory.pathJobs, GD.Production.CurrentlyLoadedJobName), GD.Production.CurrentlyLoadedJobName, false, true, 0, false);
+            GD.SystemProvider.LoadNewJob += load;
+            try
+            {
+                using (var window = new nqJobManagementWindow(false))
+                {
+                    window.Show();
+                    WindowDriver.Handler(window, "button_Save_Click");
+                    GD.Settings = new nqUserSettings();
+                    window.Show();
+                    WindowDriver.Control<nqCustomListBox>(window, "touchScrollListBox_Jobs").SelectedItem = "Gamma";
+                    WindowDriver.Handler(window, "button_Load_Click");
+                }
+
+                Assert.Equal(640.5, GD.Settings.PhysicalRepeatHeight_mm);
+            }
+            finally
+            {
+                GD.SystemProvider.LoadNewJob -= load;
+                WindowHelper.ShowModalFormHandler = null;
+                GD.Production.ReferenceImagePresent = false;
+                GD.Production.CurrentlyLoadedJobName = null;
+                GD.Settings = previous;
             }
         }
 
