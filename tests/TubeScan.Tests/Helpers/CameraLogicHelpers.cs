@@ -43,6 +43,21 @@ namespace TubeScan.Tests.Helpers
     }
 
     /// <summary>
+    /// A camera thread without cameras, for GD.Vision: the stripe camera control also saves on a
+    /// job save and asks the camera thread first; the program has one by then.
+    /// </summary>
+    class IdleCameraThread : IuEyeThreadClass
+    {
+        public void InitializeIlluminationOnFpga() { }
+        public bool IsSCRunning => false;
+        public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
+        public InqEye TraversingCamera => null;
+        public bool CameraInitializedOK => false;
+        public bool SetThreadPriority(ThreadPriority newPrio) => false;
+        public AuxiliaryFunctions.LocklessRingBuffer<Brilato.Core.CamerasStripeData> StripeData => null;
+    }
+
+    /// <summary>
     /// Flash settings of the lights, in the form the settings service hands them out.
     /// </summary>
     class IlluminationValues : IIlluminationSettings

@@ -24,17 +24,6 @@ namespace TubeScan.Tests.Services
         private readonly TempFolder m_Folder = new TempFolder();
         private readonly IuEyeThreadClass m_PreviousVision = GD.Vision;
 
-        private class IdleCameraThread : IuEyeThreadClass
-        {
-            public void InitializeIlluminationOnFpga() { }
-            public bool IsSCRunning => false;
-            public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
-            public InqEye TraversingCamera => null;
-            public bool CameraInitializedOK => false;
-            public bool SetThreadPriority(System.Threading.ThreadPriority newPrio) => false;
-            public AuxiliaryFunctions.LocklessRingBuffer<Brilato.Core.CamerasStripeData> StripeData => null;
-        }
-
         public StorageServiceTests()
         {
             nqDirectory.BasePath = m_Folder.Path;

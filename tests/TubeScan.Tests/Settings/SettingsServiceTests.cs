@@ -29,21 +29,6 @@ namespace TubeScan.Tests.Settings
         private readonly TempFolder m_Folder = new TempFolder();
         private readonly IuEyeThreadClass m_PreviousVision = GD.Vision;
 
-        /// <summary>
-        /// The stripe camera control also saves on a job save and asks the camera thread first;
-        /// the program has one by then.
-        /// </summary>
-        private class IdleCameraThread : IuEyeThreadClass
-        {
-            public void InitializeIlluminationOnFpga() { }
-            public bool IsSCRunning => false;
-            public void ChangeStripeCameraStateSync(uEyeThreadState desiredState, bool noWait = false) { }
-            public InqEye TraversingCamera => null;
-            public bool CameraInitializedOK => false;
-            public bool SetThreadPriority(System.Threading.ThreadPriority newPrio) => false;
-            public AuxiliaryFunctions.LocklessRingBuffer<Brilato.Core.CamerasStripeData> StripeData => null;
-        }
-
         public SettingsServiceTests()
         {
             nqDirectory.BasePath = m_Folder.Path;
