@@ -194,9 +194,10 @@ namespace Brilato.Core
             public static bool SyncCorrectionEnabled { get; set; }
 
             /// <summary>
-            /// The defect file the roll map of the running roll is written to.
+            /// The defect file the roll map of the running roll is written to: rollmap.tdf in the
+            /// roll's folder (the reports folder, as for an external roll, before the first ticket).
             /// </summary>
-            public static string DefectFilm { get; set; }
+            public static string DefectFilm => System.IO.Path.Combine(nqDirectory.pathReports, CurrentRollTicket.AbsoluteDirectory, "rollmap.tdf");
 
             private static bool s_ReplaceLiveViewByReferenceImage;
 
@@ -464,9 +465,10 @@ namespace Brilato.Core
             }
 
             /// <summary>
-            /// The stripes are only acquired (no inspection; without display: not shown either).
+            /// The stripes are only acquired (no inspection; without display: not shown either);
+            /// CaptureOnly for a run started with /captureonly.
             /// </summary>
-            public static bool CaptureOnly { get; set; }
+            public static bool CaptureOnly => AuxiliaryFunctions.CommandLineParser.Arguments.Instance["captureonly"].IsSet;
             public static bool CaptureOnlyWithoutDisplay { get; set; }
 
             private static bool s_InspectionHasRunOnLastRepeat;

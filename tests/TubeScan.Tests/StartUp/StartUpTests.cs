@@ -76,6 +76,23 @@ namespace TubeScan.Tests.StartUp
         }
 
         /// <summary>
+        /// A run started with /captureonly only acquires the stripes.
+        /// </summary>
+        [Fact]
+        public void ARunStartedWithCaptureOnlyOnlyAcquires()
+        {
+            try
+            {
+                Arguments.Instance.AddArgument("captureonly").EvaluateArguments(new[] { "/captureonly" });
+                Assert.True(Brilato.Core.GD.Production.CaptureOnly);
+            }
+            finally
+            {
+                Arguments.Instance.EvaluateArguments(new string[0]);
+            }
+        }
+
+        /// <summary>
         /// The start's service setup registers the server, which listens only once started (with
         /// /CommandPort:n).
         /// </summary>

@@ -97,6 +97,31 @@ namespace TubeScan.Tests.TubeRecorder
             Assert.Equal(0, new FileInfo(Path.Combine(m_Folder.Path, "rollmap.tbp")).Length);
         }
 
+        /// <summary>
+        /// The roll map is written to rollmap.tdf in the running roll's folder: at the start (no
+        /// ticket yet) and for each new roll.
+        /// </summary>
+        [Fact]
+        public void TheRollMapIsOpenedInTheFolderOfTheRunningRoll()
+        {
+            var previous = Brilato.Core.GD.Production.CurrentRollTicket;
+            nqDirectory.BasePath = m_Folder.Path;
+            try
+            {
+                var service = new DefectFileService();
+                ServiceExtensions.Services.Initialize();
+                Brilato.Core.GD.Production.GenerateNewRollTicket();
+                service.OpenDefectStorageFileWrite(Brilato.Core.GD.Production.DefectFilm);
+                service.Close();
+                Assert.True(File.Exists(Path.Combine(Brilato.Core.GD.Production.CurrentRollTicket.AbsoluteDirectory, "rollmap.tdf")));
+            }
+            finally
+            {
+                Brilato.Core.GD.Production.CurrentRollTicket = previous;
+                nqDirectory.BasePath = null;
+            }
+        }
+
         private class RollMap : nqIDefectsPresenter, IDefectBookmarksPresenter
         {
             public readonly List<object> Told = new List<object>();
