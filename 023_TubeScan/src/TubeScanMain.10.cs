@@ -639,7 +639,7 @@ namespace TubeScan
 
 		private void defectQueue_ClearDefectAndRewinderControlQueuesEvent(object sender, EventArgs e)
 		{
-			strobeWindowWPF.ResetLiveView();
+			strobeWindowWPF?.ResetLiveView();
 			ClearDefectAndRewinderControlQueuesAndInformI2C();
 		}
 

@@ -248,6 +248,7 @@ namespace TubeScan
             GD.Production.RunDynamicRollMap = s_licenseService.IsDynamicRollmapEnabled() && ((IRollMapSettings)m_RollMapSettings).UseDynamicRollMap;
             GD.Production.RunSnapshotRecording = s_licenseService.IsLicenseFeatureEnabled(Licenses.SnapshotRecording) && (ServiceExtensions.Settings[SettingsType.SnapshotRecording] as SnapshotRecordingSettings).SnapshotRecordingActivated;
             GD.Production.RunDefectQueue = s_licenseService.IsLicenseFeatureEnabled(Licenses.DefectQueue);
+            GD.Production.RunWorkflow = s_licenseService.IsLicenseFeatureEnabled(Licenses.QLinkV2Production) || s_licenseService.IsLicenseFeatureEnabled(Licenses.QlinkV3Production) || m_QLinkConfig.UseProductionWithoutQLink;
             GD.Production.ShowGraphicalPlacementQueue = GD.Production.AllowDefectQueue && GD.SystemSettings.DefectQueueConfiguration.UsePlacementQueue;
         }
 
