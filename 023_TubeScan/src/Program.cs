@@ -462,6 +462,7 @@ namespace TubeScan
       Directory.CreateDirectory(nqDirectory.pathDebug);
       Directory.CreateDirectory(nqDirectory.PathDebugDefectAreas);
       Directory.CreateDirectory(nqDirectory.pathSnapshot);
+      Directory.CreateDirectory(nqDirectory.pathOutputSim);
       // The temp folder is emptied on every start. If deletion fails, the leftovers stay and
       // startup continues with only a warning.
       ClearBeforeCreate(nqDirectory.PathTemp);

@@ -152,17 +152,16 @@ namespace TubeSystem.Objects
         public bool LoadWorkflow(RollTicket roll)
         {
             var fileName = Path.Combine(roll.AbsoluteDirectory, WorkflowFileName);
+            Workflow.SetUserWasteZones(new System.Collections.Generic.List<nqUserWasteZone>());
+            Workflow.EnableAllLanes();
             if (!File.Exists(fileName))
             {
-                Workflow.SetUserWasteZones(new System.Collections.Generic.List<nqUserWasteZone>());
-                Workflow.EnableAllLanes();
                 return false;
             }
             try
             {
                 var workflow = TubeScanWorkflow.LoadFromFile(fileName);
                 Workflow.SetUserWasteZones(workflow.UserWasteZones ?? new System.Collections.Generic.List<nqUserWasteZone>());
-                Workflow.EnableAllLanes();
                 Workflow.DisableLanes(workflow.UserDisabledLanes ?? new int[0]);
                 return true;
             }

@@ -105,6 +105,19 @@ namespace TubeScan.Tests.TubeScan
             Assert.True(Directory.Exists(nqDirectory.PathDebugDefectAreas));
         }
 
+        /// <summary>
+        /// /createsim records into the simulation folder of a new base folder.
+        /// </summary>
+        [Fact]
+        public void OnANewBaseFolderTheSimulationRecordingStarts()
+        {
+            CallProgram("CreateDirectories");
+            var writer = new global::TubeSystem.CameraLiveStream.CameraStreamWriter();
+
+            Assert.True(writer.Start(8, 1, nqDirectory.pathOutputSim, null, null));
+            writer.Stop();
+        }
+
         [Theory]
         [InlineData("CMainWindow::ShouldShowDynamicPassword: id=0\nCMainWindow::ShouldShowDynamicPassword: id=412345678", "412345678")]
         [InlineData(null, "unknown")]

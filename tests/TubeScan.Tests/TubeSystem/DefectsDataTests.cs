@@ -153,8 +153,10 @@ namespace TubeScan.Tests.TubeSystem
             Assert.True(loaded.Workflow.UserLaneState[3].HasFlag(nqLaneState.lsUserDisabled));
         }
 
-        [Fact]
-        public void ARollWithoutAWorkflowFileStartsWithNoWasteZonesAndAllLanesOn()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("not a workflow")]
+        public void ARollWithoutAReadableWorkflowFileStartsWithNoWasteZonesAndAllLanesOn(string workflowFile)
         {
             // As the editor loads offline rolls in turn into its one defect data.
             var data = new DefectsData();
@@ -162,6 +164,10 @@ namespace TubeScan.Tests.TubeSystem
             data.Workflow.DisableLanes(new[] { 3 });
             var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, nqDirectory.PathOrders);
             Directory.CreateDirectory(roll.AbsoluteDirectory);
+            if (workflowFile != null)
+            {
+                File.WriteAllText(Path.Combine(roll.AbsoluteDirectory, DefectsData.WorkflowFileName), workflowFile);
+            }
 
             data.Clear();
             Assert.False(data.LoadWorkflow(roll));
