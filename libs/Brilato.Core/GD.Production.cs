@@ -1,5 +1,7 @@
 using System.Linq;
+using Brilato.Core.Services;
 using Brilato.Core.SystemQueues;
+using JalbeNix.ServiceRegistry;
 using TubeSystem;
 using TubeSystem.Workflow.DirectoryQueues;
 using TubeSystem.Objects.Orders;
@@ -300,12 +302,14 @@ namespace Brilato.Core
 
             /// <summary>
             /// The next roll gets its ticket: of the current order while in production, else an
-            /// external roll; it keeps the repeat configuration of the roll before.
+            /// external roll; it keeps the repeat configuration of the roll before. The storage
+            /// service's roll scope becomes the new roll's folder.
             /// </summary>
             public static void GenerateNewRollTicket()
             {
                 CurrentRollTicket = new RollTicket(null, System.Environment.MachineName, State.IsInProduction, OrderManagement.Current, OrderManagement.NextRollID,
                     CurrentRollTicket.RepeatConfig, nqDirectory.pathReports, nqDirectory.pathReports, CurrentlyLoadedJobName);
+                (ServiceExtensions.Services[ServiceType.Storage] as StorageService)?.LoadRoll(CurrentRollTicket);
             }
 
             /// <summary>

@@ -5,13 +5,18 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using NLog;
 using TubeResources;
 using TubeSystem;
+using TubeSystem.Objects.Orders;
+using TubeSystem.Workflow.NetCounters;
 
 namespace Brilato.Core.Services
 {
     /// <summary>
     /// Hands each storage scope its folder. The system scope is the configuration folder; a job
     /// load or save (GD.SystemProvider) raises the system and job events with a storage for the
-    /// folders of that job, so every listener loads or saves its objects there.
+    /// folders of that job, so every listener loads or saves its objects there. A new roll
+    /// (GD.Production.GenerateNewRollTicket) raises the roll load with the roll's folder and
+    /// ticket, a new current order (OrderManagement.OrderChanged) the order load with the order's
+    /// folder and the order.
     /// </summary>
     public class StorageService : IStorageService
     {
@@ -105,7 +110,8 @@ namespace Brilato.Core.Services
 
         /// <summary>
         /// The copy is written straight through this service's events, so listeners of a job save
-        /// (GD.SystemProvider.JobSaved) don't take it for a save of the current job.
+        /// (GD.SystemProvider.JobSaved) don't take it for a save of the current job. The order's
+        /// copy carries the current order, whose settings are the ones held.
         /// </summary>
         public void Backup(string directory, string jobName, string orderName)
         {
@@ -116,7 +122,7 @@ namespace Brilato.Core.Services
             JobSave(storage);
             if (orderName != null)
             {
-                OrderSave(storage);
+                OrderSave(new Storage(new OrderStorageEventArgs(directory, GD.Production.OrderManagement.Current)));
             }
         }
 
@@ -137,6 +143,7 @@ namespace Brilato.Core.Services
 
             GD.SystemProvider.LoadJobEvent += OnLoadJob;
             GD.SystemProvider.SaveJobEvent += OnSaveJob;
+            OrderManagement.OrderChanged += OnOrderChanged;
             SystemStorage = new Storage(new StorageEventArgs(nqDirectory.pathRenlatixConfig));
             Initialized = true;
             SystemLoad(SystemStorage);
@@ -184,6 +191,27 @@ namespace Brilato.Core.Services
             string systemDirectory = IsConfigurationFolder(jobName) ? directory : nqDirectory.pathRenlatixConfig;
             SystemSave(new Storage(new StorageEventArgs(systemDirectory)));
             JobSave(new Storage(new StorageEventArgs(directory)));
+        }
+
+        /// <summary>
+        /// The roll scope becomes the folder of the roll in production, with its ticket.
+        /// </summary>
+        public void LoadRoll(RollTicket rollTicket)
+        {
+            log.Info("Loading roll '{0}' from {1}", rollTicket.RollID, rollTicket.AbsoluteDirectory);
+            RollStorage = new Storage(new RollStorageEventArgs(rollTicket.AbsoluteDirectory, rollTicket));
+            RollLoad(RollStorage);
+        }
+
+        private void OnOrderChanged(IOrder order)
+        {
+            if (!IsRegistered)
+            {
+                return;
+            }
+
+            log.Info("Loading order '{0}' from {1}", order.OrderID, order.Directory);
+            OrderLoad(new Storage(new OrderStorageEventArgs(order.Directory, order)));
         }
 
         private static bool IsConfigurationFolder(string jobName)

@@ -10,13 +10,15 @@ using TubeHardware;
 using TubeResources;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
+using TubeSystem.Objects.Orders;
+using TubeSystem.Workflow.NetCounters;
 using Xunit;
 
 namespace TubeScan.Tests.Services
 {
     /// <summary>
-    /// The storage service's job (the job list saves and loads through it) and the settings
-    /// service's change event, on a configuration folder of their own.
+    /// The storage service's job (the job list saves and loads through it), roll and order, and
+    /// the settings service's change event, on a configuration folder of their own.
     /// </summary>
     [Collection("nqDirectory")]
     public class StorageServiceTests : IDisposable
@@ -102,6 +104,50 @@ namespace TubeScan.Tests.Services
             Assert.Null(saved);
 
             void OnSaved(string name) => saved = name;
+        }
+
+        [Fact]
+        public void ANewRollIsTheRollStorageWithItsFolderAndTicket()
+        {
+            RollTicket previous = GD.Production.CurrentRollTicket, roll;
+            IStorage loaded = null;
+            Storage.RollLoad += s => loaded = s;
+            try
+            {
+                GD.Production.GenerateNewRollTicket();
+                roll = GD.Production.CurrentRollTicket;
+            }
+            finally
+            {
+                GD.Production.CurrentRollTicket = previous;
+            }
+
+            var info = Assert.IsType<RollStorageEventArgs>(loaded.Info);
+            Assert.Same(loaded, Storage.RollStorage);
+            Assert.Equal(roll.AbsoluteDirectory, info.Directory);
+            Assert.Same(roll, info.RollTicket);
+        }
+
+        [Fact]
+        public void AChangedOrderIsLoadedAndBackedUpWithTheOrder()
+        {
+            IStorage loaded = null, saved = null;
+            Storage.OrderLoad += s => loaded = s;
+            Storage.OrderSave += s => saved = s;
+            try
+            {
+                GD.Production.OrderManagement.Change("4711");
+                Storage.Backup(Path.Combine(m_Folder.Path, "backup"), "DEFAULT_JOB", "4711");
+
+                IOrder order = GD.Production.OrderManagement.Current;
+                Assert.Same(order, Assert.IsType<OrderStorageEventArgs>(loaded.Info).Order);
+                Assert.Equal(order.Directory, loaded.Info.Directory);
+                Assert.Same(order, Assert.IsType<OrderStorageEventArgs>(saved.Info).Order);
+            }
+            finally
+            {
+                GD.Production.OrderManagement.Reset();
+            }
         }
 
         [Fact]
