@@ -423,6 +423,7 @@ namespace TubeScan
         new HRColorInspectionSettings(), new LRColorInspectionSettings(), new HRLightInspectionSettings(), new LRLightInspectionSettings(),
         new EagleViewCameraImageSettings(), new EagleViewStepperMotorSettings(), new EagleViewSyncLedsSettings(),
         new EagleViewUserInterfaceSettings(), new EagleViewViewWindowSettings(), new SnapshotRecordingSettings(),
+        new Brilato.Core.InspectionConfig.nqIlluminationSetting(SettingsType.IlluminationSettings), new Brilato.Core.InspectionConfig.nqIlluminationSetting(SettingsType.EVIlluminationSettings),
         new Brilato.Core.InspectionConfig.StrobeIlluminationSettings(), new Brilato.Core.DistanceMonitoring.MeasurementSettings(),
         new BrakingCurveSettings(), new DefectQueueSettings(), new ExtensionSettings(), new HotFolderExtensionSettings(), new WebViewingSettings()
       })

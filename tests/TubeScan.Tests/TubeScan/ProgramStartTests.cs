@@ -3,8 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Brilato.Core;
+using Brilato.Core.InspectionConfig;
 using Brilato.Core.Services;
 using Brilato.Core.SystemSettings;
+using JalbeNix.CameraLogic.I2c;
+using JalbeNix.Controller.Timing;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
@@ -34,6 +37,7 @@ namespace TubeScan.Tests.TubeScan
         public void Dispose()
         {
             ServiceExtensions.Services.Uninitialize();
+            GD.Production.CurrentlyLoadedJobName = null;
             nqDirectory.BasePath = null;
             m_Folder.Dispose();
         }
@@ -87,6 +91,40 @@ namespace TubeScan.Tests.TubeScan
             var clashes = ServiceExtensions.Settings.RegisteredSettings.SelectMany(s => s.Type.Distinct())
                 .GroupBy(type => type).Where(g => g.Count() > 1).Select(g => g.Key);
             Assert.Empty(clashes);
+        }
+
+        /// <summary>
+        /// The lights of both camera sides are the registered ones: the inspection settings
+        /// window's flash panel opens on them, the camera init gets them from GD, and their
+        /// flashes are saved and loaded with the job.
+        /// </summary>
+        [Fact]
+        public void TheStartRegistersTheLightsOfBothSidesAndTheirFlashesStayWithTheJob()
+        {
+            new StorageService();
+            new SettingsService();
+            new I2cIOControl(null);
+            Assert.True(ServiceExtensions.Services.Initialize());
+            CallProgram("RegisterSettings");
+            var stripe = (nqIlluminationSetting)GD.Settings.IlluminationSettingsDigitalStrobe;
+            var traversing = (nqIlluminationSetting)GD.Settings.IlluminationSettingsEagleView;
+            stripe.FrontLightFlashDuration = 52.0.FromMicrons();
+            traversing.FrontLightFlashDuration = 19.2.FromMicrons();
+
+            Type panelType = typeof(global::TubeForms.nqInspectionSettingsWindow).Assembly.GetType("TubeForms.FlashDurationViewModel");
+            object panel = Activator.CreateInstance(panelType, new object[] { null });
+            string[] durations = (string[])panelType.GetProperty("FrontLightDSDurations").GetValue(panel);
+            Assert.Equal("52", durations[(int)panelType.GetProperty("FrontLightDS").GetValue(panel)]);
+
+            var storage = (IStorageService)ServiceExtensions.Services[ServiceType.Storage];
+            storage.CurrentJobName = "A";
+            storage.Save();
+            stripe.FrontLightFlashDuration = traversing.FrontLightFlashDuration = 99.2.FromMicrons();
+            GD.SystemProvider.RaiseLoadJobEvent(Path.Combine(nqDirectory.pathJobs, "A"), "A");
+
+            Assert.Same(stripe, GD.Settings.IlluminationSettingsDigitalStrobe);
+            Assert.Equal(52.0, GD.Settings.IlluminationSettingsDigitalStrobe.FrontLightFlashDuration.ToMicrons(), 6);
+            Assert.Equal(19.2, GD.Settings.IlluminationSettingsEagleView.FrontLightFlashDuration.ToMicrons(), 6);
         }
     
         [Fact]
