@@ -417,6 +417,7 @@ namespace TubeScan
       {
         new ScanModeInspectionSettings(), new ImageAcquisitionSettings(), new RegistrationSettings(), new StripeCameraSettings(),
         new IDSCameraSettings(), new ZoneSettings(), new UISettings(), new CylindersSettings(), new SharpenVisualSettings(),
+        new ZoneProcessingSettings(), new AutoMatrixDetectionSettings(), new QLinkNetCounterConfiguration(), GD.SystemSettings.WasteConfiguration,
         new AutoMatrixMagicWandToolSettings(), new ClearLabelInspectionSettings(), new TextInspectionSettings(),
         new TextureInspectionSettings(), new HRDefectInspectionSettings(), new HRDefectInspectionMatrixSettings(),
         new HRDefectInspectionSecondarySettings(), new HRDefectInspectionClearLabelSettings(), new LRDefectInspectionSettings(),
@@ -434,6 +435,8 @@ namespace TubeScan
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();
       ((ISettings)machineSpeedLogger).Register();
       machineSpeedLogger.Initialize();
+      // The rewinder's settings (roll management), the instance GD holds.
+      ((ISettings)GD.SystemSettings.QLinkRewinderConfiguration).Register();
     }
 
     static void CreateDirectories()

@@ -1,3 +1,4 @@
+using JalbeNix.ServiceRegistry;
 using TubeHardware;
 
 namespace Brilato.Core
@@ -13,10 +14,23 @@ namespace Brilato.Core
         /// </summary>
         internal const int StripeCameraSlots = 4;
 
+        private static nqSystemSettings s_SystemSettings = new nqSystemSettings();
+
         /// <summary>
-        /// Settings of the machine, the same for every job.
+        /// Settings of the machine, the same for every job. Their automatic waste settings are
+        /// the ones registered as AutoWaste (the settings window's): set (the configuration's
+        /// load), the new ones take the place of the old in the registry.
         /// </summary>
-        public static nqSystemSettings SystemSettings { get; set; } = new nqSystemSettings();
+        public static nqSystemSettings SystemSettings
+        {
+            get { return s_SystemSettings; }
+            set
+            {
+                ServiceExtensions.Settings?.Remove(s_SystemSettings.WasteConfiguration);
+                s_SystemSettings = value;
+                ServiceExtensions.Settings?.Add(value.WasteConfiguration);
+            }
+        }
 
         /// <summary>
         /// The camera thread object; null until the program has created it.

@@ -10,6 +10,7 @@ using Brilato.Core.Services;
 using Brilato.Core.SystemQueues;
 using ImageUI;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using Native;
 using TubeContracts.Enums;
 using TubeScan.Tests.Helpers;
@@ -31,15 +32,18 @@ namespace TubeScan.Tests.Services
         private readonly bool m_PreviousPresent = GD.Production.ReferenceImagePresent;
         private readonly MagicWandToolSettings m_Wand = GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings;
         private readonly nqZoneProcessing m_Processing;
-        private readonly AutoMatrixDetectionSettings m_AutoMatrix = new AutoMatrixDetectionSettings { LabelExtractionBlobMinimumSize = 10, ExpansionSizeInPixel = 0, FillingHoleSizeInPixel = 0 };
+        private readonly AutoMatrixDetectionSettings m_AutoMatrix;
 
         public ZoneProcessingTests()
         {
             ServiceExtensions.Services.Uninitialize();
             var settings = new MemorySettingsService();
-            settings.Add(m_AutoMatrix);
-            settings.Add(new AutoMatrixMagicWandToolSettings { ThresholdAsGrayValue = 20 });
-            settings.Add(new ZoneProcessingSettings());
+            ProgramStart.RegisterSettings();
+            m_AutoMatrix = (AutoMatrixDetectionSettings)settings[SettingsType.AutoMatrix];
+            m_AutoMatrix.LabelExtractionBlobMinimumSize = 10;
+            m_AutoMatrix.ExpansionSizeInPixel = 0;
+            m_AutoMatrix.FillingHoleSizeInPixel = 0;
+            ((AutoMatrixMagicWandToolSettings)settings[SettingsType.AutoMatrixMagicWand]).ThresholdAsGrayValue = 20;
             new ReferenceImageProvider();
             new ZoneMapService();
             GD.SystemSettings.ZoneProcessingConfiguration.MagicWandToolSettings = new MagicWandToolSettings { ExpansionSizeInPixel = 0, FillingHoleSizeInPixel = 0 };

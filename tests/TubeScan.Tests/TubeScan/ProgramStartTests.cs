@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Brilato.Core;
 using Brilato.Core.Services;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
+using TubeContracts.Configuration.QLink;
 using TubeContracts.Enums;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
@@ -38,23 +38,6 @@ namespace TubeScan.Tests.TubeScan
             m_Folder.Dispose();
         }
 
-        /// <summary>
-        /// Program's private static start helpers (typeof of another 023 class: Program's own
-        /// static fields are not needed to find it).
-        /// </summary>
-        private static object CallProgram(string method)
-        {
-            Type program = typeof(TS.RollmapTrackBuilder).Assembly.GetType("TubeScan.Program");
-            try
-            {
-                return program.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            }
-            catch (TargetInvocationException ex)
-            {
-                throw ex.InnerException;
-            }
-        }
-
         [Theory]
         [InlineData("<SystemSettings><CurrentLanguage value=\"1\" /></SystemSettings>", Language.nqEnglish)]
         [InlineData("<SystemSettings><CurrentLanguage value=\"nqPolish\" /></SystemSettings>", Language.nqPolish)]
@@ -67,7 +50,7 @@ namespace TubeScan.Tests.TubeScan
                 File.WriteAllText(Path.Combine(nqDirectory.pathRenlatixConfig, nqFile.DefinitionSystemSettingsFileName), systemSettings);
             }
 
-            Assert.Equal(expected, (Language)CallProgram("GetLanguage"));
+            Assert.Equal(expected, (Language)ProgramStart.Call("GetLanguage"));
         }
 
         [Fact]
@@ -77,7 +60,7 @@ namespace TubeScan.Tests.TubeScan
             new SettingsService();
             Assert.True(ServiceExtensions.Services.Initialize());
 
-            CallProgram("RegisterSettings");
+            ProgramStart.RegisterSettings();
 
             Assert.IsType<TS.CameraSettings>(ServiceExtensions.Settings[SettingsType.CameraSettings]);
             Assert.IsType<ClearLabelInspectionSettings>(ServiceExtensions.Settings[SettingsType.ClearLabelInspection]);
@@ -89,6 +72,38 @@ namespace TubeScan.Tests.TubeScan
             Assert.Empty(clashes);
         }
     
+        /// <summary>
+        /// The settings window (005 nqSettingsWindow) and the zone editor host WPF views and do
+        /// not load under Mono; their look-ups are made here with the types they cast to.
+        /// </summary>
+        [Fact]
+        public void AfterTheStartAndTheConfigurationsLoadTheSettingsWindowAndTheZoneEditorFindTheirSettings()
+        {
+            nqSystemSettings previous = GD.SystemSettings;
+            new StorageService();
+            new SettingsService();
+            Assert.True(ServiceExtensions.Services.Initialize());
+            GD.SaveAllSettings(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
+            try
+            {
+                ProgramStart.RegisterSettings();
+                GD.ReInitFromDirectory(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir, true, true, 0, false);
+
+                Assert.IsType<ZoneProcessingSettings>(ServiceExtensions.Settings[SettingsType.ZoneAndMatrixSettings]);
+                Assert.IsType<AutoMatrixDetectionSettings>(ServiceExtensions.Settings[SettingsType.AutoMatrixDetection]);
+                Assert.NotNull((ServiceExtensions.Settings[SettingsType.QLinkNetCounter] as IQLinkNetCounterSettings).Slitter);
+                var autoWaste = (IAutoWasteSettings)ServiceExtensions.Settings[SettingsType.AutoWaste];
+                autoWaste.AutoWasteMode = AutoWasteMode.EnabledOnStop;
+                autoWaste.ActivationCount = 4;
+                Assert.True(GD.SystemSettings.WasteConfiguration.AutoWasteMode);
+                Assert.Equal(4, GD.SystemSettings.WasteConfiguration.ActivationCount);
+            }
+            finally
+            {
+                GD.SystemSettings = previous;
+            }
+        }
+
         [Fact]
         public void TheStartMovesTheOldNoJobFolderIntoPlaceAndEmptiesTheTempFolder()
         {
@@ -97,7 +112,7 @@ namespace TubeScan.Tests.TubeScan
             Directory.CreateDirectory(nqDirectory.PathTemp);
             File.WriteAllText(Path.Combine(nqDirectory.PathTemp, "left.tmp"), "x");
 
-            CallProgram("CreateDirectories");
+            ProgramStart.Call("CreateDirectories");
 
             Assert.True(File.Exists(Path.Combine(nqDirectory.pathNoJobInJobs, "Roll.xml")));
             Assert.False(Directory.Exists(oldNoJob));
@@ -120,7 +135,7 @@ namespace TubeScan.Tests.TubeScan
                     File.WriteAllText(Path.Combine(folder, "TeamViewer12_Logfile.log"), log);
                 }
 
-                Assert.Equal(expected, CallProgram("GetTeamViewerId"));
+                Assert.Equal(expected, ProgramStart.Call("GetTeamViewerId"));
             }
             finally
             {

@@ -3,6 +3,7 @@ using System.Linq;
 using JalbeNix.RollCounter;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration.QLink;
 using TubeContracts.Enums;
 using TubeScan.Tests.Helpers;
 using TubeSystem.Objects.Orders;
@@ -96,6 +97,24 @@ namespace TubeScan.Tests.TubeSystem
             Assert.Equal(2, order.RollCounters.Count());
             Assert.Equal(1, order.TotalNettoRepeats);
             Assert.Equal(3, order.TotalNettoLabels);
+        }
+
+        /// <summary>
+        /// The net counter window's roll lines show the counts the settings window's net counter
+        /// page turns on (the press's, as the program registers them).
+        /// </summary>
+        [Fact]
+        public void TheRollLineShowsTheCountsTheNetCounterPageTurnsOn()
+        {
+            var settings = new MemorySettingsService();
+            ProgramStart.RegisterSettings();
+            var press = ((IQLinkNetCounterSettings)settings[SettingsType.QLinkNetCounter]).Press;
+            var roll = new OrderRollCounter(1, "R1", false);
+            Assert.Equal("R1 (1): 0 / 0 repeats, 0 labels", roll.Description);
+
+            press.ShowRepeats = false;
+
+            Assert.Equal("R1 (1): 0 labels", roll.Description);
         }
     }
 }

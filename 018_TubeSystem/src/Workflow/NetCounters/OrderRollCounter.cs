@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
 using TubeContracts.Configuration;
+using TubeContracts.Configuration.QLink;
 using TubeContracts.Enums;
 
 namespace TubeSystem.Workflow.NetCounters
@@ -31,11 +33,23 @@ namespace TubeSystem.Workflow.NetCounters
         public long NettoLabelCounter { get; private set; }
 
         /// <summary>
-        /// The roll and its counts in one line of text.
+        /// The roll and its counts in one line of text: the repeats and the labels as the settings
+        /// window's net counter page turns them on (the slitter's roll counter with single lane
+        /// processing, else the press's).
         /// </summary>
         public string Description
         {
-            get { return string.Format("{0} ({1}): {2} / {3} repeats, {4} labels", RollID, RollNumber, NettoRepeatCounter, InspectionTotalRepeatCounter, NettoLabelCounter); }
+            get
+            {
+                var settings = (IQLinkNetCounterSettings)ServiceExtensions.Settings[SettingsType.QLinkNetCounter];
+                bool singleLane = (ServiceExtensions.Settings[SettingsType.RollManagement] as IRollManagementSettings)?.SingleLaneProcessing == true;
+                var counts = new List<string>();
+                if (singleLane ? settings.Slitter.ShowRollRepeats : settings.Press.ShowRepeats)
+                    counts.Add(string.Format("{0} / {1} repeats", NettoRepeatCounter, InspectionTotalRepeatCounter));
+                if (singleLane ? settings.Slitter.ShowRollLabels : settings.Press.ShowLabels)
+                    counts.Add(string.Format("{0} labels", NettoLabelCounter));
+                return string.Format("{0} ({1}): {2}", RollID, RollNumber, string.Join(", ", counts));
+            }
         }
 
         /// <summary>
