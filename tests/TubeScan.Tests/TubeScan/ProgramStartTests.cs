@@ -88,7 +88,7 @@ namespace TubeScan.Tests.TubeScan
             new SettingsService();
             new I2cIOControl(null);
             Assert.True(ServiceExtensions.Services.Initialize());
-            CallProgram("RegisterSettings");
+            ProgramStart.RegisterSettings();
             var stripe = (nqIlluminationSetting)GD.Settings.IlluminationSettingsDigitalStrobe;
             var traversing = (nqIlluminationSetting)GD.Settings.IlluminationSettingsEagleView;
             stripe.FrontLightFlashDuration = 52.0.FromMicrons();
@@ -164,7 +164,7 @@ namespace TubeScan.Tests.TubeScan
         [Fact]
         public void OnANewBaseFolderTheSimulationRecordingStarts()
         {
-            CallProgram("CreateDirectories");
+            ProgramStart.Call("CreateDirectories");
             var writer = new global::TubeSystem.CameraLiveStream.CameraStreamWriter();
 
             Assert.True(writer.Start(8, 1, nqDirectory.pathOutputSim, null, null));
