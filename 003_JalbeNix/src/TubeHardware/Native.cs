@@ -22,6 +22,6 @@ namespace TubeHardware
         public const int IS_SET_TRIGGER_HI_LO = global::uEye.IS_SET_TRIGGER_HI_LO;
         public const int IS_SET_TRIGGER_SOFTWARE = global::uEye.IS_SET_TRIGGER_SOFTWARE;
 
-        public const int IS_CM_BGR8_PACKED = global::uEye.IS_CM_BGR8_PACKED;
+        public const int IS_CM_BGRA8_PACKED = global::uEye.IS_CM_BGRA8_PACKED;
     }
 }

@@ -9,7 +9,7 @@ namespace TubeHardware
     {
         // The settings written to the camera.
         private Rectangle aoi;
-        private int colorMode = Native.IS_CM_BGR8_PACKED;
+        private int colorMode = Native.IS_CM_BGRA8_PACKED;
         private nqEyeColorConverter colorConverter = nqEyeColorConverter.RGB8_Median;
         private bool leftRightMirror, upDownMirror;
         private int masterGain, redGain = -1, greenGain = -1, blueGain = -1;

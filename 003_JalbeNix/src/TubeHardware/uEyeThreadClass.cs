@@ -3263,7 +3263,7 @@ namespace TubeHardware
                 // so it must match the number of buffers allocated just above.
                 numberOfDriverImageBuggersPerStripeCamera = aNumberOfStripeBuffers;
                 CheckUEyeReturnCode(lCurrentCamera.InitImageQueue(0), "InitImageQueue");
-                CheckUEyeReturnCode(lCurrentCamera.SetColorMode(Native.IS_CM_BGR8_PACKED), "SetColorMode");
+                CheckUEyeReturnCode(lCurrentCamera.SetColorMode(Native.IS_CM_BGRA8_PACKED), "SetColorMode");
 
                 doEventUpdateInfos();
 

@@ -190,44 +190,54 @@ namespace TubeScan.Tests.CameraLogic
         }
 
         /// <summary>
-        /// /usesim: a simulated stripe camera replays the raw file the stream writer records
-        /// (/createsim), a stripe height of rows a frame, from the start again after the last.
+        /// /usesim: the simulated stripe camera the camera init makes replays the raw file the
+        /// stream writer records (/createsim), a stripe height of rows a frame, from the start
+        /// again after the last, into memories of the 4-byte pixels the stripe copy reads.
         /// </summary>
         [Fact]
         public void ASimulatedStripeCameraReplaysTheRecordedStreamInOrderAndWrapped()
         {
             const int width = 8, height = 2;
+            var recorded = new List<byte[]>();
             var writer = new CameraStreamWriter();
             writer.Start(width, 1, folder.Path, null, null);
             for (int stripe = 0; stripe < 3; stripe++)
             {
-                // Every byte of row y of the recording is y + 1.
-                var bytes = Enumerable.Range(0, width * height * 4).Select(i => (byte)(stripe * height + i / (width * 4) + 1)).ToArray();
+                // Every colour byte of row y of the recording is y + 1; the camera's alpha is 255.
+                var bytes = Enumerable.Range(0, width * height * 4).Select(i => i % 4 == 3 ? (byte)255 : (byte)(stripe * height + i / (width * 4) + 1)).ToArray();
+                recorded.Add(bytes);
                 var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
                 writer.Record(new[] { handle.AddrOfPinnedObject() }, height, new[] { 0 }, stripe * height, 0, false);
                 handle.Free();
             }
             writer.Stop();
 
-            var camera = nqEye.CreateSimulatedCamera(nqEye.CameraModes.StripeCamera, 1, 0, 0, 0, 1, 2, 2, height, width,
-                Path.Combine(folder.Path, string.Format(nqFile.OutputSimulationStreamFileNamePattern, 0)));
-            camera.SetColorMode(uEye.IS_CM_BGRA8_PACKED);
-            camera.InitializeImageMemory(2, width, height);
-            camera.InitImageQueue(0);
-            camera.CaptureVideo(0);
-            var rows = new List<byte>();
-            for (int frame = 0; frame < 4; frame++)
+            GD.SystemSettings.UseVision = false;
+            var thread = new RecordingCameraThread(1, true);
+            var stripes = new List<byte[]>();
+            try
             {
-                IntPtr pointer = IntPtr.Zero;
-                int id = 0;
-                Assert.Equal(0, camera.WaitForNextImage(1000, ref pointer, ref id));
-                rows.Add(Marshal.ReadByte(pointer));
-                rows.Add(Marshal.ReadByte(pointer, width * 4));
-                camera.UnlockSeqBuf(id, pointer);
+                CameraLogicHelpers.InitUEyeCameras(thread, new[] { "" }, lights, height, 0, out _, out _,
+                    Path.Combine(folder.Path, string.Format(nqFile.OutputSimulationStreamFileNamePattern, 0)), width);
+                var camera = thread.MasterCamera;
+                camera.CaptureVideo(0);
+                for (int frame = 0; frame < 4; frame++)
+                {
+                    IntPtr pointer = IntPtr.Zero;
+                    int id = 0;
+                    Assert.Equal(0, camera.WaitForNextImage(1000, ref pointer, ref id));
+                    var stripe = new byte[width * height * 4];
+                    Marshal.Copy(pointer, stripe, 0, stripe.Length);
+                    stripes.Add(stripe);
+                    camera.UnlockSeqBuf(id, pointer);
+                }
             }
-            camera.ExitCamera();
+            finally
+            {
+                thread.StopCameraThread(out _, out _, false);
+            }
 
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 1, 2 }, rows);
+            Assert.Equal(new[] { recorded[0], recorded[1], recorded[2], recorded[0] }, stripes);
         }
 
         /// <summary>

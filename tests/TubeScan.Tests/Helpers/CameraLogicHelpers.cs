@@ -13,12 +13,12 @@ namespace TubeScan.Tests.Helpers
 {
     /// <summary>
     /// The camera thread class as the program makes it (as 023 does), recording the frames it
-    /// hands on.
+    /// hands on; with useSimulation as with /usesim.
     /// </summary>
     class RecordingCameraThread : uEyeThreadClass
     {
-        public RecordingCameraThread(int stripeCameras)
-            : base(stripeCameras, false, false, true, null, ThreadPriority.Normal)
+        public RecordingCameraThread(int stripeCameras, bool useSimulation = false)
+            : base(stripeCameras, false, useSimulation, true, null, ThreadPriority.Normal)
         {
         }
 
@@ -122,9 +122,11 @@ namespace TubeScan.Tests.Helpers
         /// uEye cameras attached become stripe cameras (an unknown serial takes the free slot, its
         /// serial is written to serials), mirrored left to right, hardware triggered, with the
         /// light flags of the 5M240 FPGA; the encoder gives 40 pulses per stripe and is 3 pulses
-        /// late.
+        /// late. With a recorded stream (/usesim), simulated cameras of simulationWidth replay it
+        /// instead.
         /// </summary>
-        public static void InitUEyeCameras(uEyeThreadClass thread, string[] serials, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight)
+        public static void InitUEyeCameras(uEyeThreadClass thread, string[] serials, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight,
+            string simulationStream = null, int simulationWidth = 0)
         {
             string traversingSerial = null;
             thread.InitCameras(
@@ -133,13 +135,13 @@ namespace TubeScan.Tests.Helpers
                 40, 4, true, false,
                 false, serials.Length,
                 serials.Length, out stripeWidth, stripeHeight, 0, new int[serials.Length].Select(o => stripeOffset).ToArray(),
-                0, stripeHeight + 64, out uint pixelClock, false, false, false,
+                0, stripeHeight + 64, out uint pixelClock, simulationStream != null, false, false,
                 true, null, ref traversingSerial, serials, new int[serials.Length], new bool[serials.Length],
                 out sensorHeight, 4,
                 out int traversingWidth, out int traversingHeight, 1280,
                 1000, 4, 120, 80,
                 false, false, false, 100, 100, 0,
-                null, 0, 0, 0, 0, 0, 0, 0, null);
+                null, 0, 0, 0, 0, 0, stripeHeight, simulationWidth, simulationStream);
         }
 
         /// <summary>
