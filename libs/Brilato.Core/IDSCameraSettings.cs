@@ -14,9 +14,9 @@ namespace Brilato.Core
     public class IDSCameraSettings : ObservableSettings, ISettings
     {
         [XmlSerializeNonPublic]
-        private int[] m_MasterGains = new int[0];
+        private int[] m_MasterGains = new int[GD.StripeCameraSlots];
         [XmlSerializeNonPublic]
-        private bool[] m_GainBoosts = new bool[0];
+        private bool[] m_GainBoosts = new bool[GD.StripeCameraSlots];
 
         public SettingsType[] Type => new[] { SettingsType.IDSCamera };
 

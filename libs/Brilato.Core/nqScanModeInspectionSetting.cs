@@ -8,9 +8,9 @@ namespace Brilato.Core
     public class nqScanModeInspectionSetting : nqBaseInspectionSetting
     {
         /// <summary>
-        /// Height of one stripe on the web, in millimetres.
+        /// Height of one stripe on the web, in millimetres; 10 mm (100 lines of 0.1 mm) until set.
         /// </summary>
-        public double PhysicalStripeHeight_mm { get; set; }
+        public double PhysicalStripeHeight_mm { get; set; } = 10;
 
         /// <summary>
         /// Factor the stripe height is corrected by.

@@ -155,9 +155,9 @@ namespace Brilato.Core
         public SnapshotRecordingSettings SnapshotRecordingConfiguration => Registered<SnapshotRecordingSettings>(SettingsType.SnapshotRecording);
 
         /// <summary>
-        /// Register address of the I2C bus on the stripe camera.
+        /// Register address of the I2C bus on the stripe camera: the IO expander's (0x40).
         /// </summary>
-        public int I2CRegisterAddress { get; set; }
+        public int I2CRegisterAddress { get; set; } = 0x40;
 
         /// <summary>
         /// True: the stripes go to the inspection through the lockless ring buffer of the camera

@@ -31,9 +31,10 @@ namespace Brilato.Core.SystemSettings
         public int FullNumberOfCamerasExpected => NumberOfStripeCamerasExpected + (TraversingCameraExpected ? 1 : 0);
 
         /// <summary>
-        /// Serial numbers of the stripe cameras, by camera number minus one.
+        /// Serial numbers of the stripe cameras, by camera number minus one; a slot for every
+        /// stripe camera, which the camera init fills with the camera found.
         /// </summary>
-        public string[] CameraSerialNumbers { get; set; } = new string[0];
+        public string[] CameraSerialNumbers { get; set; } = Enumerable.Repeat(string.Empty, GD.StripeCameraSlots).ToArray();
 
         public string CameraSerialNumberOfTraversingCamera { get; set; } = string.Empty;
 

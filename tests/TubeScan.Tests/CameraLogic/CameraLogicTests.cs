@@ -241,6 +241,45 @@ namespace TubeScan.Tests.CameraLogic
         }
 
         /// <summary>
+        /// A start on a new base folder: with the settings the start registers and makes, the
+        /// camera init gets through on the uEye stand-in, and its stripe camera delivers stripes
+        /// of the made scan mode's height.
+        /// </summary>
+        [Fact]
+        public void AStartWithNoSavedConfigurationInitializesTheUEyeCameraAndItDeliversStripes()
+        {
+            nqUserSettings settings = GD.Settings;
+            GD.SystemSettings = new nqSystemSettings();
+            GD.Settings = new nqUserSettings();
+            CameraLogicHelpers.RegisterSettingsAsTheStart();
+            var thread = new RecordingCameraThread(GD.Settings.NumberOfStripeCamerasExpected);
+            try
+            {
+                CameraLogicHelpers.InitCamerasAsTheStart(thread);
+                var camera = thread.MasterCamera;
+                Assert.Equal(0, camera.GetAoi(out Rectangle aoi));
+                Assert.Equal(new Size(GD.Settings.StripeWidthPerCamera, GD.Settings.CameraStripeHeight_lines), aoi.Size);
+                // The IO expander (0x40) holds the stripe's encoder pulses less 2.
+                var pulses = new byte[1];
+                Assert.Equal(0, camera.ReadI2C(0x40, -1, ref pulses));
+                Assert.Equal(GD.Settings.StripeCamera_EncoderStripeHeightWithOffset_pulses - 2, pulses[0]);
+                camera.CaptureVideo(0);
+                for (int frame = 0; frame < 3; frame++)
+                {
+                    IntPtr pointer = IntPtr.Zero;
+                    int id = 0;
+                    Assert.Equal(0, camera.WaitForNextImage(1000, ref pointer, ref id));
+                    camera.UnlockSeqBuf(id, pointer);
+                }
+            }
+            finally
+            {
+                thread.StopCameraThread(out _, out _, false);
+                GD.Settings = settings;
+            }
+        }
+
+        /// <summary>
         /// A camera whose serial number is not configured takes the first free slot; in the
         /// master slot it is the IO controller as a configured master camera would be.
         /// </summary>

@@ -3,11 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Brilato.Core;
+using Brilato.Core.Services;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.Vision.DriverContracts;
 using JalbeNix.Vision.Services;
 using TubeContracts.Hardware;
 using TubeHardware;
+using TubeHardware.StepperMotor.Parameters;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan.Tests.Helpers
 {
@@ -165,6 +169,55 @@ namespace TubeScan.Tests.Helpers
                 1000, 4, 100, 100,
                 false, false, false, 100, 100, 0,
                 null, 0, 0, 0, 0, 0, 0, 0, null);
+        }
+
+        /// <summary>
+        /// Registers the settings as the start does: Program.RegisterSettings after the first
+        /// initialization of the registry, with the start's storage and settings services.
+        /// </summary>
+        public static void RegisterSettingsAsTheStart()
+        {
+            new StorageService();
+            new SettingsService();
+            ServiceExtensions.Services.Initialize();
+            typeof(global::TubeScan.RollmapTrackBuilder).Assembly.GetType("TubeScan.Program")
+                .GetMethod("RegisterSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            ServiceExtensions.Services.Initialize();
+        }
+
+        /// <summary>
+        /// Initializes the cameras of the thread class as the start does (023 TubeScanMain.7.cs
+        /// :429-449): the IO expander address, then InitCameras with the settings in GD and the
+        /// program's arguments.
+        /// </summary>
+        public static void InitCamerasAsTheStart(uEyeThreadClass thread)
+        {
+            I2C.RegisterAddressForI2COnStripeCamera = GD.SystemSettings.I2CRegisterAddress;
+            uint strobeSyncMode = ((GD.SystemSettings.StrobeMode == nqStrobeMode.Expert) ? 64u : 2u);
+            nqEyeColorConverter stripeColorConverterMode = ((global::CameraLogic.nqBayerFilter)GD.SystemSettings.BayerFilter).ColorConversionMode;
+            nqEyeColorConverter trvColorConverterMode = ((global::CameraLogic.nqBayerFilter)GD.SystemSettings.TraversingCameraConfiguration.CameraImage.BayerFilter).ColorConversionMode;
+            var serialPortHandles = new Dictionary<byte, SerialPortType> { { 100, SerialPortType.USB }, { 66, SerialPortType.UART0 }, { 98, SerialPortType.UART0 } };
+            thread.InitCameras(serialPortHandles, GD.SystemSettings.StripeCameraConfiguration.ReconnectTimeout_ms, global::TubeScan.CameraSettings.Instance,
+                GD.Settings.IlluminationSettingsDigitalStrobe, GD.Settings.IlluminationSettingsEagleView, GD.SystemSettings.HardwareDefinition.HasFpgaType5M570,
+                GD.Settings.ScanModeInspectionSetting.EncoderStripeOffset_pulses, GD.Settings.StripeCamera_EncoderStripeHeightWithOffset_pulses, strobeSyncMode,
+                stripeColorConverterMode, trvColorConverterMode, 0xFFFFFFFF, GD.Settings.NoOfStripeBuffers, GD.Settings.MirrorLeftRight, GD.Settings.MirrorUpDown,
+                GD.Production.SoftwareTriggerForStripeCamerasEnabled, GD.Settings.NumberOfStripeCamerasExpected, GD.Settings.GetFullNumberOfCamerasExpected(),
+                out GD.Settings.StripeWidthPerCamera, GD.Settings.CameraStripeHeight_lines, GD.Settings.ScanModeInspectionSetting.GlobalStripeOffset,
+                GD.Settings.StripeOffsets, GD.SystemSettings.StripeCameraConfiguration.HiddenCameraAoiExtensionBottom, 400, out uint traversingCameraSwVersion,
+                CommandLineParser.UseSimArg.UseSimulation, CommandLineParser.Arguments.Instance["ForceUseRealTraversingCameraDuringSimulation"].IsSet,
+                GD.SystemSettings.TraversingCameraExpected, CommandLineParser.Arguments.Instance["TcGuiSimulation"].IsSet,
+                GD.Settings.CameraSerialNumberOfTraversingCamera, ref GD.Settings.cameraSerialNumberOfTraversingCamera, GD.Settings.CameraSerialNumberOfCameraIDMinus1,
+                GD.SystemSettings.CameraMasterGains, GD.SystemSettings.CameraGainBoosts, out GD.Settings.CameraSensorHeightOfStripeCameras,
+                GD.Settings.NumberOfCameraDriverImageBuffersForTraversingCamera, out GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageWidth,
+                out GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageHeight, GD.Settings.StripeWidthTotal, GD.Settings.MaxCameraRepeatHeight_lines,
+                GD.Settings.NumberOfTubeScanImageBuffersForTraversingCamera, GD.Settings.ColorSaturationU, GD.Settings.ColorSaturationV,
+                GD.TCProduction.SoftwareTriggerEnabled, GD.Settings.WebViewingSetting.TraversingCameraMirrorLeftRight,
+                GD.Settings.WebViewingSetting.TraversingCameraMirrorUpDown, GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ColorSaturationU,
+                GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ColorSaturationV, GD.Settings.TraversingCameraCameraMasterGainFactor,
+                (nqIStepperMotorParameters)GD.SystemSettings.TraversingCameraConfiguration.StepperMotor, GD.SystemSettings.StripeCameraConfiguration.CameraHShift,
+                GD.SystemSettings.StripeCameraConfiguration.CameraVShift, GD.SystemSettings.AoiStartOffset, GD.SystemSettings.AoiExpansionSize,
+                CommandLineParser.UseSimArg.DelayInMS, GD.Settings.CameraStripeHeight_lines, CommandLineParser.UseSimArg.WidthInPixel,
+                CommandLineParser.UseSimArg.FileName);
         }
     }
 }
