@@ -3,22 +3,26 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Brilato.Core;
+using Brilato.Core.Services;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.Vision.DriverContracts;
 using JalbeNix.Vision.Services;
 using TubeContracts.Hardware;
 using TubeHardware;
+using TubeHardware.StepperMotor.Parameters;
+using CommandLineParser = AuxiliaryFunctions.CommandLineParser;
 
 namespace TubeScan.Tests.Helpers
 {
     /// <summary>
     /// The camera thread class as the program makes it (as 023 does), recording the frames it
-    /// hands on.
+    /// hands on; with useSimulation as with /usesim.
     /// </summary>
     class RecordingCameraThread : uEyeThreadClass
     {
-        public RecordingCameraThread(int stripeCameras)
-            : base(stripeCameras, false, false, true, null, ThreadPriority.Normal)
+        public RecordingCameraThread(int stripeCameras, bool useSimulation = false)
+            : base(stripeCameras, false, useSimulation, true, null, ThreadPriority.Normal)
         {
         }
 
@@ -122,9 +126,11 @@ namespace TubeScan.Tests.Helpers
         /// uEye cameras attached become stripe cameras (an unknown serial takes the free slot, its
         /// serial is written to serials), mirrored left to right, hardware triggered, with the
         /// light flags of the 5M240 FPGA; the encoder gives 40 pulses per stripe and is 3 pulses
-        /// late.
+        /// late. With a recorded stream (/usesim), simulated cameras of simulationWidth replay it
+        /// instead.
         /// </summary>
-        public static void InitUEyeCameras(uEyeThreadClass thread, string[] serials, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight)
+        public static void InitUEyeCameras(uEyeThreadClass thread, string[] serials, IIlluminationSettings lights, int stripeHeight, int stripeOffset, out int stripeWidth, out int sensorHeight,
+            string simulationStream = null, int simulationWidth = 0)
         {
             string traversingSerial = null;
             thread.InitCameras(
@@ -133,13 +139,13 @@ namespace TubeScan.Tests.Helpers
                 40, 4, true, false,
                 false, serials.Length,
                 serials.Length, out stripeWidth, stripeHeight, 0, new int[serials.Length].Select(o => stripeOffset).ToArray(),
-                0, stripeHeight + 64, out uint pixelClock, false, false, false,
+                0, stripeHeight + 64, out uint pixelClock, simulationStream != null, false, false,
                 true, null, ref traversingSerial, serials, new int[serials.Length], new bool[serials.Length],
                 out sensorHeight, 4,
                 out int traversingWidth, out int traversingHeight, 1280,
                 1000, 4, 120, 80,
                 false, false, false, 100, 100, 0,
-                null, 0, 0, 0, 0, 0, 0, 0, null);
+                null, 0, 0, 0, 0, 0, stripeHeight, simulationWidth, simulationStream);
         }
 
         /// <summary>
@@ -163,6 +169,55 @@ namespace TubeScan.Tests.Helpers
                 1000, 4, 100, 100,
                 false, false, false, 100, 100, 0,
                 null, 0, 0, 0, 0, 0, 0, 0, null);
+        }
+
+        /// <summary>
+        /// Registers the settings as the start does: Program.RegisterSettings after the first
+        /// initialization of the registry, with the start's storage and settings services.
+        /// </summary>
+        public static void RegisterSettingsAsTheStart()
+        {
+            new StorageService();
+            new SettingsService();
+            ServiceExtensions.Services.Initialize();
+            typeof(global::TubeScan.RollmapTrackBuilder).Assembly.GetType("TubeScan.Program")
+                .GetMethod("RegisterSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            ServiceExtensions.Services.Initialize();
+        }
+
+        /// <summary>
+        /// Initializes the cameras of the thread class as the start does (023 TubeScanMain.7.cs
+        /// :429-449): the IO expander address, then InitCameras with the settings in GD and the
+        /// program's arguments.
+        /// </summary>
+        public static void InitCamerasAsTheStart(uEyeThreadClass thread)
+        {
+            I2C.RegisterAddressForI2COnStripeCamera = GD.SystemSettings.I2CRegisterAddress;
+            uint strobeSyncMode = ((GD.SystemSettings.StrobeMode == nqStrobeMode.Expert) ? 64u : 2u);
+            nqEyeColorConverter stripeColorConverterMode = ((global::CameraLogic.nqBayerFilter)GD.SystemSettings.BayerFilter).ColorConversionMode;
+            nqEyeColorConverter trvColorConverterMode = ((global::CameraLogic.nqBayerFilter)GD.SystemSettings.TraversingCameraConfiguration.CameraImage.BayerFilter).ColorConversionMode;
+            var serialPortHandles = new Dictionary<byte, SerialPortType> { { 100, SerialPortType.USB }, { 66, SerialPortType.UART0 }, { 98, SerialPortType.UART0 } };
+            thread.InitCameras(serialPortHandles, GD.SystemSettings.StripeCameraConfiguration.ReconnectTimeout_ms, global::TubeScan.CameraSettings.Instance,
+                GD.Settings.IlluminationSettingsDigitalStrobe, GD.Settings.IlluminationSettingsEagleView, GD.SystemSettings.HardwareDefinition.HasFpgaType5M570,
+                GD.Settings.ScanModeInspectionSetting.EncoderStripeOffset_pulses, GD.Settings.StripeCamera_EncoderStripeHeightWithOffset_pulses, strobeSyncMode,
+                stripeColorConverterMode, trvColorConverterMode, 0xFFFFFFFF, GD.Settings.NoOfStripeBuffers, GD.Settings.MirrorLeftRight, GD.Settings.MirrorUpDown,
+                GD.Production.SoftwareTriggerForStripeCamerasEnabled, GD.Settings.NumberOfStripeCamerasExpected, GD.Settings.GetFullNumberOfCamerasExpected(),
+                out GD.Settings.StripeWidthPerCamera, GD.Settings.CameraStripeHeight_lines, GD.Settings.ScanModeInspectionSetting.GlobalStripeOffset,
+                GD.Settings.StripeOffsets, GD.SystemSettings.StripeCameraConfiguration.HiddenCameraAoiExtensionBottom, 400, out uint traversingCameraSwVersion,
+                CommandLineParser.UseSimArg.UseSimulation, CommandLineParser.Arguments.Instance["ForceUseRealTraversingCameraDuringSimulation"].IsSet,
+                GD.SystemSettings.TraversingCameraExpected, CommandLineParser.Arguments.Instance["TcGuiSimulation"].IsSet,
+                GD.Settings.CameraSerialNumberOfTraversingCamera, ref GD.Settings.cameraSerialNumberOfTraversingCamera, GD.Settings.CameraSerialNumberOfCameraIDMinus1,
+                GD.SystemSettings.CameraMasterGains, GD.SystemSettings.CameraGainBoosts, out GD.Settings.CameraSensorHeightOfStripeCameras,
+                GD.Settings.NumberOfCameraDriverImageBuffersForTraversingCamera, out GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageWidth,
+                out GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageHeight, GD.Settings.StripeWidthTotal, GD.Settings.MaxCameraRepeatHeight_lines,
+                GD.Settings.NumberOfTubeScanImageBuffersForTraversingCamera, GD.Settings.ColorSaturationU, GD.Settings.ColorSaturationV,
+                GD.TCProduction.SoftwareTriggerEnabled, GD.Settings.WebViewingSetting.TraversingCameraMirrorLeftRight,
+                GD.Settings.WebViewingSetting.TraversingCameraMirrorUpDown, GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ColorSaturationU,
+                GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ColorSaturationV, GD.Settings.TraversingCameraCameraMasterGainFactor,
+                (nqIStepperMotorParameters)GD.SystemSettings.TraversingCameraConfiguration.StepperMotor, GD.SystemSettings.StripeCameraConfiguration.CameraHShift,
+                GD.SystemSettings.StripeCameraConfiguration.CameraVShift, GD.SystemSettings.AoiStartOffset, GD.SystemSettings.AoiExpansionSize,
+                CommandLineParser.UseSimArg.DelayInMS, GD.Settings.CameraStripeHeight_lines, CommandLineParser.UseSimArg.WidthInPixel,
+                CommandLineParser.UseSimArg.FileName);
         }
     }
 }
