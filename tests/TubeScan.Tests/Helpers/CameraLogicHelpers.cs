@@ -180,8 +180,7 @@ namespace TubeScan.Tests.Helpers
             new StorageService();
             new SettingsService();
             ServiceExtensions.Services.Initialize();
-            typeof(global::TubeScan.RollmapTrackBuilder).Assembly.GetType("TubeScan.Program")
-                .GetMethod("RegisterSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            ProgramStart.RegisterSettings();
             ServiceExtensions.Services.Initialize();
         }
 
