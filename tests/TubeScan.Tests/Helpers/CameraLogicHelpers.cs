@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Brilato.Core;
-using Brilato.Core.Services;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.Vision.DriverContracts;
 using JalbeNix.Vision.Services;
@@ -177,10 +176,7 @@ namespace TubeScan.Tests.Helpers
         /// </summary>
         public static void RegisterSettingsAsTheStart()
         {
-            new StorageService();
-            new SettingsService();
-            ServiceExtensions.Services.Initialize();
-            ProgramStart.RegisterSettings();
+            ProgramStart.RegisterServicesAndSettings();
             ServiceExtensions.Services.Initialize();
         }
 

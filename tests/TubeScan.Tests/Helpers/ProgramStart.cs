@@ -1,5 +1,7 @@
 using System;
 using System.Reflection;
+using Brilato.Core.Services;
+using JalbeNix.ServiceRegistry;
 using TS = global::TubeScan;
 
 namespace TubeScan.Tests.Helpers
@@ -21,6 +23,19 @@ namespace TubeScan.Tests.Helpers
             {
                 throw ex.InnerException;
             }
+        }
+
+        /// <summary>
+        /// The start's storage and settings services in an initialized registry, then its settings
+        /// registration; false when the registry did not initialize.
+        /// </summary>
+        public static bool RegisterServicesAndSettings()
+        {
+            new StorageService();
+            new SettingsService();
+            bool initialized = ServiceExtensions.Services.Initialize();
+            RegisterSettings();
+            return initialized;
         }
 
         /// <summary>

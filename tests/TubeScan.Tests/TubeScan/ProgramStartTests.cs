@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Brilato.Core;
 using Brilato.Core.InspectionConfig;
-using Brilato.Core.Services;
 using Brilato.Core.SystemSettings;
 using JalbeNix.CameraLogic.I2c;
 using JalbeNix.Controller.Timing;
@@ -60,11 +59,7 @@ namespace TubeScan.Tests.TubeScan
         [Fact]
         public void TheStartRegistersEachSettingUnderItsOwnTypes()
         {
-            new StorageService();
-            new SettingsService();
-            Assert.True(ServiceExtensions.Services.Initialize());
-
-            ProgramStart.RegisterSettings();
+            Assert.True(ProgramStart.RegisterServicesAndSettings());
 
             Assert.IsType<TS.CameraSettings>(ServiceExtensions.Settings[SettingsType.CameraSettings]);
             Assert.IsType<ClearLabelInspectionSettings>(ServiceExtensions.Settings[SettingsType.ClearLabelInspection]);
@@ -84,11 +79,8 @@ namespace TubeScan.Tests.TubeScan
         [Fact]
         public void TheStartRegistersTheLightsOfBothSidesAndTheirFlashesStayWithTheJob()
         {
-            new StorageService();
-            new SettingsService();
             new I2cIOControl(null);
-            Assert.True(ServiceExtensions.Services.Initialize());
-            ProgramStart.RegisterSettings();
+            Assert.True(ProgramStart.RegisterServicesAndSettings());
             var stripe = (nqIlluminationSetting)GD.Settings.IlluminationSettingsDigitalStrobe;
             var traversing = (nqIlluminationSetting)GD.Settings.IlluminationSettingsEagleView;
             stripe.FrontLightFlashDuration = 52.0.FromMicrons();
@@ -118,13 +110,10 @@ namespace TubeScan.Tests.TubeScan
         public void AfterTheStartAndTheConfigurationsLoadTheSettingsWindowAndTheZoneEditorFindTheirSettings()
         {
             nqSystemSettings previous = GD.SystemSettings;
-            new StorageService();
-            new SettingsService();
-            Assert.True(ServiceExtensions.Services.Initialize());
             GD.SaveAllSettings(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir);
             try
             {
-                ProgramStart.RegisterSettings();
+                Assert.True(ProgramStart.RegisterServicesAndSettings());
                 GD.ReInitFromDirectory(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir, true, true, 0, false);
 
                 Assert.IsType<ZoneProcessingSettings>(ServiceExtensions.Settings[SettingsType.ZoneAndMatrixSettings]);
