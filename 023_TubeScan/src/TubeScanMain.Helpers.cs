@@ -56,11 +56,13 @@ namespace TubeScan
         #region Reference image view
         /// <summary>
         /// Sets the window scale: the reference is shown at the picture box's width, and its
-        /// height is scaled alike, so the window pixel keeps the image's aspect.
+        /// height is scaled alike, so the window pixel keeps the image's aspect. The roll's lanes
+        /// (window pixels in millimetres) follow the scale.
         /// </summary>
         private void CalculateReferenceImageScaling()
         {
             GD.Settings.UserControlWindowScaleWidth = (float)pictureBox_ReferenceImage.Width / (float)GD.Settings.StripeWidthTotalNumberOfUsedPixels;
+            GD.Production.UpdateRepeatConfig();
         }
 
         /// <summary>

@@ -220,6 +220,9 @@ namespace TubeScan
             SystemProvider.Instance.InspectionMethodChangedEvent += (Action)(Invoker)new Action(SetInspectionRunFlags);
             SystemProvider.Instance.MeasurementZoneSettingsChangedEvent += (Action)(Invoker)new Action(SystemProvider_MeasurementZoneSettingsChangedEvent);
             m_RollSettings.PropertyChanged += ((Invoker<object, PropertyChangedEventArgs>)new Action<object, PropertyChangedEventArgs>(OnRollSettingsChanged)).As<PropertyChangedEventHandler>();
+            // The roll in production carries the lanes and the repeat of the settings in use.
+            m_RollSettings.LanePositionsChanged += () => GD.Production.UpdateRepeatConfig();
+            GD.SystemProvider.RepeatLengthChangedEvent += () => GD.Production.UpdateRepeatConfig();
             if (traversingCameraControlWindow != null)
             {
                 traversingCameraControlWindow.VisibleChanged += (sender, e) =>

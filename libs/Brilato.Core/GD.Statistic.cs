@@ -100,7 +100,7 @@ namespace Brilato.Core
             {
                 for (int i = 0; i < numberOfStripeCameras; i++)
                 {
-                    acquiredLines[i] = (1 + missedTriggers[i]) * Memory.CurrentCameraSensorHeightOfStripeCameras;
+                    acquiredLines[i] = (1 + missedTriggers[i]) * GD.Settings.CameraStripeHeight_lines;
                     AccumulatedLines[i] += acquiredLines[i];
                 }
 

@@ -259,8 +259,7 @@ namespace Brilato.Core
                 {
                     continue;
                 }
-                int left = (int)(lanes[lane].left_pos / scaleWidth) / gridX * gridX;
-                int right = (int)(lanes[lane].Right / scaleWidth) / gridX * gridX;
+                var (left, right) = LaneColumns(lanes[lane], scaleWidth, gridX);
                 for (int x = Math.Max(0, left); x < Math.Min(columns, right); x++)
                 {
                     laneAreas[x] = lane + 1;
@@ -285,6 +284,15 @@ namespace Brilato.Core
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The image columns from left to right (not included) of a lane whose positions are
+        /// reference window pixels (scaleWidth window pixels an image column), on the grid.
+        /// </summary>
+        public static (int left, int right) LaneColumns(LANEstruc lane, float scaleWidth, int gridX)
+        {
+            return ((int)(lane.left_pos / scaleWidth) / gridX * gridX, (int)(lane.Right / scaleWidth) / gridX * gridX);
         }
 
         /// <summary>

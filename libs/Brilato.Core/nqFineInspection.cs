@@ -10,7 +10,8 @@ namespace Brilato.Core
     /// <summary>
     /// The templates of the fine inspection, made from the reference: the min and max images
     /// (for every pixel and colour the smallest and largest value of the reference within Grid
-    /// pixels round it, widened by Tolerance; a live pixel outside the band is a defect) and the
+    /// pixels round it, widened by the channel's light and colour tolerance of the high resolution
+    /// inspection settings; a live pixel outside the band is a defect) and the
     /// inspection zones (which pixels are inspected and how: 0 not, 1 lane area, 2 secondary
     /// zone, 3 matrix zone, in the first byte of a pixel). The templates are written into the
     /// shadow buffers the getters give, which the program swaps in when the result says so.
@@ -39,11 +40,6 @@ namespace Brilato.Core
         /// Pixels round a reference pixel whose values widen its band.
         /// </summary>
         public int Grid { get; set; } = 1;
-
-        /// <summary>
-        /// Gray values the band is widened by on either side.
-        /// </summary>
-        public int Tolerance { get; set; } = 16;
 
         /// <summary>
         /// Stopwatch ticks of the steps of the min/max comparison of an inspection pass.
@@ -117,7 +113,8 @@ namespace Brilato.Core
                 {
                     if (lane.enabled)
                     {
-                        Mark(map, new Rectangle(lane.left_pos, 0, lane.width, zones.RowsInUse), ZoneLane, false);
+                        var (left, right) = Columns(lane);
+                        Mark(map, new Rectangle(left, 0, right - left, zones.RowsInUse), ZoneLane, false);
                     }
                 }
                 MarkAll(map, secondaryInspectionZones, ZoneSecondary, true);
@@ -178,7 +175,8 @@ namespace Brilato.Core
             {
                 if (lanes[lane].enabled)
                 {
-                    for (int x = Math.Max(0, lanes[lane].left_pos); x < Math.Min(width, lanes[lane].left_pos + lanes[lane].width); x++)
+                    var (left, right) = Columns(lanes[lane]);
+                    for (int x = Math.Max(0, left); x < Math.Min(width, right); x++)
                     {
                         laneOfColumn[x] = lane;
                     }
@@ -253,7 +251,8 @@ namespace Brilato.Core
                     int image = Math.Min(imagesPerLane - 1, (top + bottom) / 2 * imagesPerLane / Math.Max(1, rows));
                     for (int lane = 0; lanes != null && lane < lanes.Length && lane + 1 < results.GetLength(1); lane++)
                     {
-                        if (lanes[lane].enabled && x >= lanes[lane].left_pos && x < lanes[lane].left_pos + lanes[lane].width && image >= 0 && image < results.GetLength(0))
+                        var (laneLeft, laneRight) = Columns(lanes[lane]);
+                        if (lanes[lane].enabled && x >= laneLeft && x < laneRight && image >= 0 && image < results.GetLength(0))
                         {
                             results[image, lane + 1] += filter.GetBlobsPixelCount(blob);
                             break;
@@ -262,6 +261,15 @@ namespace Brilato.Core
                 }
             }
             return blobs;
+        }
+
+        /// <summary>
+        /// The image columns of a lane (its positions are reference window pixels), as the coarse
+        /// inspection zones give them.
+        /// </summary>
+        private static (int left, int right) Columns(LANEstruc lane)
+        {
+            return nqCalc.LaneColumns(lane, GD.Settings.UserControlWindowScaleWidth, Math.Max(1, GD.Settings.DefectInspectionSetting.GridX));
         }
 
         private static unsafe byte* Row(ExclusiveNativeBuffer buffer, int y)
@@ -274,6 +282,15 @@ namespace Brilato.Core
             int width = reference.ColumnsInUse;
             int height = reference.RowsInUse;
             int grid = Math.Max(0, Grid);
+            HRLightInspectionSettings light = GD.Settings.HRLightInspectionSetting;
+            HRColorInspectionSettings color = GD.Settings.HRColorInspectionSetting;
+            // B, G, R order of the pixel bytes.
+            var tolerance = new[]
+            {
+                light.LightToleranceBlue + color.ColorToleranceBlue,
+                light.LightToleranceGreen + color.ColorToleranceGreen,
+                light.LightToleranceRed + color.ColorToleranceRed
+            };
             min.ColumnsInUse = max.ColumnsInUse = width;
             min.RowsInUse = max.RowsInUse = height;
             byte* src = (byte*)reference.MemoryPtr.ToPointer();
@@ -298,8 +315,8 @@ namespace Brilato.Core
                                 vMax = Math.Max(vMax, v);
                             }
                         }
-                        pLo[c] = (byte)Math.Max(0, vMin - Tolerance);
-                        pHi[c] = (byte)Math.Min(255, vMax + Tolerance);
+                        pLo[c] = (byte)Math.Max(0, Math.Min(255, Math.Round(vMin - tolerance[c])));
+                        pHi[c] = (byte)Math.Max(0, Math.Min(255, Math.Round(vMax + tolerance[c])));
                     }
                     pLo[3] = pHi[3] = 0xFF;
                 }

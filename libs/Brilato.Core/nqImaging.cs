@@ -6,8 +6,8 @@ namespace Brilato.Core
     /// <summary>
     /// Moves the camera stripes (BGRA pixels, rows without padding) into the stripe ring buffer,
     /// the cameras side by side: camera i fills the columns i * (buffer width / cameras) on, from
-    /// its own top line for the rows of the snapshot. In turbo mode a camera delivers every
-    /// second line only, and each of its lines fills two rows.
+    /// its own top line for the rows of a stripe (GD.Settings.CameraStripeHeight_lines). In turbo
+    /// mode a camera delivers every second line only, and each of its lines fills two rows.
     /// </summary>
     public static class nqImaging
     {
@@ -46,7 +46,7 @@ namespace Brilato.Core
         {
             int cameras = stripes.Length;
             int stripeWidth = buffer.Width / cameras;
-            int rows = buffer.RowsInUse;
+            int rows = GD.Settings.CameraStripeHeight_lines;
             byte* target = (byte*)buffer.MemoryPtr.ToPointer();
             for (int camera = 0; camera < cameras; camera++)
             {

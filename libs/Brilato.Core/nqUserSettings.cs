@@ -131,10 +131,11 @@ namespace Brilato.Core
         public double PhysicalRepeatHeight_mm { get; set; }
 
         /// <summary>
-        /// Camera lines of one repeat after the encoder correction; set with the repeat.
+        /// Camera lines of one repeat after the height compensation of the scan mode in use, as
+        /// a stripe's lines are made.
         /// </summary>
         [XmlIgnore]
-        public int CameraRepeatHeightCorrected_lines { get; set; }
+        public int CameraRepeatHeightCorrected_lines => (int)Math.Round(PhysicalRepeatHeight_mm * StripeCamera_StaticStripeCorrectionFactor / CameraResolution_mm);
 
         /// <summary>
         /// Width of each stripe camera's image and height of its sensor, in pixels, as the camera
@@ -442,12 +443,16 @@ namespace Brilato.Core
             ServiceExtensions.Settings?[SettingsType.EVIlluminationSettings] as IIlluminationSettings ?? new nqIlluminationSetting(SettingsType.EVIlluminationSettings);
 
         /// <summary>
-        /// The defect sizes of the high resolution inspection (primary, secondary and matrix
-        /// zones), and the defect grid, light and colour tolerances of the low resolution
-        /// inspection, as registered with the job.
+        /// The defect sizes and the light and colour tolerances of the high resolution inspection
+        /// (defect sizes of the primary, secondary and matrix zones), and the defect grid, light
+        /// and colour tolerances of the low resolution inspection, as registered with the job.
         /// </summary>
         [XmlIgnore]
         public HRDefectInspectionSettings HRDefectInspectionSetting => Registered<HRDefectInspectionSettings>(SettingsType.HRDefectInspection);
+        [XmlIgnore]
+        public HRLightInspectionSettings HRLightInspectionSetting => Registered<HRLightInspectionSettings>(SettingsType.HRLightInspection);
+        [XmlIgnore]
+        public HRColorInspectionSettings HRColorInspectionSetting => Registered<HRColorInspectionSettings>(SettingsType.HRColorInspection);
         [XmlIgnore]
         public HRDefectInspectionSecondarySettings HRSecondaryDefectInspectionSetting => Registered<HRDefectInspectionSecondarySettings>(SettingsType.HRDefectInspectionSecondary);
         [XmlIgnore]

@@ -1,18 +1,42 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Brilato.Core;
 using Brilato.Core.SystemQueues;
+using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
 using Native;
+using TubeScan.Tests.Helpers;
+using TubeSystem;
 using TubeSpeedAlgorithms;
 using TubeContracts.Structs;
 using Xunit;
 
 namespace TubeScan.Tests.Core
 {
-    public class InspectionCoreTests
+    [Collection("nqDirectory")]
+    public class InspectionCoreTests : IDisposable
     {
+        private readonly TempFolder m_Folder = new TempFolder();
+
+        public InspectionCoreTests()
+        {
+            nqDirectory.BasePath = m_Folder.Path;
+            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
+            ServiceExtensions.Services.Uninitialize();
+        }
+
+        public void Dispose()
+        {
+            GD.Settings.UserControlWindowScaleWidth = 1f;
+            ServiceExtensions.Services.Uninitialize();
+            nqDirectory.BasePath = null;
+            m_Folder.Dispose();
+        }
+
         [Fact]
         public void SignalQueueOrdersByPositionAndKeepsTheSignalOnForItsStripes()
         {
@@ -35,8 +59,13 @@ namespace TubeScan.Tests.Core
         }
 
         [Fact]
-        public void MinMaxTemplatesWidenTheReferenceBandAndZonesLeaveOutExclusions()
+        public void MinMaxTemplatesWidenTheReferenceBandByTheHighResolutionTolerancesAndZonesLeaveOutExclusions()
         {
+            ProgramStart.RegisterServicesAndSettings();
+            var light = (HRLightInspectionSettings)ServiceExtensions.Settings[SettingsType.HRLightInspection];
+            var color = (HRColorInspectionSettings)ServiceExtensions.Settings[SettingsType.HRColorInspection];
+            light.LightToleranceRed = light.LightToleranceGreen = light.LightToleranceBlue = 6;
+            color.ColorToleranceRed = color.ColorToleranceGreen = color.ColorToleranceBlue = 4;
             using (var reference = new ExclusiveNativeBuffer(0, 4, 2, false))
             using (var min = new ExclusiveNativeBuffer(0, 4, 2, false))
             using (var max = new ExclusiveNativeBuffer(0, 4, 2, false))
@@ -45,7 +74,7 @@ namespace TubeScan.Tests.Core
                 // Gray 100 with one pixel of 140 at (1, 0).
                 for (int i = 0; i < 8; i++)
                     Marshal.WriteInt32(reference.MemoryPtr, i * 4, i == 1 ? 0x008C8C8C : 0x00646464);
-                var inspection = new nqFineInspection(() => reference, () => min, () => max, () => zones) { Grid = 1, Tolerance = 10 };
+                var inspection = new nqFineInspection(() => reference, () => min, () => max, () => zones) { Grid = 1 };
                 var result = new nqTemplateGeneratorResult();
                 var lanes = new[] { new LANEstruc { left_pos = 0, width = 4, enabled = true } };
                 var exclusion = new nqShape { Location = new Point(3, 0), Size = new Size(1, 2) };
@@ -102,7 +131,9 @@ namespace TubeScan.Tests.Core
                     Marshal.WriteInt32(max.MemoryPtr, i * 4, 0x00C0C0C0);
                     Marshal.WriteInt32(zones.MemoryPtr, i * 4, nqFineInspection.ZoneLane);
                 }
-                var lanes = new[] { new LANEstruc { left_pos = 0, width = 5, enabled = true }, new LANEstruc { left_pos = 5, width = 5, enabled = true } };
+                // Lanes in reference window pixels, half an image column each: columns 0-3 and 4-9.
+                var lanes = new[] { new LANEstruc { left_pos = 0, width = 2, enabled = true }, new LANEstruc { left_pos = 2, width = 3, enabled = true } };
+                GD.Settings.UserControlWindowScaleWidth = 0.5f;
                 var results = new int[2, 3];
                 var lane = new nqBlobFilter(w, h, 1) { MinBlobWidth = 3, MinBlobHeight = 3, MinBlobExclusionWidth = 2, MinBlobExclusionHeight = 2 };
                 var secondary = new nqBlobFilter(w, h, 1);

@@ -242,7 +242,6 @@ namespace TubeScan.Tests.PdfValidation
         {
             Arguments.Instance.AddArgument("NoDistortion").EvaluateArguments(new[] { "/NoDistortion" });
             GD.Settings.PhysicalRepeatHeight_mm = 300;
-            GD.Settings.CameraRepeatHeightCorrected_lines = 3000;
             GD.Settings.StripeWidthTotalNumberOfUsedPixels = Width;
             var service = Start(SpreadEdges);
 
