@@ -302,14 +302,15 @@ namespace Brilato.Core
             }
 
             /// <summary>
-            /// The next roll gets its ticket: of the current order while in production, else an
-            /// external roll; it keeps the repeat configuration of the roll before. The storage
-            /// service's roll scope becomes the new roll's folder.
+            /// The next roll gets its ticket: of the current order while in production (its ticket
+            /// stands in the production queue below the orders folder, its folder one level under
+            /// the order's), else an external roll; it keeps the repeat configuration of the roll
+            /// before. The storage service's roll scope becomes the new roll's folder.
             /// </summary>
             public static void GenerateNewRollTicket()
             {
                 CurrentRollTicket = new RollTicket(null, System.Environment.MachineName, State.IsInProduction, OrderManagement.Current, OrderManagement.NextRollID,
-                    CurrentRollTicket.RepeatConfig, nqDirectory.pathReports, nqDirectory.pathReports, CurrentlyLoadedJobName);
+                    CurrentRollTicket.RepeatConfig, nqDirectory.pathReports, System.IO.Path.Combine(nqDirectory.PathOrders, nqDirectory.PathTicketQueueProduction), CurrentlyLoadedJobName);
                 (ServiceExtensions.Services[ServiceType.Storage] as StorageService)?.LoadRoll(CurrentRollTicket);
             }
 

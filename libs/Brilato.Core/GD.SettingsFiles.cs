@@ -54,13 +54,22 @@ namespace Brilato.Core
             Directory.CreateDirectory(directory);
             if (jobName == nqDirectory.noJob_subdir)
             {
-                // The time of the save: a start with the clock more than a day behind it is refused.
-                SystemSettings.SaveTicks = DateTime.UtcNow.Ticks;
-                WriteSettingsFile(SystemSettings, directory, nqFile.DefinitionSystemSettingsFileName, "SystemSettings");
+                SaveSystemSettings(directory);
             }
             WriteSettingsFile(Settings, directory, nqFile.DefinitionUserSettingsFileName, "UserSettings");
             WriteSettingsFile(Settings.mWebViewingSettings, directory, nqFile.DefinitionWebViewingFileName, "WebViewingSettings");
             WriteSettingsFile(Settings.mScanModeInspectionSettings, directory, nqFile.DefinitionScanModeInspectionFileName, "ScanModeInspectionSettings");
+        }
+
+        /// <summary>
+        /// Writes the system settings of the machine (SystemSettings) to the configuration folder
+        /// <paramref name="directory"/>, with the TubeScan version.
+        /// </summary>
+        public static void SaveSystemSettings(string directory)
+        {
+            // The time of the save: a start with the clock more than a day behind it is refused.
+            SystemSettings.SaveTicks = DateTime.UtcNow.Ticks;
+            WriteSettingsFile(SystemSettings, directory, nqFile.DefinitionSystemSettingsFileName, "SystemSettings");
         }
 
         private static T ReadSettingsFile<T>(string directory, string fileName, Func<T> missing)

@@ -90,8 +90,9 @@ namespace Brilato.Core.Services
         public string CurrentReportJobName => JobIsLoaded ? CurrentDisplayJobName : UserMessages.DEFAULT_JOB;
 
         /// <summary>
-        /// A job is saved into its folder under the jobs folder, made when missing; without a job
-        /// the settings go to the configuration folder.
+        /// A job is saved into its folder under the jobs folder, made when missing, the machine's
+        /// system settings into the configuration folder; without a job the settings go to the
+        /// configuration folder.
         /// </summary>
         public void Save()
         {
@@ -100,10 +101,12 @@ namespace Brilato.Core.Services
                 string jobName = CurrentJobName;
                 string directory = Path.Combine(nqDirectory.pathJobs, jobName);
                 GD.SaveAllSettings(directory, jobName);
+                GD.SaveSystemSettings(nqDirectory.pathRenlatixConfig);
                 GD.SystemProvider.RaiseSaveJobEvent(directory, jobName);
             }
             else
             {
+                GD.SaveAllSettings(nqDirectory.pathRenlatixConfig, nqDirectory.noJob_subdir);
                 GD.SystemProvider.RaiseSaveJobEvent(nqDirectory.pathRenlatixConfig, nqDirectory.noJob_subdir);
             }
         }

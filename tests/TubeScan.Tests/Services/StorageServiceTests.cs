@@ -128,6 +128,36 @@ namespace TubeScan.Tests.Services
             Assert.Same(roll, info.RollTicket);
         }
 
+        /// <summary>
+        /// A roll in production gets its folder one level under its order's folder, with its roll
+        /// map and roll storage.
+        /// </summary>
+        [Fact]
+        public void ARollInProductionHasItsFolderUnderItsOrdersFolder()
+        {
+            RollTicket previous = GD.Production.CurrentRollTicket;
+            GD.Production.OrderManagement.Change("7001");
+            GD.Production.State.Reset();
+            GD.Production.State.ChangeState();
+            GD.Production.State.ChangeState();
+            try
+            {
+                Assert.True(GD.Production.State.IsInProduction);
+                GD.Production.GenerateNewRollTicket();
+
+                string orderFolder = Path.Combine(nqDirectory.PathOrders, "7001");
+                Assert.Equal(orderFolder, Path.GetDirectoryName(GD.Production.CurrentRollTicket.AbsoluteDirectory));
+                Assert.Equal(orderFolder, Path.GetDirectoryName(Path.GetDirectoryName(GD.Production.DefectFilm)));
+                Assert.Equal(GD.Production.CurrentRollTicket.AbsoluteDirectory, Storage.RollStorage.Info.Directory);
+            }
+            finally
+            {
+                GD.Production.State.Reset();
+                GD.Production.OrderManagement.Reset();
+                GD.Production.CurrentRollTicket = previous;
+            }
+        }
+
         [Fact]
         public void AChangedOrderIsLoadedAndBackedUpWithTheOrder()
         {

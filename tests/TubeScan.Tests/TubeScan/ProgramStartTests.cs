@@ -131,6 +131,44 @@ namespace TubeScan.Tests.TubeScan
             }
         }
 
+        /// <summary>
+        /// The settings window's return saves through the storage service: the auto waste page's
+        /// values (the machine's system settings) are back at the next start, without and with a
+        /// job loaded.
+        /// </summary>
+        [Theory]
+        [InlineData(null)]
+        [InlineData("A")]
+        public void TheAutoWastePageIsBackAtTheNextStartAfterTheSettingsWindowsReturn(string job)
+        {
+            nqSystemSettings previous = GD.SystemSettings;
+            try
+            {
+                Assert.True(ProgramStart.RegisterServicesAndSettings());
+                var storage = (IStorageService)ServiceExtensions.Services[ServiceType.Storage];
+                storage.CurrentJobName = job;
+                var autoWaste = (IAutoWasteSettings)ServiceExtensions.Settings[SettingsType.AutoWaste];
+                autoWaste.AutoWasteMode = AutoWasteMode.EnabledOnStopFalseDefect;
+                autoWaste.ActivationCount = 4;
+                autoWaste.SampleDistance = 7;
+                storage.Save();
+
+                ServiceExtensions.Services.Uninitialize();
+                GD.SystemSettings = new nqSystemSettings();
+                Assert.True(ProgramStart.RegisterServicesAndSettings());
+                GD.ReInitFromDirectory(nqDirectory.pathNycamConfig, nqDirectory.noJob_subdir, true, true, 0, false);
+
+                autoWaste = (IAutoWasteSettings)ServiceExtensions.Settings[SettingsType.AutoWaste];
+                Assert.Equal(AutoWasteMode.EnabledOnStopFalseDefect, autoWaste.AutoWasteMode);
+                Assert.Equal(4, autoWaste.ActivationCount);
+                Assert.Equal(7, autoWaste.SampleDistance);
+            }
+            finally
+            {
+                GD.SystemSettings = previous;
+            }
+        }
+
         [Fact]
         public void TheStartMovesTheOldNoJobFolderIntoPlaceAndEmptiesTheTempFolder()
         {
