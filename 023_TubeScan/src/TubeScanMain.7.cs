@@ -460,6 +460,8 @@ namespace TubeScan
 			}
 			GD.Settings.InitAfterCameraInitialization();
 			GD.Production.InitAfterCameraInitializiation();
+			// With /createsim each start and job load records anew, at the stripe width just found.
+			OnArticleLoad(null);
 			// Main memory is sized from values that camera initialization may have updated, and it
 			// must exist before the ring buffer snapshot is taken.
 			uEyeThread_ReinitMainMemory(GD.Settings.StripeWidthTotal, GD.Settings.MaxCameraRepeatHeight_lines, GD.Settings.NumberOfStripeCamerasExpected, GD.Settings.StripeWidthPerCamera, GD.Settings.CameraSensorHeightOfStripeCameras, GD.Settings.TraversingCamera_MaxDistanceBetweenImages_StripeCameraLines, GD.Settings.NumberOfTubeScanImageBuffersForTraversingCamera, GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageWidth, GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageHeight);

@@ -179,7 +179,6 @@ namespace TubeScan
             var storage = ServiceExtensions.Services[ServiceType.Storage] as IStorageService;
             if (storage != null)
             {
-                storage.JobLoad += OnArticleLoad;
                 storage.SystemLoad += OnSystemLoad;
             }
             var lanes = ServiceExtensions.Services[ServiceType.LaneService] as IMeasuredLanesService;
