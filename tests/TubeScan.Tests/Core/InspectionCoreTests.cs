@@ -18,23 +18,12 @@ using Xunit;
 namespace TubeScan.Tests.Core
 {
     [Collection("nqDirectory")]
-    public class InspectionCoreTests : IDisposable
+    public class InspectionCoreTests : BaseFolderTests
     {
-        private readonly TempFolder m_Folder = new TempFolder();
-
-        public InspectionCoreTests()
-        {
-            nqDirectory.BasePath = m_Folder.Path;
-            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
-            ServiceExtensions.Services.Uninitialize();
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             GD.Settings.UserControlWindowScaleWidth = 1f;
-            ServiceExtensions.Services.Uninitialize();
-            nqDirectory.BasePath = null;
-            m_Folder.Dispose();
+            base.Dispose();
         }
 
         [Fact]

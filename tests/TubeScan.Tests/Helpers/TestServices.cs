@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeSystem;
 
 namespace TubeScan.Tests.Helpers
 {
@@ -42,5 +43,30 @@ namespace TubeScan.Tests.Helpers
         public TempFolder() { Directory.CreateDirectory(Path); }
         public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tubescan-tests", Guid.NewGuid().ToString("N"));
         public void Dispose() { try { Directory.Delete(Path, true); } catch (IOException) { } }
+    }
+
+    /// <summary>
+    /// Tests on a new base folder of their own (BaseFolder) with its configuration folder, and an
+    /// empty service registry before and after each test.
+    /// </summary>
+    public abstract class BaseFolderTests : IDisposable
+    {
+        private readonly TempFolder m_Folder = new TempFolder();
+
+        protected BaseFolderTests()
+        {
+            nqDirectory.BasePath = m_Folder.Path;
+            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
+            ServiceExtensions.Services.Uninitialize();
+        }
+
+        protected string BaseFolder => m_Folder.Path;
+
+        public virtual void Dispose()
+        {
+            ServiceExtensions.Services.Uninitialize();
+            nqDirectory.BasePath = null;
+            m_Folder.Dispose();
+        }
     }
 }

@@ -19,24 +19,8 @@ namespace TubeScan.Tests.Services
     /// of their own.
     /// </summary>
     [Collection("nqDirectory")]
-    public class RollTicketSourceInfoServiceTests : IDisposable
+    public class RollTicketSourceInfoServiceTests : BaseFolderTests
     {
-        private readonly TempFolder m_Folder = new TempFolder();
-
-        public RollTicketSourceInfoServiceTests()
-        {
-            nqDirectory.BasePath = m_Folder.Path;
-            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
-            ServiceExtensions.Services.Uninitialize();
-        }
-
-        public void Dispose()
-        {
-            ServiceExtensions.Services.Uninitialize();
-            nqDirectory.BasePath = null;
-            m_Folder.Dispose();
-        }
-
         private static IRollTicketSourceInfoService Start()
         {
             new StorageService();
@@ -48,8 +32,8 @@ namespace TubeScan.Tests.Services
         [Fact]
         public void SourcesAreValidatedAddedEditedRemovedAndKeptWithTheSystem()
         {
-            string pressPath = Path.Combine(m_Folder.Path, "press");
-            string archivePath = Path.Combine(m_Folder.Path, "archive");
+            string pressPath = Path.Combine(BaseFolder, "press");
+            string archivePath = Path.Combine(BaseFolder, "archive");
             IRollTicketSourceInfoService service = Start();
             var added = new List<IRollTicketSourceInfo>();
             var removed = new List<IRollTicketSourceInfo>();

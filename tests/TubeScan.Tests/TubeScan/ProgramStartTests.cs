@@ -22,23 +22,12 @@ namespace TubeScan.Tests.TubeScan
     /// Program's start helpers as Main calls them, on a configuration folder of their own.
     /// </summary>
     [Collection("nqDirectory")]
-    public class ProgramStartTests : IDisposable
+    public class ProgramStartTests : BaseFolderTests
     {
-        private readonly TempFolder m_Folder = new TempFolder();
-
-        public ProgramStartTests()
+        public override void Dispose()
         {
-            nqDirectory.BasePath = m_Folder.Path;
-            Directory.CreateDirectory(nqDirectory.pathRenlatixConfig);
-            ServiceExtensions.Services.Uninitialize();
-        }
-
-        public void Dispose()
-        {
-            ServiceExtensions.Services.Uninitialize();
             GD.Production.CurrentlyLoadedJobName = null;
-            nqDirectory.BasePath = null;
-            m_Folder.Dispose();
+            base.Dispose();
         }
 
         [Theory]
@@ -204,12 +193,12 @@ namespace TubeScan.Tests.TubeScan
         public void TheTeamViewerIdIsTheFirstRealIdOfItsLog(string log, string expected)
         {
             string previous = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_Folder.Path);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", BaseFolder);
             try
             {
                 if (log != null)
                 {
-                    string folder = Directory.CreateDirectory(Path.Combine(m_Folder.Path, "TeamViewer")).FullName;
+                    string folder = Directory.CreateDirectory(Path.Combine(BaseFolder, "TeamViewer")).FullName;
                     File.WriteAllText(Path.Combine(folder, "TeamViewer12_Logfile.log"), log);
                 }
 
