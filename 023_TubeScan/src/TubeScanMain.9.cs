@@ -560,21 +560,17 @@ namespace TubeScan
 		private void CalculateQLinkFinalStopSignals()
 		{
 			int repeatCount = m_RollCounter.RepeatCount;
-			nqWorkflowSignalRepeat peakFinalStop = QLinkFinalStopQueue.Peek();
-			// At most one entry is released per call, and only once the current repeat reaches its
-			// enqueue repeat. Skipped entries are dequeued without sending a signal.
-			if (QLinkFinalStopQueue.Count > 0)
+			// Every entry whose enqueue repeat the current repeat has reached is released. Skipped
+			// entries are dequeued without sending a signal.
+			while (repeatCount >= QLinkFinalStopQueue.Peek()?.EnqueueRepeatNumber)
 			{
-				if (repeatCount >= peakFinalStop.EnqueueRepeatNumber)
+				nqWorkflowSignalRepeat peakFinalStop = QLinkFinalStopQueue.Dequeue();
+				if (IOControlSettings.RewinderControlEnabled && !peakFinalStop.IsSkipped)
 				{
-					QLinkFinalStopQueue.Dequeue();
-					if (IOControlSettings.RewinderControlEnabled && !peakFinalStop.IsSkipped)
-					{
-						// The signal position is computed from the distance between the signal
-						// repeat and the current repeat.
-						long signalPosition_lines = nqCalc.CalculateWorkflowSignalPosition_lines(peakFinalStop.SignalRepeatNumber, repeatCount);
-						InsertWorkflowSignalInQueue(GD.Production.qFinalStop, signalPosition_lines, peakFinalStop);
-					}
+					// The signal position is computed from the distance between the signal
+					// repeat and the current repeat.
+					long signalPosition_lines = nqCalc.CalculateWorkflowSignalPosition_lines(peakFinalStop.SignalRepeatNumber, repeatCount);
+					InsertWorkflowSignalInQueue(GD.Production.qFinalStop, signalPosition_lines, peakFinalStop);
 				}
 			}
 		}
@@ -582,19 +578,15 @@ namespace TubeScan
 		private void CalculateQLinkDefectFoundSignals()
 		{
 			int repeatCount = m_RollCounter.RepeatCount;
-			nqWorkflowSignalRepeat peakDefectFoundStop = QLinkDefectSignalQueue.Peek();
-			if (QLinkDefectSignalQueue.Count > 0)
+			// Same release rule as the final stop queue, gated by defect control instead of
+			// rewinder control.
+			while (repeatCount >= QLinkDefectSignalQueue.Peek()?.EnqueueRepeatNumber)
 			{
-				// Same release rule as the final stop queue, gated by defect control instead of
-				// rewinder control.
-				if (repeatCount >= peakDefectFoundStop.EnqueueRepeatNumber)
+				nqWorkflowSignalRepeat peakDefectFoundStop = QLinkDefectSignalQueue.Dequeue();
+				if (IOControlSettings.DefectControlEnabled && !peakDefectFoundStop.IsSkipped)
 				{
-					QLinkDefectSignalQueue.Dequeue();
-					if (IOControlSettings.DefectControlEnabled && !peakDefectFoundStop.IsSkipped)
-					{
-						long signalPosition_lines = nqCalc.CalculateWorkflowSignalPosition_lines(peakDefectFoundStop.SignalRepeatNumber, repeatCount);
-						InsertWorkflowSignalInQueue(GD.Production.qDefects, signalPosition_lines, peakDefectFoundStop);
-					}
+					long signalPosition_lines = nqCalc.CalculateWorkflowSignalPosition_lines(peakDefectFoundStop.SignalRepeatNumber, repeatCount);
+					InsertWorkflowSignalInQueue(GD.Production.qDefects, signalPosition_lines, peakDefectFoundStop);
 				}
 			}
 		}

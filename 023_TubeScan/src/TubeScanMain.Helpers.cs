@@ -256,11 +256,12 @@ namespace TubeScan
         }
 
         /// <summary>
-        /// Drops the workflow (QLink) signals already handed to the signal queue.
+        /// Drops the workflow (QLink) signals already handed to qFinalStop and qDefects.
         /// </summary>
         private void RemoveWorkflowSignalsFromSignalQueues()
         {
-            SignalQueue?.Remove(SignalTypes.QLink);
+            GD.Production.qFinalStop.RemoveWhere(entry => entry.SignalType.HasFlag(SignalTypes.QLink));
+            GD.Production.qDefects.RemoveWhere(entry => entry.SignalType.HasFlag(SignalTypes.QLink));
         }
 
         /// <summary>

@@ -217,7 +217,10 @@ namespace Brilato.Core.SystemQueues
             }) > 0;
         }
 
-        private int RemoveWhere(Predicate<T> condition)
+        /// <summary>
+        /// Takes the entries out that condition holds for; gives how many.
+        /// </summary>
+        public int RemoveWhere(Predicate<T> condition)
         {
             lock (m_Lock)
             {
