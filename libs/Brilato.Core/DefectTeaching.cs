@@ -7,8 +7,9 @@ using Image = Brilato.Core.ImageProcessing.Image;
 namespace Brilato.Core
 {
     /// <summary>
-    /// Teaching a defect: its live pixels become part of the reference (GD.Memory.mReference), so
-    /// the inspection takes them as good from now on, and of the reference as shown.
+    /// Teaching a defect: its live pixels become part of the reference (GD.Memory.mReference) and
+    /// the min/max templates are made anew from it, so the inspection takes them as good from now
+    /// on, and of the reference as shown.
     /// </summary>
     public static class DefectTeaching
     {
@@ -45,6 +46,7 @@ namespace Brilato.Core
             {
                 reference.Unlock();
             }
+            GD.SystemProvider.RaiseInvalidateMinMaxImagesEvent();
         }
     }
 }

@@ -40,7 +40,8 @@ namespace Brilato.Core
             m_Buffers = imageBuffers;
             m_Tasks = tasks;
             m_Ticket = ticket;
-            m_DefectFile = defectFile;
+            // The file the running roll writes is read through a shared reader of its own.
+            m_DefectFile = defectFile?.Mode == nqDefectFile.nqDefectFileMode.fmWrite ? new nqDefectFile(defectFile) : defectFile;
             m_Worker = new Thread(Work)
             {
                 Name = "QLink roll map processing",
@@ -103,6 +104,8 @@ namespace Brilato.Core
             m_Requests.CompleteAdding();
             if (Thread.CurrentThread != m_Worker && !m_Worker.Join(5000))
                 log.Warn("Roll map processing thread did not stop within 5 s");
+            if (m_DefectFile?.Mode == nqDefectFile.nqDefectFileMode.fmShared)
+                m_DefectFile.Dispose();
         }
 
         private void Work()

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Brilato.Core;
 using Brilato.Licensing;
 using JalbeNix.ServiceRegistry;
+using Native;
 using TubeRecorder;
 using TubeRecorder.DefectFile;
 using TubeScan.Tests.Helpers;
@@ -23,17 +24,18 @@ namespace TubeScan.Tests.QLinkUI
     public class RollMapProcessingTests : IDisposable
     {
         private readonly TempFolder m_Folder = new TempFolder();
+        private readonly DefectFileService m_Service;
 
         public RollMapProcessingTests()
         {
             ServiceExtensions.Services.Uninitialize();
             new MemorySettingsService().Add(new RecorderSettings());
             new LicenseService();
-            var service = new DefectFileService();
+            m_Service = new DefectFileService();
             ServiceExtensions.Services.Initialize();
-            service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
-            DefectFileTests.Record(service);
-            service.Close();
+            m_Service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
+            DefectFileTests.Record(m_Service);
+            m_Service.Close();
         }
 
         public void Dispose()
@@ -83,6 +85,56 @@ namespace TubeScan.Tests.QLinkUI
             Assert.Equal(50, buffers.ReferenceImage.ColumnsInUse);
             Assert.Equal(-1, Pixel(buffers.DefectMaskImage, 11, 6));
             Assert.Equal(0, Pixel(buffers.DefectMaskImage, 30, 20));
+        }
+
+        /// <summary>
+        /// The inspection program's roll map gets the defect file the running roll is writing.
+        /// </summary>
+        [Fact]
+        public void ADefectOfTheRollBeingWrittenIsReadShownAndHandedOnToBeTaught()
+        {
+            m_Service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "live", "rollmap.tdf"));
+            DefectFileTests.Record(m_Service);
+            var buffers = new RewinderImageBuffer();
+            buffers.UpdateSize(64, 32);
+            DefectFileEntryData taught = null;
+            using (var processing = new nqDynamicRollMapProcessingClass(buffers, null, m_Service.DefectFile, false))
+            {
+                processing.OnTeach += entry => taught = entry;
+                processing.Teach(new SelectedDefect(new LaneError(0, -1, 10, 1, 0), false), 0);
+            }
+            m_Service.Close();
+
+            Assert.True(SequentialTasks.ConcurrentTasks.TryTake(out SequentialTask task));
+            Assert.IsType<ShowDefectImageTask>(task);
+            Assert.Equal(10ul, taught.CurrentRepeatNumber);
+        }
+
+        /// <summary>
+        /// The main window makes the inspection's min/max templates anew when they are invalidated.
+        /// </summary>
+        [Fact]
+        public void TeachingADefectMakesTheMinMaxTemplatesAnew()
+        {
+            ExclusiveNativeBuffer previous = GD.Memory.mReference;
+            int invalidated = 0;
+            Action invalidate = () => invalidated++;
+            GD.SystemProvider.InvalidateMinMaxImagesEvent += invalidate;
+            try
+            {
+                GD.Memory.mReference = new ExclusiveNativeBuffer(0, 64, 32, false);
+                using (var file = new nqDefectFile(m_Folder.Path, "rollmap.tdf"))
+                {
+                    Assert.True(file.GotoAndReadEntry(1));
+                    DefectTeaching.Teach(file.CurrentEntry, null);
+                }
+                Assert.Equal(1, invalidated);
+            }
+            finally
+            {
+                GD.SystemProvider.InvalidateMinMaxImagesEvent -= invalidate;
+                GD.Memory.mReference = previous;
+            }
         }
 
         private static int Pixel(Native.ExclusiveNativeBuffer buffer, int x, int y)
