@@ -89,11 +89,5 @@ namespace TubeSystem
         public static readonly string PathTicketQueueSkipped = Path.Combine(TicketSystem, "Skipped");
         public static readonly string PathTicketQueueDeleted = Path.Combine(TicketSystem, "Deleted");
         public static readonly string PathTicketQueueFinished = Path.Combine(TicketSystem, "Finished");
-
-        /// <summary>
-        /// Mail queues of order parts, relative to BasePath.
-        /// </summary>
-        public static readonly string PathMailQueueInput = Path.Combine("MailQueue", "Input");
-        public static readonly string PathMailQueueProduction = Path.Combine("MailQueue", "Production");
     }
 }

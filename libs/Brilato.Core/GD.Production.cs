@@ -293,24 +293,31 @@ namespace Brilato.Core
             public static bool RunWorkflow { get; set; }
 
             /// <summary>
-            /// The roll in production is finished: its ticket moves from the production queue to
-            /// the ready queue.
+            /// The roll in production is finished: its ticket takes the roll counter's repeat,
+            /// defective and not-inspected counts and moves from the production queue to the
+            /// pending queue.
             /// </summary>
             public static void FinishRoll()
             {
+                var rollCounter = (JalbeNix.ServiceRegistry.ServiceContracts.IRollCounterReadService)ServiceExtensions.Services[ServiceType.RollCounterRead];
+                CurrentRollTicket.RepeatCounter = rollCounter.RepeatCount;
+                CurrentRollTicket.DefectCounter = rollCounter.DefectiveRepeatCount;
+                CurrentRollTicket.InspectionOffCounter = rollCounter.NotInspectedRepeats;
                 new ProductionRollTicketQueues().FinishRoll(CurrentRollTicket);
             }
 
             /// <summary>
-            /// The next roll gets its ticket: of the current order while in production (its ticket
-            /// stands in the production queue below the orders folder, its folder one level under
-            /// the order's), else an external roll; it keeps the repeat configuration of the roll
+            /// The next roll gets its ticket: of the current order while in production (with the
+            /// workflow its ticket stands in the production queue below the orders folder, its
+            /// folder one level under the order's), else an external roll; it keeps the repeat configuration of the roll
             /// before. The storage service's roll scope becomes the new roll's folder.
             /// </summary>
             public static void GenerateNewRollTicket()
             {
                 CurrentRollTicket = new RollTicket(null, System.Environment.MachineName, State.IsInProduction, OrderManagement.Current, OrderManagement.NextRollID,
                     CurrentRollTicket.RepeatConfig, nqDirectory.pathReports, System.IO.Path.Combine(nqDirectory.PathOrders, nqDirectory.PathTicketQueueProduction), CurrentlyLoadedJobName);
+                if (State.IsInProduction && RunWorkflow)
+                    new ProductionRollTicketQueues().StartNewRoll(CurrentRollTicket);
                 (ServiceExtensions.Services[ServiceType.Storage] as StorageService)?.LoadRoll(CurrentRollTicket);
             }
 

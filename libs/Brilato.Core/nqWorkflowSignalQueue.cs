@@ -132,8 +132,9 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Marks the waiting signals of the defect's repeat and lanes as skipped, those not yet
-        /// due for enqueueing at currentRepeatIndex; true when there was one.
+        /// Takes the defect's lanes out of the waiting signals of its repeat, those not yet due
+        /// for enqueueing at currentRepeatIndex, and marks a signal skipped when no lane is left;
+        /// true when there was one.
         /// </summary>
         public bool MarkDefectAsSkipped(SelectedDefect defect, int currentRepeatIndex)
         {
@@ -145,7 +146,8 @@ namespace Brilato.Core
                 {
                     if (signal.RepeatIndex == repeat && (signal.LaneMask & defect.LaneError.LaneMask) != 0 && signal.EnqueueRepeatNumber > currentRepeatIndex)
                     {
-                        signal.IsSkipped = true;
+                        signal.LaneMask &= ~defect.LaneError.LaneMask;
+                        signal.IsSkipped = signal.LaneMask == 0;
                         marked = true;
                     }
                 }

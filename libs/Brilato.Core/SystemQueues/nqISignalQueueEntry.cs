@@ -8,7 +8,7 @@ namespace Brilato.Core.SystemQueues
     {
         long Position { get; }
         int RepeatID { get; }
-        uint LaneMask { get; }
+        uint LaneMask { get; set; }
         bool IsSkipable { get; }
     }
 }

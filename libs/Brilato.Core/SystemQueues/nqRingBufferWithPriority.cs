@@ -203,18 +203,29 @@ namespace Brilato.Core.SystemQueues
         }
 
         /// <summary>
-        /// Takes the skippable signals of the defect's repeat (its position, counted in repeats)
-        /// and lanes out; true when there was one.
+        /// Takes the defect's lanes out of the skippable signals of its repeat (its position,
+        /// counted in repeats), and a signal out when no lane is left; true when there was one.
         /// </summary>
         public bool SkipWorkflowSignal(SelectedDefect defect)
         {
             int repeat = (int)defect.DefectPosition;
             uint lanes = defect.LaneError.LaneMask;
-            return RemoveWhere(entry =>
+            bool skipped = false;
+            lock (m_Lock)
             {
-                nqISignalQueueEntry signal = Signal(entry);
-                return signal.IsSkipable && signal.RepeatID == repeat && (signal.LaneMask & lanes) != 0;
-            }) > 0;
+                for (int i = 0; i < m_Count; i++)
+                {
+                    nqISignalQueueEntry signal = Signal(m_Entries[(m_First + i) % m_Entries.Length]);
+                    if (signal.IsSkipable && signal.RepeatID == repeat && (signal.LaneMask & lanes) != 0)
+                    {
+                        signal.LaneMask &= ~lanes;
+                        m_Entries[(m_First + i) % m_Entries.Length] = (T)signal;
+                        skipped = true;
+                    }
+                }
+                RemoveWhere(entry => Signal(entry).IsSkipable && Signal(entry).RepeatID == repeat && Signal(entry).LaneMask == 0);
+            }
+            return skipped;
         }
 
         private int RemoveWhere(Predicate<T> condition)

@@ -37,7 +37,7 @@ namespace Brilato.Core.SystemQueues
 
         long nqISignalQueueEntry.Position => SignalPosition;
         int nqISignalQueueEntry.RepeatID => RepeatID;
-        uint nqISignalQueueEntry.LaneMask => LaneMask;
+        uint nqISignalQueueEntry.LaneMask { get => LaneMask; set => LaneMask = value; }
         bool nqISignalQueueEntry.IsSkipable => IsSkipable;
     }
 }

@@ -11,6 +11,9 @@ using JalbeNix.ServiceRegistry.ServiceContracts;
 using Native;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
+using TubeSystem.Objects;
+using TubeSystem.Workflow;
+using TubeContracts.Enums;
 using TubeSpeedAlgorithms;
 using TubeContracts.Structs;
 using Xunit;
@@ -45,6 +48,32 @@ namespace TubeScan.Tests.Core
             Assert.True(queue.Process(out on, 270, 2, -1, 0));
             Assert.False(on);
             Assert.Equal(1, queue.ClearOldEntries(1000));
+        }
+
+        /// <summary>
+        /// Repeat 3 with defects in lanes 2 and 3: skipping the lane-3 defect leaves the lane-2
+        /// signal, waiting for the rewinder and handed on to the signal queue.
+        /// </summary>
+        [Fact]
+        public void SkippingOneLanesDefectKeepsTheSignalOfTheRepeatsOtherLanes()
+        {
+            var data = new DefectsData();
+            for (int repeat = 1; repeat <= 3; repeat++)
+                data.LivePositionIncrementToMaximum();
+            data.rmwAddLaneDefectOnCurrentPosition(2, 1, WasteState.Manual, LaneDefectSize.Large);
+            data.rmwAddLaneDefectOnCurrentPosition(3, 2, WasteState.Manual, LaneDefectSize.Large);
+            var waiting = new nqWorkflowSignalQueue(10);
+            waiting.PopulateQueue(data, 4, new QLinkRewinderSyncInfo(1000, 0, 0, 0, 0, 0, 0, 0, 0), false, false, false, false);
+            var entry = new nqSignalEntry { LaneMask = waiting.Peek().LaneMask, RepeatID = 3, IsSkipable = true };
+            var queued = new nqRingBufferWithPriority<nqSignalEntry, long>(4);
+            queued.Enqueue(ref entry);
+            var skipped = new SelectedDefect(data.Defects[2].Single(), false);
+
+            Assert.True(waiting.MarkDefectAsSkipped(skipped, 0));
+            Assert.True(queued.SkipWorkflowSignal(skipped));
+            Assert.Equal(0x2u, waiting.Peek().LaneMask);
+            Assert.False(waiting.Peek().IsSkipped);
+            Assert.Equal(0x2u, queued.ToArray().Single().LaneMask);
         }
 
         [Fact]

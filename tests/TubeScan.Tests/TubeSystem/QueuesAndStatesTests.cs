@@ -1,7 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
+using Brilato.Core;
+using JalbeNix.RollCounter;
+using JalbeNix.ServiceRegistry;
+using TubeContracts.Enums;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
 using TubeSystem.Objects.Orders;
@@ -12,17 +14,8 @@ using Xunit;
 namespace TubeScan.Tests.TubeSystem
 {
     [Collection("nqDirectory")]
-    public class QueuesAndStatesTests : IDisposable
+    public class QueuesAndStatesTests : BaseFolderTests
     {
-        private readonly TempFolder m_Folder = new TempFolder();
-
-        public QueuesAndStatesTests()
-        {
-            nqDirectory.BasePath = m_Folder.Path;
-        }
-
-        public void Dispose() => m_Folder.Dispose();
-
         [Fact]
         public void ProductionStateMovesThroughMakeReadyAndProductionAndTellsItsListeners()
         {
@@ -45,7 +38,7 @@ namespace TubeScan.Tests.TubeSystem
         public void TicketQueueGivesTheRollItsStateAndFindsItByItsId()
         {
             var queue = new QLinkWatchingDirectoryQueue(nqDirectory.PathOrders, nqDirectory.PathTicketQueueSealed, RollState.Sealed);
-            var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, m_Folder.Path);
+            var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, BaseFolder);
 
             queue.Enqueue(roll);
 
@@ -58,20 +51,49 @@ namespace TubeScan.Tests.TubeSystem
             Assert.Equal(TubeResources.UserMessages.ROLL_STATE_SEALED, queue.Localized);
         }
 
+        /// <summary>
+        /// A roll made in production with the workflow stands in the press's Production queue; at
+        /// its end it moves to Pending with the roll counter's counts, where the editor's queues
+        /// read it with its folder under its order's.
+        /// </summary>
         [Fact]
-        public void FinishedRollMovesFromTheProductionMailQueueToTheInputQueue()
+        public void ARollInProductionMovesToPendingAtItsEndWithItsCountsAndFolder()
         {
-            var queues = new ProductionRollTicketQueues();
-            var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, m_Folder.Path);
-            var production = Path.Combine(nqDirectory.BasePath, nqDirectory.PathMailQueueProduction);
-            var input = Path.Combine(nqDirectory.BasePath, nqDirectory.PathMailQueueInput);
+            var counter = new RollCounterService();
+            ProgramStart.RegisterServicesAndSettings();
+            Assert.True(ServiceExtensions.Services.Initialize());
+            RollTicket previous = GD.Production.CurrentRollTicket;
+            GD.Production.OrderManagement.Change("7001");
+            GD.Production.State.Reset();
+            GD.Production.State.ChangeState();
+            GD.Production.State.ChangeState();
+            GD.Production.RunWorkflow = true;
+            try
+            {
+                GD.Production.GenerateNewRollTicket();
+                string id = GD.Production.CurrentRollTicket.RollUniqueID;
+                Assert.Equal(RollState.InProduction, new EditorRollTicketQueues(nqDirectory.PathOrders).Production[id]?.State);
+                var defect = new int[1, 2];
+                defect[0, 1] = 1;
+                uint mask = 0;
+                counter.AddInspectedRepeat(defect, new[] { true }, ref mask, new bool[1], new[] { LaneDefectSize.Large });
+                counter.AddNotInspectedRepeat(new[] { false });
+                counter.AddNotInspectedRepeat(new[] { false });
+                GD.Production.FinishRoll();
 
-            queues.StartNewRoll(roll);
-            Assert.Single(Directory.GetFiles(production));
-
-            queues.FinishRoll(roll);
-            Assert.Empty(Directory.GetFiles(production));
-            Assert.Single(Directory.GetFiles(input));
+                var press = new EditorRollTicketQueues(nqDirectory.PathOrders);
+                RollTicket pending = press.Pending[id];
+                Assert.Null(press.Production[id]);
+                Assert.Equal(new[] { 3, 1, 2 }, new[] { pending.RepeatCounter, pending.DefectCounter, pending.InspectionOffCounter });
+                Assert.Equal(Path.Combine(nqDirectory.PathOrders, "7001", pending.CorrectedFileNameWithoutExt), pending.AbsoluteDirectory);
+            }
+            finally
+            {
+                GD.Production.RunWorkflow = false;
+                GD.Production.State.Reset();
+                GD.Production.OrderManagement.Reset();
+                GD.Production.CurrentRollTicket = previous;
+            }
         }
     }
 }

@@ -21,26 +21,29 @@ namespace TubeSystem.Workflow.DirectoryQueues
         public void FinishRoll(RollTicket roll)
         {
             this.productionQueue.Dequeue(roll); 
+            roll.ChangeState(RollState.Pending);
             this.readyQueue.Enqueue(roll);      
         }
 
         public void StartNewRoll(RollTicket roll)
         {
+            roll.ChangeState(RollState.InProduction);
             this.productionQueue.Enqueue(roll);
         }
 
         /// <summary>
-        /// Queue folders resolve against nqDirectory.BasePath, not a caller-supplied root.
+        /// Queue folders resolve against nqDirectory.PathOrders (the press's ticket system), not a
+        /// caller-supplied root.
         /// </summary>
         private void CreateQueues()
         {
-            this.readyQueue = CreateQueue(nqDirectory.PathMailQueueInput);
-            this.productionQueue = CreateQueue(nqDirectory.PathMailQueueProduction);           
+            this.readyQueue = CreateQueue(nqDirectory.PathTicketQueuePending);
+            this.productionQueue = CreateQueue(nqDirectory.PathTicketQueueProduction);           
         }
 
         private DirectoryQueue<RollTicket> CreateQueue(string relPath)
         {            
-            var queue = new DirectoryQueue<RollTicket>(Path.Combine(nqDirectory.BasePath, relPath), 1,
+            var queue = new DirectoryQueue<RollTicket>(Path.Combine(nqDirectory.PathOrders, relPath), 1,
                        @"OrderPart", nqTubeScanVersion.TubeScanAssemblyVersion, FileOptions.WriteThrough);
             return queue;
         }
