@@ -294,9 +294,10 @@ namespace TubeScan
 
         private void HandleChangeOfRepeatLength()
         {
-            // The reference is discarded and zone data cleared because both depend on the old
-            // repeat length.
+            // The reference is discarded, the repeat averages start anew and zone data is cleared
+            // because they depend on the old repeat length.
             GD.SystemProvider.RaiseDiscardReferenceImageEvent();
+            GD.Production.CreateDynRegistrationY(GD.Settings.CameraRepeatHeightCorrected_lines);
             GD.SystemProvider.RaiseRepeatLengthChangedEvent();
 
             ClearAllZoneData();

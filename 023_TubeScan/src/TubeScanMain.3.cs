@@ -658,9 +658,9 @@ namespace TubeScan
             }
             else
             {
-                // Every skipped repeat is counted as not inspected per lane.
-                // NewInspectionZonesLanes must be non-null by then.
-                m_RollCounter.AddNotInspectedRepeat(NewInspectionZonesLanes.Select(lane => lane.enabled).ToArray());
+                // Every skipped repeat is counted as not inspected per lane: before the first
+                // inspection zones with the lanes in use.
+                m_RollCounter.AddNotInspectedRepeat((NewInspectionZonesLanes ?? GD.Settings.Lanes).Select(lane => lane.enabled).ToArray());
             }
 
             log.Trace("aIsInStripeCorrectionArea={0}, emergencyErrorCounter={1}, GD.Production.RegistrationXY.MayBeWrong={2}, defectType={3}",

@@ -105,7 +105,7 @@ namespace TubeScan
                 blobFilters[i].Process(GD.Memory.FeatureMapByte, 0xFFu << (8 * i));
             }
             long t2 = Stopwatch.GetTimestamp();
-            bool defectFound = nqFineInspection.AssignBlobs(blobFilters, NewInspectionZonesLanes, m_RollSettings.ImagesPerLane, GD.Memory.InspectionZones.RowsInUse, mInspectionResults) > 0;
+            bool defectFound = nqFineInspection.AssignBlobs(blobFilters, NewInspectionZonesLanes, m_RollSettings.ImagesPerLane, GD.Memory.InspectionZones.ColumnsInUse, GD.Memory.InspectionZones.RowsInUse, mInspectionResults) > 0;
             long t3 = Stopwatch.GetTimestamp();
 
             if (timeProfileMM != null)

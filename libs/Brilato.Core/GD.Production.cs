@@ -2,6 +2,10 @@ using System.Linq;
 using Brilato.Core.Services;
 using Brilato.Core.SystemQueues;
 using JalbeNix.ServiceRegistry;
+using JalbeNix.ServiceRegistry.ServiceContracts;
+using TubeContracts.Configuration;
+using TubeContracts.Enums;
+using TubeContracts.Hardware;
 using TubeSystem;
 using TubeSystem.Workflow.DirectoryQueues;
 using TubeSystem.Objects.Orders;
@@ -109,14 +113,40 @@ namespace Brilato.Core
             private static bool s_MachineStopped;
 
             /// <summary>
-            /// Signals that stop the machine (the rewinder's final stops), by camera line.
+            /// Signals that stop the machine (the rewinder's final stops), by camera line; the
+            /// final stop pin is high while the signal is on.
             /// </summary>
-            public static nqRingBufferWithPriority<nqSignalEntry, long> qFinalStop { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
+            public static nqRingBufferWithPriority<nqSignalEntry, long> qFinalStop { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity) { OutputPins = (lanes, done) => IOPins.FinalStop };
 
             /// <summary>
-            /// Defect signals, by camera line.
+            /// Defect signals, by camera line; the defect output (DefectOutputPins) is high while
+            /// the signal is on.
             /// </summary>
-            public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity);
+            public static nqRingBufferWithPriority<nqSignalEntry, long> qDefects { get; } = new nqRingBufferWithPriority<nqSignalEntry, long>(SignalQueueCapacity) { OutputPins = DefectOutputPins };
+
+            /// <summary>
+            /// The defect output as the IO control settings' DefectControlMethod chooses it: with
+            /// the lane outputs the pins of the signal's lanes as 002's IO4LanesStrategy (Q1 to Q4:
+            /// lanes 1 to 4) and IO6LanesStrategy (Lane1_3 with lanes 1 to 3 for the first half of
+            /// the signal, lanes 4 to 6 for the second) set them, none when disabled, else the
+            /// defect pin.
+            /// </summary>
+            private static IOPins DefectOutputPins(uint lanes, double done)
+            {
+                int first = done < 0.5 ? 0 : 3;
+                switch ((ServiceExtensions.Settings?[SettingsType.IOControl] as IIOControlSettings)?.DefectControlMethod)
+                {
+                    case DefectSignalOutputMethod.LaneOutput4:
+                        return (IOPins)((lanes & 0xFu) * (uint)IOPins.Q1);
+                    case DefectSignalOutputMethod.LaneOutput6:
+                        return (first == 0 ? IOPins.Lane1_3 : 0) | (LaneMask.HasLaneDefect(lanes, first) ? IOPins.Lane4_5 : 0)
+                            | (LaneMask.HasLaneDefect(lanes, first + 1) ? IOPins.Lane3_6 : 0) | (LaneMask.HasLaneDefect(lanes, first + 2) ? IOPins.Lane2_7 : 0);
+                    case DefectSignalOutputMethod.Disabled:
+                        return 0;
+                    default:
+                        return IOPins.DefectIO;
+                }
+            }
 
             private static bool s_ReferenceImagePresent;
 
@@ -181,9 +211,10 @@ namespace Brilato.Core
             }
 
             /// <summary>
-            /// Height of a repeat in camera lines, averaged over the last ten measurements.
+            /// Height of a repeat in camera lines, averaged over the last ten measurements; made
+            /// anew with the repeat's height by CreateDynRegistrationY.
             /// </summary>
-            public static nqAveragedValue DynRepeatHeight { get; } = new nqAveragedValue(10);
+            public static nqAveragedValue DynRepeatHeight { get; private set; } = new nqAveragedValue(10);
 
             /// <summary>
             /// Windows shuts down when the program exits (the operator chose it in the exit window).
@@ -361,6 +392,7 @@ namespace Brilato.Core
             public static void CreateDynRegistrationY(int repeatHeight_lines)
             {
                 DynRegistrationY = new nqAveragedValue(10);
+                DynRepeatHeight = new nqAveragedValue(10);
                 DynRepeatHeight.PushOnly(repeatHeight_lines);
             }
 

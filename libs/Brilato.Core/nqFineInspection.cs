@@ -113,7 +113,7 @@ namespace Brilato.Core
                 {
                     if (lane.enabled)
                     {
-                        var (left, right) = Columns(lane);
+                        var (left, right) = Columns(lane, zones.ColumnsInUse);
                         Mark(map, new Rectangle(left, 0, right - left, zones.RowsInUse), ZoneLane, false);
                     }
                 }
@@ -175,7 +175,7 @@ namespace Brilato.Core
             {
                 if (lanes[lane].enabled)
                 {
-                    var (left, right) = Columns(lanes[lane]);
+                    var (left, right) = Columns(lanes[lane], width);
                     for (int x = Math.Max(0, left); x < Math.Min(width, right); x++)
                     {
                         laneOfColumn[x] = lane;
@@ -236,9 +236,10 @@ namespace Brilato.Core
         /// <summary>
         /// Counts the pixels of the blobs the filters kept into results[image, lane + 1]: a blob
         /// belongs to the enabled lane that holds its middle column and to the image of its middle
-        /// row (rows: the inspected rows of a repeat). Returns the number of blobs.
+        /// row (columns, rows: the inspected columns and rows of a repeat). Returns the number of
+        /// blobs.
         /// </summary>
-        public static int AssignBlobs(nqBlobFilter[] blobFilters, LANEstruc[] lanes, int imagesPerLane, int rows, int[,] results)
+        public static int AssignBlobs(nqBlobFilter[] blobFilters, LANEstruc[] lanes, int imagesPerLane, int columns, int rows, int[,] results)
         {
             Array.Clear(results, 0, results.Length);
             int blobs = 0;
@@ -251,7 +252,7 @@ namespace Brilato.Core
                     int image = Math.Min(imagesPerLane - 1, (top + bottom) / 2 * imagesPerLane / Math.Max(1, rows));
                     for (int lane = 0; lanes != null && lane < lanes.Length && lane + 1 < results.GetLength(1); lane++)
                     {
-                        var (laneLeft, laneRight) = Columns(lanes[lane]);
+                        var (laneLeft, laneRight) = Columns(lanes[lane], columns);
                         if (lanes[lane].enabled && x >= laneLeft && x < laneRight && image >= 0 && image < results.GetLength(0))
                         {
                             results[image, lane + 1] += filter.GetBlobsPixelCount(blob);
@@ -265,11 +266,13 @@ namespace Brilato.Core
 
         /// <summary>
         /// The image columns of a lane (its positions are reference window pixels), as the coarse
-        /// inspection zones give them.
+        /// inspection zones give them: with the live image turned, turned within width columns
+        /// as nqCalc.RotateInspectionZones turns the coarse zones.
         /// </summary>
-        private static (int left, int right) Columns(LANEstruc lane)
+        private static (int left, int right) Columns(LANEstruc lane, int width)
         {
-            return nqCalc.LaneColumns(lane, GD.Settings.UserControlWindowScaleWidth, Math.Max(1, GD.Settings.DefectInspectionSetting.GridX));
+            var (left, right) = nqCalc.LaneColumns(lane, GD.Settings.UserControlWindowScaleWidth, Math.Max(1, GD.Settings.DefectInspectionSetting.GridX));
+            return GD.Settings.RotateLiveImage ? (width - right, width - left) : (left, right);
         }
 
         private static unsafe byte* Row(ExclusiveNativeBuffer buffer, int y)

@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
+using JalbeNix.ServiceRegistry;
 using NLog;
+using TubeContracts.Hardware;
 using TubeSystem.Objects;
 
 namespace Brilato.Core.SystemQueues
@@ -118,7 +121,15 @@ namespace Brilato.Core.SystemQueues
         /// </summary>
         public bool InWaste { get; set; }
 
+        /// <summary>
+        /// The outputs the signal sets on the IO control while it is on, from the lanes of the
+        /// entries that switched it on and the part of its stripes gone (0 to below 1).
+        /// </summary>
+        public Func<uint, double, IOPins> OutputPins { get; set; }
+
         private int m_SignalStripesLeft;
+        private uint m_SignalLanes;
+        private IOPins m_OutputPins;
 
         /// <summary>
         /// Drops the entries due before camera line position.
@@ -160,9 +171,10 @@ namespace Brilato.Core.SystemQueues
         /// Works the queue off at camera line cameraPosition (called once per stripe): the entries
         /// due finalStopDelay lines before it are taken out, EvtReachedSignal is raised for each,
         /// and the output signal is kept on for signalDuration_stripes stripes from the last of
-        /// them. isSetSignal: with machineStopDelay of 0 or more, whether an entry lies within
-        /// machineStopDelay lines of its due line (the machine is to stop), else whether the signal
-        /// is on. Gives true when the signal was switched on or off.
+        /// them, its OutputPins set on the IO control (the refresh writes them). isSetSignal: with
+        /// machineStopDelay of 0 or more, whether an entry lies within machineStopDelay lines of
+        /// its due line (the machine is to stop), else whether the signal is on. Gives true when
+        /// the signal or its outputs were switched.
         /// </summary>
         public bool Process(out bool isSetSignal, long cameraPosition, int signalDuration_stripes, long machineStopDelay, long finalStopDelay)
         {
@@ -184,6 +196,7 @@ namespace Brilato.Core.SystemQueues
                 }
                 if (reached.Count > 0)
                 {
+                    m_SignalLanes = reached.Aggregate(m_SignalStripesLeft > 0 ? m_SignalLanes : 0u, (lanes, entry) => lanes | Signal(entry).LaneMask);
                     m_SignalStripesLeft = Math.Max(1, signalDuration_stripes);
                 }
                 if (machineStopDelay >= 0 && m_Count > 0)
@@ -198,8 +211,14 @@ namespace Brilato.Core.SystemQueues
             }
 
             bool isOn = m_SignalStripesLeft > 0;
+            IOPins pins = isOn && OutputPins != null ? OutputPins(m_SignalLanes, 1.0 - (double)m_SignalStripesLeft / Math.Max(1, signalDuration_stripes)) : 0;
+            var io = ServiceExtensions.Services[ServiceType.IOControl] as IIOControl;
+            io?.ResetIO(m_OutputPins & ~pins);
+            io?.SetIO(pins, true, false);
+            bool switched = isOn != wasOn || pins != m_OutputPins;
+            m_OutputPins = pins;
             isSetSignal = machineStopDelay >= 0 ? stop : isOn;
-            return isOn != wasOn;
+            return switched;
         }
 
         /// <summary>

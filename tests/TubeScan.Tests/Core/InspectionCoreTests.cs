@@ -12,6 +12,7 @@ using Native;
 using TubeScan.Tests.Helpers;
 using TubeSystem;
 using TubeSpeedAlgorithms;
+using TubeContracts.Hardware;
 using TubeContracts.Structs;
 using Xunit;
 
@@ -23,6 +24,7 @@ namespace TubeScan.Tests.Core
         public override void Dispose()
         {
             GD.Settings.UserControlWindowScaleWidth = 1f;
+            GD.Settings.RotateLiveImage = false;
             base.Dispose();
         }
 
@@ -45,6 +47,79 @@ namespace TubeScan.Tests.Core
             Assert.True(queue.Process(out on, 270, 2, -1, 0));
             Assert.False(on);
             Assert.Equal(1, queue.ClearOldEntries(1000));
+        }
+
+        /// <summary>
+        /// As the stripe thread works off the production's queues each stripe: the IO control's
+        /// defect pin (the defect control method the start registers) and final stop pin are high
+        /// from the reaching stripe for the signal's stripes.
+        /// </summary>
+        [Fact]
+        public void ReachedDefectAndFinalStopSignalsSetTheirPinsOnTheIOControlForTheirStripes()
+        {
+            var io = new RecordingIOControl();
+            ProgramStart.RegisterServicesAndSettings();
+            var defect = new nqSignalEntry { SignalPosition = 3900, LaneMask = 1 };
+            var stop = new nqSignalEntry { SignalPosition = 3900 };
+            GD.Production.qDefects.OrderedInsertWithTolerance(ref defect, 0);
+            GD.Production.qFinalStop.OrderedInsertWithTolerance(ref stop, 0);
+
+            foreach (long line in new long[] { 3900, 3910, 3920 })
+            {
+                Assert.Equal(line != 3910, GD.Production.qDefects.Process(out _, line, 2, -1, 0));
+                GD.Production.qFinalStop.Process(out _, line, 2, 0, 0);
+                Assert.Equal(line < 3920, io.IsHigh(IOPins.DefectIO));
+                Assert.Equal(line < 3920, io.IsHigh(IOPins.FinalStop));
+            }
+        }
+
+        /// <summary>
+        /// The repeat entry and the reference after it make the averages anew with the repeat's
+        /// lines: the averaged repeat height is the new repeat's at once.
+        /// </summary>
+        [Fact]
+        public void AfterARepeatChangeTheAveragedRepeatHeightIsTheNewRepeats()
+        {
+            GD.Production.CreateDynRegistrationY(1500);
+            GD.Production.DynRepeatHeight.PushOnly(1500);
+            GD.Production.CreateDynRegistrationY(2000);
+            Assert.Equal(2000, GD.Production.DynRepeatHeight.AverageValue);
+        }
+
+        /// <summary>
+        /// Four lanes, the fourth off; with the live image turned lane 1 lies at the right edge,
+        /// where the fine zones inspect it and its defect is counted in lane 1.
+        /// </summary>
+        [Fact]
+        public void WithTheLiveImageTurnedTheFineInspectionCountsADefectInTheLaneItLiesIn()
+        {
+            ProgramStart.RegisterServicesAndSettings();
+            GD.Settings.RotateLiveImage = true;
+            const int w = 8, h = 2;
+            using (var reference = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var live = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var min = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var max = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var zones = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var map = new ExclusiveNativeBuffer(0, w, h, false))
+            using (var overlay = new ExclusiveNativeBuffer(0, w, h, false))
+            {
+                for (int i = 0; i < w * h; i++)
+                {
+                    Marshal.WriteInt32(reference.MemoryPtr, i * 4, 0x00646464);
+                    Marshal.WriteInt32(live.MemoryPtr, i * 4, i == 7 ? 0x00FFFFFF : 0x00646464);
+                }
+                var lanes = Enumerable.Range(0, 4).Select(i => new LANEstruc { left_pos = 2 * i, width = 2, enabled = i < 3 }).ToArray();
+                new nqFineInspection(() => reference, () => min, () => max, () => zones).Signed_GenerateMinMaxImagesAndInspectionZones(false, true, true, null, lanes, new nqTemplateGeneratorResult());
+                var results = new int[1, 5];
+                var filter = new nqBlobFilter(w, h, 1);
+
+                Assert.Equal(1, nqFineInspection.DetectDefects(live, 0, min, max, zones, map, overlay, lanes, 1, results));
+                Assert.Equal(1, results[0, 1]);
+                filter.Process(map, 0x000000FF);
+                Assert.Equal(1, nqFineInspection.AssignBlobs(new[] { filter }, lanes, 1, w, h, results));
+                Assert.Equal(1, results[0, 1]);
+            }
         }
 
         [Fact]
@@ -130,7 +205,7 @@ namespace TubeScan.Tests.Core
                 Assert.Equal(10, nqFineInspection.DetectDefects(live, 0, min, max, zones, map, overlay, lanes, 2, results));
                 Assert.Equal(1, lane.Process(map, 0x000000FF));
                 Assert.Equal(0, secondary.Process(map, 0x0000FF00));
-                Assert.Equal(1, nqFineInspection.AssignBlobs(new[] { lane, secondary }, lanes, 2, h, results));
+                Assert.Equal(1, nqFineInspection.AssignBlobs(new[] { lane, secondary }, lanes, 2, w, h, results));
                 Assert.Equal(9, results[1, 2]);
                 Assert.Equal(9, results.Cast<int>().Sum());
             }
