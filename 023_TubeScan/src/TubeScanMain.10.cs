@@ -542,6 +542,7 @@ namespace TubeScan
 				return;
 			}
 
+			DistanceMonitoring.Instance.ReferenceImage = Brilato.Core.GD.Memory.mReference;
 			DistanceMonitoring.Instance.CreateZones(Brilato.Core.GD.Settings.mMeasurementSettings, Brilato.Core.GD.Settings.RotateLiveImage);
 			measurementResultsWindow.HideDefects = true;
 		}

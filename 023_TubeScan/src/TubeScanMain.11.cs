@@ -900,9 +900,11 @@ namespace TubeScan
                 return null;
             }
 
-            // The masked bitmap serves only as a presence check. The cached single-repeat image is
-            // what gets returned.
-            return referenceImageSingleRepeat;
+            // The masked bitmap serves only as a presence check. The single repeat is cut from the
+            // reference in camera pixels (the used stripe width, the repeat's camera lines), as the
+            // distortion settings take it; referenceImageSingleRepeat is the window-scale one.
+            using (Bitmap reference = GD.Memory.mReference.ToBitmap())
+                return reference.Clone(new Rectangle(0, 0, Math.Min(reference.Width, GD.Settings.StripeWidthTotalNumberOfUsedPixels), Math.Min(reference.Height, GD.Settings.CameraRepeatHeightCorrected_lines)), reference.PixelFormat);
         }
 
         private void OnPdfComparisonRequested()

@@ -280,8 +280,8 @@ namespace TubeScan
                measurementResultsWindow.HideDefects = false;
 
                IMeasurementResult[] results = DistanceMonitoring.Instance.DoMeasure(liveImage, repeatCount, registrationX, registrationY, rotate);
-               // A null result means nothing was measured; only the defect count is refreshed and
-               // false is returned so the caller treats this repeat as unmeasured.
+               // A null result means no zone failed (or nothing was measured); only the defect count
+               // is refreshed and false is returned, so the repeat is no measurement defect.
                if (results != null)
                {
                    OutputMeasurementResult(results, liveImage.Height, GD.Statistic.AccumulatedLines0, liveImage.TopLine, registrationX, registrationY, aRegQuality, aPosIndex, isInspectionDefect, repeatCount, isSkippable);

@@ -68,7 +68,7 @@ namespace TubeScan
         /// <summary>
         /// Renews maskedReferenceImage: the reference repeats (GD.Memory.mReference) at the window
         /// scale, <paramref name="height"/> window pixels high. The single repeat for the zoom
-        /// tools and the PDF calibration is cut from it.
+        /// tools is cut from it.
         /// </summary>
         private void UpdateMaskedReferenceImage(int height)
         {

@@ -125,8 +125,9 @@ namespace Brilato.Core.DistanceMonitoring
         /// Measures every zone in the live image of the repeat <paramref name="repeatCount"/>,
         /// whose content lies at the registration from the reference. Each zone's data gets its
         /// result (text in the user's units); failed ones go on DefectHistory. A change of
-        /// <paramref name="rotate"/> makes the zones anew. Null when nothing is measured (no
-        /// zones, or measuring is switched off for debugging).
+        /// <paramref name="rotate"/> makes the zones anew. Returns the failed zones' results, each
+        /// at its zone's index (null for a zone in tolerance); null when no zone failed or nothing
+        /// is measured (no zones, or measuring is switched off for debugging).
         /// </summary>
         public IMeasurementResult[] DoMeasure(ExclusiveNativeBuffer liveImage, int repeatCount, int registrationX, int registrationY, bool rotate)
         {
@@ -168,7 +169,7 @@ namespace Brilato.Core.DistanceMonitoring
                 results[i] = result;
             }
             WriteCsv(results);
-            return results;
+            return results.Any(r => r.Failed) ? results.Select(r => r.Failed ? r : null).ToArray() : null;
         }
 
         /// <summary>

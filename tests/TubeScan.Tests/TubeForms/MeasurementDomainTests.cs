@@ -293,7 +293,7 @@ namespace TubeScan.Tests.Measurement
         }
 
         [Fact]
-        public void MeasuringARepeatSetsTheZonesResultsAndKeepsTheFailedOnesInTheHistory()
+        public void MeasuringARepeatSetsTheZonesResultsAndReportsAndKeepsOnlyTheFailedOnes()
         {
             var registry = new MemorySettingsService();
             registry.Add(new nqSystemSettingDistanceMonitoring { Enabled = true });
@@ -312,7 +312,8 @@ namespace TubeScan.Tests.Measurement
             Assert.True(DistanceMonitoring.Instance.Enabled);
             Assert.Same(settings, Brilato.Core.GD.Settings.mMeasurementSettings);
             Assert.Equal(new Size(Width, Height), settings.ReferenceImageSize);
-            Assert.Equal(new[] { false, true }, results.Select(r => r.Failed));
+            Assert.Null(results[0]);
+            Assert.True(results[1].Failed);
             Assert.Equal("+0.30 mm", good.GetResult(out _));
             Assert.True(bad.Failed);
             var popped = new DefectHistoryElement[6];
@@ -321,6 +322,8 @@ namespace TubeScan.Tests.Measurement
             Assert.Equal(7, popped[0].Repeat);
             Assert.Equal(MeasurementFailure.OutOfTolerance, popped[0].ErrorCode);
             Assert.Equal(0.3, popped[0].Result, 6);
+            // A repeat with every zone in tolerance reports nothing.
+            Assert.Null(DistanceMonitoring.Instance.DoMeasure(EdgeAt(50), 8, 0, 0, false));
         }
 
         [Fact]
