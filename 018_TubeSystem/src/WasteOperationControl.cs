@@ -31,7 +31,8 @@ namespace TubeSystem
         /// nqWasteOperationControl.ProcessLaneStates does: aActivationCount defective repeats in
         /// a row put a lane into waste (WasteEnabled with Start on the first repeat; with
         /// aStoreSamples, Sample every aSampleDistance repeats after that); a clean repeat ends it
-        /// (Stop once, then None). The web is in waste while a lane is. Gives RequestApply when
+        /// (Stop with ManualAuto once, which the defect file's writer passes on for a clean lane,
+        /// then None). The web is in waste while a lane is. Gives RequestApply when
         /// a lane went into waste and RequestRemove when one left it.
         /// </summary>
         public WasteState ProcessStates(int aActivationCount, int aSampleDistance, bool aStoreSamples, LaneMask laneMask, int aNumberOfLanes)
@@ -58,7 +59,7 @@ namespace TubeSystem
                 }
                 else if (wasWaste)
                 {
-                    m_LaneStates[ln] = WasteState.Stop;
+                    m_LaneStates[ln] = WasteState.Stop | WasteState.ManualAuto;
                     result |= WasteState.RequestRemove;
                 }
                 else

@@ -98,6 +98,36 @@ namespace TubeScan.Tests.TubeRecorder
         }
 
         /// <summary>
+        /// Auto waste, activation count 1, lane 2 defective on the second repeat only, passed on as
+        /// TubeScanMain's defect file writer does: a defective lane's state with Manual, Start or
+        /// Sample (mask 13), a clean lane's with ManualAuto. The lane's waste ends where it went clean.
+        /// </summary>
+        [Fact]
+        public void AutoWasteOfALaneEndsOnTheRollMapWhereTheLaneWentClean()
+        {
+            var service = new DefectFileService();
+            Assert.True(ServiceExtensions.Services.Initialize());
+            service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
+            var waste = new WasteOperationControl();
+            foreach (uint lanes in new uint[] { 0, 0b10, 0, 0 })
+            {
+                waste.ProcessStates(1, 0, false, new LaneMask { Value = lanes }, 2);
+                for (int i = 0; i < 2; i++)
+                {
+                    if (LaneMask.HasLaneDefect(lanes, i) ? ((int)waste[i] & 13) != 0 : waste[i].HasFlag(WasteState.ManualAuto))
+                    {
+                        service.AddLaneDefect(i + 1, waste[i], LaneDefectSize.Small);
+                    }
+                }
+                service.AddWebWaste(waste.WebWasteState);
+                service.LivePositionIncrementToMaximum();
+            }
+            Assert.Equal(0b10u, service.GetWasteMask(1));
+            Assert.Equal(0u, service.GetWasteMask(2));
+            service.Close();
+        }
+
+        /// <summary>
         /// The roll map is written to rollmap.tdf in the running roll's folder: at the start (no
         /// ticket yet) and for each new roll.
         /// </summary>

@@ -25,7 +25,7 @@ namespace TubeScan.Tests.TubeSystem
             Assert.Equal(WasteState.None, control[0]);
 
             Assert.Equal(WasteState.RequestRemove, control.ProcessStates(2, 2, true, new LaneMask(), 3));
-            Assert.Equal(WasteState.Stop, control[1]);
+            Assert.Equal(WasteState.Stop | WasteState.ManualAuto, control[1]);
             Assert.Equal(WasteState.Stop, control.WebWasteState);
             control.ProcessStates(2, 2, true, new LaneMask(), 3);
             Assert.Equal(WasteState.None, control[1]);
