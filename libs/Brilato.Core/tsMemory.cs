@@ -22,7 +22,8 @@ namespace Brilato.Core
 
         /// <summary>
         /// Allocates the buffers: the stripe buffers requiredWidth by requiredHeight, the sync LED
-        /// images one camera stripe, and traversingCameraImagesLength traversing camera images.
+        /// images one camera stripe, traversingCameraImagesLength traversing camera images, and the
+        /// white balance buffers of each camera.
         /// </summary>
         public tsMemory(int requiredWidth, int requiredHeight, int numberOfCameras, int stripeWidthPerCamera, int cameraSensorHeightOfStripeCameras,
             int maxDistanceBetweenTraversingCameraImages_StripeCameraLines, int traversingCameraImagesLength, int traversingCameraImageWidth, int traversingCameraImageHeight)
@@ -62,6 +63,11 @@ namespace Brilato.Core
                 TraversingCameraReferenceImage = new ExclusiveNativeBuffer(0, traversingCameraImageWidth, traversingCameraImageHeight, false);
             }
             TraversingCameraImageReaderWriterLockSlims = Enumerable.Range(0, TraversingCameraImages.Length).Select(i => new ReaderWriterLockSlim()).ToArray();
+            for (int camera = 0; camera < numberOfCameras; camera++)
+            {
+                WhiteBalanceBuffer[camera] = new ExclusiveNativeBuffer(0, stripeWidthPerCamera, cameraSensorHeightOfStripeCameras, false);
+                WhiteBalanceShadowBuffer[camera] = new ExclusiveNativeBuffer(0, stripeWidthPerCamera, cameraSensorHeightOfStripeCameras, false);
+            }
         }
 
         private ExclusiveNativeBuffer Stripe()
@@ -84,7 +90,8 @@ namespace Brilato.Core
 
         /// <summary>
         /// White balance gains per camera, and the second buffer of each that is filled while
-        /// the first one is in use. The program allocates them at the stripe size.
+        /// the first one is in use; allocated with the memory, a camera image (stripe width by
+        /// sensor height) each.
         /// </summary>
         public ExclusiveNativeBuffer[] WhiteBalanceBuffer { get; set; } = new ExclusiveNativeBuffer[GD.StripeCameraSlots];
         public ExclusiveNativeBuffer[] WhiteBalanceShadowBuffer { get; set; } = new ExclusiveNativeBuffer[GD.StripeCameraSlots];
@@ -196,7 +203,7 @@ namespace Brilato.Core
             var buffers = new[] { StripedBitmapRingBuffer, mReference, mReferenceClone, mDefectResultZoom, FeatureMapByte, mSnapshot, mRollMapDefectMaskBuffer,
                 mRollMapDefectImageBuffer, mRollMapDefectReferenceBuffer, mReferenceImageSequence, TraversingCameraReferenceImage,
                 TraversingCameraMasterStripeSyncLedsOnImage, TraversingCameraMasterStripeSyncLedsOffImage }
-                .Concat(m_InspectionZones).Concat(TraversingCameraImages);
+                .Concat(m_InspectionZones).Concat(TraversingCameraImages).Concat(WhiteBalanceBuffer).Concat(WhiteBalanceShadowBuffer);
             foreach (IDisposable buffer in buffers.Cast<IDisposable>().Concat(m_MinRefGrRGB).Concat(m_MaxRefGrRGB)
                 .Concat(new IDisposable[] { mDefectResult, mMinRefGrRGBTmp, mMaxRefGrRGBTmp }))
                 buffer?.Dispose();

@@ -186,7 +186,8 @@ namespace TubeHardware
 
             // The first argument selects the target value on the camera-4 expander: 0 for the
             // image distance, 8192 for the trigger offset and 16384 for the special modes.
-            I2cGeneric.SendIOExpanderOfCamera4InstructionWithClockSignal(0, CurrentDistanceBetweenImages_EncoderPulses);
+            if (TraversingCamera != null)
+                I2cGeneric.SendIOExpanderOfCamera4InstructionWithClockSignal(0, CurrentDistanceBetweenImages_EncoderPulses);
 
             var lEvent = NotifyUpdateDistanceBetweenImages;
             if (lEvent != null)
@@ -295,7 +296,8 @@ namespace TubeHardware
 
             currentTriggerOffset_EncoderPulses = (ushort)lTriggerOffset_EncoderImpulsesIHM;
 
-            I2cGeneric.SendIOExpanderOfCamera4InstructionWithClockSignal(8192, currentTriggerOffset_EncoderPulses);
+            if (TraversingCamera != null)
+                I2cGeneric.SendIOExpanderOfCamera4InstructionWithClockSignal(8192, currentTriggerOffset_EncoderPulses);
 
             lastSendTriggerOffset = lTime;
 
@@ -3048,7 +3050,7 @@ namespace TubeHardware
                     lMissingStripeCameraIDs.RemoveAt(0);
 
                 }
-                else if (TraversingCamera != null)
+                else if (TraversingCamera == null && aTraversingCameraExpected)
                 {
                     log.Warn("uEyeThread.CameraInit: Making the current camera {0} the traversing camera.", lCameraSerialNumber);
                     lCurrentCamera.CameraMode = nqEye.CameraModes.TraversingCamera;
@@ -3113,6 +3115,9 @@ namespace TubeHardware
                     aTraversingCameraImageWidth, aTraversingCameraImageHeight,
                     aSoftwareTriggerForTraversingCameraEnabled, aTraversingCameraLeftRightMirror, aTraversingCameraUpDownMirror, aTraversingCameraColorSaturationU,
                     aTraversingCameraColorSaturationV, aTraversingCameraCameraMasterGainFactor,aStepperMotorParameters);
+            // In simulation the traversing camera's stepper motor is the simulator.
+            if (aUseSimulation && !aForceUseRealTraversingCameraDuringSimulation && TraversingCamera != null)
+                SetStepperMotorSimulation(false, aStepperMotorParameters.TraverseResolution_mm, aStepperMotorParameters.MaxPositionX);
 
 
             // The stripe height and encoder offset must be set after the AOIs and I2C exist,

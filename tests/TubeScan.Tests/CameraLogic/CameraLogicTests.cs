@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Brilato.Core;
@@ -43,6 +44,8 @@ namespace TubeScan.Tests.CameraLogic
         private readonly string previousDirectory = Environment.CurrentDirectory;
         private readonly TempFolder folder = new TempFolder();
         private readonly CameraService service;
+        private readonly nqUserSettings settings = GD.Settings;
+        private RecordingCameraThread simulation;
 
         /// <summary>
         /// UV flash of 40 µs after 3 µs and front light flash of 100 µs that is off; 5 µs more
@@ -63,11 +66,14 @@ namespace TubeScan.Tests.CameraLogic
             Environment.CurrentDirectory = outputFolder;
             nqDirectory.BasePath = folder.Path;
             GD.SystemSettings = new nqSystemSettings { UseVision = true, AoiStartOffset = 4, AoiExpansionSize = 16 };
-            service = CameraLogicHelpers.CreateCameraService(outputFolder, folder.Path);
+            service = CameraLogicHelpers.CreateCameraService(outputFolder);
         }
 
         public void Dispose()
         {
+            simulation?.StopCameraThread(out _, out _, false);
+            AuxiliaryFunctions.CommandLineParser.Arguments.Instance.EvaluateArguments(new string[0]);
+            GD.Settings = settings;
             StripeCameraControl.Instance.UnloadCameras();
             GD.SystemSettings = new nqSystemSettings();
             nqDirectory.BasePath = null;
@@ -301,9 +307,113 @@ namespace TubeScan.Tests.CameraLogic
             }
         }
 
+        /// <summary>
+        /// The camera init reads each camera's settings from the configuration folder: from the
+        /// camera family's file there the camera gets a file of its own beside it.
+        /// </summary>
+        [Fact]
+        public void TheCameraInitReadsTheCamerasSettingsFromTheConfigurationFolder()
+        {
+            var device = service.GetAttachedDevices().First();
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, device.SerialNumber, lights, 100, 0, out _, out _);
+            Directory.CreateDirectory(nqDirectory.pathNycamConfig);
+            thread.GetStripeCamera(0).Settings.Save(Path.Combine(nqDirectory.pathNycamConfig, $"bluefox_{device.ProductFamily}_Standard.xml"));
+            thread.StopCameraThread(out _, out _, false);
+
+            thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, device.SerialNumber, lights, 100, 0, out _, out _);
+            thread.StopCameraThread(out _, out _, false);
+            Assert.True(File.Exists(Path.Combine(nqDirectory.pathNycamConfig, $"bluefox_{device.ProductFamily}_Standard_{device.SerialNumber}.xml")));
+        }
+
+        /// <summary>
+        /// A start with /usesim (of a file not recorded: a generated web) and the further
+        /// arguments on a new base folder whose hardware settings expect a traversing camera (of
+        /// the serial number given) or not: the camera init as the start does it, then check; on
+        /// a thread (and registry) of their own, as a message box of the init holds its thread.
+        /// </summary>
+        private void SimulatedStart(bool traversingCameraExpected, string traversingCameraSerial, Action<RecordingCameraThread> check, params string[] arguments)
+        {
+            ExceptionDispatchInfo error = null;
+            var start = new Thread(() =>
+            {
+                try
+                {
+                    GD.SystemSettings = new nqSystemSettings();
+                    GD.Settings = new nqUserSettings();
+                    CameraLogicHelpers.RegisterSettingsAsTheStart();
+                    GD.SystemSettings.HardwareDefinition.TraversingCameraExpected = traversingCameraExpected;
+                    GD.SystemSettings.HardwareDefinition.CameraSerialNumberOfTraversingCamera = traversingCameraSerial;
+                    AuxiliaryFunctions.CommandLineParser.Arguments.Instance.AddArgument("TcGuiSimulation")
+                        .EvaluateArguments(new[] { "/usesim", "none.raw", "0", "0" }.Concat(arguments).ToArray());
+                    simulation = new RecordingCameraThread(GD.Settings.NumberOfStripeCamerasExpected, true);
+                    CameraLogicHelpers.InitCamerasAsTheStart(simulation);
+                    check(simulation);
+                }
+                catch (Exception e)
+                {
+                    error = ExceptionDispatchInfo.Capture(e);
+                }
+                finally
+                {
+                    ServiceExtensions.Services.Uninitialize();
+                }
+            }) { IsBackground = true };
+            start.Start();
+            Assert.True(start.Join(20000), "The start is held.");
+            error?.Throw();
+        }
+
+        /// <summary>
+        /// A traversing camera expected and its serial number not set yet: the camera left over
+        /// after the stripe cameras becomes the traversing camera, and its serial number is kept.
+        /// </summary>
+        [Fact]
+        public void TheCameraLeftOverBecomesTheExpectedTraversingCameraAndItsSerialIsKept()
+        {
+            SimulatedStart(true, string.Empty, thread =>
+            {
+                Assert.NotNull(thread.TraversingCamera);
+                Assert.Equal(thread.TraversingCamera.GetSerialNumber(), GD.Settings.cameraSerialNumberOfTraversingCamera);
+                Assert.Equal(nqHardwareConst.TraversingCameraImageWidthForSimulationMode, GD.SystemSettings.TraversingCameraConfiguration.CameraImage.ImageWidth);
+            });
+        }
+
+        /// <summary>
+        /// /TcGuiSimulation without a traversing camera: the camera start sends the distance
+        /// between the traversing camera's images and resets its trigger offset
+        /// (TubeScanMain.StartCameraThreadClassObject) to no board; the simulated window is told.
+        /// </summary>
+        [Fact]
+        public void WithTcGuiSimulationAndNoTraversingCameraTheCameraStartSendsTheImageDistance()
+        {
+            SimulatedStart(false, string.Empty, thread =>
+            {
+                int offset = -1;
+                thread.NotifyUpdateTriggerOffset += (fullResolution, pulses) => offset = pulses;
+                thread.SendDistanceBetweenImages_FullEncoderPulses((ushort)GD.Settings.TraversingCamera_DistanceBetweenImages_EncoderImpulses,
+                    GD.Settings.TraversingCamera_IsHardwareFullResolutionMode, ResetTriggerOffsetControl.Reset);
+                // An offset of 0 is the hardware's least value, 1.
+                Assert.Equal(1, offset);
+            }, "/TcGuiSimulation");
+        }
+
+        /// <summary>
+        /// A simulated start with its traversing camera (the simulated camera 2, the last camera
+        /// ID) calibrates the camera's stepper motor, the program's simulator, without the stall
+        /// error.
+        /// </summary>
+        [Fact]
+        public void ASimulatedStartCalibratesTheTraversingCamerasMotorSimulator()
+        {
+            SimulatedStart(true, "SIM0000002", thread => Assert.IsType<nqStepperMotorSimulator>(thread.TraversingCameraStepperMotor));
+        }
+
         [Fact]
         public void FlashAndIOControlWriteTheirBytesToTheCamerasI2cBus()
         {
+            service.SettingsDirectory = folder.Path;
             using (var camera = service.LoadDevice(service.GetAttachedDevices().First(), DeviceUsage.Standard, null))
             {
                 var flash = new I2cFlashControl();
@@ -349,11 +459,12 @@ namespace TubeScan.Tests.CameraLogic
             GD.Settings.WhiteBalRedAverage = GD.Settings.WhiteBalGreenAverage = GD.Settings.WhiteBalBlueAverage = 100;
             GD.Settings.MirrorLeftRight = true;
             GD.Production.UseWhiteBalanceShadowBuffer[0] = false;
-            using (var main = new ExclusiveNativeBuffer(0, 8, 4, false))
-            using (var shadow = new ExclusiveNativeBuffer(0, 8, 4, false))
+            tsMemory memory = GD.Memory;
+            // The memory as the start sizes it after the camera init (uEyeThread_ReinitMainMemory).
+            using (GD.Memory = new tsMemory(width, 100, 1, width, sensorHeight, 0, 0, 0, 0))
             {
-                GD.Memory.WhiteBalanceBuffer[0] = main;
-                GD.Memory.WhiteBalanceShadowBuffer[0] = shadow;
+                var main = GD.Memory.WhiteBalanceBuffer[0];
+                var shadow = GD.Memory.WhiteBalanceShadowBuffer[0];
                 thread.CalculateColorCorrForStripeCameras(GD.Production.UseWhiteBalanceShadowBuffer, GD.Memory.WhiteBalanceBuffer, GD.Memory.WhiteBalanceShadowBuffer,
                     100, 100, 100, false, true, false, false);
 
@@ -364,7 +475,7 @@ namespace TubeScan.Tests.CameraLogic
                 Assert.Equal(new byte[] { 160, 128, 64, 0 }, Pixel(shadow, 7, 3));
             }
 
-            GD.Memory.WhiteBalanceBuffer[0] = GD.Memory.WhiteBalanceShadowBuffer[0] = null;
+            GD.Memory = memory;
             GD.Settings.MirrorLeftRight = false;
             thread.StopCameraThread(out _, out _, false);
         }
@@ -409,6 +520,7 @@ namespace TubeScan.Tests.CameraLogic
         [Fact]
         public void EveryOutputPinLandsInItsOwnByteOfTheIOControl()
         {
+            service.SettingsDirectory = folder.Path;
             using (var camera = service.LoadDevice(service.GetAttachedDevices().First(), DeviceUsage.Standard, null))
             {
                 var flash = new I2cFlashControl();

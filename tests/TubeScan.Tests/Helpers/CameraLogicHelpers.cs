@@ -109,14 +109,13 @@ namespace TubeScan.Tests.Helpers
         /// The program's camera service with the camera plug-ins of the test output folder (under
         /// dotnet test the entry assembly, whose folder the service scans, is the test host).
         /// </summary>
-        public static CameraService CreateCameraService(string pluginFolder, string settingsFolder)
+        public static CameraService CreateCameraService(string pluginFolder)
         {
             var loaderType = typeof(CameraService).Assembly.GetType("JalbeNix.Vision.Services.DynamicLoader", true);
             var loader = Activator.CreateInstance(loaderType, pluginFolder, "*.Camera.dll");
             var driverLoaders = ((IEnumerable<IDriverDeviceLoader>)loaderType.GetProperty("DeviceLoaders").GetValue(loader)).ToArray();
             var service = new CameraService();
             typeof(CameraService).GetField("m_deviceLoaders", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, driverLoaders);
-            service.SettingsDirectory = settingsFolder;
             return service;
         }
 

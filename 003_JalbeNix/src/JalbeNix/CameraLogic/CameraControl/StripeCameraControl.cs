@@ -509,6 +509,7 @@ namespace JalbeNix.CameraLogic.CameraControl
 			}
 
 			// Load the device
+			CameraService.SettingsDirectory = TubeSystem.nqDirectory.pathNycamConfig;
 			var result = CameraService.LoadDevice(attachedDevice, JalbeNix.Vision.Enums.DeviceUsage.Standard, OverloadHandlerSettings);
 			result.InitializeImageMemory(numberOfStripeBuffers, maxStripeHeight);
 
