@@ -125,13 +125,9 @@ namespace TubeScan.Tests.Core
             ProgramStart.RegisterServicesAndSettings();
             GD.Settings.RotateLiveImage = true;
             const int w = 8, h = 2;
-            using (var reference = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var live = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var min = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var max = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var zones = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var map = new ExclusiveNativeBuffer(0, w, h, false))
-            using (var overlay = new ExclusiveNativeBuffer(0, w, h, false))
+            ExclusiveNativeBuffer[] buffers = Enumerable.Range(0, 7).Select(i => new ExclusiveNativeBuffer(0, w, h, false)).ToArray();
+            ExclusiveNativeBuffer reference = buffers[0], live = buffers[1], min = buffers[2], max = buffers[3], zones = buffers[4], map = buffers[5], overlay = buffers[6];
+            try
             {
                 for (int i = 0; i < w * h; i++)
                 {
@@ -148,6 +144,11 @@ namespace TubeScan.Tests.Core
                 filter.Process(map, 0x000000FF);
                 Assert.Equal(1, nqFineInspection.AssignBlobs(new[] { filter }, lanes, 1, w, h, results));
                 Assert.Equal(1, results[0, 1]);
+            }
+            finally
+            {
+                foreach (var buffer in buffers)
+                    buffer.Dispose();
             }
         }
 
