@@ -398,6 +398,8 @@ namespace TubeScan
                 else
                 {
                     DiscardReferenceImage(false);
+                    // Without a reference the repeats are still taken at the job's height from the first one.
+                    GD.Production.CreateDynRegistrationY(GD.Settings.CameraRepeatHeightCorrected_lines);
                 }
                 GD.SystemProvider.RaiseLoadNewJobFinishedEvent(stripeCameraWasRunning);
             }

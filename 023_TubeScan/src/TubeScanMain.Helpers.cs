@@ -150,7 +150,7 @@ namespace TubeScan
             OnReferenceImageUpdated();
             // A lane measurement that asked for a reference (LaneService_ReferenceImageRequested)
             // measures this one; otherwise the service ignores it.
-            (ServiceExtensions.Services[ServiceType.LaneService] as Brilato.Core.Services.Lanes.MeasuredLanesService)?.SetReferenceImage(referenceImageSingleRepeat);
+            (ServiceExtensions.Services[ServiceType.LaneService] as Brilato.Core.Services.Lanes.MeasuredLanesService)?.SetReferenceImage(GetReferenceImageSingleRepeat());
         }
 
         /// <summary>

@@ -132,21 +132,22 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Takes the defect's lanes out of the waiting signals of its repeat, those not yet due
-        /// for enqueueing at currentRepeatIndex, and marks a signal skipped when no lane is left;
-        /// true when there was one.
+        /// Takes the defect's lanes (all lanes for a whole repeat selected) out of the waiting
+        /// signals of its repeat, those not yet due for enqueueing at currentRepeatIndex, and marks
+        /// a signal skipped when no lane is left; true when there was one.
         /// </summary>
         public bool MarkDefectAsSkipped(SelectedDefect defect, int currentRepeatIndex)
         {
             int repeat = (int)defect.DefectPosition;
+            uint lanes = defect.EntireRepeatSelected ? uint.MaxValue : defect.LaneError.LaneMask;
             bool marked = false;
             lock (m_Lock)
             {
                 foreach (nqWorkflowSignalRepeat signal in m_Signals)
                 {
-                    if (signal.RepeatIndex == repeat && (signal.LaneMask & defect.LaneError.LaneMask) != 0 && signal.EnqueueRepeatNumber > currentRepeatIndex)
+                    if (signal.RepeatIndex == repeat && (signal.LaneMask & lanes) != 0 && signal.EnqueueRepeatNumber > currentRepeatIndex)
                     {
-                        signal.LaneMask &= ~defect.LaneError.LaneMask;
+                        signal.LaneMask &= ~lanes;
                         signal.IsSkipped = signal.LaneMask == 0;
                         marked = true;
                     }

@@ -339,10 +339,11 @@ namespace TubeSystem.Objects
             lock (WasteOffOnBookmarksLock)
             {
                 nqWasteStartStop wss = _webWaste[_webWaste.Count - 1];
-                // A start past the stop of the last range opens a new open-ended range. Otherwise
-                // the last range is cut to end one step before the new start, so a start of 120 on
-                // a range still open gives Stop = 119.
-                if (startPosition > wss.Stop)
+                // A start past the stop of the last range, or the first start after the placeholder
+                // the list starts with, opens a new open-ended range. Otherwise the last range is
+                // cut to end one step before the new start, so a start of 120 on a range still open
+                // gives Stop = 119.
+                if (startPosition > wss.Stop || _webWaste.Count == 1)
                     _webWaste.Add(new nqWasteStartStop() { Start = startPosition, Stop = double.MaxValue });
                 else
                     wss.Stop = startPosition - 1;

@@ -222,13 +222,14 @@ namespace Brilato.Core.SystemQueues
         }
 
         /// <summary>
-        /// Takes the defect's lanes out of the skippable signals of its repeat (its position,
-        /// counted in repeats), and a signal out when no lane is left; true when there was one.
+        /// Takes the defect's lanes (all lanes for a whole repeat selected) out of the skippable
+        /// signals of its repeat (its position, counted in repeats), and a signal out when no lane
+        /// is left; true when there was one.
         /// </summary>
         public bool SkipWorkflowSignal(SelectedDefect defect)
         {
             int repeat = (int)defect.DefectPosition;
-            uint lanes = defect.LaneError.LaneMask;
+            uint lanes = defect.EntireRepeatSelected ? uint.MaxValue : defect.LaneError.LaneMask;
             bool skipped = false;
             lock (m_Lock)
             {

@@ -122,8 +122,29 @@ namespace TubeScan.Tests.TubeRecorder
                 service.AddWebWaste(waste.WebWasteState);
                 service.LivePositionIncrementToMaximum();
             }
-            Assert.Equal(0b10u, service.GetWasteMask(1));
+            Assert.Equal(1, service.DefectsData.LaneWaste[1].Single().Stop);
             Assert.Equal(0u, service.GetWasteMask(2));
+            service.Close();
+        }
+
+        /// <summary>
+        /// The web in waste over repeats 1 and 2, the roll's first web waste, passed on as
+        /// TubeScanMain's defect file writer does: the whole web is in waste there.
+        /// </summary>
+        [Fact]
+        public void TheFirstWebWasteOfARollIsInTheWasteMask()
+        {
+            var service = new DefectFileService();
+            Assert.True(ServiceExtensions.Services.Initialize());
+            service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
+            var waste = new WasteOperationControl();
+            foreach (uint lanes in new uint[] { 0, 0b10, 0b10, 0 })
+            {
+                waste.ProcessStates(1, 0, false, new LaneMask { Value = lanes }, 2);
+                service.AddWebWaste(waste.WebWasteState);
+                service.LivePositionIncrementToMaximum();
+            }
+            Assert.Equal(new[] { 0u, uint.MaxValue, uint.MaxValue, 0u }, new[] { 0, 1, 2, 3 }.Select(r => service.GetWasteMask(r)));
             service.Close();
         }
 
