@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Native;
 
 namespace Brilato.Core
@@ -17,12 +18,13 @@ namespace Brilato.Core
         }
 
         /// <summary>
-        /// Like CopyStripes, each colour scaled by the camera's white balance gain (GD.Memory
-        /// WhiteBalanceBuffer, the same pixel of each stripe row; 128 is a gain of 1).
+        /// Like CopyStripes, each colour scaled by the camera's white balance gain (the GD.Memory
+        /// buffer filled last, the shadow one when GD.Production.UseWhiteBalanceShadowBuffer says
+        /// so; the same pixel of each stripe row; 128 is a gain of 1).
         /// </summary>
         public static void CopyStripesWithWhiteBalance(ExclusiveNativeSnapshootBuffer buffer, long[] topLines, IntPtr[] stripes, bool turbo)
         {
-            Copy(buffer, topLines, stripes, turbo, GD.Memory.WhiteBalanceBuffer);
+            Copy(buffer, topLines, stripes, turbo, GD.Memory.WhiteBalanceBuffer.Select((main, i) => GD.Production.UseWhiteBalanceShadowBuffer[i] ? GD.Memory.WhiteBalanceShadowBuffer[i] : main).ToArray());
         }
 
         /// <summary>

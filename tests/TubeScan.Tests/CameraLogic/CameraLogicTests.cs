@@ -487,6 +487,97 @@ namespace TubeScan.Tests.CameraLogic
             return bytes;
         }
 
+        /// <summary>
+        /// A new base folder's configuration folder with the files of the build's Config.
+        /// </summary>
+        private static void UseTheBuildsConfig()
+        {
+            Directory.CreateDirectory(nqDirectory.pathNycamConfig);
+            foreach (var file in Directory.GetFiles(Path.Combine(outputFolder, "Config")))
+                File.Copy(file, Path.Combine(nqDirectory.pathNycamConfig, Path.GetFileName(file)));
+        }
+
+        /// <summary>
+        /// White balance on, on the uEye stand-in: after the start's fill of the white balance
+        /// buffers the first stripe copied is balanced (white stays white), not black.
+        /// </summary>
+        [Fact]
+        public void WithWhiteBalanceOnTheFirstStripeAfterTheStartIsBalanced()
+        {
+            GD.SystemSettings.UseVision = false;
+            UseTheBuildsConfig();
+            var thread = new RecordingCameraThread(1);
+            tsMemory memory = GD.Memory;
+            try
+            {
+                CameraLogicHelpers.InitUEyeCameras(thread, new[] { AttachedUEyeSerial() }, lights, 100, 0, out int width, out int sensorHeight);
+                int rows = GD.Settings.CameraStripeHeight_lines;
+                GD.Production.UseWhiteBalanceShadowBuffer[0] = false;
+                using (GD.Memory = new tsMemory(width, rows, 1, width, sensorHeight, 0, 0, 0, 0))
+                using (var stripe = new ExclusiveNativeBuffer(0, width, rows, false))
+                {
+                    nqImaging.FillStripe(stripe.MemoryPtr, width, width, rows);
+                    thread.CalculateColorCorrForStripeCameras(GD.Production.UseWhiteBalanceShadowBuffer, GD.Memory.WhiteBalanceBuffer, GD.Memory.WhiteBalanceShadowBuffer,
+                        128, 128, 128, false, true, false, false);
+                    var ring = GD.Memory.StripedBitmapRingBuffer;
+                    nqImaging.CopyStripesWithWhiteBalance(ring.CreateCircularSnapShot(0L, ring.Height), new long[] { 0 }, new[] { stripe.MemoryPtr }, false);
+
+                    Assert.Equal(new byte[] { 255, 255, 255, 255 }, Pixel(ring, width - 1, rows - 1));
+                }
+            }
+            finally
+            {
+                GD.Memory = memory;
+                thread.StopCameraThread(out _, out _, false);
+            }
+        }
+
+        /// <summary>
+        /// A start with the camera service on a new base folder with the build's Config: the
+        /// white balance fill of the start finds the stand-in camera's image (gain 1 at the
+        /// default averages).
+        /// </summary>
+        [Fact]
+        public void TheCameraServiceStartFindsTheStandInCamerasWhiteBalanceImage()
+        {
+            GD.Settings = new nqUserSettings();
+            UseTheBuildsConfig();
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, Serial, lights, 100, 0, out int width, out int sensorHeight);
+            tsMemory memory = GD.Memory;
+            using (GD.Memory = new tsMemory(width, 100, 1, width, sensorHeight, 0, 0, 0, 0))
+            {
+                thread.CalculateColorCorrForStripeCameras(GD.Production.UseWhiteBalanceShadowBuffer, GD.Memory.WhiteBalanceBuffer, GD.Memory.WhiteBalanceShadowBuffer,
+                    128, 128, 128, false, true, false, false);
+                var filled = GD.Production.UseWhiteBalanceShadowBuffer[0] ? GD.Memory.WhiteBalanceShadowBuffer[0] : GD.Memory.WhiteBalanceBuffer[0];
+                Assert.Equal(new byte[] { 128, 128, 128, 0 }, Pixel(filled, width - 1, 0));
+            }
+
+            GD.Memory = memory;
+            thread.StopCameraThread(out _, out _, false);
+        }
+
+        /// <summary>
+        /// A start with the camera service on a new base folder with the build's Config: the
+        /// stand-in camera gets its family's settings, saved under its serial, and the save of a
+        /// job (or of the settings window's return) writes the camera's settings.
+        /// </summary>
+        [Fact]
+        public void OnTheCameraServicePathAJobSaveWritesTheCamerasSettings()
+        {
+            UseTheBuildsConfig();
+            var thread = new RecordingCameraThread(1);
+            CameraLogicHelpers.InitVisionCameras(thread, Serial, lights, 100, 0, out _, out _);
+
+            StripeCameraControl.Instance.SaveAllSettings();
+
+            thread.StopCameraThread(out _, out _, false);
+            // The camera's file holds the family's settings as loaded; the save (to the file
+            // loaded) the camera's as the init set them.
+            string file = Path.Combine(nqDirectory.pathNycamConfig, "bluefox_mvBlueFOX3-2024C_Standard");
+            Assert.NotEqual(File.ReadAllText($"{file}_{Serial}.xml"), File.ReadAllText($"{file}.xml"));
+        }
+
         [Fact]
         public void CameraInfoServiceRaisesLineAndStopEventsWithTheAcquiredLineCount()
         {
