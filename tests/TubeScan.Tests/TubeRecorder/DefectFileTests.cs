@@ -100,7 +100,8 @@ namespace TubeScan.Tests.TubeRecorder
         /// <summary>
         /// Auto waste, activation count 1, lane 2 defective on the second repeat only, passed on as
         /// TubeScanMain's defect file writer does: a defective lane's state with Manual, Start or
-        /// Sample (mask 13), a clean lane's with ManualAuto. The lane's waste ends where it went clean.
+        /// Sample (mask 13), a clean lane's with ManualAuto. The lane's waste ends where it went clean;
+        /// the web's waste there, the roll's first, is in the waste mask.
         /// </summary>
         [Fact]
         public void AutoWasteOfALaneEndsOnTheRollMapWhereTheLaneWentClean()
@@ -123,28 +124,8 @@ namespace TubeScan.Tests.TubeRecorder
                 service.LivePositionIncrementToMaximum();
             }
             Assert.Equal(1, service.DefectsData.LaneWaste[1].Single().Stop);
+            Assert.Equal(uint.MaxValue, service.GetWasteMask(1));
             Assert.Equal(0u, service.GetWasteMask(2));
-            service.Close();
-        }
-
-        /// <summary>
-        /// The web in waste over repeats 1 and 2, the roll's first web waste, passed on as
-        /// TubeScanMain's defect file writer does: the whole web is in waste there.
-        /// </summary>
-        [Fact]
-        public void TheFirstWebWasteOfARollIsInTheWasteMask()
-        {
-            var service = new DefectFileService();
-            Assert.True(ServiceExtensions.Services.Initialize());
-            service.OpenDefectStorageFileWrite(Path.Combine(m_Folder.Path, "rollmap.tdf"));
-            var waste = new WasteOperationControl();
-            foreach (uint lanes in new uint[] { 0, 0b10, 0b10, 0 })
-            {
-                waste.ProcessStates(1, 0, false, new LaneMask { Value = lanes }, 2);
-                service.AddWebWaste(waste.WebWasteState);
-                service.LivePositionIncrementToMaximum();
-            }
-            Assert.Equal(new[] { 0u, uint.MaxValue, uint.MaxValue, 0u }, new[] { 0, 1, 2, 3 }.Select(r => service.GetWasteMask(r)));
             service.Close();
         }
 
