@@ -54,12 +54,22 @@ namespace TubeScan.Tests.Core
 
         /// <summary>
         /// Repeat 3 with defects in lanes 2 and 3: skipping the lane-3 defect leaves the lane-2
-        /// signal, waiting for the rewinder and handed on to the signal queue.
+        /// signal, waiting for the rewinder and handed on to the signal queue; the repeat then
+        /// selected as a whole on the rewinder's roll map and skipped leaves no lane.
         /// </summary>
         [Fact]
-        public void SkippingOneLanesDefectKeepsTheSignalOfTheRepeatsOtherLanes()
+        public void SkippingOneLanesDefectKeepsTheSignalOfTheRepeatsOtherLanesAndTheWholeRepeatNone()
         {
-            var data = SignalOfRepeat3(out var waiting, out var queued);
+            var data = new DefectsData();
+            for (int repeat = 1; repeat <= 3; repeat++)
+                data.LivePositionIncrementToMaximum();
+            data.rmwAddLaneDefectOnCurrentPosition(2, 1, WasteState.Manual, LaneDefectSize.Large);
+            data.rmwAddLaneDefectOnCurrentPosition(3, 2, WasteState.Manual, LaneDefectSize.Large);
+            var waiting = new nqWorkflowSignalQueue(10);
+            waiting.PopulateQueue(data, 4, new QLinkRewinderSyncInfo(1000, 0, 0, 0, 0, 0, 0, 0, 0), false, false, false, false);
+            var entry = new nqSignalEntry { LaneMask = waiting.Peek().LaneMask, RepeatID = 3, IsSkipable = true };
+            var queued = new nqRingBufferWithPriority<nqSignalEntry, long>(4);
+            queued.Enqueue(ref entry);
             var skipped = new SelectedDefect(data.Defects[2].Single(), false);
 
             Assert.True(waiting.MarkDefectAsSkipped(skipped, 0));
@@ -67,37 +77,12 @@ namespace TubeScan.Tests.Core
             Assert.Equal(0x2u, waiting.Peek().LaneMask);
             Assert.False(waiting.Peek().IsSkipped);
             Assert.Equal(0x2u, queued.ToArray().Single().LaneMask);
-        }
 
-        /// <summary>
-        /// The same repeat selected as a whole on the rewinder's roll map and skipped: no lane of
-        /// its signal is left, waiting or in the signal queue.
-        /// </summary>
-        [Fact]
-        public void SkippingAWholeRepeatTakesAllItsLanesOutOfItsSignal()
-        {
-            var data = SignalOfRepeat3(out var waiting, out var queued);
-            var skipped = new SelectedDefect(data.Defects[2].Single(), true);
-
-            Assert.True(waiting.MarkDefectAsSkipped(skipped, 0));
-            Assert.True(queued.SkipWorkflowSignal(skipped));
+            var wholeRepeat = new SelectedDefect(data.Defects[2].Single(), true);
+            Assert.True(waiting.MarkDefectAsSkipped(wholeRepeat, 0));
+            Assert.True(queued.SkipWorkflowSignal(wholeRepeat));
             Assert.True(waiting.Peek().IsSkipped);
             Assert.Empty(queued.ToArray());
-        }
-
-        private static DefectsData SignalOfRepeat3(out nqWorkflowSignalQueue waiting, out nqRingBufferWithPriority<nqSignalEntry, long> queued)
-        {
-            var data = new DefectsData();
-            for (int repeat = 1; repeat <= 3; repeat++)
-                data.LivePositionIncrementToMaximum();
-            data.rmwAddLaneDefectOnCurrentPosition(2, 1, WasteState.Manual, LaneDefectSize.Large);
-            data.rmwAddLaneDefectOnCurrentPosition(3, 2, WasteState.Manual, LaneDefectSize.Large);
-            waiting = new nqWorkflowSignalQueue(10);
-            waiting.PopulateQueue(data, 4, new QLinkRewinderSyncInfo(1000, 0, 0, 0, 0, 0, 0, 0, 0), false, false, false, false);
-            var entry = new nqSignalEntry { LaneMask = waiting.Peek().LaneMask, RepeatID = 3, IsSkipable = true };
-            queued = new nqRingBufferWithPriority<nqSignalEntry, long>(4);
-            queued.Enqueue(ref entry);
-            return data;
         }
 
         /// <summary>
