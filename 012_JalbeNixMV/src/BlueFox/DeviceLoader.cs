@@ -88,9 +88,11 @@ namespace JalbeNix.MV.BlueFox
                 }
 
                 // The family default is loaded and then saved under the per-device name, so later
-                // starts find the device file directly.
+                // starts find the device file directly; the settings are then those of that file,
+                // so their saves write it.
                 cam.Settings.Load(deviceFamilyFilename);
                 cam.Settings.Save(filename);
+                cam.Settings.Load(filename);
             }
             else
             {

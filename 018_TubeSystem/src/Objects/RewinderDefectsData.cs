@@ -166,7 +166,11 @@ namespace TubeSystem.Objects
                 lane.InvertEntries(maximum);
             foreach (var lane in _trackEvents)
                 lane.InvertEntries(maximum);
-            _webWaste.InvertEntries(maximum);
+            // The first range is the placeholder the list starts with; it stays first as it is.
+            var webWaste = _webWaste.GetRange(1, _webWaste.Count - 1);
+            webWaste.InvertEntries(maximum);
+            _webWaste.RemoveRange(1, webWaste.Count);
+            _webWaste.AddRange(webWaste);
             Bookmarks.InspectionOffOnCollection.InvertEntries(maximum);
             foreach (var lane in _laneOffOn)
                 lane.InvertEntries(maximum);

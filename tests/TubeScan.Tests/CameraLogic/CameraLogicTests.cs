@@ -560,7 +560,8 @@ namespace TubeScan.Tests.CameraLogic
         /// <summary>
         /// A start with the camera service on a new base folder with the build's Config: the
         /// stand-in camera gets its family's settings, saved under its serial, and the save of a
-        /// job (or of the settings window's return) writes the camera's settings.
+        /// job (or of the settings window's return) writes the camera's settings into its own
+        /// file, not the family's.
         /// </summary>
         [Fact]
         public void OnTheCameraServicePathAJobSaveWritesTheCamerasSettings()
@@ -572,10 +573,11 @@ namespace TubeScan.Tests.CameraLogic
             StripeCameraControl.Instance.SaveAllSettings();
 
             thread.StopCameraThread(out _, out _, false);
-            // The camera's file holds the family's settings as loaded; the save (to the file
-            // loaded) the camera's as the init set them.
+            // The save writes the camera's settings as the init set them into the camera's file;
+            // the family's file stays as shipped.
             string file = Path.Combine(nqDirectory.pathNycamConfig, "bluefox_mvBlueFOX3-2024C_Standard");
             Assert.NotEqual(File.ReadAllText($"{file}_{Serial}.xml"), File.ReadAllText($"{file}.xml"));
+            Assert.Equal(File.ReadAllText(Path.Combine(outputFolder, "Config", "bluefox_mvBlueFOX3-2024C_Standard.xml")), File.ReadAllText($"{file}.xml"));
         }
 
         [Fact]

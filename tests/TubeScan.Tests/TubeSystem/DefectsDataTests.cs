@@ -108,6 +108,35 @@ namespace TubeScan.Tests.TubeSystem
             Assert.False(new DefectsData().LoadWasteAndBookmarks(RollTicketTests.CreateRoll(m_Folder.Path, m_Folder.Path)));
         }
 
+        /// <summary>
+        /// A roll of 8 repeats with web waste 2..3 and 5..5, loaded inverted as the rewinder loads
+        /// it: its web waste lies at 2..2 and 4..5 only.
+        /// </summary>
+        [Fact]
+        public void ARollLoadedInvertedOnTheRewinderHasItsWebWasteAtTheMirroredRepeats()
+        {
+            var data = new DefectsData();
+            data.AddWebWasteStartPosition(2);
+            data.AddWebWasteStopPosition(3);
+            data.AddWebWasteStartPosition(5);
+            data.AddWebWasteStopPosition(5);
+            var roll = RollTicketTests.CreateRoll(nqDirectory.PathOrders, nqDirectory.PathOrders);
+            Directory.CreateDirectory(roll.AbsoluteDirectory);
+            using (var file = File.Create(Path.Combine(roll.AbsoluteDirectory, DefectsData.BookmarkFileName)))
+            {
+                data.SaveData(file);
+            }
+
+            using (var rewinder = new RewinderDefectsData(new nqDefectPresentersRegistrar(), new nqBookmarksPresentersRegistrar()))
+            {
+                Assert.True(rewinder.LoadWasteAndBookmarks(roll));
+                rewinder.Maximum = 7;
+                rewinder.InvertEntries(rewinder.Maximum, false);
+
+                Assert.Equal(new[] { 0u, 0u, uint.MaxValue, 0u, uint.MaxValue, uint.MaxValue, 0u, 0u }, Enumerable.Range(0, 8).Select(r => rewinder.GetWasteMask(r)));
+            }
+        }
+
         [Fact]
         public void ClearStartsTheNextRollEmptyButKeepsALaneThatIsStillOff()
         {
