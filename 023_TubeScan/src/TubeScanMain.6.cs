@@ -350,6 +350,7 @@ namespace TubeScan
             {
                 dir = Path.Combine(nqDirectory.pathJobs, oldBaseName);
                 imageFile = Path.Combine(dir, nqFile.ReferenceFileName);
+                imageFile = File.Exists(imageFile) ? imageFile : null;
             }
 
             // ReInitFromDirectory also cleans up the roll map. Everything after this line depends

@@ -84,7 +84,7 @@ namespace Brilato.Core.Inspection
         private bool IsRegistered => ReferenceEquals(ServiceExtensions.Services[ServiceType.ZoneMapService], this);
 
         /// <summary>
-        /// Writes the zone map into the job folder directory.
+        /// Writes the zone map, and the reference while one is present, into the job folder directory.
         /// </summary>
         public void Save(string directory, string jobName)
         {
@@ -112,10 +112,14 @@ namespace Brilato.Core.Inspection
                 {
                     map.Unlock();
                 }
+                if (GD.Production.ReferenceImagePresent)
+                {
+                    TubeSystem.nqUtilities.SaveBuffer(GD.Memory.mReference, directory, TubeSystem.nqFile.ReferenceFileName, -GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat, GD.SystemSettings.RepeatsInReferenceImage * GD.Memory.mReference.RowsInUse + 2 * GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat);
+                }
             }
             catch (Exception ex)
             {
-                log.Error(ex, "The zone map of job {0} could not be saved to {1}", jobName, directory);
+                log.Error(ex, "The zone map or reference of job {0} could not be saved to {1}", jobName, directory);
             }
         }
 

@@ -1,11 +1,14 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using Brilato.Core;
+using Brilato.Core.Inspection;
 using Brilato.Core.Services;
 using Brilato.Core.SystemSettings;
 using JalbeNix.ServiceRegistry;
 using JalbeNix.ServiceRegistry.ServiceContracts;
+using Native;
 using TubeHardware;
 using TubeResources;
 using TubeScan.Tests.Helpers;
@@ -65,6 +68,47 @@ namespace TubeScan.Tests.Services
             Assert.Equal("Label 7", Storage.CurrentDisplayJobName);
             Assert.True(File.Exists(Path.Combine(nqDirectory.pathJobs, "Label 7", "Roll.xml")));
             Assert.True(File.Exists(Path.Combine(nqDirectory.pathRenlatixConfig, "Placement.xml")));
+        }
+
+        /// <summary>
+        /// A job saved with its reference (web rows 3 to 16 taken: 2 extra lines, a repeat of 10)
+        /// holds it as the job load reads it: the repeat's first row after the extra lines.
+        /// </summary>
+        [Fact]
+        public void SaveWritesTheReferenceIntoTheJobFolderAsTheJobLoadReadsIt()
+        {
+            new ZoneMapService();
+            ExclusiveNativeBuffer previous = GD.Memory.mReference;
+            int previousExtra = GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat;
+            GD.Memory.mReference = new ExclusiveNativeBuffer(0, 4, 30, false);
+            GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat = 2;
+            try
+            {
+                using (var rows = new Bitmap(4, 40))
+                using (var web = new ExclusiveNativeBuffer(0, 4, 40, true))
+                {
+                    for (int row = 0; row < 40; row++)
+                        rows.SetPixel(0, row, Color.FromArgb(row, 0, 0));
+                    web.FromBitmap(rows, 0);
+                    web.RowsInUse = 10;
+                    nqUtilities.CopyBufferNTimesLength(web, GD.Memory.mReference, GD.SystemSettings.RepeatsInReferenceImage, 5, 2, 4);
+                }
+                GD.Production.ReferenceImagePresent = true;
+                Storage.CurrentJobName = "A";
+                Storage.Save();
+
+                using (var saved = new Bitmap(Path.Combine(nqDirectory.pathJobs, "A", nqFile.ReferenceFileName)))
+                {
+                    Assert.Equal(10, (saved.Height - 2 * 2) / GD.SystemSettings.RepeatsInReferenceImage);
+                    Assert.Equal(5, saved.GetPixel(0, 2).R);
+                }
+            }
+            finally
+            {
+                GD.Production.ReferenceImagePresent = false;
+                GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat = previousExtra;
+                GD.Memory.mReference = previous;
+            }
         }
 
         [Fact]
