@@ -114,13 +114,13 @@ namespace TubeHardware
 
         /// <summary>
         /// White balance image of this camera in the job configuration:
-        /// WhiteBalance_[Angled_]Model_Stripe[_Serial][_Expert].bmp. In expert mode
-        /// (StrobeModeIndex is CameraShutterMode.ExposureTime) the image belongs to the camera,
-        /// so it names its serial number; forceWithSerialNumber names it in any case.
+        /// WhiteBalance_[Angled_]Model_Stripe[_Serial][_Expert].bmp. forceWithSerialNumber names
+        /// the camera's own image, with its serial number and, in expert mode (StrobeModeIndex is
+        /// CameraShutterMode.ExposureTime), _Expert; without it the model's default image.
         /// </summary>
         public string GetWhiteBalanceFilename(int StrobeModeIndex, bool backingBarIsAngled, bool forceWithSerialNumber)
         {
-            bool expert = StrobeModeIndex == (int)CameraShutterMode.ExposureTime;
+            bool expert = forceWithSerialNumber && StrobeModeIndex == (int)CameraShutterMode.ExposureTime;
             var name = new StringBuilder(WhiteBalancePrefix).Append('_');
             if (backingBarIsAngled)
             {

@@ -499,7 +499,9 @@ namespace TubeScan.Tests.CameraLogic
 
         /// <summary>
         /// White balance on, on the uEye stand-in: after the start's fill of the white balance
-        /// buffers the first stripe copied is balanced (white stays white), not black.
+        /// buffers the first stripe copied is balanced (white stays white), not black. Strobe
+        /// mode Expert (the settings window's) balances from the model's default image: the
+        /// camera has no Expert image of its own.
         /// </summary>
         [Fact]
         public void WithWhiteBalanceOnTheFirstStripeAfterTheStartIsBalanced()
@@ -523,6 +525,11 @@ namespace TubeScan.Tests.CameraLogic
                     nqImaging.CopyStripesWithWhiteBalance(ring.CreateCircularSnapShot(0L, ring.Height), new long[] { 0 }, new[] { stripe.MemoryPtr }, false);
 
                     Assert.Equal(new byte[] { 255, 255, 255, 255 }, Pixel(ring, width - 1, rows - 1));
+
+                    thread.SetShutterModeForStripeCameras(nqStrobeMode.Expert);
+                    thread.CalculateColorCorrForStripeCameras(GD.Production.UseWhiteBalanceShadowBuffer, GD.Memory.WhiteBalanceBuffer, GD.Memory.WhiteBalanceShadowBuffer,
+                        128, 128, 128, false, true, false, false);
+                    Assert.Equal(new byte[] { 128, 128, 128, 0 }, Pixel(GD.Memory.WhiteBalanceBuffer[0], width - 1, 0));
                 }
             }
             finally

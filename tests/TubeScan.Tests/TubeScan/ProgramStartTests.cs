@@ -187,6 +187,28 @@ namespace TubeScan.Tests.TubeScan
             writer.Stop();
         }
 
+        /// <summary>
+        /// A run of a program in the build's folder (a domain of its own): NLog loads the shipped
+        /// NLog.config beside it, the run's log goes into Log, and the archive (the next start's
+        /// first step) moves it aside.
+        /// </summary>
+        [Fact]
+        public void TheArchiveMovesAsideTheLogTheShippedConfigurationWrites()
+        {
+            string folder = Path.GetDirectoryName(typeof(ProgramStartTests).Assembly.Location);
+            string log = Path.Combine(folder, "Log");
+            if (Directory.Exists(log))
+                Directory.Delete(log, true);
+
+            var domain = AppDomain.CreateDomain("TubeScan", null, new AppDomainSetup { ApplicationBase = folder });
+            domain.DoCallBack(() => NLog.LogManager.GetLogger("Program").Info("Started."));
+            domain.DoCallBack(AuxiliaryFunctions.NLogArchiver.Archive);
+            AppDomain.Unload(domain);
+
+            Assert.Empty(Directory.GetFiles(log));
+            Assert.Single(Directory.GetFiles(Path.Combine(log, "Archive")));
+        }
+
         [Theory]
         [InlineData("CMainWindow::ShouldShowDynamicPassword: id=0\nCMainWindow::ShouldShowDynamicPassword: id=412345678", "412345678")]
         [InlineData(null, "unknown")]
