@@ -128,7 +128,7 @@ namespace TubeHardware
             }
 
             name.Append(model).Append('_').Append(WhiteBalanceCameraMode);
-            if (expert || forceWithSerialNumber)
+            if (forceWithSerialNumber)
             {
                 name.Append('_').Append(serialNumber);
             }
