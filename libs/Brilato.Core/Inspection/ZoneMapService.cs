@@ -4,6 +4,7 @@ using System.IO;
 using JalbeNix.ServiceRegistry;
 using Native;
 using NLog;
+using TubeSystem;
 
 namespace Brilato.Core.Inspection
 {
@@ -114,7 +115,7 @@ namespace Brilato.Core.Inspection
                 }
                 if (GD.Production.ReferenceImagePresent)
                 {
-                    TubeSystem.nqUtilities.SaveBuffer(GD.Memory.mReference, directory, TubeSystem.nqFile.ReferenceFileName, -GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat, GD.SystemSettings.RepeatsInReferenceImage * GD.Memory.mReference.RowsInUse + 2 * GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat);
+                    nqUtilities.SaveBuffer(GD.Memory.mReference, directory, nqFile.ReferenceFileName, -GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat, GD.SystemSettings.RepeatsInReferenceImage * GD.Memory.mReference.RowsInUse + 2 * GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat);
                 }
             }
             catch (Exception ex)
