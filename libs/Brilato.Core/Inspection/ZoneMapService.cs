@@ -85,14 +85,23 @@ namespace Brilato.Core.Inspection
         private bool IsRegistered => ReferenceEquals(ServiceExtensions.Services[ServiceType.ZoneMapService], this);
 
         /// <summary>
-        /// Writes the zone map, and the reference while one is present, into the job folder directory.
+        /// Writes the zone map into the job folder directory.
         /// </summary>
         public void Save(string directory, string jobName)
         {
-            OnSaveJob(directory, jobName);
+            Save(directory, jobName, false);
         }
 
+        /// <summary>
+        /// A job save also writes the reference while one is present, and else removes the
+        /// job's reference image, so that its next load asks for a new one.
+        /// </summary>
         private void OnSaveJob(string directory, string jobName)
+        {
+            Save(directory, jobName, true);
+        }
+
+        private void Save(string directory, string jobName, bool withReference)
         {
             if (!IsRegistered)
             {
@@ -113,9 +122,13 @@ namespace Brilato.Core.Inspection
                 {
                     map.Unlock();
                 }
-                if (GD.Production.ReferenceImagePresent)
+                if (withReference && GD.Production.ReferenceImagePresent)
                 {
                     nqUtilities.SaveBuffer(GD.Memory.mReference, directory, nqFile.ReferenceFileName, -GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat, GD.SystemSettings.RepeatsInReferenceImage * GD.Memory.mReference.RowsInUse + 2 * GD.Production.NumberOfInvisibleExtraLinesBeforeAndAfterRepeat);
+                }
+                else if (withReference)
+                {
+                    File.Delete(Path.Combine(directory, nqFile.ReferenceFileName));
                 }
             }
             catch (Exception ex)

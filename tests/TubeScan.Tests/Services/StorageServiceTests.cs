@@ -72,7 +72,8 @@ namespace TubeScan.Tests.Services
 
         /// <summary>
         /// A job saved with its reference (web rows 3 to 16 taken: 2 extra lines, a repeat of 10)
-        /// holds it as the job load reads it: the repeat's first row after the extra lines.
+        /// holds it as the job load reads it: the repeat's first row after the extra lines. The
+        /// job load's zone map save keeps it; the job saved again without a reference holds none.
         /// </summary>
         [Fact]
         public void SaveWritesTheReferenceIntoTheJobFolderAsTheJobLoadReadsIt()
@@ -102,6 +103,11 @@ namespace TubeScan.Tests.Services
                     Assert.Equal(10, (saved.Height - 2 * 2) / GD.SystemSettings.RepeatsInReferenceImage);
                     Assert.Equal(5, saved.GetPixel(0, 2).R);
                 }
+                GD.Production.ReferenceImagePresent = false;
+                GD.SaveZonePixelMap();
+                Assert.True(File.Exists(Path.Combine(nqDirectory.pathJobs, "A", nqFile.ReferenceFileName)));
+                Storage.Save();
+                Assert.False(File.Exists(Path.Combine(nqDirectory.pathJobs, "A", nqFile.ReferenceFileName)));
             }
             finally
             {
