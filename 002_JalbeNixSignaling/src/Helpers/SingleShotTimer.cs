@@ -25,17 +25,23 @@ namespace JalbeNix.Signaling.Helpers
 
         internal void OnTimer(object sender, ElapsedEventArgs e)
         {
-            // Drops a tick that comes before the latest deadline, such as one already queued
-            // before a restart.
-            if (m_timerPendingTill <= DateTime.Now)
+            // Defers a tick that comes before the latest deadline, such as one already queued
+            // before a restart, until the time that remains.
+            var now = DateTime.UtcNow;
+            if (m_timerPendingTill <= now)
             {
                 Elapsed(this, e);
+            }
+            else
+            {
+                m_timer.Interval = Math.Max(1, (m_timerPendingTill - now).TotalMilliseconds);
+                m_timer.Start();
             }
         }
 
         public void Fire(TimeSpan duration)
         {
-            m_timerPendingTill = DateTime.Now + duration;
+            m_timerPendingTill = DateTime.UtcNow + duration;
             // Stopping first restarts the countdown from now with the new interval.
             m_timer.Stop();
             m_timer.Interval = duration.TotalMilliseconds;
