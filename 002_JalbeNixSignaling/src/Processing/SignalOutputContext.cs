@@ -43,7 +43,7 @@ namespace JalbeNix.Signaling.Processing
       // Steps back by the hold distance so that signals still ahead of the stop point survive the
       // machine stop.
       var currentPosition = Settings.CameraLineToRepeat(lastAcquiredLine) - Settings.HoldBeforeStopRepeats;
-      m_queue.Remove(currentPosition);
+      m_queue?.Remove(currentPosition);
       ResetAllOutputs();
     }
 
