@@ -7,7 +7,8 @@ namespace JalbeNix.Signaling.Signals
     {
       // Shifts only the stop position into the rewinder's frame; SignalPosition stays at the
       // camera repeat.
-      this.StopPosition += (double) Settings.RewinderSyncOffsetRepeats;
+      if (Settings != null)
+        this.StopPosition += (double) Settings.RewinderSyncOffsetRepeats;
     }
   }
 }
