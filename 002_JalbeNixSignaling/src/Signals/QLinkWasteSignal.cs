@@ -6,7 +6,8 @@ namespace JalbeNix.Signaling.Signals
       : base(repeat, image)
     {
       // Added on top of the rewinder offset that the base constructor already applied.
-      this.StopPosition += (double) Settings.WasteOffsetRepeats;
+      if (Settings != null)
+        this.StopPosition += (double) Settings.WasteOffsetRepeats;
     }
   }
 }
