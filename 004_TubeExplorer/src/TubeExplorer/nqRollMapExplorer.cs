@@ -280,8 +280,9 @@ namespace TubeExplorer
                 {
                     AsReferenceImageToBuffer(Memory.mRollMapDefectReferenceBuffer);
 
-                    // The previous Bitmap is overwritten without being disposed here; only the
-                    // last one assigned is released in DestroyBuffers.
+                    // The previous Bitmap is disposed before being replaced; the last one
+                    // assigned is released in DestroyBuffers.
+                    Termination.SafeDispose(ref Memory.mDefectBitmapReference);
                     Memory.mDefectBitmapReference = Memory.mRollMapDefectReferenceBuffer.ToBitmap();
                 }
                 else
@@ -291,6 +292,10 @@ namespace TubeExplorer
                     AsDefectImageToBuffer(Memory.mRollMapDefectImageBuffer);
                     AsDefectMaskToBgraBuffer(Memory.mRollMapDefectMaskBuffer);
 
+                    Termination.SafeDispose(ref Memory.mDefectBitmapReference);
+                    Termination.SafeDispose(ref Memory.mDefectBitmapReferenceWithMask);
+                    Termination.SafeDispose(ref Memory.mDefectBitmapImage);
+                    Termination.SafeDispose(ref Memory.mDefectBitmapMask);
                     Memory.mDefectBitmapReference = Memory.mRollMapDefectReferenceBuffer.ToBitmap();
                     Memory.mDefectBitmapReferenceWithMask = Memory.mRollMapDefectReferenceWithMaskBuffer.ToBitmap();
                     Memory.mDefectBitmapImage = Memory.mRollMapDefectImageBuffer.ToBitmap();
@@ -385,6 +390,7 @@ namespace TubeExplorer
                     ReconstructBgrDefectStream(liveDefectBuffer);
                     liveDefectBuffer.ColumnsInUse = Width;
                     liveDefectBuffer.RowsInUse = Height;
+                    Termination.SafeDispose(ref currentEntry.Memory.mLiveDefectBitmap);
                     currentEntry.Memory.mLiveDefectBitmap = currentEntry.Memory.mLiveDefect.ToBitmap();
                 }
 
