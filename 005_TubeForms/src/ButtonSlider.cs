@@ -47,7 +47,7 @@ namespace TubeForms
         /// </summary>
         private void OutsideButton_MouseDown(object sender, MouseEventArgs e)
         {
-            int SliderBarCenter = this.SliderBarCenter;
+            int SliderBarCenter = this.SliderBarCenter - (sender == this.track ? this.track.Left : 0);
             if (e.X < SliderBarCenter)
             {
                 if (this._value > Minimum)
