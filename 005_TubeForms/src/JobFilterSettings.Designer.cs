@@ -59,7 +59,7 @@ namespace TubeForms
             this.textBoxFilterExpression.BackColor = System.Drawing.Color.White;
             this.textBoxFilterExpression.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.textBoxFilterExpression.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.textBoxFilterExpression.Enabled = false;
+            this.textBoxFilterExpression.Enabled = true;
             this.textBoxFilterExpression.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F);
             this.textBoxFilterExpression.Location = new System.Drawing.Point(16, 32);
             this.textBoxFilterExpression.Name = "textBoxFilterExpression";
