@@ -246,6 +246,8 @@ namespace TubeForms
       Brilato.Core.SystemProvider.Instance.TraversingCamera.NotifyUpdateTriggerOffset -= TraversingCamera_NotifyUpdateTriggerOffset;
       Brilato.Core.SystemProvider.Instance.TraversingCamera.NotifyUpdateSpecialModes -= TraversingCamera_SendSpecialModes;
 
+      EnhancedZoneInspectionService.AdvancedDefectInspectionSettingsAccepted -= OnAdvancedDefectInspectionSettingsAccepted;
+
       Brilato.Core.tsProductionData.Instance.NewMasterCameraStripeOnEagleViewEvent -= Production_NewMasterCameraStripeEvent;
     }
 
