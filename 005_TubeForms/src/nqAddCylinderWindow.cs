@@ -129,6 +129,7 @@ namespace TubeForms
             // flipped first so ConfigureControls labels the button with the new unit.
             nqSelectCylinderWindow.CylinderLengthInputUnitIsTeeth = !nqSelectCylinderWindow.CylinderLengthInputUnitIsTeeth;
             ConfigureControls();
+            CheckOkButtonEnabled();
 
             // Only the displayed text is converted. userEnteredLength_mm already holds millimetres
             // and stays unchanged, so rounding here does not alter the returned length.
