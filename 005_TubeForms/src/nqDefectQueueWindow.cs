@@ -164,8 +164,11 @@ namespace TubeForms
         {
             // Cancelling the close keeps the form and its event subscriptions alive so ShowQueue
             // can show it again.
-            e.Cancel = true;
-            Hide();
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
         }
     }
 
