@@ -69,7 +69,7 @@ namespace TubeForms
                             break;
                     }
 
-                    var volume = new Volume(drive.VolumeLabel, drive.Name, mediaType);
+                    var volume = new Volume(drive.IsReady ? drive.VolumeLabel : string.Empty, drive.Name, mediaType);
 
                     volumes.Add(volume);
                 }
@@ -78,6 +78,7 @@ namespace TubeForms
             // Clearing first keeps a second Load from listing drives twice.
             touchScrollListBox_Drives.Items.Clear();
             touchScrollListBox_Drives.Items.AddRange(volumes.ToArray());
+            button_OK.Enabled = (touchScrollListBox_Drives.SelectedIndex >= 0);
         }
 
         /// <summary>
