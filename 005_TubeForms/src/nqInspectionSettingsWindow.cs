@@ -116,8 +116,11 @@ namespace TubeForms
         {
             // Closing only hides the window; the single instance is reused and reloaded on
             // activation.
-            e.Cancel = true;
-            Hide();
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
         }
 
         private void OnCameraInfoService(object sender, CameraStripeEventArgs args)
@@ -807,6 +810,16 @@ namespace TubeForms
             Unsubscribe();
         }
 
+        private void Subscribe()
+        {
+            Unsubscribe();
+            ((INotifyPropertyChanged)WebViewingSetting).PropertyChanged += OnWebViewingChanged;
+            SystemProvider.Instance.InspectionMethodChangedEvent += OnToolButtonsStateChanged;
+            SystemProvider.Instance.DistanceMonitoringConfigurationChangedEvent += OnToolButtonsStateChanged;
+            ReferenceImageService.ReferenceImagePresentChanged += OnReferenceImagePresentChanged;
+            CameraInfoService.CameraResumed += OnCameraInfoService;
+        }
+
         private void Unsubscribe()
         {
             ((INotifyPropertyChanged)WebViewingSetting).PropertyChanged -= OnWebViewingChanged;
@@ -881,15 +894,23 @@ namespace TubeForms
         {
             if(!Visible)
             {
-                // Hiding resets authorization, unless advanced permissions are set, in which case
-                // the next change asks for the code again.
-                m_Authorized = UISettings.AdvancedPermissions == false;
+                // With advanced permissions, hiding resets authorization, so the next change asks
+                // for the code again; otherwise a code once entered stays valid.
+                if (UISettings.AdvancedPermissions)
+                {
+                    m_Authorized = false;
+                }
+            }
+            else
+            {
+                Subscribe();
             }
         }
         /// <summary>
         /// Asks for the code once; after success m_Authorized stays true until the window is
-        /// hidden. When no code is configured (null or whitespace) every call succeeds. The
-        /// comparison ignores case, and a cancelled keyboard (null) is denied.
+        /// hidden with advanced permissions set. When no code is configured (null or whitespace)
+        /// every call succeeds. The comparison ignores case, and a cancelled keyboard (null) is
+        /// denied.
         /// </summary>
         private bool AuthorizeToChangeSettings() 
         {
