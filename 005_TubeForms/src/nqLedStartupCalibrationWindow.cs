@@ -94,6 +94,12 @@ namespace TubeForms
                     }
 
                     bitmapWidth = im[3] - bitmapStartX + bitmapPadding;
+                    // Shifts the start left so the crop ends at the sensor edge instead of running
+                    // past it.
+                    if (bitmapStartX + bitmapWidth > m_StripeCameraSettings.StripeCameraSensorWidthPX)
+                    {
+                        bitmapStartX = m_StripeCameraSettings.StripeCameraSensorWidthPX - bitmapWidth;
+                    }
                 }
                 else
                 {
