@@ -830,7 +830,7 @@ namespace TubeForms
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.White;
-            this.CancelButton = this.button_Close;
+            this.CancelButton = this.button_Cancel;
             this.Controls.Add(this.pictureBoxCurrentProfile);
             this.Controls.Add(this.button_Cancel);
             this.Controls.Add(this.buttonAddMultiZone);
