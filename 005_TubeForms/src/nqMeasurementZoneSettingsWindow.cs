@@ -242,8 +242,11 @@ namespace TubeForms
 			// The area size sets the tolerance limit, so both tolerance fields are re-clamped
 			// after every width or height change. Writing these texts can raise their ValueChanged
 			// handlers, which call UpdateData again.
-			textBoxNegativeTolerance.Text = GetValidTolerance(double.Parse(textBoxNegativeTolerance.Text), needPositive: false).ToString("N4");
-			textBoxPositiveTolerance.Text = GetValidTolerance(double.Parse(textBoxPositiveTolerance.Text), needPositive: true).ToString("N4");
+			// The box still shows the old size here, so the limit is computed from the accepted one.
+			int areaExtent = ((Orientation == MeasurementOrientation.Vertical) == isWidth) ? num2 : (isWidth ? ProcessingAreaHeight : ProcessingAreaWidth);
+			double maxTolerance = (double)areaExtent * m_HardwareSettings.StripeCameraResolutionMM;
+			textBoxNegativeTolerance.Text = (0.0 - Math.Min(Math.Abs(double.Parse(textBoxNegativeTolerance.Text)), maxTolerance)).ToString("N4");
+			textBoxPositiveTolerance.Text = Math.Min(Math.Abs(double.Parse(textBoxPositiveTolerance.Text)), maxTolerance).ToString("N4");
 			return num2;
 		}
 
