@@ -176,6 +176,7 @@ namespace TubeForms
             // Centred in the printable area. In the example that gives 0 horizontally and about
             // 7.35 vertically.
             e.Graphics.DrawImage(image, (float)(printableArea.Width - width) / 2, (float)(printableArea.Height - height) / 2, (float)width, (float)height);
+            image.Dispose();
         }
     }
 }
