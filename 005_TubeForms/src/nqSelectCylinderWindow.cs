@@ -243,13 +243,12 @@ namespace TubeForms
                 if (doubleFromNumericalKeyboard.HasValue)
                 {
                     bool metric = UserIOSettings.Metric;
-                    double num;
-                    double.TryParse(textBox_UserEnteredLength.Text, out num);
-                    double num2 = AuxMath.LimitValue(doubleFromNumericalKeyboard.Value, -num, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - num);
+                    double num = userEnteredLength_mm;
+                    double num2 = AuxMath.LimitValue(metric ? doubleFromNumericalKeyboard.Value : InchToMillimeter(doubleFromNumericalKeyboard.Value), -num, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - num);
                     // The keyboard value is in the display unit, so in imperial mode it is
                     // converted from inches before being stored in millimetres.
-                    lengthOffset_mm = (metric ? num2 : InchToMillimeter(num2));
-                    textBox_LengthOffset.Text = num2.ToString(FormatMillimeter);
+                    lengthOffset_mm = num2;
+                    SetLengthText(textBox_LengthOffset, lengthOffset_mm);
                     CheckAddButtonEnabled();
                     SelectedCylinder.LengthOffset_mm = lengthOffset_mm;
                     textBox_RealLength.Text = (metric ? SelectedCylinder.RealLength_mm.ToString(FormatMillimeter) : MillimeterToInch(SelectedCylinder.RealLength_mm).ToString(FormatMillimeter));
