@@ -636,13 +636,13 @@ namespace TubeForms
 
                 this.buttonSaveCameraConfig.Visible = m_CameraSettings.UseVision;
 
-                // The production lock is applied last, so it overrides the earlier Enabled value
-                // of the backup button. While production runs, scan-mode selection and
+                // The production lock is applied last, so it can only clear the earlier Enabled
+                // value of the backup button. While production runs, scan-mode selection and
                 // backup/restore stay disabled regardless of job state.
                 bool inProduction = (ServiceExtensions.Services[ServiceType.QLinkProduction] as JalbeNix.ServiceRegistry.IQLinkProductionService).IsInProduction;
                 nqComboBox_ScanModeInspectionTC2.Enabled = !inProduction;
                 nqComboBox_ScanModeInspection.Enabled = !inProduction;
-                buttonSettingBackupRestore.Enabled = !inProduction;
+                buttonSettingBackupRestore.Enabled &= !inProduction;
 
                 // The digital IO button appears only when the extension list contains "DigitalIO".
                 btnDigitalIOSettings.Visible = m_ExtensionSettings.Contains("DigitalIO");
