@@ -401,7 +401,10 @@ namespace TubeForms
             if (File.Exists(fileName))
             {
                 var fs = new FileStream(fileName, FileMode.Open);
-                this.pictureBox_CompanyLogo.Image = Image.FromStream(fs);
+                using (Image streamImage = Image.FromStream(fs))
+                {
+                    this.pictureBox_CompanyLogo.Image = new Bitmap(streamImage);
+                }
                 fs.Close();
             }
         }
@@ -519,8 +522,9 @@ namespace TubeForms
             // stored used pixels. For example, 2048 - 100 - 1800 = 148.
             int PaddingRight_tmp = StripeCameraSettings.StripeCameraSensorWidthPX - PaddingRight - numberOfUsedPixels_mem;
             // If the new left padding plus that remainder fits within the sensor, the remainder
-            // becomes the used pixel count. Otherwise the used pixels are cut to width - new left.
-            // For example, a new left of 200 gives 200 + 148 <= 2048, so 148 is used.
+            // stays the right padding, which UpdatePaddingValuesLeftRight takes. Otherwise the
+            // right padding is width - new left. For example, a new left of 200 gives
+            // 200 + 148 <= 2048, so 2048 - 200 - 148 = 1700 pixels are used.
             int numberOfUsedPixels_tmp = (PaddingLeft_tmp + PaddingRight_tmp <= StripeCameraSettings.StripeCameraSensorWidthPX) ?
                 PaddingRight_tmp : StripeCameraSettings.StripeCameraSensorWidthPX - PaddingLeft_tmp;
             UpdatePaddingValuesLeftRight(selectedCameraIDMinus1, PaddingLeft_tmp, numberOfUsedPixels_tmp);
