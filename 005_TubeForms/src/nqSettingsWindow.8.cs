@@ -489,7 +489,7 @@ namespace TubeForms
 			// Entered as a whole percent and stored as a fraction. For example 25 becomes 0.25,
 			// and the echo converts it back to 25.
 			EagleViewSyncLedsSettings.MaxOffVsMinOnBrightnessWeight = ((int)value) / 100.0;
-			acceptedValue = (int)(EagleViewSyncLedsSettings.MaxOffVsMinOnBrightnessWeight * 100);
+			acceptedValue = (int)Math.Round(EagleViewSyncLedsSettings.MaxOffVsMinOnBrightnessWeight * 100);
 		}
 
 
