@@ -38,15 +38,20 @@ namespace TubeForms
         
         /// <summary>
         /// Pauses the system around the action and restores the earlier pause state afterwards. If
-        /// the action throws, ResumeSystem is not reached.
+        /// the action throws, ResumeSystem is still reached.
         /// </summary>
         private void PerformActionWhenCameraStopped(Action a)
         {
             bool wasPaused = this.PauseSystem();
 
-            a.Invoke();
-
-            this.ResumeSystem(wasPaused);
+            try
+            {
+                a.Invoke();
+            }
+            finally
+            {
+                this.ResumeSystem(wasPaused);
+            }
         }        
     }
 }
