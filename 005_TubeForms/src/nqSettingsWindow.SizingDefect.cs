@@ -103,7 +103,7 @@ namespace TubeForms
         private void ChangeScanMode(object sender, EventArgs e, string selectedKey, EventHandler hdlr)
         {
             // Ask the user if really intended to change the settings as it might be as external files, e.g. DAT files, and settings are to be changed accordingly
-            if (ApplicationService.ChangeScanMode(this, nqComboBox_ScanModeInspection, nqComboBox_ScanModeInspection_SelectedIndexChanged)
+            if (ApplicationService.ChangeScanMode(this, (nqComboBox)sender, hdlr)
             )
             {
                 bool systemStateChanged = PauseSystem();
