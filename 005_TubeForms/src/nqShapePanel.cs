@@ -239,6 +239,7 @@ namespace TubeForms
             int max_y = PolygonPoints.Max(p => p.Y);
             Left = min_x;
             Top = min_y;
+            m_locationSaved = Location;
             // The +1 keeps points on the max edge inside the bounds; e.g. points with x from 10 to
             // 20 give a width of 11.
             Size = new Size(max_x - min_x + 1, max_y - min_y + 1);
