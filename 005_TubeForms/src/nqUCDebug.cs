@@ -242,6 +242,15 @@ namespace TubeForms
             // wraps keep being tracked.
             if (aProducerLine < mLastProducerLine)
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new Action(() =>
+                    {
+                        dep_DebugLineDiff(aProducerLine, aConsumerLine, aMaxLines);
+                    }));
+                    return;
+                }
+                if (IsDisposed) { return; }
                 if (mLastColor == System.Drawing.Color.Blue)
                 {
                     mLastColor = System.Drawing.Color.Red;
@@ -274,6 +283,15 @@ namespace TubeForms
             // from 4000 down to 12 flips the colour once.
             if (aTopLine < mLastProducerLine)
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new Action(() =>
+                    {
+                        DebugLineDiff(aTopLine, aMaxLines);
+                    }));
+                    return;
+                }
+                if (IsDisposed) { return; }
                 if (mLastColor == System.Drawing.Color.Blue)
                 {
                     mLastColor = System.Drawing.Color.Red;
