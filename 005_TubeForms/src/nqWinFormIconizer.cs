@@ -49,6 +49,7 @@ namespace TubeForms
 				// Shown with the source's owner so the snapshot sits in the same owner chain as
 				// the form it stands in for.
 				Show(sourceForm.Owner);
+				Size = CalculateBoundaries().Size;
 				// The bitmap is only created lazily here or on resize; until then UpdateIconImage
 				// draws nothing.
 				if (iconBitmap == null)
