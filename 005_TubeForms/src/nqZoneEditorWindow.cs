@@ -1375,10 +1375,10 @@ namespace TubeForms
 
             System.Drawing.Point shift = movement.ToGdiPoint();
 
-            // The on-screen shapes move by the screen-space vector, and the undo history by the
-            // same vector as whole pixels.
+            // The on-screen shapes move by the screen-space vector. The undo history is stored
+            // unrotated, so it moves by that vector as whole pixels, negated again in rotated view.
             zoneEditingControl1.MoveShapes(movement);
-            m_ZoneEditorUndoRedo.Shift(shift);
+            m_ZoneEditorUndoRedo.Shift(Rotated ? new System.Drawing.Point(-shift.X, -shift.Y) : shift);
 
             Image rawSource = new Image(m_CurrentZonePixelMap, "temp");
             Image taget = (Image)rawSource.Clone();
