@@ -2025,7 +2025,7 @@ public partial class WorkflowEditorMainWindow : System.Windows.Window
     {
         get
         {
-            return commandIgnoreZone ?? (commandIgnoreZone = new CheckedRelayCommand(this, null, p => RemoveIgnoreZoneEnabled && CanEdit, p => SetDraggingUserIgnoreZoneEnabled(p), p => IsDraggingUserIgnoreZoneEnabled));
+            return commandIgnoreZone ?? (commandIgnoreZone = new CheckedRelayCommand(this, null, p => CanEdit, p => SetDraggingUserIgnoreZoneEnabled(p), p => IsDraggingUserIgnoreZoneEnabled));
         }
     }
     public bool IsDraggingUserIgnoreZoneEnabled
@@ -2231,7 +2231,7 @@ public partial class WorkflowEditorMainWindow : System.Windows.Window
     {
         // Only Rework mode writes the workflow back; the other modes report success without
         // saving.
-        if (m_EditorSettings.ViewerMode == WorkflowEditorMode.Rework && defectsData != null)
+        if (ViewerMode == WorkflowEditorMode.Rework && defectsData != null)
         {
             return defectsData.SaveWorkflow(roll);
         }
