@@ -278,7 +278,7 @@ namespace JalbeNix.QLink.UI
             rotateByDegrees = (rotateByDegrees == 0) ? 180 : 0;
             
             bool useDefectMask = defectMaskSource?.PixelWidth > 0 && this.defectMaskSource?.PixelHeight > 0;
-            bool useDefectImage = defectImage?.PixelWidth > 0 && this.defectImage?.PixelHeight > 0;
+            bool useDefectImage = defectImageSource?.PixelWidth > 0 && this.defectImageSource?.PixelHeight > 0;
             bool useReference = referenceSource?.PixelWidth > 0 && this.referenceSource?.PixelHeight > 0;
 
             SetImages(true, useDefectMask, useDefectImage, useReference);
