@@ -896,6 +896,7 @@ namespace JalbeNix.QLink.UI
 		private bool PrepareRollMapData(RollTicket roll, bool loadInverted)
 		{
 			bool result = false;
+			bool registered = false;
 			try
 			{
 				busyWindow = nqTopMostMessageBox.ShowAsync(Translations.ROLL_LOAD_IN_PROGRESS, Translations.ROLL_LOAD_TITLE);
@@ -911,6 +912,7 @@ namespace JalbeNix.QLink.UI
 					((Window)new InteractionWindow(string.Format(Translations.ROLL_WARN_LOCKED + Environment.NewLine + Environment.NewLine + rollUserList.GetUsersString(), roll))).ShowDialog();
 					return false;
 				}
+				registered = true;
 				// The map and workflow are loaded from a temporary copy of the roll. CurrentRoll
 				// still refers to the original ticket.
 				RollTicket ticketCopy = m_TicketCopy.CopyStore(roll);
@@ -930,6 +932,10 @@ namespace JalbeNix.QLink.UI
 			catch (Exception ex)
 			{
 				log.Error(ex, "Could not load roll: '{0}'", new object[1] { roll });
+				if (registered && !new RollUserList(roll).Unregister(ROLL_USER_REWINDER, 3000))
+				{
+					log.Warn<string, string>("Could't unregister {0} for roll {1}", ROLL_USER_REWINDER, roll.RollUniqueID);
+				}
 				((Window)new InteractionWindow(string.Format(Translations.ROLL_LOAD_NOT_SUCCESSFUL, roll))).ShowDialog();
 				return result;
 			}
@@ -1365,7 +1371,7 @@ namespace JalbeNix.QLink.UI
 			// the lifted comparison, so it also leaves here. On a 500-repeat roll, positions 0 to
 			// 499 pass and 500 returns. Every early exit re-enables the interaction panel, because
 			// a cancelled resync dialog may have disabled it.
-			if (!MachineStopped || !syncPos.HasValue || !(syncPos < (double)CurrentRoll.RepeatCounter))
+			if (!MachineStopped || !syncPos.HasValue || syncPos < 0.0 || !(syncPos < (double)CurrentRoll.RepeatCounter))
 			{
 				EnableInteractionPanel();
 				return;
