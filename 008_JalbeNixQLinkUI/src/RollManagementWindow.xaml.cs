@@ -367,7 +367,20 @@ namespace JalbeNix.QLink.UI
         {
             // Seals the roll within whichever source contains it and returns false if none does or
             // the move fails.
-            return ChangeRollState(Final, roll);
+            foreach (RollTicketSource qrts in m_Config.RollTicketSources.Sources)
+            {
+                if (qrts.Info.SourceKind != SourceKind.DirectoryQueue && qrts.Queue.Contains(roll))
+                {
+                    WatchingDirectoryQueue final = null;
+                    if (qrts.Queue is RewinderRollTicketQueues rtq)
+                        final = rtq.Finished;
+                    else if (qrts.Queue is EditorRollTicketQueues eq)
+                        final = eq.Sealed;
+                    if (final != null)
+                        return ChangeRollState(final, roll);
+                }
+            }
+            return false;
         }
 
         private void UpdateProductionRollTimer_Tick(object sender, EventArgs e)
