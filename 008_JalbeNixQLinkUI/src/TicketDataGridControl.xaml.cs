@@ -78,7 +78,13 @@ namespace JalbeNix.QLink.UI
                 // instance. Only this instance's view is refreshed.
                 if (m_CurrentFilter != value)
                 {
+                    m_CurrentFilter.PropertyChanged -= CurrentFilterChanged;
                     m_CurrentFilter = value;
+                    if (IsLoaded)
+                    {
+                        m_CurrentFilter.PropertyChanged += CurrentFilterChanged;
+                    }
+                    Filter.DataContext = m_CurrentFilter;
                     OnPropertyChanged();
 
                     // re-evaluate filter
@@ -159,9 +165,16 @@ namespace JalbeNix.QLink.UI
             DataContextChanged += TicketDataGridControl_DataContextChanged;
             // The filter panel edits the shared static filter directly.
             Filter.DataContext = CurrentFilter;
-            // Every instance subscribes to the same static filter. An edit in any panel re-filters
-            // each instance that has FilterEnabled set.
-            m_CurrentFilter.PropertyChanged += CurrentFilterChanged;
+            // Every loaded instance subscribes to the same static filter. An edit in any panel re-filters
+            // each loaded instance that has FilterEnabled set.
+            Loaded += (s, e) =>
+            {
+                m_CurrentFilter.PropertyChanged -= CurrentFilterChanged;
+                m_CurrentFilter.PropertyChanged += CurrentFilterChanged;
+                Filter.DataContext = m_CurrentFilter;
+                CurrentFilterChanged(m_CurrentFilter, new PropertyChangedEventArgs(null));
+            };
+            Unloaded += (s, e) => { m_CurrentFilter.PropertyChanged -= CurrentFilterChanged; };
         }
 
         private void CurrentFilterChanged(object sender, PropertyChangedEventArgs e)
