@@ -131,7 +131,7 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             // first, middle and last are value copies, so the undistortion table above is
             // unchanged.
             first.Y = LinearInterpolation.LinearInterpolate(0.0, leftVectors);
-            middle.Y = LinearInterpolation.LinearInterpolate(cam1Width, cam2.AbsolutePos >= 0 ? cam2OffsettedPositionVectors : cam1.PositionVectors);
+            middle.Y = LinearInterpolation.LinearInterpolate(cam1Width, cam2.AbsolutePos >= 0 && !cam2.MeasuredFromLeft ? cam2OffsettedPositionVectors : cam1.PositionVectors);
             last.Y = LinearInterpolation.LinearInterpolate(cam1Width + cam2Width, rightVectors);
 
             var positionVectors = new List<Vector>();
