@@ -241,22 +241,22 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
 
 
         /// <summary>
-        /// Gives the source x for each target pixel edge, width+1 values, held within 0..width so
-        /// the pixel reads stay in the row.
+        /// Gives the source x for each target pixel edge, width+1 values, held within 0..srcWidth
+        /// so the pixel reads stay in the source row.
         /// </summary>
-        private static double[] GetInterpolatedValues(int width,Vector[] table)
+        private static double[] GetInterpolatedValues(int width, int srcWidth, Vector[] table)
         {
             double[] results = new double[width+1];
             for (int i = 0; i <= width; i++)
-                results[i] = Math.Max(0,Math.Min(LinearInterpolation.LinearInterpolate(i, table),width));
+                results[i] = Math.Max(0,Math.Min(LinearInterpolation.LinearInterpolate(i, table),srcWidth));
             return results;
         }
 
         private Bitmap Distort(Bitmap bitmap, int destWidth,Vector[] unDistortionArray, IColorMerger merger)
         {
-            // The result bitmap has the source size; only the first destWidth columns of each row
-            // are written.
-            var result = new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb);
+            // The result bitmap is at least as wide as the source and as the target width; only the
+            // first destWidth columns of each row are written.
+            var result = new Bitmap(Math.Max(bitmap.Width, destWidth), bitmap.Height, PixelFormat.Format32bppArgb);
 
             var original = new Image(result,"temp");
             var source = new Image(bitmap,"temp");
@@ -280,7 +280,7 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             // of the next row.
             var paddingX = dest.ImageStride - destWidth * dest.BytesPerPixel;
 
-            var results = GetInterpolatedValues(destWidth, undistortionArray);
+            var results = GetInterpolatedValues(destWidth, width, undistortionArray);
             int cachedError = -1;
             for (int y = 0; y < height; y++)
             {
@@ -299,7 +299,7 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
                         var intSrcToX = (int)Math.Truncate(srcToX);
                         var restWeight = srcToX-intSrcToX;
                             
-                        var srcPtr = src.GetLocationPointer(new Point(intSrcFromX, y));
+                        var srcPtr = src.GetLocationPointer(new Point(Math.Min(intSrcFromX, width - 1), y));
 
                         // When both edges fall within one source pixel, that pixel is copied
                         // unweighted.
@@ -537,10 +537,10 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             var mirrored = new Vector[distortionArray.Length];
             for (int i = 0; i < mirrored.Length; i++)
             {
-                // Reverses the order and reflects both axes. Example: with width 100, point
-                // (10,12) with target width 120 becomes (89,107).
-                mirrored[i].X = srcWidth - 1 - distortionArray[mirrored.Length - 1 - i].X;
-                mirrored[i].Y = destWidth - 1 - distortionArray[mirrored.Length - 1 - i].Y;
+                // Reverses the order and reflects both axes. Example: with source width 100 and
+                // target width 120, point (10,12) becomes (109,87).
+                mirrored[i].X = destWidth - 1 - distortionArray[mirrored.Length - 1 - i].X;
+                mirrored[i].Y = srcWidth - 1 - distortionArray[mirrored.Length - 1 - i].Y;
             }
             return mirrored.OrderBy(v => v.X).ToArray();
         }
@@ -581,12 +581,12 @@ namespace JalbeNix.PdfValidation.HorizontalDistortion
             var t = GetRotatedPositions(rotated).Select(v => new Vector(v.Y, v.X)).OrderBy(v=>v.X).ToArray();
             
             
-            posMM /= DistortionOffsetSettings.CompensationFactor;
             if (DistortionOffsetSettings.MeasureFromFront)
                 posMM = DistortionOffsetSettings.TubeScanWidthMM -
                         DistortionOffsetSettings.SledWallThicknessMM*2 - posMM;
+            posMM /= DistortionOffsetSettings.CompensationFactor;
 
-            double result = LinearInterpolation.LinearInterpolate(posMM, t);
+            double result = LinearInterpolation.LinearInterpolate(posMM, t) - DistortionOffsetSettings.HShift;
             
 
             // The result is held within the pixel range 0..DistortedWidth-1.

@@ -191,6 +191,16 @@ namespace TubeScan.Tests.PdfValidation
         }
 
         [Fact]
+        public void ShiftedAndCompensatedMillimetresLeadBackToTheirColumn()
+        {
+            var service = Start(EvenEdges, o => { o.MeasureFromFront = true; o.TubeScanWidthMM = 300; o.SledWallThicknessMM = 2; o.CompensationFactor = 2; o.HShift = 10; });
+
+            // Column 250 is looked up as 260 (26 mm), doubled and counted from the front.
+            Assert.Equal(300 - 4 - 52, service.GetAbsolutePositionInsideMM(250, false), 9);
+            Assert.Equal(250, service.GetAbsolutePositionInsidePX(244, false), 9);
+        }
+
+        [Fact]
         public void UndistortStraightensTheImageAndDistortTakesItBack()
         {
             var service = Start(SpreadEdges);
