@@ -25,7 +25,7 @@ namespace JalbeNix.PdfValidation
                     // Only the first page of the document is rendered. The returned bitmap is
                     // created before the document and stream are disposed, so it stays valid after
                     // they are closed.
-                    return document.Pages[0].Render(new Resolution(300, 300), renderSettings);
+                    return document.Pages[0].Render(new Resolution(resolution, resolution), renderSettings);
                 }
             }
         }
