@@ -29,7 +29,11 @@ namespace JalbeNix.PdfValidation.PdfHandling
         {
             string file = "file://";
             if (fileName.ToLower().StartsWith(file))
+            {
                 fileName = fileName.Substring(file.Length);
+                if (fileName.Length > 2 && fileName[0] == '/' && char.IsLetter(fileName[1]) && fileName[2] == ':')
+                    fileName = fileName.Substring(1);
+            }
             m_fileName = fileName;
             Uri remote;
             // Absolute URIs that are not local files are downloaded to a temp file, which is then
