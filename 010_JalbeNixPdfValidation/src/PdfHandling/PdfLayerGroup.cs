@@ -66,8 +66,8 @@ namespace JalbeNix.PdfValidation.PdfHandling
                     }
                 }
 
-                // groups not referenced by the order tree are added as plain layers
-                foreach (var i in groups)
+                // groups not referenced by the order tree are added as plain layers under the root
+                if (parent == null) foreach (var i in groups)
                 {
                     Trees.Add(new PdfLayer(this, i, config));
                 }
@@ -96,8 +96,7 @@ namespace JalbeNix.PdfValidation.PdfHandling
                 }
                 else
                 {
-                    // Here only the parent's Enabled is checked, not its Visible, matching the
-                    // Visible getter below.
+                    // Here only the parent's Enabled is checked, not its Visible.
                     Update(enabled && parent.Enabled);
                 }
             }
@@ -116,9 +115,9 @@ namespace JalbeNix.PdfValidation.PdfHandling
         {
             get
             {
-                // Only the direct parent's Enabled flag counts here, not its ancestors.
+                // The parent's Visible state counts here, so all ancestors are included.
                 return enabled &&
-                (parent == null || parent.Enabled);
+                (parent == null || parent.Visible);
             }
         }
 
