@@ -34,10 +34,12 @@ namespace JalbeNix.PdfValidation.UI.Windows
                     // An invalid pattern or a null setting throws here. The previous FileName is
                     // then kept, and the barcode is still stored and notified.
                     var filenaname = System.Text.RegularExpressions.Regex.Replace(value,barcodeFormat.BarcodeFormat,barcodeFormat.BarcodeSubstitution);
-                    // If the substitution yields an empty result, FileName is not cleared, so the
-                    // last match stays displayed.
+                    // If the substitution yields an empty result, FileName is cleared, so no
+                    // earlier match stays displayed.
                     if (!string.IsNullOrWhiteSpace(filenaname))
                         FileName = Path.Combine(barcodeFormat.PdfDirectory, filenaname);
+                    else
+                        FileName = string.Empty;
                 }
                 catch
                 {
