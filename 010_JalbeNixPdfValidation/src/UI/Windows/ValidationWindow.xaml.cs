@@ -941,6 +941,7 @@ namespace JalbeNix.PdfValidation.UI.Windows
                         buttonPdf.Visibility = Visibility.Collapsed;
                         buttonRemovePdf.Visibility = Visibility.Collapsed;
                         buttonCancel.Visibility = Visibility.Collapsed;
+                        buttonAccept.Visibility = Visibility.Visible;
                         treeViewPDF.Visibility = Visibility.Collapsed;
                         groupBoxTransformations.IsEnabled = true;
                         EnableTransformationButtons(false);
@@ -980,6 +981,7 @@ namespace JalbeNix.PdfValidation.UI.Windows
                         treeViewPDF.Visibility = Visibility.Visible;
                         treeViewPDF.IsReadOnly = false;
                         groupBoxTransformations.IsEnabled = true;
+                        EnableTransformationButtons(true);
 
                         labelCaption.Content = Translations.VALIDATION_MODE;
                         panelInspectionSettings.Visibility = Visibility.Visible;
@@ -1278,6 +1280,7 @@ namespace JalbeNix.PdfValidation.UI.Windows
         /// </summary>
         public bool ShowDialog()
         {
+            accepted = false;
             base.ShowDialog();
             return accepted;
         }
