@@ -84,9 +84,12 @@ namespace TubeUpdate
             SettingsCompatibilityState state = SettingsCompatibilityState.Unknown;
             ObjectVersion settingsVersion = GetSettingsVersion();
             VersionCurrent = settingsVersion.TypeAssemblyVersion;
-            // Ignore is tested before the Zero check, so an old major version wins over an
-            // unreadable one.
-            if (IgnoreUpdate(VersionCurrent))
+            // An unreadable version (Zero) stays Unknown instead of counting as an old major
+            // version; with no settings file at all, as in a new configuration folder, there is
+            // nothing to check.
+            bool noSettingsFile = !File.Exists(Path.Combine(DirectoryPath, nqFile.DefinitionUserSettingsFileName))
+                && !File.Exists(Path.Combine(DirectoryBackupPath, nqFile.DefinitionUserSettingsFileName));
+            if (settingsVersion == ObjectVersion.Zero ? noSettingsFile : IgnoreUpdate(VersionCurrent))
             {
                 state = SettingsCompatibilityState.Ignore;
             }

@@ -126,6 +126,16 @@ namespace TubeScan.Tests.Update
         }
 
         [Fact]
+        public void ANewFolderNeedsNoCheckButUnreadableSettingsAreUnknown()
+        {
+            Assert.Equal(SettingsCompatibilityState.Ignore, new CompatibilityInfo(Config, nqDirectory.noJob_subdir).State);
+
+            GD.SaveAllSettings(Config, nqDirectory.noJob_subdir);
+            File.WriteAllText(Path.Combine(Config, nqFile.DefinitionUserSettingsFileName), "not xml");
+            Assert.Equal(SettingsCompatibilityState.Unknown, new CompatibilityInfo(Config, nqDirectory.noJob_subdir).State);
+        }
+
+        [Fact]
         public void SavingTheMachineSettingsStampsTheTimeTheStartsClockCheckReads()
         {
             long before = DateTime.UtcNow.Ticks;
