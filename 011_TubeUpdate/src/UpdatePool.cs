@@ -157,8 +157,15 @@ namespace TubeUpdate
 
             // Runs in Prepare, before any Apply, and is not undone if a later step fails.
             // File.Delete ignores a missing file but throws if the directory is missing.
-            File.Delete(Path.Combine(info.DirectoryPath, nqFile.DefinitionMeasurementFileName));
-            File.Delete(Path.Combine(info.DirectoryBackupPath, nqFile.DefinitionMeasurementFileName));
+            if (Directory.Exists(info.DirectoryPath))
+            {
+                File.Delete(Path.Combine(info.DirectoryPath, nqFile.DefinitionMeasurementFileName));
+            }
+
+            if (Directory.Exists(info.DirectoryBackupPath))
+            {
+                File.Delete(Path.Combine(info.DirectoryBackupPath, nqFile.DefinitionMeasurementFileName));
+            }
         }
 
         internal override void Apply(CompatibilityInfo info)
