@@ -52,8 +52,8 @@ namespace JalbeNix.MV.BlueFox
             for (int tryNr = 0; tryNr < 3; tryNr++)
             {
                 this.I2cControl.mvI2cInterfaceDeviceAddress.write(this.i2cDeviceAddress);
-                // The byte count is always written as 2, whatever the length of data.
-                this.I2cControl.mvI2cInterfaceBytesToWrite.write(2);
+                // The byte count is the length of data.
+                this.I2cControl.mvI2cInterfaceBytesToWrite.write(data.Length);
                 this.I2cControl.mvI2cInterfaceDeviceSubAddress.write(-1);
                 this.I2cControl.mvI2cInterfaceBinaryBuffer.writeBinary(data);
 

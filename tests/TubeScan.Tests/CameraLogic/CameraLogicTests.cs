@@ -88,7 +88,8 @@ namespace TubeScan.Tests.CameraLogic
         {
             var control = ((JalbeNix.MV.BlueFox.I2C)i2c).I2cControl;
             Assert.Equal(0x40, control.mvI2cInterfaceDeviceAddress.read());
-            return control.mvI2cInterfaceBinaryBuffer.readBinary();
+            // The bus gets the first BytesToWrite bytes of the buffer.
+            return control.mvI2cInterfaceBinaryBuffer.readBinary().Take((int)control.mvI2cInterfaceBytesToWrite.read()).ToArray();
         }
 
         [Fact]
