@@ -106,8 +106,8 @@ namespace JalbeNix.MV.BlueFox
             var maxIndex = lutControl.LUTIndex.maxValue;
             // Integer division, as all three values are whole numbers; for example a maximum index
             // of 4095 and a maximum value of 1023 give 4. A maximum index smaller than the maximum
-            // value gives 0, and the division at 864 then fails.
-            var stepSize = maxIndex / maxValue;
+            // value is treated as a step of 1.
+            var stepSize = Math.Max(1, maxIndex / maxValue);
             lutControl.LUTEnable.write(TBoolean.bTrue);
             // Initial lookup table configuration. This is slow.
             for (var j = 0; j < maxIndex; j++)
