@@ -77,7 +77,7 @@ namespace JalbeNix.MV
                     // accepts unchanged and that differs from the last height tested. A value is
                     // skipped when setting it throws, when the camera rounds it, or when it
                     // repeats the previous height.
-                    int tryValue = linesPerStripe;
+                    int tryValue = Math.Max(linesPerStripe, prevHeight + 1);
                     bool settingAoi = false;
 
                     while (!settingAoi)
