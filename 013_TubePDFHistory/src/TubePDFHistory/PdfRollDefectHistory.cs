@@ -236,9 +236,12 @@ namespace TubePDFHistory
             Array.Copy(from.defectiveLabelCounterOfLane, defectiveLabelCounterOfLane, defectiveLabelCounterOfLane.Length);
             if (measurementDefects != null)
             {
-                // Only the row references are copied, so both histories then share the same
+                // The zone entries are copied row by row, so each history keeps its own
                 // per-repeat zone arrays.
-                Array.Copy(from.measurementDefects, measurementDefects, measurementDefects.Length);
+                for (int i = 0; i < measurementDefects.Length; ++i)
+                {
+                    Array.Copy(from.measurementDefects[i], measurementDefects[i], measurementDefects[i].Length);
+                }
             }
         }
 

@@ -271,6 +271,14 @@ namespace TubeScan.Tests.Pdf
             history.Clear();
             Assert.Equal((0, 0, RollDefectTypes.InspectionDisabled), (history.LabelCounterTotal, history.GetLabelCounterOfLane(0), history.Get(2, 1)));
             Assert.Equal((7, 3, RollDefectTypes.Defect), (copy.RepeatCounterTotal, copy.DefectiveRepeatCounterTotal, copy.Get(2, 1)));
+
+            // The copy keeps its own measurement results.
+            var measured = new PdfRollDefectHistory(20, 3, 10, 2);
+            measured.SetMeasurementDefect(1, 4.5, 7);
+            var measuredCopy = new PdfRollDefectHistory(20, 3, 10, 2);
+            measuredCopy.CopyFrom(measured);
+            measured.SetMeasurementDefect(1, 9, 9);
+            Assert.Equal((4.5, 7), (measuredCopy.GetMeasurementDefects(0)[1].Result, measuredCopy.GetMeasurementDefects(0)[1].ErrorCode));
         }
 
         [Fact]
