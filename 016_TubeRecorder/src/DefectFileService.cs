@@ -137,9 +137,9 @@ namespace TubeRecorder
                 m_eventFile.SetLength(m_eventFile.Position);
             }
 
-            // The flush is not awaited; the returned position is the number of bytes written by
-            // this save.
-            m_eventFile.FlushAsync();
+            // The flush completes before returning; the returned position is the number of bytes
+            // written by this save.
+            m_eventFile.Flush();
             return m_eventFile.Position;
         }
 
