@@ -43,12 +43,16 @@ namespace TubeSystem.Objects
             path = EvaluateSymbolicLink(path);
 
             //try to find a static ip instead of dns name
-            if (Uri.TryCreate(path, UriKind.RelativeOrAbsolute, out m_Uri))
+            if (Uri.TryCreate(path, UriKind.Absolute, out m_Uri))
                 UpdateIPAddress();
 
             //Insert actual IP into path!
             if (m_IP != IPAddress.None && !String.IsNullOrWhiteSpace(m_Uri.Host))
-                path = path.Replace(m_Uri.Host, m_IP.ToString());
+            {
+                var hostIndex = path.IndexOf(m_Uri.Host, StringComparison.OrdinalIgnoreCase);
+                if (hostIndex >= 0)
+                    path = path.Remove(hostIndex, m_Uri.Host.Length).Insert(hostIndex, m_IP.ToString());
+            }
 
             UNCIPPath = path;
         }
