@@ -237,6 +237,10 @@ namespace TubeSystem.Objects.Orders
                 {
                     RelativeDirectory = Path.Combine(Path.GetDirectoryName(RelativeDirectory), GetRollIDWithTime());
                 }
+                else
+                {
+                    DeserializedFrom = newdir;
+                }
                 return true;
             }
             catch
