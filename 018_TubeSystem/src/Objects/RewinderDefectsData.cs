@@ -98,7 +98,7 @@ namespace TubeSystem.Objects
 
             // When the user toggles the highlighted defect, the highlight moves on to the next
             // unaccepted one.
-            if (selectedDefect.DefectPosition == m_NextDefect.DefectPosition && CheckNextDefect(selectedDefect.DefectPosition))
+            if (selectedDefect.DefectPosition == m_NextDefect?.DefectPosition && CheckNextDefect(selectedDefect.DefectPosition))
             {
                 SetNextDefect(activeLanes, DefectSearchTypes.NotAccepted);
             }
@@ -157,7 +157,7 @@ namespace TubeSystem.Objects
         }
 
         /// <summary>
-        /// Mirrors every entry collection against maximum; calling it a second time does not flip
+        /// Mirrors every entry collection against maximum; calling it a second time flips
         /// Inverted back.
         /// </summary>
         public void InvertEntries(double maximum, bool reverseAll)
@@ -177,7 +177,7 @@ namespace TubeSystem.Objects
             foreach (var lane in _laneWaste)
                 lane.InvertEntries(maximum);
             Workflow.InvertEntries(maximum, reverseAll);
-            Inverted = true;
+            Inverted = !Inverted;
 
             log.Info("Defects data entries inverted.");
         }
@@ -207,11 +207,8 @@ namespace TubeSystem.Objects
         private void SetNextDefect(int activeLanes, DefectSearchTypes findAccepted)
         {
             var nextError = FindNextDefectiveRepeat(Position, activeLanes, findAccepted);
-            // When there is no further defect, the old one is kept.
-            if (nextError != null)
-            {
-                m_NextDefect = nextError;
-            }
+            // When there is no further defect, no next defect is held.
+            m_NextDefect = nextError;
         }
 
         public void Dispose()

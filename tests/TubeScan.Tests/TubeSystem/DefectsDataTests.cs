@@ -134,6 +134,11 @@ namespace TubeScan.Tests.TubeSystem
                 rewinder.InvertEntries(rewinder.Maximum, false);
 
                 Assert.Equal(new[] { 0u, 0u, uint.MaxValue, 0u, uint.MaxValue, uint.MaxValue, 0u, 0u }, Enumerable.Range(0, 8).Select(r => rewinder.GetWasteMask(r)));
+
+                // Inverting again, as the save does, restores the order, so a later save does not
+                // invert it once more.
+                rewinder.InvertEntries(rewinder.Maximum, false);
+                Assert.False(rewinder.Inverted);
             }
         }
 
