@@ -63,6 +63,6 @@ namespace TubeSystem.Objects
             get { return _storageSize; }
         }
 
-        private int _storageSize = 8;
+        private int _storageSize = sizeof(double) + sizeof(int);
     }
 }
