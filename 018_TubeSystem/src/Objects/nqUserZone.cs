@@ -158,7 +158,7 @@ namespace TubeSystem.Objects
             else
             {
                 aStart = Math.Floor(min) + 1;
-                aStop = Math.Round(max, MidpointRounding.AwayFromZero) - 1;
+                aStop = Math.Ceiling(max) - 1;
                 // A reversed range narrower than one repeat collapses to a single repeat: a
                 // whole-number end is preferred (max first), otherwise the rounded midpoint, e.g.
                 // 3.6..3.2 gives 3.
