@@ -58,8 +58,8 @@ namespace TubeSystem.Objects
         public override void AssignFrom(IAssignable from)
         {
             base.AssignFrom(from);
-            // Uses a type test, so a plain nqUserZone source copies only the base fields and
-            // CutOut keeps its current value.
+            // Uses a type test, so a plain nqUserZone source copies only the base fields, CutOut
+            // among them.
             if (from is nqUserWasteZone f)
             {
                 LaneStart = f.LaneStart;

@@ -16,6 +16,7 @@ namespace TubeSystem.Objects
         public virtual void AssignFrom(IAssignable from)
         {
             var f = (nqWasteStartStop)from;
+            CutOut = f.CutOut;
             Start = f.Start;
             Stop = f.Stop;
         }
