@@ -33,7 +33,7 @@ namespace TubeSystem
                     {
                         // Start is set only on the first call in waste; later calls clear it and
                         // keep Waste.
-                        WasteStates[ln] &= ~nqLaneWasteState.lwsStart;
+                        WasteStates[ln] &= ~(nqLaneWasteState.lwsStart | nqLaneWasteState.lwsSample);
 
                         // check sample
                         if (((this.laneAccumulatedDefects[ln] - aActivationCount) % aSampleDistance) == 0)
