@@ -429,6 +429,7 @@ namespace TubeWpfControls.DefectQueue.ViewModel
         internal void resetControl()
         {
             Repeats = null;
+            SelectedIndex = -1;
             InitializeControl();
         }
 
@@ -589,8 +590,9 @@ namespace TubeWpfControls.DefectQueue.ViewModel
             if (_selectedIndex != -1)
             {
                 _repeats[_selectedIndex].IsSelected = false;
+                bool hadDefect = _repeats[_selectedIndex].HasDefect;
                 _repeats[_selectedIndex].HasDefect = false;
-                _repeats[_selectedIndex].HasDefect = true;
+                _repeats[_selectedIndex].HasDefect = hadDefect;
             }
         
             _repeats[i].IsSelected = true;
