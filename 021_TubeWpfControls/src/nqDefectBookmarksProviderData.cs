@@ -181,9 +181,13 @@ namespace TubeWpfControls
         }
         public void AddNewInspectionOnBookmark(double onBookmarkPosition)
         {
-            // Closes the last stretch at this position. It runs without offOnBookmarksLock and
-            // expects at least one stretch; an empty list throws.
-            InspectionOffOnCollection[InspectionOffOnCollection.Count - 1].On = onBookmarkPosition;
+            // Closes the last stretch at this position, under offOnBookmarksLock. With no stretch
+            // in the list there is nothing to close.
+            lock (offOnBookmarksLock)
+            {
+                if (InspectionOffOnCollection.Count > 0)
+                    InspectionOffOnCollection[InspectionOffOnCollection.Count - 1].On = onBookmarkPosition;
+            }
 
             NotifyAllPresentersToUpdate();
         }

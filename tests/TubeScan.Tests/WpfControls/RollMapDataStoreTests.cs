@@ -43,5 +43,15 @@ namespace TubeScan.Tests.WpfControls
             var ranges = data.LaneWaste[0].Select(r => (r.Start, r.Stop)).ToArray();
             Assert.Equal(new[] { (10d, 14d), (20d, double.MaxValue) }, ranges);
         }
+
+        [Fact]
+        public void AnInspectionOnAfterAClearWithTheLastStretchClosedIsIgnored()
+        {
+            var bookmarks = new nqDefectBookmarksProviderData();
+            bookmarks.AddNewInspectionOnBookmark(5);
+            bookmarks.Clear();
+
+            Assert.Null(Record.Exception(() => bookmarks.AddNewInspectionOnBookmark(7)));
+        }
     }
 }
