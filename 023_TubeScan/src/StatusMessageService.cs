@@ -145,12 +145,10 @@ namespace TubeScan
                     break;
                 case nameof(TriggerMatrixDetectionWindow.Threshold):
                     {
-                        var settings = GD.SystemSettings.ZoneProcessingConfiguration.AutoMatrixDetectionSettings;
-                        double thresholdSpan = settings.MaximumMatrixDetectionThresholdInGrayValues - settings.MinimumMatrixDetectionThresholdInGrayValues;
-                        // The window's percentage maps onto the min to max range, e.g. min 20, max
-                        // 220, 50 percent gives 120.
-                        double value = thresholdSpan * (sender as TriggerMatrixDetectionWindow).Threshold / 100.0;
-                        GD.SystemSettings.ZoneProcessingConfiguration.AutoMatrixDetectionSettings.ThresholdAsGrayValue = (byte)(settings.MinimumMatrixDetectionThresholdInGrayValues + value);
+                        // The window's percentage is of 255, the same scale it was given, e.g. 50
+                        // percent gives 128.
+                        double value = 255.0 * (sender as TriggerMatrixDetectionWindow).Threshold / 100.0;
+                        GD.SystemSettings.ZoneProcessingConfiguration.AutoMatrixDetectionSettings.ThresholdAsGrayValue = (byte)Math.Round(value);
 
                         MainWindow.AfterLaneSeparatorChanged(true, false);
                     }
