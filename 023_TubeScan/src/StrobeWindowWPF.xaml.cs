@@ -83,8 +83,8 @@ namespace TubeScan
 
             if (zoneProcessingSetting.ShowBlobsInZoneColorsAfterSelectionOfRollmapDefect)
             {
-                matrixColor = zoneProcessingSetting.SecondaryZoneColorWpf;
-                alternativeColor = zoneProcessingSetting.MatrixColorWpf;
+                matrixColor = zoneProcessingSetting.MatrixColorWpf;
+                alternativeColor = zoneProcessingSetting.SecondaryZoneColorWpf;
             }
 
             var systemPalette = new List<Color>(256);
@@ -521,6 +521,7 @@ namespace TubeScan
                 if (image != null)
                 {
                     ShowStaticImage(image.ToBitmapSource());
+                    image.Dispose();
                     return;
                 }
             }
@@ -584,6 +585,7 @@ namespace TubeScan
                         if (image != null)
                         {
                             ReferenceImage.Source = image.ToBitmapSource();
+                            image.Dispose();
                         }
                         else
                         {
