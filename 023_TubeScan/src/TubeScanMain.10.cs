@@ -194,7 +194,7 @@ namespace TubeScan
 		{
 			var isTraversingCameraRunning = PauseTraversingCamera();
 
-			if (Brilato.Core.GD.Vision == null &&
+			if (Brilato.Core.GD.Vision == null ||
 				MyVision.TraversingCamera == null)
 			{
 				return;
