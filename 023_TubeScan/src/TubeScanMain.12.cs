@@ -226,7 +226,9 @@ namespace TubeScan
         private void ChangeRepeatLengthByEnteringMillimeters()
         {
             double? entryRepeatLength_mm =
-                nqNumKeyboard.GetDoubleFromNumericalKeyboard(GD.Settings.PhysicalRepeatHeight_mm.ToString("", CultureInfo.InvariantCulture));
+                nqNumKeyboard.GetDoubleFromNumericalKeyboard((GD.SystemSettings.bMetric
+                    ? GD.Settings.PhysicalRepeatHeight_mm
+                    : AuxiliaryFunctions.Convert.Length.From_mm_To_inch(GD.Settings.PhysicalRepeatHeight_mm)).ToString("", CultureInfo.InvariantCulture));
 
             if (entryRepeatLength_mm == null)
             {
