@@ -112,7 +112,7 @@ namespace TubeScan
 				// At most 20 lanes count as used. num8 is the right edge of the last used lane and
 				// is compared with the right boundary below.
 				int num7 = Math.Min(20, list.Count());
-				int num8 = list[num7 - 1].left_pos + list[num7 - 1].width;
+				int num8 = (num7 > 0) ? (list[num7 - 1].left_pos + list[num7 - 1].width) : 0;
 				// Pads with disabled, zero-width lanes at the end position until there are 21
 				// entries (indices 0 to 20).
 				for (int j = list.Count(); j <= 20; j++)
@@ -128,7 +128,7 @@ namespace TubeScan
 				LANEstruc[] array2 = list.GetRange(0, 21).ToArray();
 				// The lane arrays are compared only over the used lanes, so differences in the
 				// padding entries alone never trigger a rebuild.
-				if (list[0].left_pos != GD.Settings.LeftLaneBoundary || num8 != GD.Settings.RightLaneBoundary || num7 != m_RollSettings.NumberOfLanes || !EqualLanes(GD.Settings.Lanes, array2, num7))
+				if (num7 > 0 && (list[0].left_pos != GD.Settings.LeftLaneBoundary || num8 != GD.Settings.RightLaneBoundary || num7 != m_RollSettings.NumberOfLanes || !EqualLanes(GD.Settings.Lanes, array2, num7)))
 				{
 					// Inspection is deactivated before the lane count or lane array changes, and
 					// the repeat counter is reset afterwards.
