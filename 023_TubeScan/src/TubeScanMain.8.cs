@@ -134,6 +134,7 @@ namespace TubeScan
                 {
                     AverageOverlay = null;
                 }
+                bitmap.Dispose();
             }
             else
             {
@@ -336,8 +337,8 @@ namespace TubeScan
 
             // After the swap the controller is sent its instructions again so the hardware matches
             // the swapped per-camera settings.
-            mEyeThreadClassObject.I2cGeneric.SendMasterInitialI2CInstructions(GetFlashDurationIndex_5M240(), GD.Settings.InvertEncoderDirection, GD.SystemSettings.HardwareDefinition.HasFpgaType5M570);
-            if (GD.SystemSettings.TraversingCameraExpected)
+            mEyeThreadClassObject?.I2cGeneric.SendMasterInitialI2CInstructions(GetFlashDurationIndex_5M240(), GD.Settings.InvertEncoderDirection, GD.SystemSettings.HardwareDefinition.HasFpgaType5M570);
+            if (GD.SystemSettings.TraversingCameraExpected && mEyeThreadClassObject != null)
             {
                 mEyeThreadClassObject.SendSpecialModes(GD.Settings.TraversingCamera_IsHardwareFullResolutionMode);
             }
