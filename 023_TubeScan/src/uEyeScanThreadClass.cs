@@ -1358,7 +1358,7 @@ namespace TubeScan
         }
 
         // Write the trigger position into the syncLedsState queue
-        if (syncLedsState != 0)
+        if (syncLedsState != 0 && !syncLedsStateError)
         {
           long accumulatedLines = GD.Statistic.AccumulatedLines0;
           // The LED code is one-based, so code 1 means the trigger is on the stripe's top line;
