@@ -111,7 +111,7 @@ namespace TubeForms
                 nqNumericTextBox_OverloadCheckRate.SetText(overloadHandlerSettings.CheckOverloadStatusEverySoManyStripes);
                 // The stored limit is a fraction; it is shown as a whole percent, so 0.85 is shown
                 // as 85.
-                nqNumericTextBox_OverloadBufferLimit.SetText((int)(100 * overloadHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages));
+                nqNumericTextBox_OverloadBufferLimit.SetText((int)Math.Round(100 * overloadHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages));
             }
             else
             {

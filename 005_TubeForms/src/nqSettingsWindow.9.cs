@@ -51,9 +51,9 @@ namespace TubeForms
             ISyncLeds syncLedsSettings = EagleViewSyncLedsSettings;
             byte[] brightnessThreshold = syncLedsSettings.BrightnessThreshold;
 
-            // The weight is stored as a fraction and shown as a whole percent. For example, 0.255
-            // becomes 25, because the cast cuts off the fraction instead of rounding.
-            nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent.SetText((int)(100 * syncLedsSettings.MaxOffVsMinOnBrightnessWeight));
+            // The weight is stored as a fraction and shown as a whole percent, rounded. For
+            // example, 0.29 becomes 29.
+            nqNumericTextBox_TraversingCameraSyncLedsMaxOffVsMinOnBrightnessWeightPercent.SetText((int)Math.Round(100 * syncLedsSettings.MaxOffVsMinOnBrightnessWeight));
 
             // The LEDs are addressed by index 0 to 3, so each array read here must hold at least
             // four entries or this throws IndexOutOfRangeException.

@@ -220,9 +220,7 @@ namespace TubeForms
             // The UI works in whole percent and the setting stores a fraction. Example: 85 is
             // stored as 0.85 and reported back as 85.
             oeHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages = ((int)value) / 100.0;
-            // The cast truncates, so a stored fraction that is not an exact hundredth is shown
-            // rounded down.
-            acceptedValue = (int)(oeHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages * 100);
+            acceptedValue = (int)Math.Round(oeHandlerSettings.MaximumCameraBufferFillStatusPercentageBeforeStopProcessingImages * 100);
             MyVision.RefreshOverloadHandler();
         }
 
