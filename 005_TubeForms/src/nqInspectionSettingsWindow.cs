@@ -612,11 +612,17 @@ namespace TubeForms
                 // Order matters: stripe height, gains, colour correction and AOIs are recomputed
                 // for the new scan mode while the camera is paused, then acquisition resumes.
                 bool wasRunning = PauseSystem();
-                uEyeSetPhysicalStripeHeight();
-                MyVision?.ApplyDigitalGains();
-                uEyeCalculateColorCorr();
-                uEyeInitStripeAOI();
-                ResumeSystem(wasRunning);
+                try
+                {
+                    uEyeSetPhysicalStripeHeight();
+                    MyVision?.ApplyDigitalGains();
+                    uEyeCalculateColorCorr();
+                    uEyeInitStripeAOI();
+                }
+                finally
+                {
+                    ResumeSystem(wasRunning);
+                }
                 // The image is discarded again after resuming, in case one was captured during the
                 // change.
                 ReferenceImageService.DiscardReferenceImage();

@@ -327,13 +327,19 @@ namespace TubeForms
             if (WebViewingSettings.SelectedSettingsKey == propertyKey)
             {
                 var isActive = PauseSystem();
-                WebViewingSettings.MirrorLeftRight = value;
-                uEyeInitStripeAOI();
-                uEyeSetLeftRightMirrorForStripeCameras();
-                uEyeCalculateColorCorr();
-                EventChangeLeftRightMirrorMode?.Invoke();
-                ReferenceImageService.DiscardReferenceImage();
-                ResumeSystem(isActive);
+                try
+                {
+                    WebViewingSettings.MirrorLeftRight = value;
+                    uEyeInitStripeAOI();
+                    uEyeSetLeftRightMirrorForStripeCameras();
+                    uEyeCalculateColorCorr();
+                    EventChangeLeftRightMirrorMode?.Invoke();
+                    ReferenceImageService.DiscardReferenceImage();
+                }
+                finally
+                {
+                    ResumeSystem(isActive);
+                }
             }
             else
             {
@@ -349,25 +355,31 @@ namespace TubeForms
             if (WebViewingSettings.SelectedSettingsKey == propertyKey)
             {
                 var isActive = PauseSystem();
-                WebViewingSettings.MirrorUpDown = value;
-                // The order of mirroring and AOI setup depends on the camera path: with vision the
-                // mirror is set before the AOIs are built, otherwise after. In both cases the
-                // color correction runs last, on the final geometry.
-                if (m_CameraSettings.UseVision)
+                try
                 {
-                    uEyeSetUpDownMirrorForStripeCameras();
+                    WebViewingSettings.MirrorUpDown = value;
+                    // The order of mirroring and AOI setup depends on the camera path: with vision the
+                    // mirror is set before the AOIs are built, otherwise after. In both cases the
+                    // color correction runs last, on the final geometry.
+                    if (m_CameraSettings.UseVision)
+                    {
+                        uEyeSetUpDownMirrorForStripeCameras();
+                    }
+                    uEyeInitStripeAOI();
+                    if (!m_CameraSettings.UseVision)
+                    {
+                        uEyeSetUpDownMirrorForStripeCameras();
+                    }
+                    uEyeCalculateColorCorr();
+                    // Listeners update the parameters that depend on the mirror only after the cameras
+                    // and AOIs have been reconfigured.
+                    EventChangeUpDownMirrorMode?.Invoke(); // Aktualisierung der horizontalen Parameter nach dem Update
+                    ReferenceImageService.DiscardReferenceImage();
                 }
-                uEyeInitStripeAOI();
-                if (!m_CameraSettings.UseVision)
+                finally
                 {
-                    uEyeSetUpDownMirrorForStripeCameras();
+                    ResumeSystem(isActive);
                 }
-                uEyeCalculateColorCorr();
-                // Listeners update the parameters that depend on the mirror only after the cameras
-                // and AOIs have been reconfigured.
-                EventChangeUpDownMirrorMode?.Invoke(); // Aktualisierung der horizontalen Parameter nach dem Update
-                ReferenceImageService.DiscardReferenceImage();
-                ResumeSystem(isActive);
             }
             else
             {

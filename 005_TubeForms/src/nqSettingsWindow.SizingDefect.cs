@@ -107,24 +107,29 @@ namespace TubeForms
             )
             {
                 bool systemStateChanged = PauseSystem();
-                uEyeSetPhysicalStripeHeight();
-                nqNumericTextBox_StripeOffset.SetText(m_ScanModeInspectionSettings.GetStripeOffset(selectedCameraIDMinus1));
-                nqNumericTextBox_PhysicalStripeHeight.SetText(m_ScanModeInspectionSettings.PhysicalStripeHeight_mm);
-                nqNumericTextBox_HeightCompensationFactor.SetText(m_ScanModeInspectionSettings.HeightCompensationFactor);
-                UpdateLabelCameraPhysicalStripeHeight();
-                tbxStripeHeight.Text = m_ScanModeInspectionSettings.CameraStripeHeight_lines.ToString();
-                UpdateGlobalStripeOffsetControls();
-                nqNumericTextBox_EncoderOffset.SetText(m_ScanModeInspectionSettings.StripeCamera_EncoderStripeOffset_pulses);
-                ApplyPlacementOffsetOnControls();
-                ApplyDigitalGains();
-                UpdateCameraIDDependedValues();
-                uEyeCalculateColorCorr();
-                uEyeInitStripeAOI();
-                UpdateTraversingCameraSyncLedsLocations();
+                try
+                {
+                    uEyeSetPhysicalStripeHeight();
+                    nqNumericTextBox_StripeOffset.SetText(m_ScanModeInspectionSettings.GetStripeOffset(selectedCameraIDMinus1));
+                    nqNumericTextBox_PhysicalStripeHeight.SetText(m_ScanModeInspectionSettings.PhysicalStripeHeight_mm);
+                    nqNumericTextBox_HeightCompensationFactor.SetText(m_ScanModeInspectionSettings.HeightCompensationFactor);
+                    UpdateLabelCameraPhysicalStripeHeight();
+                    tbxStripeHeight.Text = m_ScanModeInspectionSettings.CameraStripeHeight_lines.ToString();
+                    UpdateGlobalStripeOffsetControls();
+                    nqNumericTextBox_EncoderOffset.SetText(m_ScanModeInspectionSettings.StripeCamera_EncoderStripeOffset_pulses);
+                    ApplyPlacementOffsetOnControls();
+                    ApplyDigitalGains();
+                    UpdateCameraIDDependedValues();
+                    uEyeCalculateColorCorr();
+                    uEyeInitStripeAOI();
+                    UpdateTraversingCameraSyncLedsLocations();
 
-                ReferenceImageService.DiscardReferenceImage();
-
-                ResumeSystem(systemStateChanged);
+                    ReferenceImageService.DiscardReferenceImage();
+                }
+                finally
+                {
+                    ResumeSystem(systemStateChanged);
+                }
             }
         }
 
@@ -143,11 +148,17 @@ namespace TubeForms
         private void ChangeGlobalStripeOffset(object sender, object value, out object acceptedValue)
         {
             bool systemStateChanged = PauseSystem();
-            m_ScanModeInspectionSettings.GlobalStripeOffset = (int)value;
-            uEyeInitStripeAOI();
-            acceptedValue = m_ScanModeInspectionSettings.GlobalStripeOffset;
-            ReferenceImageService.DiscardReferenceImage();
-            ResumeSystem(systemStateChanged);
+            try
+            {
+                m_ScanModeInspectionSettings.GlobalStripeOffset = (int)value;
+                uEyeInitStripeAOI();
+                acceptedValue = m_ScanModeInspectionSettings.GlobalStripeOffset;
+                ReferenceImageService.DiscardReferenceImage();
+            }
+            finally
+            {
+                ResumeSystem(systemStateChanged);
+            }
         }
 
         private void UpdateLabelCameraPhysicalStripeHeight()
@@ -221,12 +232,18 @@ namespace TubeForms
         private void nqNumericTextBox_StripeOffset_ValueChanged(object sender, object value, out object acceptedValue)
         {
             bool systemStateChanged = PauseSystem();
-            m_ScanModeInspectionSettings.SetStripeOffset(selectedCameraIDMinus1, (int)value);
-            uEyeInitStripeAOI();
-            UpdateCameraIDDependedValues();
-            acceptedValue = m_ScanModeInspectionSettings.GetStripeOffset(selectedCameraIDMinus1);
-            ReferenceImageService.DiscardReferenceImage();
-            ResumeSystem(systemStateChanged);
+            try
+            {
+                m_ScanModeInspectionSettings.SetStripeOffset(selectedCameraIDMinus1, (int)value);
+                uEyeInitStripeAOI();
+                UpdateCameraIDDependedValues();
+                acceptedValue = m_ScanModeInspectionSettings.GetStripeOffset(selectedCameraIDMinus1);
+                ReferenceImageService.DiscardReferenceImage();
+            }
+            finally
+            {
+                ResumeSystem(systemStateChanged);
+            }
         }
 
         private void nqNumericTextBox_EncoderOffset_ValueChanged(object sender, object value, out object acceptedValue)
