@@ -163,19 +163,19 @@ namespace TubeForms
 
 		private double GetValidTolerance(double desiredValue, bool needPositive)
 		{
-			double num = desiredValue;
+			double tolerance = desiredValue;
 			// Clamps the magnitude to the maximum tolerance but keeps the sign, then forces the
 			// sign the field needs. With a width of 20 px at 0.05 mm per px, the maximum is 1.0
 			// mm, so a desired -3.2 for the positive field becomes 1.0.
 			if (Math.Abs(desiredValue) > this.MaximumToleranceInMillimeter)
 			{
-				num = ((desiredValue < 0.0) ? (0.0 - this.MaximumToleranceInMillimeter) : this.MaximumToleranceInMillimeter);
+				tolerance = ((desiredValue < 0.0) ? (0.0 - this.MaximumToleranceInMillimeter) : this.MaximumToleranceInMillimeter);
 			}
 			if (!needPositive)
 			{
-				return 0.0 - Math.Abs(num);
+				return 0.0 - Math.Abs(tolerance);
 			}
-			return Math.Abs(num);
+			return Math.Abs(tolerance);
 		}
 
 		private void textBoxNegativeTolerance_ValueChanged(object sender, object value, out object acceptedValue)
@@ -232,22 +232,22 @@ namespace TubeForms
 			// Requires the owner to be an nqMeasurementToolWindow whose drawing context is a
 			// DrawingContextForms with an image. Any other owner throws here.
 			System.Drawing.Bitmap image = ((DrawingContextForms)(Owner as nqMeasurementToolWindow).DrawingContext).Image;
-			int num = (isWidth ? image.Width : image.Height);
+			int imageExtent = (isWidth ? image.Width : image.Height);
 			// The upper limit is the smaller of the configured maximum and the current image size,
 			// so the area never exceeds the image. With a 640 px wide image and a configured
 			// maximum of 1024, a desired width of 900 becomes 640, and a desired width of 2
 			// becomes the minimum of 5.
-			int num2 = AuxMath.LimitValue(desiredValue, isWidth ? MinimumProcessingAreaWidth : MinimumProcessingAreaHeight, Math.Min(num, isWidth ? MaximumProcessingAreaWidth : MaximumProcessingAreaHeight));
-			ProcessingAreaExtensionChangedAction?.Invoke(isWidth, num2);
+			int acceptedExtent = AuxMath.LimitValue(desiredValue, isWidth ? MinimumProcessingAreaWidth : MinimumProcessingAreaHeight, Math.Min(imageExtent, isWidth ? MaximumProcessingAreaWidth : MaximumProcessingAreaHeight));
+			ProcessingAreaExtensionChangedAction?.Invoke(isWidth, acceptedExtent);
 			// The area size sets the tolerance limit, so both tolerance fields are re-clamped
 			// after every width or height change. Writing these texts can raise their ValueChanged
 			// handlers, which call UpdateData again.
 			// The box still shows the old size here, so the limit is computed from the accepted one.
-			int areaExtent = ((Orientation == MeasurementOrientation.Vertical) == isWidth) ? num2 : (isWidth ? ProcessingAreaHeight : ProcessingAreaWidth);
+			int areaExtent = ((Orientation == MeasurementOrientation.Vertical) == isWidth) ? acceptedExtent : (isWidth ? ProcessingAreaHeight : ProcessingAreaWidth);
 			double maxTolerance = (double)areaExtent * m_HardwareSettings.StripeCameraResolutionMM;
 			textBoxNegativeTolerance.Text = (0.0 - Math.Min(Math.Abs(double.Parse(textBoxNegativeTolerance.Text)), maxTolerance)).ToString("N4");
 			textBoxPositiveTolerance.Text = Math.Min(Math.Abs(double.Parse(textBoxPositiveTolerance.Text)), maxTolerance).ToString("N4");
-			return num2;
+			return acceptedExtent;
 		}
 
 		private void ComboBoxOrientation_SelectedIndexChanged(object sender, EventArgs e)

@@ -224,11 +224,11 @@ namespace TubeForms
                     // keeps L plus the offset between 0 and the camera maximum. For example, with
                     // a maximum of 1000 mm and L = 800 mm the offset may range from -800 to 200
                     // mm, so an old offset of 300 mm becomes 200 mm.
-                    double num = AuxMath.LimitValue(SelectedCylinder.LengthOffset_mm, -userEnteredLength_mm, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - userEnteredLength_mm);
+                    double lengthOffset = AuxMath.LimitValue(SelectedCylinder.LengthOffset_mm, -userEnteredLength_mm, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - userEnteredLength_mm);
                     // The length is stored before the offset so that both are in place before
                     // RealLength_mm is read back for display below.
                     SelectedCylinder.UserEnteredLength_mm = userEnteredLength_mm;
-                    SelectedCylinder.LengthOffset_mm = num;
+                    SelectedCylinder.LengthOffset_mm = lengthOffset;
                     SetLengthText(textBox_RealLength, SelectedCylinder.RealLength_mm);
                     SetLengthText(textBox_LengthOffset, SelectedCylinder.LengthOffset_mm);
                 }
@@ -243,11 +243,9 @@ namespace TubeForms
                 if (doubleFromNumericalKeyboard.HasValue)
                 {
                     bool metric = UserIOSettings.Metric;
-                    double num = userEnteredLength_mm;
-                    double num2 = AuxMath.LimitValue(metric ? doubleFromNumericalKeyboard.Value : InchToMillimeter(doubleFromNumericalKeyboard.Value), -num, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - num);
                     // The keyboard value is in the display unit, so in imperial mode it is
                     // converted from inches before being stored in millimetres.
-                    lengthOffset_mm = num2;
+                    lengthOffset_mm = AuxMath.LimitValue(metric ? doubleFromNumericalKeyboard.Value : InchToMillimeter(doubleFromNumericalKeyboard.Value), -userEnteredLength_mm, ImageAcquisitionSettings.TraversingCamera_MaxDistanceBetweenImages_mm - userEnteredLength_mm);
                     SetLengthText(textBox_LengthOffset, lengthOffset_mm);
                     CheckAddButtonEnabled();
                     SelectedCylinder.LengthOffset_mm = lengthOffset_mm;
@@ -336,15 +334,15 @@ namespace TubeForms
         }
         private void button_Rename_Click(object sender, EventArgs e)
         {
-            string text = null;
+            string name = null;
             if (SelectedCylinder != null)
             {
-                text = nqTextKeyboard.GetStringFromTextKeyboard(null, null, (Action<string>)null, AdditionalKeys.None);
-                if (text != null)
+                name = nqTextKeyboard.GetStringFromTextKeyboard(null, null, (Action<string>)null, AdditionalKeys.None);
+                if (name != null)
                 {
                     // Renaming to any name already in use is refused, including the selected
                     // cylinder's own name in a different case.
-                    if (IsNameInUse(text))
+                    if (IsNameInUse(name))
                     {
                         nqMessageBox.Show("A cylinder with this name already exists.", nqMessageBox.nqMessageBoxButton.OK, true);
                         button_Add.Enabled = false;
@@ -352,7 +350,7 @@ namespace TubeForms
                     else
                     {
                         CheckAddButtonEnabled();
-                        SelectedCylinder.Name = text;
+                        SelectedCylinder.Name = name;
                         ((Control)touchScrollListBox_Cylinders).Refresh();
                     }
                 }

@@ -81,14 +81,14 @@ namespace TubeForms
 
       public int Compare(object x, object y)
       {
-        int num = string.Compare(((ListViewItem) x).SubItems[this.m_Col].Text, ((ListViewItem) y).SubItems[this.m_Col].Text);
+        int result = string.Compare(((ListViewItem) x).SubItems[this.m_Col].Text, ((ListViewItem) y).SubItems[this.m_Col].Text);
         if (this.m_Mode != 0)
-          num = -1 * num;
+          result = -1 * result;
         // Ties in column 1 fall back to column 0 in ascending order, even when the mode is
         // descending.
-        if (num == 0 && this.m_Col == 1)
-          num = string.Compare(((ListViewItem) x).SubItems[0].Text, ((ListViewItem) y).SubItems[0].Text);
-        return num;
+        if (result == 0 && this.m_Col == 1)
+          result = string.Compare(((ListViewItem) x).SubItems[0].Text, ((ListViewItem) y).SubItems[0].Text);
+        return result;
       }
 
       private int m_Col;

@@ -449,13 +449,13 @@ namespace JalbeNix.QLink.UI
 
 		private void ResetWasteMarkers()
 		{
-			double num = rollMap.GetMarkerValue("WastePosition").Value;
-			double num2 = rollMap.GetMarkerValue(MARKERNAME_POSSTATIC).Value - DefectsDataInstance.Position;
-			double num3 = rollMap.GetMarkerValue(MARKERNAME_POSSTATIC).Value;
-			rollMap.SetMarkerPosition("WastePosition", num + num2, m_RewinderConfiguration.ShowWastePosition);
+			double wastePosition = rollMap.GetMarkerValue("WastePosition").Value;
+			double staticMarkerAhead = rollMap.GetMarkerValue(MARKERNAME_POSSTATIC).Value - DefectsDataInstance.Position;
+			double staticPosition = rollMap.GetMarkerValue(MARKERNAME_POSSTATIC).Value;
+			rollMap.SetMarkerPosition("WastePosition", wastePosition + staticMarkerAhead, m_RewinderConfiguration.ShowWastePosition);
 			// The static marker value is read before ResetMarker below clears it, so the data
 			// position can still be set from that value.
-			DefectsDataInstance.Position = num3 - 1.0;
+			DefectsDataInstance.Position = staticPosition - 1.0;
 			rollMap.ShowMarker("Position");
 			// The static marker is reset only after the moving position marker is shown again, so
 			// one of the two position markers is always visible.
@@ -565,11 +565,11 @@ namespace JalbeNix.QLink.UI
 
 		private void DecrementSyncPosition()
 		{
-			string text = "SelectedPosition";
-			double? markerValue = rollMap.GetMarkerValue(text);
+			string markerName = "SelectedPosition";
+			double? markerValue = rollMap.GetMarkerValue(markerName);
 			if (markerValue.HasValue)
 			{
-				rollMap.SetMarkerPosition(text, markerValue.Value - 1.0, true);
+				rollMap.SetMarkerPosition(markerName, markerValue.Value - 1.0, true);
 			}
 		}
 
@@ -587,11 +587,11 @@ namespace JalbeNix.QLink.UI
 
 		private void IncrementSyncPosition()
 		{
-			string text = "SelectedPosition";
-			double? markerValue = rollMap.GetMarkerValue(text);
+			string markerName = "SelectedPosition";
+			double? markerValue = rollMap.GetMarkerValue(markerName);
 			if (markerValue.HasValue)
 			{
-				rollMap.SetMarkerPosition(text, markerValue.Value + 1.0, true);
+				rollMap.SetMarkerPosition(markerName, markerValue.Value + 1.0, true);
 			}
 		}
 
@@ -616,18 +616,18 @@ namespace JalbeNix.QLink.UI
 			}
 			else
 			{
-				int num = 0;
+				int signalCount = 0;
 				// The rewinder queue takes precedence over the defect queue. With neither control
 				// enabled, the count shows 0.
 				if (m_ioControlSettings.RewinderControlEnabled)
 				{
-					num = (int)GD.Production.qFinalStop.Count();
+					signalCount = (int)GD.Production.qFinalStop.Count();
 				}
 				else if (m_ioControlSettings.DefectControlEnabled)
 				{
-					num = (int)GD.Production.qDefects.Count();
+					signalCount = (int)GD.Production.qDefects.Count();
 				}
-				TextBlockSignalCount.Text = num.ToString();
+				TextBlockSignalCount.Text = signalCount.ToString();
 				if (CurrentRoll.IsEmpty)
 				{
 					TextBlockPosition.Text = "-";
@@ -882,12 +882,12 @@ namespace JalbeNix.QLink.UI
 
 		private bool LoadRollMapAndWorkflow(RollTicket roll, bool loadInverted)
 		{
-			string text = Path.Combine(roll.DeserializedFrom, roll.RelativeDirectory, "rollmap");
-			text = Path.GetFullPath(text);
-			log.Info<RollTicket, string>("Start loading procedure of roll {0} from path {1}", roll, text);
-			if (!File.Exists(text + ".tdf"))
+			string rollMapPath = Path.Combine(roll.DeserializedFrom, roll.RelativeDirectory, "rollmap");
+			rollMapPath = Path.GetFullPath(rollMapPath);
+			log.Info<RollTicket, string>("Start loading procedure of roll {0} from path {1}", roll, rollMapPath);
+			if (!File.Exists(rollMapPath + ".tdf"))
 			{
-				log.Warn<RollTicket, string>("Cannot load roll {0} from path {1} because it does not exist.", roll, text);
+				log.Warn<RollTicket, string>("Cannot load roll {0} from path {1} because it does not exist.", roll, rollMapPath);
 				return false;
 			}
 			return PrepareRollMapData(roll, loadInverted);
@@ -1072,14 +1072,14 @@ namespace JalbeNix.QLink.UI
 
 		private void SetWasteMarkerVisibility()
 		{
-			string text = "WastePosition";
+			string markerName = "WastePosition";
 			if (m_RewinderConfiguration.ShowWastePosition)
 			{
-				rollMap.ShowMarker(text);
+				rollMap.ShowMarker(markerName);
 			}
 			else
 			{
-				rollMap.HideMarker(text);
+				rollMap.HideMarker(markerName);
 			}
 		}
 
@@ -1424,9 +1424,9 @@ namespace JalbeNix.QLink.UI
 		{
 			// The default handler returns false, so nothing is skipped unless a subscriber
 			// approves. With several subscribers, the last one's result decides.
-			bool? num = this.SkipDefect?.Invoke(m_SelectedDefect);
+			bool? skip = this.SkipDefect?.Invoke(m_SelectedDefect);
 			// Presenters are updated and the next defect is selected only if the toggle succeeded.
-			if (num.HasValue && num == true && defectsDataInstance.ToggleDefect(m_SelectedDefect, rollMap.ActiveLanes, true, true))
+			if (skip.HasValue && skip == true && defectsDataInstance.ToggleDefect(m_SelectedDefect, rollMap.ActiveLanes, true, true))
 			{
 				defectsDataInstance.ExternalUpdateAllPresenters(NotifyAction.Update);
 				SelectNextDefect();

@@ -53,15 +53,15 @@ namespace TubeUpdate
                     Directory.CreateDirectory(nqDirectory.pathBackup);
                     // For example, jobs.5.4.0 is used first, then jobs.5.4.0_1, jobs.5.4.0_2 and
                     // so on until a name is free.
-                    string text = $"{Path.Combine(nqDirectory.pathBackup, nqDirectory.pathJobs_subdir)}.{Info.VersionInitially}";
-                    int num = 1;
-                    while (Directory.Exists(text))
+                    string backupPath = $"{Path.Combine(nqDirectory.pathBackup, nqDirectory.pathJobs_subdir)}.{Info.VersionInitially}";
+                    int suffix = 1;
+                    while (Directory.Exists(backupPath))
                     {
-                        text = $"{Path.Combine(nqDirectory.pathBackup, nqDirectory.pathJobs_subdir)}.{Info.VersionInitially}_{num}";
-                        num++;
+                        backupPath = $"{Path.Combine(nqDirectory.pathBackup, nqDirectory.pathJobs_subdir)}.{Info.VersionInitially}_{suffix}";
+                        suffix++;
                     }
 
-                    Directory.Move(nqDirectory.pathJobs, text);
+                    Directory.Move(nqDirectory.pathJobs, backupPath);
                     // Leaves an empty jobs directory in place of the moved one.
                     Directory.CreateDirectory(nqDirectory.pathJobs);
                 }

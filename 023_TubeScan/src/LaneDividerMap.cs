@@ -94,8 +94,8 @@ namespace TubeScan
                 return;
 
             // Example: screen position 300 with scale width 0.5 stores image position 600.
-            int num = index == m_RollSettings.NumberOfLanes ? GD.Settings.RightLaneBoundary : GD.Settings.Lanes[index].left_pos;
-            GD.Settings.LaneDividerPositionsOnReferenceImage[index] = ScreenToImageCoordinate(num);
+            int dividerPosition = index == m_RollSettings.NumberOfLanes ? GD.Settings.RightLaneBoundary : GD.Settings.Lanes[index].left_pos;
+            GD.Settings.LaneDividerPositionsOnReferenceImage[index] = ScreenToImageCoordinate(dividerPosition);
         }
 
         private void CheckAccess(bool skipUpdate = false)

@@ -158,15 +158,15 @@ namespace TubeScan
             }
             // The lag is acquired minus processed lines. A negative value means the counters are
             // out of step, so it is handled the same way as an overrun.
-            int num = aAcquiredLines - aProcessedLines;
-            if (num < 0 || num >= aMaxPendingLines)
+            int pendingLines = aAcquiredLines - aProcessedLines;
+            if (pendingLines < 0 || pendingLines >= aMaxPendingLines)
             {
-                log.Error("New data: Difference between accumulated and processed lines grows to {0} and becomes greater than the maximum value of {1}",  num, aMaxPendingLines);
+                log.Error("New data: Difference between accumulated and processed lines grows to {0} and becomes greater than the maximum value of {1}",  pendingLines, aMaxPendingLines);
                 // showDataOverrunMessage limits the message box to one per overrun episode. It is
                 // cleared here and only set again after a reading within the limit.
                 if (this.showDataOverrunMessage)
                 {
-                    nqLogMessageBox.Show("Error:\r\n"+string.Format("New data: Difference between accumulated and processed lines grows to {0} and becomes greater than the maximum value of {1}", num, aMaxPendingLines), nqLogMessageBox.nqMessageBoxButtons.Abort);
+                    nqLogMessageBox.Show("Error:\r\n"+string.Format("New data: Difference between accumulated and processed lines grows to {0} and becomes greater than the maximum value of {1}", pendingLines, aMaxPendingLines), nqLogMessageBox.nqMessageBoxButtons.Abort);
                 }
                 this.showDataOverrunMessage = false;
                 return;

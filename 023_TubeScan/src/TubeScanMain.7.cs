@@ -59,60 +59,58 @@ namespace TubeScan
 				// Window pixels per stripe pixel, then divided by mm per pixel. For example, a
 				// 1000 px window, 4000 used pixels and 0.1 mm/pixel give 0.25 / 0.1 = 2.5 px per
 				// mm, so a 100 mm lane becomes 250 px.
-				double num = (double)GD.Settings.UserControlWindowWidth / (double)stripeWidthTotalNumberOfUsedPixels;
-				double laneScale = num / GD.Settings.CameraResolution_mm;
+				double windowPixelsPerUsedPixel = (double)GD.Settings.UserControlWindowWidth / (double)stripeWidthTotalNumberOfUsedPixels;
+				double laneScale = windowPixelsPerUsedPixel / GD.Settings.CameraResolution_mm;
 				List<LANEstruc> list = new List<LANEstruc>();
 				// Total width of all requested lanes in window pixels, rounded per lane the same
 				// way as in the loop below.
-				int num2 = (from l in lanes
+				int requestedLanesWidth = (from l in lanes
 					select (int)Math.Round(l * laneScale)).Sum();
-				int num3 = GD.Settings.RightLaneBoundary - GD.Settings.LeftLaneBoundary;
-				int num4 = (int)Math.Round(leftLaneOffset * laneScale);
+				int boundariesWidth = GD.Settings.RightLaneBoundary - GD.Settings.LeftLaneBoundary;
+				int lanePosition = (int)Math.Round(leftLaneOffset * laneScale);
 				// An offset outside the used stripe width is treated as no offset.
-				if (num4 < 0 || num4 > stripeWidthTotalNumberOfUsedPixels)
+				if (lanePosition < 0 || lanePosition > stripeWidthTotalNumberOfUsedPixels)
 				{
-					num4 = 0;
+					lanePosition = 0;
 				}
 				// With no usable offset, lanes that fit between the configured boundaries start at
 				// the left boundary. Lanes that are too wide start at pixel 0.
-				if (num4 == 0 && num2 <= num3)
+				if (lanePosition == 0 && requestedLanesWidth <= boundariesWidth)
 				{
-					num4 = GD.Settings.LeftLaneBoundary;
+					lanePosition = GD.Settings.LeftLaneBoundary;
 				}
-				double[] array = lanes;
-				foreach (double d in array)
+				foreach (double laneWidthMM in lanes)
 				{
-					int num5 = num4;
 					// Lanes that would start at or beyond the right edge of the stripe are
 					// dropped, along with all lanes after them.
-					if (num5 >= stripeWidthTotalNumberOfUsedPixels)
+					if (lanePosition >= stripeWidthTotalNumberOfUsedPixels)
 					{
 						break;
 					}
-					int num6 = (int)Math.Round(d * laneScale);
+					int laneWidth = (int)Math.Round(laneWidthMM * laneScale);
 					// Lanes of zero rounded width get no entry, but the running position still
 					// advances by their width.
-					if (num5 < stripeWidthTotalNumberOfUsedPixels && num6 > 0)
+					if (lanePosition < stripeWidthTotalNumberOfUsedPixels && laneWidth > 0)
 					{
 						// The last lane that fits is clipped so it ends exactly at the stripe
 						// edge.
-						if (num5 + num6 > stripeWidthTotalNumberOfUsedPixels)
+						if (lanePosition + laneWidth > stripeWidthTotalNumberOfUsedPixels)
 						{
-							num6 = stripeWidthTotalNumberOfUsedPixels - num5;
+							laneWidth = stripeWidthTotalNumberOfUsedPixels - lanePosition;
 						}
 						list.Add(new LANEstruc
 						{
 							enabled = true,
-							left_pos = num4,
-							width = num6
+							left_pos = lanePosition,
+							width = laneWidth
 						});
 					}
-					num4 += num6;
+					lanePosition += laneWidth;
 				}
-				// At most 20 lanes count as used. num8 is the right edge of the last used lane and
-				// is compared with the right boundary below.
-				int num7 = Math.Min(20, list.Count());
-				int num8 = (num7 > 0) ? (list[num7 - 1].left_pos + list[num7 - 1].width) : 0;
+				// At most 20 lanes count as used. lastLaneRight is the right edge of the last used lane
+				// and is compared with the right boundary below.
+				int usedLanes = Math.Min(20, list.Count());
+				int lastLaneRight = (usedLanes > 0) ? (list[usedLanes - 1].left_pos + list[usedLanes - 1].width) : 0;
 				// Pads with disabled, zero-width lanes at the end position until there are 21
 				// entries (indices 0 to 20).
 				for (int j = list.Count(); j <= 20; j++)
@@ -120,26 +118,26 @@ namespace TubeScan
 					list.Add(new LANEstruc
 					{
 						enabled = false,
-						left_pos = num4,
+						left_pos = lanePosition,
 						width = 0
 					});
 				}
 				// Exactly 21 entries are kept. Any enabled lanes past index 20 are discarded here.
-				LANEstruc[] array2 = list.GetRange(0, 21).ToArray();
+				LANEstruc[] newLanes = list.GetRange(0, 21).ToArray();
 				// The lane arrays are compared only over the used lanes, so differences in the
 				// padding entries alone never trigger a rebuild.
-				if (num7 > 0 && (list[0].left_pos != GD.Settings.LeftLaneBoundary || num8 != GD.Settings.RightLaneBoundary || num7 != m_RollSettings.NumberOfLanes || !EqualLanes(GD.Settings.Lanes, array2, num7)))
+				if (usedLanes > 0 && (list[0].left_pos != GD.Settings.LeftLaneBoundary || lastLaneRight != GD.Settings.RightLaneBoundary || usedLanes != m_RollSettings.NumberOfLanes || !EqualLanes(GD.Settings.Lanes, newLanes, usedLanes)))
 				{
 					// Inspection is deactivated before the lane count or lane array changes, and
 					// the repeat counter is reset afterwards.
 					DeactivateInspection(false, false);
-					if (num7 != m_RollSettings.NumberOfLanes)
+					if (usedLanes != m_RollSettings.NumberOfLanes)
 					{
-						m_RollSettings.NumberOfLanes = num7;
+						m_RollSettings.NumberOfLanes = usedLanes;
 					}
-					if (!EqualLanes(GD.Settings.Lanes, array2, num7))
+					if (!EqualLanes(GD.Settings.Lanes, newLanes, usedLanes))
 					{
-						GD.Settings.Lanes = array2;
+						GD.Settings.Lanes = newLanes;
 					}
 					RefreshLaneDividers(true, false, false);
 					RepeatCountResetEventHandler(false, false);
@@ -427,11 +425,11 @@ namespace TubeScan
 				throw new Exception(UserMessages.THE_SYSTEM_TIME_IS_INVALID);
 			}
 			I2C.RegisterAddressForI2COnStripeCamera = GD.SystemSettings.I2CRegisterAddress;
-			int num = ((!VISION) ? nqEye.GetNumberOfCameras(!CommandLineParser.UseSimArg.UseSimulation, GD.Settings.GetFullNumberOfCamerasExpected()) : CameraService.GetAttachedDevices(false).Count());
+			int numberOfCameras = ((!VISION) ? nqEye.GetNumberOfCameras(!CommandLineParser.UseSimArg.UseSimulation, GD.Settings.GetFullNumberOfCamerasExpected()) : CameraService.GetAttachedDevices(false).Count());
 			// A camera count that differs from the configured count aborts start-up.
-			if (num != GD.Settings.GetFullNumberOfCamerasExpected())
+			if (numberOfCameras != GD.Settings.GetFullNumberOfCamerasExpected())
 			{
-				throw new Exception(string.Format(UserMessages.WRONG_NUMBER_OF_CAMERAS, num, GD.Settings.GetFullNumberOfCamerasExpected()));
+				throw new Exception(string.Format(UserMessages.WRONG_NUMBER_OF_CAMERAS, numberOfCameras, GD.Settings.GetFullNumberOfCamerasExpected()));
 			}
 			// Expert strobe mode passes a different sync mode value to the cameras.
 			uint strobeSyncMode = ((GD.SystemSettings.StrobeMode == nqStrobeMode.Expert) ? 64u : 2u);
