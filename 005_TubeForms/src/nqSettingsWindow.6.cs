@@ -515,19 +515,19 @@ namespace TubeForms
         {
             // The new left padding is clamped to 0..width-3, so at least three pixels remain. For
             // example, with a 2048 px sensor the maximum is 2045.
-            int PaddingRight = m_ScanModeInspectionSettings.LeftPaddings[selectedCameraIDMinus1];
+            int PaddingLeft = m_ScanModeInspectionSettings.LeftPaddings[selectedCameraIDMinus1];
             int PaddingLeft_tmp = AuxMath.LimitValue((int)value, 0, StripeCameraSettings.StripeCameraSensorWidthPX-3);
             int numberOfUsedPixels_mem = m_ScanModeInspectionSettings.StripeWidthNumberOfUsedPixels[selectedCameraIDMinus1];
             // The right-hand remainder is the sensor width minus the stored left padding minus the
             // stored used pixels. For example, 2048 - 100 - 1800 = 148.
-            int PaddingRight_tmp = StripeCameraSettings.StripeCameraSensorWidthPX - PaddingRight - numberOfUsedPixels_mem;
+            int PaddingRight_tmp = StripeCameraSettings.StripeCameraSensorWidthPX - PaddingLeft - numberOfUsedPixels_mem;
             // If the new left padding plus that remainder fits within the sensor, the remainder
             // stays the right padding, which UpdatePaddingValuesLeftRight takes. Otherwise the
             // right padding is width - new left. For example, a new left of 200 gives
             // 200 + 148 <= 2048, so 2048 - 200 - 148 = 1700 pixels are used.
-            int numberOfUsedPixels_tmp = (PaddingLeft_tmp + PaddingRight_tmp <= StripeCameraSettings.StripeCameraSensorWidthPX) ?
+            int PaddingRight_new = (PaddingLeft_tmp + PaddingRight_tmp <= StripeCameraSettings.StripeCameraSensorWidthPX) ?
                 PaddingRight_tmp : StripeCameraSettings.StripeCameraSensorWidthPX - PaddingLeft_tmp;
-            UpdatePaddingValuesLeftRight(selectedCameraIDMinus1, PaddingLeft_tmp, numberOfUsedPixels_tmp);
+            UpdatePaddingValuesLeftRight(selectedCameraIDMinus1, PaddingLeft_tmp, PaddingRight_new);
             acceptedValue = PaddingLeft_tmp;
         }
 
