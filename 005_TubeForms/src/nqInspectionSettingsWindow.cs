@@ -190,9 +190,7 @@ namespace TubeForms
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            SystemProvider.Instance.InspectionMethodChangedEvent += OnToolButtonsStateChanged;
-            SystemProvider.Instance.DistanceMonitoringConfigurationChangedEvent += OnToolButtonsStateChanged;
-            ReferenceImageService.ReferenceImagePresentChanged += OnReferenceImagePresentChanged;
+            Subscribe();
             SetInspectionSpecificSettingsVisibleState();
             ReLoadData(true);
         }
