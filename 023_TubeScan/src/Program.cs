@@ -372,13 +372,11 @@ namespace TubeScan
       new ApplicationService();
       new InspectionService();
 
-      // Initialize is called once more after RegisterSettings; if the first call succeeds the
-      // settings are never registered here. A failure on the second call is only logged and
-      // startup continues.
-      if (ServiceExtensions.Services.Initialize() == false)
-      {
-        RegisterSettings();
-      }
+      // The first call initializes the settings service RegisterSettings needs; Initialize is
+      // called once more after it. A failure on the second call is only logged and startup
+      // continues.
+      ServiceExtensions.Services.Initialize();
+      RegisterSettings();
       {
         if (ServiceExtensions.Services.Initialize() == false)
         {
@@ -431,8 +429,7 @@ namespace TubeScan
       {
         settings.Register();
       }
-      // The speed logger is registered like the other settings and then initialized, so Initialize
-      // runs only when the first registry initialization failed.
+      // The speed logger is registered like the other settings and then initialized.
       MachineSpeedLogger machineSpeedLogger = new MachineSpeedLogger();
       ((ISettings)machineSpeedLogger).Register();
       machineSpeedLogger.Initialize();

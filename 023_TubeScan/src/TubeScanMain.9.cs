@@ -56,8 +56,7 @@ namespace TubeScan
 		/// <param name="aEmergencyError">Errors which occur while transmitting images</param>
 		private void processNewStripes(int[] aAcquiredLines, nqBlobFilter[] aBlobFilters, long[] aAccumulatedLines, int aMaxStripeCorrectionLines, int[] aStripeCorrection, EmergencyError aEmergencyError)
 		{
-			// The repeat index is read once on entry and is the value logged, inspected and
-			// bookmarked for every repeat this call processes.
+			// The repeat index is read on entry and again for each repeat the loop below processes.
 			int rc = m_RollCounter.RepeatCount;
 
 			#region "Check camera emergency error outside of the loop"
@@ -132,6 +131,7 @@ namespace TubeScan
 				#endregion
 
 				#region housekeeping
+				rc = m_RollCounter.RepeatCount;
 				GD.Production.CurrentProcessedRepeatInfo.Set(rc, GD.Statistic.ProcessedLines);
 
 				log.Trace("TubeScanMain.processNewStripes: Processing repeat {0}.", rc);
@@ -676,7 +676,7 @@ namespace TubeScan
 							GD.Memory.FeatureMapByte,
 							aBlobFilters,
 							null,
-							_repeatConfiguration.Lanes,
+							_repeatConfiguration?.Lanes,
 							rotateImageWidth,
 							false,
 

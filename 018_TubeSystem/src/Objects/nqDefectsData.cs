@@ -340,12 +340,12 @@ namespace TubeSystem.Objects
             {
                 nqWasteStartStop wss = _webWaste[_webWaste.Count - 1];
                 // A start past the stop of the last range, or the first start after the placeholder
-                // the list starts with, opens a new open-ended range. Otherwise the last range is
-                // cut to end one step before the new start, so a start of 120 on a range still open
-                // gives Stop = 119.
+                // the list starts with, opens a new open-ended range. A range still open stays
+                // open; a closed range that reaches the new start is cut to end one step before
+                // it, so a start of 120 on a range that stops at 130 gives Stop = 119.
                 if (startPosition > wss.Stop || _webWaste.Count == 1)
                     _webWaste.Add(new nqWasteStartStop() { Start = startPosition, Stop = double.MaxValue });
-                else
+                else if (wss.Stop != double.MaxValue)
                     wss.Stop = startPosition - 1;
             }
             NotifyAllPresentersToUpdate(NotifyAction.Invalidate);

@@ -109,14 +109,16 @@ namespace TubeScan.Tests.TubeSystem
         }
 
         /// <summary>
-        /// A roll of 8 repeats with web waste 2..3 and 5..5, loaded inverted as the rewinder loads
-        /// it: its web waste lies at 2..2 and 4..5 only.
+        /// A roll of 8 repeats with web waste 2..3 (a second start at 3 leaves it open) and 5..5,
+        /// loaded inverted as the rewinder loads it: its web waste lies at 2..2 and 4..5 only.
         /// </summary>
         [Fact]
         public void ARollLoadedInvertedOnTheRewinderHasItsWebWasteAtTheMirroredRepeats()
         {
             var data = new DefectsData();
             data.AddWebWasteStartPosition(2);
+            data.AddWebWasteStartPosition(3);
+            Assert.Equal(double.MaxValue, data.WebWaste.Last().Stop);
             data.AddWebWasteStopPosition(3);
             data.AddWebWasteStartPosition(5);
             data.AddWebWasteStopPosition(5);

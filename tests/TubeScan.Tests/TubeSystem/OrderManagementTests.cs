@@ -116,5 +116,14 @@ namespace TubeScan.Tests.TubeSystem
 
             Assert.Equal("R1 (1): 0 labels", roll.Description);
         }
+
+        [Fact]
+        public void EachOrderStatusComesBackFromItsStoredValue()
+        {
+            foreach (var status in new[] { nqOrderStatus.None, nqOrderStatus.Sealed, nqOrderStatus.Skipped, nqOrderStatus.Deleted })
+            {
+                Assert.Same(status, (nqOrderStatus)(int)status.InternalValue);
+            }
+        }
     }
 }

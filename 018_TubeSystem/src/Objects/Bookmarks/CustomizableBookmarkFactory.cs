@@ -103,7 +103,7 @@ namespace TubeSystem.Objects.Bookmarks
                                                                       Brushes.Black, s_PixelsPerDip);
 
 
-        private static double s_PixelsPerDip = 1;
+        private const double s_PixelsPerDip = 1;
 
 
         #endregion

@@ -80,8 +80,6 @@ namespace TubeSystem.Objects.Orders
             this.internalValue = InternalValue;
 
             instanceName[name.ToLowerInvariant()] = this;
-            // Sealed, Skipped and Deleted all use value 1; the last one declared overwrites the
-            // others, so converting 1 returns Deleted.
             instanceValue[value] = this;
             instanceGUI[GUI.ToLowerInvariant()] = this;
 
@@ -99,8 +97,8 @@ namespace TubeSystem.Objects.Orders
         /// </summary>
         public static readonly nqOrderStatus None = new nqOrderStatus(0, "NONE", "None", 0);
         public static readonly nqOrderStatus Sealed = new nqOrderStatus(1, "SEALED", "Sealed", 1);
-        public static readonly nqOrderStatus Skipped = new nqOrderStatus(1, "SKIPPED", "Skipped", 2);
-        public static readonly nqOrderStatus Deleted = new nqOrderStatus(1, "DELETED", "Deleted", 3);
+        public static readonly nqOrderStatus Skipped = new nqOrderStatus(2, "SKIPPED", "Skipped", 2);
+        public static readonly nqOrderStatus Deleted = new nqOrderStatus(3, "DELETED", "Deleted", 3);
 
         public static readonly nqOrderStatus Default = nqOrderStatus.None;
 
@@ -165,7 +163,7 @@ namespace TubeSystem.Objects.Orders
         }
 
         /// <summary>
-        /// Only values 0 and 1 resolve; any other value throws.
+        /// Only the values of the statuses above (0 to 3) resolve; any other value throws.
         /// </summary>
         public static explicit operator nqOrderStatus(int val)
         {

@@ -12,6 +12,11 @@ namespace TubeSystem.StateManager.QLinkPress
         /// Handlers receive the manager itself, not the new state.
         /// </summary>
         public event Action<QLinkPressState> StateChanged;
+
+        public QLinkPressState()
+        {
+            base.StateChanged += _ => StateChanged?.Invoke(this);
+        }
     }
 
     
